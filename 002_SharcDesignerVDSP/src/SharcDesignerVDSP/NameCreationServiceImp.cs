@@ -1,0 +1,115 @@
+/*
+ * Gives default names to components in a designer container, built from the component's type name
+ * plus a number, and checks that names are valid. CreateName looks at existing components of
+ * exactly the same type and reads the numbers after their type name. It then picks a number just
+ * below the smallest one found, or one past the largest when the smallest is already 1.
+ */
+using System;
+using System.Windows.Forms;
+using System.ComponentModel.Design.Serialization;
+using System.ComponentModel.Design;
+using System.ComponentModel;
+
+namespace SharcDesignerVDSP
+{
+    class NameCreationServiceImp : INameCreationService
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public NameCreationServiceImp()
+        {
+        }
+
+        #region Helpers
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public string CreateName(IContainer container, Type dataType)
+        {
+            if (container == null)
+            {
+                return String.Empty;
+            }
+            ComponentCollection comlist = container.Components;
+            // tmp tracks the smallest numeric suffix; despite its name, minindex tracks the
+            // largest.
+            int tmp = int.MaxValue;
+            int minindex = int.MinValue;
+            int nameexcount = 0;
+            for (int i = 0; i < comlist.Count; ++i)
+            {
+                Component com = comlist[i] as Component;
+                // Uses exact type equality, so components of derived types are not counted.
+                if (com.GetType() == dataType)
+                {
+                    ++nameexcount;
+                    string str = com.Site.Name;
+                    if (str.StartsWith(dataType.Name))
+                    {
+                        try
+                        {
+                            // A suffix that does not parse throws and is caught below; that name
+                            // still counts in nameexcount but does not change tmp or minindex.
+                            int tind = int.Parse(str.Substring(dataType.Name.Length));
+                            if (tind < tmp)
+                            {
+                                tmp = tind;
+                            }
+                            if (tind > minindex)
+                            {
+                                minindex = tind;
+                            }
+
+                        }
+                        catch (Exception)
+                        {
+                        }
+
+                    }
+                }
+            }
+            // No component of this type yet, so numbering starts at 1.
+            if (nameexcount == 0)
+            {
+                return dataType.Name + "1";
+            }
+            // Existing Foo3 and Foo5 give tmp = 3, so the result is Foo2; existing Foo1 and Foo2
+            // give tmp = 1, so this falls through and returns Foo3.
+            if (tmp > 1)
+            {
+                int temp = tmp - 1;
+                return dataType.Name + temp.ToString();
+            }
+            int temp1 = minindex + 1;
+            return dataType.Name + temp1.ToString();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public bool IsValidName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return false;
+            }
+            // The name must start with a letter, and names beginning with "System" are rejected.
+            if (!char.IsLetter(name, 0))
+            {
+                return false;
+            }
+            if (name.StartsWith("System"))
+            {
+                return false;
+            }
+            return true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ValidateName(string name)
+        {
+            // Turns a false result from IsValidName into an ArgumentException.
+            if (!IsValidName(name))
+            {
+                throw new System.ArgumentException("Invalid Name: " + name);
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using BaseLib;
 using System.IO;
-using CustomControls;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;

@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.XPath;
 using System.Runtime.CompilerServices;
-using StringProtection;
 
 namespace SharcPubLib
 {
@@ -27,6 +26,15 @@ namespace SharcPubLib
         /// Both query helpers evaluate against this navigator, so every lookup depends on it.
         /// </summary>
         XPathNavigator nav;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SS4SHXML(string xmlFileName)
+        {
+            xmlName = xmlFileName;
+            docNav = new XPathDocument(xmlFileName);
+            nav = docNav.CreateNavigator();
+            oICInfo = new SS4SHIC();
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<string> getValuesfromXML(string expression)
@@ -99,7 +107,7 @@ namespace SharcPubLib
                 int j = 0;
                 foreach (string symbol in names)
                 {
-                    SS4SHSymbolInfo osymbol = new SS4SHSymbolInfo(symbol, address[j], modules[j], types[j]);
+                    SS4SHSymbolInfo osymbol = new SS4SHSymbolInfo(symbol, types[j], modules[j], address[j]);
                     // Symbols are appended to the existing list, so calling readXml twice on the
                     // same oICInfo accumulates entries.
                     this.oICInfo.symbols.Add(osymbol);

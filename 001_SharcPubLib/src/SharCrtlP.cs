@@ -58,6 +58,13 @@ namespace SharcPubLib
     SHT_RALDAREN_ATTRIBUTES = 1879048194}
 
 
+    /// <summary>Fixed strings of the ELF/archive formats.</summary>
+    public static class ELFObjFileDescriptions
+    {
+        /// <summary>Magic that opens an ar-style archive (.dlb): eight characters.</summary>
+        public const string ELFMAG = "!<arch>\n";
+    }
+
     /// <summary>Identifies the symbol's type</summary>
     public enum SymbolType {
   /// <summary>
@@ -68,6 +75,8 @@ namespace SharcPubLib
   Object,
   Function,
   Section,
+  /// <summary>An undefined (external) symbol carries no type of its own: STT_NOTYPE.</summary>
+  Undef = NoType,
     }
 
     /// <summary>Identifies the symbol's binding attributes</summary>

@@ -1,0 +1,5 @@
+// Stand-in for the obfuscator's guard AssemblyRef.StreamingRT: always false.
+public static class AssemblyRef
+{
+    public static bool StreamingRT => false;
+}

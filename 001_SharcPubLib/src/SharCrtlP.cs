@@ -527,8 +527,8 @@ namespace SharcPubLib
     public class ELFSymbol 
     {
         /// <summary>
-        /// ELFSymbol declares no constructor, so every field starts at its default: strings, lists
-        /// and references are null and offsets are 0 until they are assigned.
+        /// Strings and references are null until assigned; the constructor marks both offsets as
+        /// not found (-1, ELFObjFileManager's OFFSET_UNDEF) and creates the relocation lists.
         /// </summary>
         public string si_symbol;                    //symbol name with possible underscore mangling
         public string si_objectFile;                //the source file in which this symbol was defined
@@ -542,8 +542,7 @@ namespace SharcPubLib
         public int  si_endOffset;                   //end address of the symbol within the ELF file
 
         /// <summary>
-        /// These ArrayLists are untyped and null until assigned, so readers null-check each list
-        /// and cast every entry from object before use.
+        /// These ArrayLists are untyped, so readers cast every entry from object before use.
         /// </summary>
         public System.Collections.ArrayList si_fullRelInfo;                  //full relocation symbol list (if any)
         public System.Collections.ArrayList si_funcRelInfo;                  //function relocation symbol list (if any)
@@ -570,6 +569,20 @@ namespace SharcPubLib
         public ELFHeader fileHeaderInfo;            //the file header info about the file
         public ELFSectionHeader sectionHeader;      //the associated section header
         public ELFSymbolTableEntry si_symbolTabEntry; //the symbol table entry
+
+        public ELFSymbol()
+        {
+            si_startOffset = si_endOffset = -1;
+            si_fullRelInfo = new System.Collections.ArrayList();
+            si_funcRelInfo = new System.Collections.ArrayList();
+            si_tabRelInfo = new System.Collections.ArrayList();
+            si_gblStRelInfo = new System.Collections.ArrayList();
+            si_undefRelInfo = new System.Collections.ArrayList();
+            si_constRelInfo = new System.Collections.ArrayList();
+            si_localRelInfo = new System.Collections.ArrayList();
+            si_dataSecCodeRel = new System.Collections.ArrayList();
+            si_dataSecDataRel = new System.Collections.ArrayList();
+        }
     }
 
     /// <summary>

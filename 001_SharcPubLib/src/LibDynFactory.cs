@@ -1,6 +1,6 @@
 /*
  * Chooses and caches the native relocation wrapper that matches the process bitness, handing it
- * the folder given at construction.
+ * the folder given at construction, or the managed stand-in where the native library cannot load.
  */
 using System;
 using System.Runtime.CompilerServices;
@@ -47,6 +47,8 @@ namespace SharcPubLib
 			// returns the same instance.
 			if(instance == null)
 			{
+				try
+				{
 				// IntPtr.Size reflects the running process, not Windows itself, so a 32-bit
 				// process on 64-bit Windows gets LibDynX86.
 				if(Is64Bit())
@@ -57,6 +59,17 @@ namespace SharcPubLib
 				{
 					instance = new LibDynX86(dllPath);
 				}
+				if(instance.Dyn_CheckFile() == IntPtr.Zero)
+					instance = null;
+				}
+				catch(TypeLoadException)
+				{
+					instance = null;
+				}
+				// Where the native library cannot load (not installed, or no kernel32 off
+				// Windows), the managed stand-in libdynsharc.dll beside this assembly does its work.
+				if(instance == null)
+					instance = (ILibDyn)Activator.CreateInstance(Type.GetType("SharcToolchain.LibDynSharc, libdynsharc", true));
 			}
 			
 			return instance;

@@ -1857,14 +1857,15 @@ namespace SharcPubLib
                             }
                         }
 
-                        // val2Char puts the least significant byte first, and these four bytes are
-                        // written in that order into the first four bytes of the word.
+                        // val2Char puts the least significant byte first; the four bytes go into the
+                        // first four bytes of the word most significant first, as
+                        // RawByte2Int32Array reads them back.
                         byte[] newValue = val2Char((uint)(nValue+nFuncAdd));
 
-                        oELFSymbol.data[offset * nDataType] = newValue[0];
-                        oELFSymbol.data[offset * nDataType + 1] = newValue[1];
-                        oELFSymbol.data[offset * nDataType + 2] = newValue[2];
-                        oELFSymbol.data[offset * nDataType + 3] = newValue[3];
+                        oELFSymbol.data[offset * nDataType] = newValue[3];
+                        oELFSymbol.data[offset * nDataType + 1] = newValue[2];
+                        oELFSymbol.data[offset * nDataType + 2] = newValue[1];
+                        oELFSymbol.data[offset * nDataType + 3] = newValue[0];
                     }
                     }
 
@@ -1889,10 +1890,10 @@ namespace SharcPubLib
 
                             byte[] newValue = val2Char((uint)nValue);
 
-                            oELFSymbol.data[offset * nDataType] = newValue[0];
-                            oELFSymbol.data[offset * nDataType + 1] = newValue[1];
-                            oELFSymbol.data[offset * nDataType + 2] = newValue[2];
-                            oELFSymbol.data[offset * nDataType + 3] = newValue[3];
+                            oELFSymbol.data[offset * nDataType] = newValue[3];
+                            oELFSymbol.data[offset * nDataType + 1] = newValue[2];
+                            oELFSymbol.data[offset * nDataType + 2] = newValue[1];
+                            oELFSymbol.data[offset * nDataType + 3] = newValue[0];
                         }
                     }
 

@@ -16,10 +16,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Collections.Generic;
 
-using Analog.UI.Controls;
-using Analog.CommonControls;
 using Analog.BaseLib;
-using Analog.SharcLib;
 using Analog.Logging;
 
 namespace SharcDesigner
@@ -210,8 +207,8 @@ namespace SharcDesigner
         }
 
         /// <summary>
-        /// Expects exactly "CUT", "COPY", "PASTE", "SELECTALL" or "DELETE"; any other string, or no
-        /// focused text box, does nothing.
+        /// Takes the tool keys "Cut", "Copy", "Paste", "Select All" or "Delete" in any case; any
+        /// other string, or no focused text box, does nothing.
         /// </summary>
         public void PerformAction(string action)
         {
@@ -1331,7 +1328,7 @@ namespace SharcDesigner
             {
                 if (ctrl is TextBox && ctrl.Focused == true)
                 {
-                    switch (action)
+                    switch (action.ToUpper().Replace(" ", ""))
                     {
                         case "CUT": (ctrl as TextBox).Cut(); break;
                         case "COPY": (ctrl as TextBox).Copy(); break;

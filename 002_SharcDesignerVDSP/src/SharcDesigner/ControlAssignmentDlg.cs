@@ -69,6 +69,39 @@ namespace SharcDesigner
 		private ComboBox controlComboTemp;
 
 		/// <summary>
+		/// Offers the events of uiControl (named ctrlName) and the parameters of rtParams that no
+		/// other control uses; stored assignments of this control replace the fresh entries of
+		/// their events. uiNames are the settings names already in use.
+		/// </summary>
+		public ControlAssignmentDlg(Control uiControl, string ctrlName, List<string> rtParams, Dictionary<string, AlgControlEventData> assignments, List<string> usedRtParams, List<string> uiNames)
+		{
+			InitializeComponent();
+			_rtParams = new List<string>();
+			foreach (string p in rtParams ?? new List<string>())
+				if (!usedRtParams.Contains(p))
+				{
+					_rtParams.Add(p);
+					rtParamList.Items.Add(p);
+				}
+			UINames = new List<string>(uiNames);
+			foreach (string n in UINames)
+				settingsList.Items.Add(n);
+			AssignmentMap = assignments;
+			setControlEvents(uiControl, ctrlName);
+			AlgControlEventData stored;
+			for (int i = 0; assignments != null && i < controlComboTemp.Items.Count; i++)
+				if (assignments.TryGetValue(controlComboTemp.Items[i].ToString(), out stored))
+					controlComboTemp.Items[i] = stored;
+			for (int i = 0; assignments != null && i < controlCombo.Items.Count; i++)
+				if (assignments.TryGetValue(controlCombo.Items[i].ToString(), out stored))
+					controlCombo.Items[i] = stored;
+			if (controlCombo.Items.Count > 0)
+				controlCombo.SelectedIndex = 0;
+			else
+				controlCombo_SelectedIndexChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Matches the control's full runtime type name exactly, so a subclass of a listed type
 		/// gets no events, and an unlisted type leaves both combos unchanged. Example: a CheckBox
 		/// named "cb1" adds one Click/Checked entry with the setting name "cb1 - State".

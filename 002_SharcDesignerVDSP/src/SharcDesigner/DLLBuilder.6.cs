@@ -722,7 +722,7 @@ public partial class DLLBuilder
 			int sfIndxx = 0;
 			CodeParameterDeclarationExpression cpde2 = new CodeParameterDeclarationExpression(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29942), eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29976));
 			StringBuilder sbOut = new StringBuilder();
-			sbOut.AppendLine(PrivateVariableDeclaration(iLoopVar: true, bLoopLength: true, bBufferLength: false).ToString());
+			sbOut.AppendLine(PrivateVariableDeclaration(bPack: true, bPacks: true, bArrayPack: false).ToString());
 			foreach (KeyValuePair<string, double> oInnerParam in m_dllInfo.rtParameters)
 			{
 				string paramLine = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(40818), oInnerParam.Key, sfIndxx++);
@@ -806,7 +806,7 @@ public partial class DLLBuilder
 			int sfIndxx2 = 0;
 			CodeParameterDeclarationExpression cpde3 = new CodeParameterDeclarationExpression(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29942), eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29976));
 			StringBuilder sbOut2 = new StringBuilder();
-			sbOut2.AppendLine(PrivateVariableDeclaration(iLoopVar: false, bLoopLength: false, bBufferLength: true).ToString());
+			sbOut2.AppendLine(PrivateVariableDeclaration(bPack: false, bPacks: false, bArrayPack: true).ToString());
 			foreach (KeyValuePair<string, double> oInnerParam2 in m_dllInfo.rtParameters)
 			{
 				string paramLine2 = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(40818), oInnerParam2.Key, sfIndxx2++);
@@ -861,7 +861,7 @@ public partial class DLLBuilder
 		// regardless of dependencies.
 		CodeParameterDeclarationExpression Initcpde = new CodeParameterDeclarationExpression(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29942), eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29976));
 		StringBuilder sbMIS = new StringBuilder();
-		sbMIS.AppendLine(PrivateVariableDeclaration(iLoopVar: true, bLoopLength: false, bBufferLength: true).ToString());
+		sbMIS.AppendLine(PrivateVariableDeclaration(bPack: true, bPacks: false, bArrayPack: true).ToString());
 		int facCounter = 0;
 		foreach (KeyValuePair<string, double> oInnerParam3 in m_dllInfo.rtParameters)
 		{

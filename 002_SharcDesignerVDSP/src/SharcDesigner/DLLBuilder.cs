@@ -30,12 +30,12 @@ namespace SharcDesigner
     public partial class DLLBuilder
     {
         /// <summary>
-        /// Appended directly to m_path, so it carries no folder part.
+        /// Combined with m_path, so it carries no folder part.
         /// </summary>
         private string m_strFileName;
         /// <summary>
-        /// Joined to the file name with no separator added, so it must end with one; for example
-        /// "C:\out\" + "Cell" gives "C:\out\Cell" before the suffix.
+        /// Combined with the file name, for example "C:\out" and "Cell" give "C:\out\Cell" before
+        /// the suffix.
         /// </summary>
         private string m_path;
 
@@ -71,6 +71,19 @@ namespace SharcDesigner
 
         private List<AlgControlEventData> rtControlAssignments;
 
+        /// <summary>
+        /// A builder for the library name in folder path; the cell is named after info.cellName
+        /// and its interface after "I" and that name.
+        /// </summary>
+        public DLLBuilder(DLLBuilderInfo info, string name, string path)
+        {
+            m_dllInfo = info;
+            m_strFileName = name;
+            m_path = path;
+            m_cellName = info.cellName;
+            m_cellTypeName = "I" + info.cellName;
+        }
+
 
 
 
@@ -105,9 +118,8 @@ namespace SharcDesigner
                 // The assembly is written to the output path rather than loaded into this process.
                 cscParameters.GenerateInMemory = false;
                 cscParameters.GenerateExecutable = false;
-                // The same concatenation is rebuilt for the success message, so the two must stay
-                // in step.
-                cscParameters.OutputAssembly = m_path + m_strFileName + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(24156);
+                // The same path is rebuilt for the success message, so the two must stay in step.
+                cscParameters.OutputAssembly = System.IO.Path.Combine(m_path, m_strFileName) + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(24156);
 				
 				cscParameters.ReferencedAssemblies.Add(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(24168));
 				cscParameters.ReferencedAssemblies.Add(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(14766));
@@ -269,7 +281,7 @@ namespace SharcDesigner
                     {
                         // Shows the same full output path that was set as OutputAssembly.
                         Analog.Logging.SigmaMessageBox.Show(
-							eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(25962) + m_path + m_strFileName + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(24156), 
+							eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(25962) + System.IO.Path.Combine(m_path, m_strFileName) + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(24156), 
 							eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(532), 
 							System.Windows.Forms.MessageBoxButtons.OK, 
 							System.Windows.Forms.MessageBoxIcon.Information);

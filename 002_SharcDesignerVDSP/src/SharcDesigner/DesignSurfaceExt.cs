@@ -22,6 +22,7 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using SharcDesignerVDSP;
 using System.Security;
 
 namespace SharcDesigner
@@ -302,14 +303,13 @@ namespace SharcDesigner
 					return dh.RootComponent;
 				}
 
-				// The type is compared exactly, so a subclass of ScopeControl, ScopeControlUC or
-				// ScopeForm does not match any branch and ends in the throw, which the catch turns
-				// into null.
+				// The type is compared exactly, so a subclass of Control, UserControl or Form does
+				// not match any branch and ends in the throw, which the catch turns into null.
 				Type t = designerHost.RootComponent.GetType();
 				Control rootView = null;  
 			    
 				// Set as BackColor LightGray and initial Size controlSize.
-				if (t == typeof(SharcDesigner.ScopeControl))
+				if (t == typeof(Control))
                 {
                     // View is the root designer's view control. Size is set through its
                     // PropertyDescriptor rather than directly, so the change goes through the
@@ -323,9 +323,9 @@ namespace SharcDesigner
 						rootSize.SetValue(dh.RootComponent, controlSize);
 					}
 				}
-				else if (t == typeof(SharcDesigner.ScopeControlUC))
+				else if (t == typeof(UserControl))
                 {
-                    // Same as the ScopeControl case, but the background is DarkGray.
+                    // Same as the Control case, but the background is DarkGray.
                     rootView = View as Control;
 					rootView.BackColor = Color.DarkGray;
 					PropertyDescriptorCollection rootProperties = TypeDescriptor.GetProperties(rootView);
@@ -335,9 +335,9 @@ namespace SharcDesigner
 						rootSize.SetValue(dh.RootComponent, controlSize);
 					}         
 				}
-				else if (t == typeof(SharcDesigner.ScopeForm))
+				else if (t == typeof(Form))
                 {
-                    // A ScopeForm root keeps the size it was loaded with; only its background
+                    // A Form root keeps the size it was loaded with; only its background
                     // color is set, and controlSize is ignored.
                     rootView = View as Control;
 					rootView.BackColor = Color.White; 
@@ -483,9 +483,6 @@ namespace SharcDesigner
 		/// </summary>
 		private void InitServices()
 		{
-            if (1 == 1)
-                return; 
-
 			// Each service block follows one pattern: remove any existing registration of the
 			// type, then add the new instance. The false argument keeps the removal inside this
 			// container and does not pass it to a parent.
@@ -508,8 +505,8 @@ namespace SharcDesigner
 			_designerSerializationService = new DesignerSerializationServiceImpl(ServiceContainer);
 			if (_designerSerializationService != null)
 			{
-				ServiceContainer.RemoveService(typeof(DesignerSerializationService), false);
-				ServiceContainer.AddService(typeof(DesignerSerializationService), _designerSerializationService);
+				ServiceContainer.RemoveService(typeof(IDesignerSerializationService), false);
+				ServiceContainer.AddService(typeof(IDesignerSerializationService), _designerSerializationService);
 			}
 
 			// The resource service needs the designer host, so it is looked up here rather than
@@ -537,7 +534,7 @@ namespace SharcDesigner
 			ServiceContainer.AddService(typeof(IMenuCommandService), _designerMenuService);
 
 			// Some services needed only in VisualStudio
-			ServiceContainer.RemoveService(typeof(DesignerSerializationService), false);
+			ServiceContainer.RemoveService(typeof(IDesignerSerializationService), false);
 			ServiceContainer.RemoveService(typeof(ComponentSerializationService), false);
 			ServiceContainer.RemoveService(typeof(INameCreationService), false);
 		}
@@ -562,9 +559,6 @@ namespace SharcDesigner
 		/// <param name="command"></param>
 		public void DoAction(string command)
 		{
-            if (1 == 1)
-                return; 
-
 			// A null or empty command does nothing.
 			if (string.IsNullOrEmpty(command))
 				return;
@@ -575,8 +569,8 @@ namespace SharcDesigner
             
 			try
 			{
-				// Command names must match the menu text exactly, including case. For example,
-				// "Align lefts" runs StandardCommands.AlignLeft, but "align lefts" falls to the
+				// Command names must match the toolbar keys exactly, including case. For example,
+				// "Align Left" runs StandardCommands.AlignLeft, but "align left" falls to the
 				// default case and is ignored. GlobalInvoke runs whatever handler the menu service
 				// has registered for that CommandID.
 				switch(command)
@@ -593,40 +587,40 @@ namespace SharcDesigner
                     case "Delete":
                         mcs.GlobalInvoke(StandardCommands.Delete);
                         break; 
-                    case "Select all":
+                    case "Select All":
                         mcs.GlobalInvoke(StandardCommands.SelectAll);
                         break; 
-                    case "Align lefts":
+                    case "Align Left":
                         mcs.GlobalInvoke(StandardCommands.AlignLeft);
                         break; 
-                    case "Align vertically":
+                    case "Align Vertically":
                         mcs.GlobalInvoke(StandardCommands.AlignVerticalCenters);
                         break; 
-                    case "Align rights":
+                    case "Align Right":
                         mcs.GlobalInvoke(StandardCommands.AlignRight);
                         break; 
-                    case "Align tops":
+                    case "Align Top":
                         mcs.GlobalInvoke(StandardCommands.AlignTop);
                         break; 
-                    case "Align horizontally":
+                    case "Align Horizontally":
                         mcs.GlobalInvoke(StandardCommands.AlignHorizontalCenters);
                         break; 
-                    case "Align bottoms":
+                    case "Align Bottom":
                         mcs.GlobalInvoke(StandardCommands.AlignBottom);
                         break; 
-                    case "Size to width":
+                    case "Make Same Width":
                         mcs.GlobalInvoke(StandardCommands.SizeToControlWidth);
                         break; 
-                    case "Size to height":
+                    case "Make Same Height":
                         mcs.GlobalInvoke(StandardCommands.SizeToControlHeight);
                         break; 
-                    case "Size to size":
+                    case "Make Same Size":
                         mcs.GlobalInvoke(StandardCommands.SizeToControl);
                         break; 
-                    case "Center horizontally":
+                    case "Center Horizontally":
                         mcs.GlobalInvoke(StandardCommands.CenterHorizontally);
                         break; 
-                    case "Center vertically":
+                    case "Center Vertically":
                         mcs.GlobalInvoke(StandardCommands.CenterVertically);
                         break; 
                     case "Bring to front":
@@ -649,7 +643,7 @@ namespace SharcDesigner
                     case "Redo":
                         GetUndoEngineExt().Redo();
                         break;
-                    case "Tab order":
+                    case "SetTabOrder":
                         SwitchTabOrder();
                         break;
                     case "Assign":

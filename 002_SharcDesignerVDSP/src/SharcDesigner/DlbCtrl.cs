@@ -972,7 +972,7 @@ namespace SharcDesigner
         /// <summary>
         /// Returns true only for non-empty text that differs from PreviousSelect while the list is
         /// unlocked. In that case the last three characters, "BA " or "SA ", set bBlockAlgo, and
-        /// the text minus its last four characters becomes _SelectedModule.
+        /// the text minus its nine-character suffix becomes _SelectedModule.
         /// </summary>
         private bool ValidateSelection(ListBox lbAlgolist)
         {
@@ -990,7 +990,7 @@ namespace SharcDesigner
                     {
                         bBlockAlgo = false;
                     }
-                    _SelectedModule = lbAlgolist.Text.Substring(0, lbAlgolist.Text.Length - 4);
+                    _SelectedModule = lbAlgolist.Text.Substring(0, lbAlgolist.Text.Length - 9);
                 }
             }
             // Clicking the current entry raises ShowModuleProperty; the first check above has

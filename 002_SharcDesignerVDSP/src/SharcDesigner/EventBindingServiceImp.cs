@@ -3,7 +3,6 @@
  * existing methods are offered, and every request to show code returns false.
  */
 using System;
-using BaseLib;
 using System.ComponentModel;
 using System.Collections;
 using System.ComponentModel.Design;

@@ -3,7 +3,6 @@
  * the designer.
  */
 using System;
-using BaseLib;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 

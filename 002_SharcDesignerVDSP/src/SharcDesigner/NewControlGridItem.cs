@@ -16,6 +16,30 @@ namespace SharcDesigner
     #region ControlGridItem Class
     public class NewControlGridItem : WeldeLin.CustomGrid.MyDataGridItem
     {
+        /// <summary>
+        /// A row for one run-time parameter: its name, minimum, maximum and step, then its value
+        /// kept within them. Editing the name also reports a change.
+        /// </summary>
+        public NewControlGridItem(Control owner, string name, double minimum, double maximum, double step, double value)
+            : base(owner, name, 24)
+        {
+            TextField child1 = new TextField(this, 100, name, false);
+            child1.TextChanged += (s, e) => { Name = ParameterName; OnChangesMade(); };
+            NumericField child2 = new NumericField(this, 60, minimum, false);
+            child2.ValueChanged += new EventHandler(child2_ValueChanged);
+            NumericField child3 = new NumericField(this, 60, maximum, false);
+            child3.ValueChanged += new EventHandler(child3_ValueChanged);
+            NumericField child4 = new NumericField(this, 60, step, false);
+            child4.ValueChanged += new EventHandler(child4_ValueChanged);
+            NumericControlField child5 = new NumericControlField(this, 80, value, minimum, maximum, step);
+            child5.ValueChanged += new EventHandler(child5_ValueChanged);
+            ChildFields.Add(child1);
+            ChildFields.Add(child2);
+            ChildFields.Add(child3);
+            ChildFields.Add(child4);
+            ChildFields.Add(child5);
+        }
+
 
         public string ParameterName
         {

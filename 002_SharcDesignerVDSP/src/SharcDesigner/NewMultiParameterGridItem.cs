@@ -26,6 +26,29 @@ namespace SharcDesigner
 		private int paramoffset;
 		private TableEditor tedit;
 
+		/// <summary>
+		/// A row for a table of values: its title, an Edit button that opens the table editor,
+		/// its format and the number of values.
+		/// </summary>
+		public NewMultiParameterGridItem(Control owner, string name, string title, string format, double[] values)
+			: base(owner, name, 24)
+		{
+			parametername = name;
+			TextField child1 = new TextField(this, 150, title, true);
+			ButtonField child2 = new ButtonField(this, 60, "Edit");
+			child2.ButtonPressed += new System.EventHandler(child2_ButtonPressed);
+			FormatField child3 = new FormatField(this, 60, format, false);
+			TextField child4 = new TextField(this, 100, "", true);
+			child4.AutoSize = true;
+			this.ChildFields.Add(child1);
+			this.ChildFields.Add(child2);
+			this.ChildFields.Add(child3);
+			this.ChildFields.Add(child4);
+			this.TitleText = title;
+			this.Format = format;
+			this.TableValues = values;
+		}
+
 		// **** Public Properties ****
 
 		public string ParameterName

@@ -490,8 +490,8 @@ namespace SharcDesigner
                 compilerparams.GenerateExecutable = false;
                 compilerparams.ReferencedAssemblies.Add("System.dll");
                 compilerparams.ReferencedAssemblies.Add("System.Data.dll");
-                compilerparams.ReferencedAssemblies.Add("System.Log.dll");
-                compilerparams.ReferencedAssemblies.Add("System.XML.dll");
+                compilerparams.ReferencedAssemblies.Add(typeof(SigmaMessageBox).Assembly.Location);
+                compilerparams.ReferencedAssemblies.Add("System.Xml.dll");
                 compilerparams.ReferencedAssemblies.Add("System.Drawing.dll");
 
                 // Header of the generated source. It takes seven lines before the first row's
@@ -500,7 +500,7 @@ namespace SharcDesigner
                 String code = "using System;\n" +
                     "using System.Data;\n" +
                     "using Analog.Logging;\n" +
-                    "using System.XML;\n" +
+                    "using System.Xml;\n" +
                     "using System.Drawing;\n" +
                     "namespace SHARC\n" +
                     "{\n";
@@ -753,8 +753,8 @@ namespace SharcDesigner
             param.GenerateExecutable = false;
             param.ReferencedAssemblies.Add("System.dll");
             param.ReferencedAssemblies.Add("System.Data.dll");
-            param.ReferencedAssemblies.Add("System.Log.dll");
-            param.ReferencedAssemblies.Add("System.XML.dll");
+            param.ReferencedAssemblies.Add(typeof(SigmaMessageBox).Assembly.Location);
+            param.ReferencedAssemblies.Add("System.Xml.dll");
             param.ReferencedAssemblies.Add("System.Drawing.dll");
 
             // Same seven-line header as in VerifyAll, so the nine-line counts per expression row
@@ -762,7 +762,7 @@ namespace SharcDesigner
             String code = "using System;\n" +
                 "using System.Data;\n" +
                 "using Analog.Logging;\n" +
-                "using System.XML;\n" +
+                "using System.Xml;\n" +
                 "using System.Drawing;\n" +
                 "namespace SHARC\n" +
                 "{\n";
@@ -963,7 +963,7 @@ namespace SharcDesigner
                     // A new instance is created on every call. The member is invoked by reflection
                     // with values as its only argument, and the boxed result is unboxed as double,
                     // so any other return type would throw InvalidCastException.
-                    Object ret = tempobj.InvokeMember("public_function", BindingFlags.InvokeMethod, null, t, new Object[] { values });
+                    Object ret = tempobj.InvokeMember("public_function" + index.ToString(), BindingFlags.InvokeMethod, null, t, new Object[] { values });
 
                     return (double)ret;
 

@@ -15,9 +15,7 @@ using WeldeLin.CustomGrid;
 using System.Drawing.Drawing2D;
 using System.CodeDom.Compiler;
 using System.CodeDom;
-using DataLib;
 using SharcPubLib;
-using BaseLib;
 
 namespace SharcDesigner
 {
@@ -30,6 +28,35 @@ namespace SharcDesigner
 		private System.Collections.ArrayList variables;
 		private bool isfloat;
 		private int paramoffset;
+
+		/// <summary>
+		/// A row for one module parameter: its name (fixed), its formula, its number format
+		/// ("float" or "integer.fraction"), and the safe-load and group-leader boxes.
+		/// </summary>
+		public NewParameterGridItem(Control owner, string name, string function, string format)
+			: base(owner, name, 24)
+		{
+			variables = new ArrayList();
+			TextField child1 = new TextField(this, 150, name, true);
+			FunctionField child2 = new FunctionField(this, 150, function, false);
+			child2.VerifyRequested += new EventHandler(child2_VerifyRequested);
+			child2.FunctionChanged += new EventHandler(child2_FunctionChanged);
+			child2.MouseDown += new MouseEventHandler(child2_MouseDown);
+			child2.RightClick += new EventHandler(child2_RightClick);
+			child2.AutoSize = true;
+			FormatField child3 = new FormatField(this, 60, format, false);
+			child3.ValueChanged += new EventHandler(child3_ValueChanged);
+			CheckBoxField child4 = new CheckBoxField(this, 30, false, false);
+			child4.CheckedChanged += new EventHandler(child4_CheckedChanged);
+			CheckBoxField child5 = new CheckBoxField(this, 30, false, false);
+			child5.CheckedChanged += new EventHandler(child5_CheckedChanged);
+			this.ChildFields.Add(child1);
+			this.ChildFields.Add(child2);
+			this.ChildFields.Add(child3);
+			this.ChildFields.Add(child4);
+			this.ChildFields.Add(child5);
+			this.Format = format;
+		}
 
 
 		// **** Public Properties ****

@@ -22,9 +22,37 @@ using WeldeLin.CustomGrid;
 namespace SharcDesigner
 {
     #region TableParameterGridItem Class
-    public class NewTableParameterGridItem : CustomGrid .MyDataGridItem
+    public class NewTableParameterGridItem : MyDataGridItem
     {
         private bool isindirectaddress;
+
+        /// <summary>
+        /// A row for one table parameter: name (fixed), function, format ("%f" for float),
+        /// safe-load box and the number of points.
+        /// </summary>
+        public NewTableParameterGridItem(Control owner, string name, string function, string format, int points)
+            : base(owner, name, 24)
+        {
+            TextField child1 = new TextField(this, 150, name, true);
+            FunctionField child2 = new FunctionField(this, 150, function, false);
+            child2.VerifyRequested += new EventHandler(child2_VerifyRequested);
+            child2.FunctionChanged += new EventHandler(child2_FunctionChanged);
+            child2.MouseDown += new MouseEventHandler(child2_MouseDown);
+            child2.RightClick += new EventHandler(child2_RightClick);
+            child2.AutoSize = true;
+            FormatField child3 = new FormatField(this, 60, format, false);
+            child3.ValueChanged += new EventHandler(child3_ValueChanged);
+            CheckBoxField child4 = new CheckBoxField(this, 30, false, false);
+            child4.CheckedChanged += new EventHandler(child4_CheckedChanged);
+            TextField child5 = new TextField(this, 60, "", true);
+            ChildFields.Add(child1);
+            ChildFields.Add(child2);
+            ChildFields.Add(child3);
+            ChildFields.Add(child4);
+            ChildFields.Add(child5);
+            Format = format;
+            NumberOfPoints = points;
+        }
         public bool IsIndirectAddress
         {
             get { return isindirectaddress; }

@@ -59,6 +59,7 @@ namespace SharcDesigner
             else
             {
                 InitializeDesignWindow();
+                Application.Run(designwin);
             }
 
             Application.Exit();

@@ -17,6 +17,7 @@ using System.CodeDom;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
+using System.Drawing.Design;
 using System.Resources;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
@@ -503,7 +504,7 @@ namespace SharcDesigner {
             // Tools menu
             ToolsMenu.SharedPropsInternal.Caption = "Tools";
             ToolsMenu.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            toolsBuild});
+            toolsBuild, new Infragistics.Win.UltraWinToolbars.ButtonTool("ButtonSectionMapping")});
             appearance42.Image = resources.GetObject("appearance42.Image");
             BuildTool.SharedPropsInternal.AppearancesSmall.Appearance = appearance42;
             BuildTool.SharedPropsInternal.Caption = "Dsp Build";
@@ -1763,7 +1764,7 @@ namespace SharcDesigner {
                 try {
                     while (textReader.Read()) {
                         textReader.MoveToElement();
-                        if (textReader.Name == "Controller" || textReader.Name == "RALDAREN_Controller_SG3") {
+                        if (textReader.Name == "_ADIAMSSG" || textReader.Name == "IADSPAM") {
                             if (textReader.NodeType == XmlNodeType.Element) {
                                 // A false result from the module pane aborts the load at once; the
                                 // reader is closed and the window title is left unchanged.
@@ -1778,7 +1779,7 @@ namespace SharcDesigner {
                         if (textReader.Name == "PinLabelNames" && textReader.NodeType == XmlNodeType.Element) {
                             LoadLabels(textReader);
                         }
-                        else if (textReader.Name == "Settings" && textReader.NodeType == XmlNodeType.Element) {
+                        else if (textReader.Name == "WizardSettings" && textReader.NodeType == XmlNodeType.Element) {
                             frmModuleProperties.LoadData(textReader);
                         }
                         else if (textReader.Name == "SichController" && textReader.NodeType == XmlNodeType.Element) {
@@ -1788,7 +1789,7 @@ namespace SharcDesigner {
                             s = textReader.ReadInnerXml();
                             LoadGUI(s);
                         }
-                        else if (textReader.Name == "UpdateRelationships" && textReader.NodeType == XmlNodeType.Element) {
+                        else if (textReader.Name == "ControlAssignments" && textReader.NodeType == XmlNodeType.Element) {
                             LoadAssignments(textReader);
                         }
                         else if (textReader.Name == "ParameterControl" && textReader.NodeType == XmlNodeType.Element) {
@@ -1942,7 +1943,7 @@ namespace SharcDesigner {
             surface = new DesignSurfaceExt();
             surface.UseSnapLines();
             surface.AddService(typeof(IToolboxService), toolbox1);
-            surface.AddService(typeof(IPropertyGridService), pgdProperties);
+            surface.AddService(typeof(PropertyGrid), pgdProperties);
 
             IServiceContainer serviceContainer = surface.GetService(typeof(IServiceContainer)) as IServiceContainer;
             surface.AddService(typeof(IEventBindingService), new EventBindingServiceImp(serviceContainer));

@@ -167,6 +167,31 @@ namespace SharcDesigner
 			this._inoutpins = new PinCollection();
 		}
 
+		/// <summary>
+		/// A copy of other with its own pins, so labels edited in the property grid stay with the
+		/// copy.
+		/// </summary>
+		public CellProperties(CellProperties other)
+		{
+			this._numIP = other._numIP;
+			this._numOP = other._numOP;
+			this._numSM = other._numSM;
+			this._numPM = other._numPM;
+			this._processor = other._processor;
+			this._library = other._library;
+			this._module = other._module;
+			this._isswc = other._isswc;
+			this._maxIP = other._maxIP;
+			this._maxOP = other._maxOP;
+			this._inoutpins = new PinCollection();
+			for (int i = 0; i < other._inoutpins.Count; i++)
+			{
+				InOutPin p = new InOutPin(other._inoutpins[i].Index, other._inoutpins[i].IsInput);
+				p.Label = other._inoutpins[i].Label;
+				this._inoutpins.Add(p);
+			}
+		}
+
 		public void ClearValues()
 		{
 			this._numIP = 0;
@@ -300,6 +325,22 @@ namespace SharcDesigner
 			this._growable = false;
 			this._ctrlgrowable = false;
 		}
+
+		/// <summary>
+		/// Growth from the settings pane. mode is None=1, Single=0, Horizontal=2 or Multiple=3 and
+		/// is kept as CtrlGrowth; any mode but None makes the cell growable, and Multiple also
+		/// grows its controls.
+		/// </summary>
+		public GrowthInfo(int min, int max, int mode, int ip, int op)
+		{
+			this._mingrowth = min;
+			this._maxgrowth = max;
+			this._ctrlgrowth = mode;
+			this._ipgrowth = ip;
+			this._opgrowth = op;
+			this._growable = mode != 1;
+			this._ctrlgrowable = mode == 3;
+		}
 	}
 
 	public class ParamInfo
@@ -381,6 +422,13 @@ namespace SharcDesigner
 
 	public class DLLBuilderInfo
 	{
+		/// <summary>The values of paramArrangeType: Interleave is 0, any other arrangement 1.</summary>
+		public static class ParamArrangeType
+		{
+			public const int PAT_Interleave = 0;
+			public const int PAT_Trace = 1;
+		}
+
 		//Cell Properties
 		public string cellName;
 		public string toolboxCategory;

@@ -14,8 +14,6 @@ using System.Text;
 using Microsoft.CSharp;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.IC.ADAU1761;
-using Analog.BaseLib.IC.ADAU144x;
 using System.Collections.Generic;
 using System.Collections;
 using System.Security.Cryptography;

@@ -15,7 +15,7 @@ using System.Drawing;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 using Northwoods.Go;
-using Analog.BaseLib.Utils;
+using Analog.BaseLib.IC;
 using SharcPubLib;
 
 namespace SharcDesigner

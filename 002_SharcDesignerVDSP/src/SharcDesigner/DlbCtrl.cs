@@ -820,6 +820,7 @@ namespace SharcDesigner
             {
                 strExpression = @"BuildSequence/Module[Name='" + _SelectedModule + @"']/ObjectDirectory";
                 _SourceObjectPath = ReadEntry(nav, strExpression);
+                _SourceObjectSWCFile = _SourceObjectSWCPath = string.Empty;
             }
 
             // Combining two empty strings gives an empty path, which skips the existence check; a

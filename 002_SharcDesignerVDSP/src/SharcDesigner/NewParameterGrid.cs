@@ -531,9 +531,9 @@ namespace SharcDesigner
                                     "}\n" +
                                     "}\n\n";
                                 param.IsIndirectAddress = false;
-                                // Every expression row is counted as nine lines of generated
+                                // Every expression row is counted as eight lines of generated
                                 // source.
-                                errorlinecount.Add(9);
+                                errorlinecount.Add(8);
                             }
                             else
                             {
@@ -577,7 +577,7 @@ namespace SharcDesigner
                                 "public double public_function" + i.ToString() + "(double[] variables)\n" + "{\n" + "return " + arithmetic + ";\n" +
                                 "}\n" +
                                 "}\n\n";
-                            errorlinecount.Add(9);
+                            errorlinecount.Add(8);
                         }
                         else
                         {
@@ -605,7 +605,7 @@ namespace SharcDesigner
                                     "}\n" +
                                     "}\n\n";
                                 param.IsIndirectAddress = false;
-                                errorlinecount.Add(9);
+                                errorlinecount.Add(8);
                             }
                             else
                             {
@@ -631,15 +631,15 @@ namespace SharcDesigner
 
                     if (item is NewMultiParameterGridItem)
                     {
-                        // Multi-parameter rows add a fixed class whose function returns 1, and
-                        // they count as one line.
-                        code += "public class public_class0\n{\npublic double public_function0(double[] variables)\n{\nreturn 1;\n}\n}\n\n";
-                        errorlinecount.Add(1);
+                        // Multi-parameter rows add a class named after their position whose
+                        // function returns 1, eight lines like an expression row.
+                        code += "public class public_class" + this.items.IndexOf(item) + "\n{\npublic double public_function" + this.items.IndexOf(item) + "(double[] variables)\n{\nreturn 1;\n}\n}\n\n";
+                        errorlinecount.Add(8);
                     }
                 }
 
                 // Stored in cr, which replaces the compile that Evaluate used before.
-                cr = provider.CompileAssemblyFromSource(compilerparams, code);
+                cr = provider.CompileAssemblyFromSource(compilerparams, code + "}\n");
 
                 // now update all grid items with their status
                 if (cr.Errors.HasErrors)
@@ -757,7 +757,7 @@ namespace SharcDesigner
             param.ReferencedAssemblies.Add("System.Xml.dll");
             param.ReferencedAssemblies.Add("System.Drawing.dll");
 
-            // Same seven-line header as in VerifyAll, so the nine-line counts per expression row
+            // Same seven-line header as in VerifyAll, so the eight-line counts per expression row
             // line up the same way.
             String code = "using System;\n" +
                 "using System.Data;\n" +
@@ -792,7 +792,7 @@ namespace SharcDesigner
                                 "}\n" +
                                 "}\n\n";
                             griditem.IsIndirectAddress = false;
-                            errorlinecount.Add(9);
+                            errorlinecount.Add(8);
                         }
                         else
                         {
@@ -817,7 +817,7 @@ namespace SharcDesigner
                             "public double public_function" + i.ToString() + "(double[] variables)\n" + "{\n" + "return " + arithmetic + ";\n" +
                             "}\n" +
                             "}\n\n";
-                        errorlinecount.Add(9);
+                        errorlinecount.Add(8);
                     }
                     else
                     {
@@ -843,7 +843,7 @@ namespace SharcDesigner
                                 "}\n" +
                                 "}\n\n";
                             griditem.IsIndirectAddress = false;
-                            errorlinecount.Add(9);
+                            errorlinecount.Add(8);
                         }
                         else
                         {
@@ -853,12 +853,12 @@ namespace SharcDesigner
                     }
                 }
 
-                // Multi-parameter rows add the same fixed class as in VerifyAll and count as one
-                // line.
+                // Multi-parameter rows add the same class as in VerifyAll and count eight
+                // lines.
                 if (item is NewMultiParameterGridItem)
                 {
-                    code += "public class public_class0\n{\npublic double public_function0(double[] variables)\n{\nreturn 1;\n}\n}\n\n";
-                    errorlinecount.Add(1);
+                    code += "public class public_class" + this.items.IndexOf(item) + "\n{\npublic double public_function" + this.items.IndexOf(item) + "(double[] variables)\n{\nreturn 1;\n}\n}\n\n";
+                    errorlinecount.Add(8);
                 }
 
             }
@@ -866,7 +866,7 @@ namespace SharcDesigner
             // Stored in cr, so Evaluate afterwards uses this compile. Before the errors are read,
             // the target row is set to Status 1 and verified. Any target that is neither a
             // parameter nor a memsize row is handled as a table row.
-            cr = provider.CompileAssemblyFromSource(param, code);
+            cr = provider.CompileAssemblyFromSource(param, code + "}\n");
 
             // now update all grid items with their status
             if ((MyDataGridItem)items[gridindex] is NewParameterGridItem)
@@ -924,7 +924,7 @@ namespace SharcDesigner
 
         private int GetItemNumber(System.Collections.ArrayList list, int line)
         {
-            int curr = 0;
+            int curr = 7; // the header lines come before the first row
             for (int i = 0; i < list.Count; i++)
             {
 

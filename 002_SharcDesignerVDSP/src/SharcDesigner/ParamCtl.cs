@@ -64,7 +64,7 @@ namespace SharcDesigner
         /// <summary>Raised to learn which run-time parameters are bound to controls (answered by SetActiveRTParams).</summary>
         public event EventHandler UpdateActiveRTParamList;
 
-        /// <summary>The memory sizes that get a formula row (stateMem, stateBMem, ...); null means none.</summary>
+        /// <summary>The memory sizes that get a formula row; null means the ones the build reads.</summary>
         public ArrayList MemSize
         {
             get { return memSize; }
@@ -73,7 +73,7 @@ namespace SharcDesigner
                 foreach (MyDataGridItem row in new ArrayList(paramGrid.Items))
                     if (row is NewMemSizeGridItem)
                         paramGrid.Remove(row);
-                memSize = value ?? new ArrayList();
+                memSize = value ?? new ArrayList { "stateMem", "stateBMem", "stateCMem", "extPreStateMem", "scratchDMMem", "scratchPMMem" };
                 foreach (string name in memSize)
                     AddRow(new NewMemSizeGridItem(paramGrid, name, "0"));
             }

@@ -16,14 +16,8 @@ using Analog.BaseLib.Cell;
 using RALDARENCtrls;
 using System.Windows.Forms;
 using Northwoods.Go;
-using Northwoods.Go.Layout;
 using System.Runtime.Serialization;
-using Analog.Util;
 
-using Analog.Test;
-using Analog.Test.Process;
-using Analog.BaseLib.ADSPTestLib;
-using VisualDSPServicesNamespace;
 using Analog.BaseLib;
 
 

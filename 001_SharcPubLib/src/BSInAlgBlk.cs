@@ -12,11 +12,10 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
-using FixIntLib.Fixed;
 
-using SSM_Fix = FixIntLib.Memory.FixInt_Mem;
 
 using WeldeLin;
 

@@ -21,13 +21,7 @@ using System.Xml;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Reporting;
-using Analog.BaseLib.License;
-using Analog.BaseLib.Plugin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.ELF;
-using Analog.BaseLib.Forms;
-using Analog.CustomControls;
 using Analog.Logging;
 
 

@@ -25,7 +25,6 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Reflection;
 using Analog.Logging;
-using Analog.Win32;
 
 namespace SharcPubLib
 {

@@ -10,12 +10,10 @@
  */
 using System;
 using System.Windows.Forms;
-using Analog.BaseLib.CoreGenIC;
 using Analog.Logging;
 using System.Collections;
 using System.Xml.Serialization;
 using Analog.BaseLib.IC;
-using ADIUSBi;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using System.Threading;

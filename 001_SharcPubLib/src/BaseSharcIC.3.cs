@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 
-using Analog.Exceptions;
 using Analog.Logging;
 using System.Runtime.CompilerServices;
 

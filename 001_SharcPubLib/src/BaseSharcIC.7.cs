@@ -15,7 +15,6 @@ using Analog.BaseLib.IC;
 using System.IO;
 using System.Collections;
 using System.Diagnostics;
-using Analog.DataLib;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Forms;

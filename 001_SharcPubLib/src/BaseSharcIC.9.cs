@@ -18,9 +18,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 
 using Analog.BaseLib;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.IO;
 using System.Xml.XPath;
 using System.Windows.Forms;
 

@@ -20,20 +20,11 @@ using System.ComponentModel;
 using System.Security;
 using System.Xml.Serialization;
 using Microsoft.VisualBasic;
-using Analog.Grids;
-using Analog.IGrid;
 using Analog.BaseLib.IC;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Node;
-using Analog.AppUtils;
-using Analog.AbstractCtrls.Model;
-using Analog.AbstractCtrls;
-using Analog.DataLib;
-using Analog.Security;
 using Analog.Logging;
 
-using AUD_RALDAREN;
 
 
 namespace SharcPubLib

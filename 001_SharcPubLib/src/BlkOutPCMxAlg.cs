@@ -15,6 +15,7 @@ using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
 

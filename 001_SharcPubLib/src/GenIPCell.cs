@@ -18,14 +18,8 @@ using System.Runtime.Serialization;
 using Northwoods.Go;
 
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Cell;
-using Analog.Uid;
-using Analog.Wire;
-using Analog.Uhal;
-using Analog.BaseLib.Iface;
-using Analog.BaseLib.CapLib;
 using RALDARENCtrls;
 
 using SharcPubLib;

@@ -149,7 +149,7 @@ namespace SharcPubLib
 
         // The checkbox text holds the channel number, and t_CheckedChanged parses that text back
         // into the pin index, so it must stay a plain integer.
-        public override Control CreateAlgCtrl(int a)
+        public override System.Windows.Forms.Control CreateAlgCtrl(int a)
         {
             InputCtrl ctrlt = new InputCtrl {
                 Text = a.ToString()

@@ -23,14 +23,14 @@ namespace SharcPubLib
         /// <summary>
         /// Per-key lists of controls, exposed unchanged through AlgMulticontrols.
         /// </summary>
-        protected Dictionary<int, List<Control>> algmulticontrols;
+        protected Dictionary<int, List<System.Windows.Forms.Control>> algmulticontrols;
 
 		//==========================================================================================
 		#region Constructors
 		
 		public MultiBaseSharcAlgorithm()
 		{
-		    algmulticontrols 	= new Dictionary<int, List<Control>>();
+		    algmulticontrols 	= new Dictionary<int, List<System.Windows.Forms.Control>>();
 			algcontrols 		= new ArrayList();
 			_pins 				= new ArrayList();
 			_algCellIdx 		= -1;
@@ -135,7 +135,7 @@ namespace SharcPubLib
 		}
 
 		#endregion Pin maintenence methods
-        public Dictionary<int, List<Control>> AlgMulticontrols
+        public Dictionary<int, List<System.Windows.Forms.Control>> AlgMulticontrols
         {
             get
             {

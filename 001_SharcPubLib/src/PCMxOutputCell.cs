@@ -17,12 +17,7 @@ using RALDARENCtrls;
 
 using Northwoods.Go;
 using Analog.Data;
-using Analog.Uhal;
-using Analog.Wire;
-using Analog.Uid;
-using Analog.BaseLib.CapLib;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Cell;
 using SharcPubLib;

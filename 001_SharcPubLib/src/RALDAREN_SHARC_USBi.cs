@@ -17,7 +17,6 @@ using USB = Analog.ADIUSBi;
 using Usbi = Analog.ADIUSBi.ADIUSBi;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using CC = SharcPubLib.Common.CommonFunctions;
 
 namespace SharcPubLib
 {

@@ -24,18 +24,13 @@ using RALDARENCtrls;
 using Analog.BaseLib;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Channel;
-using Analog.BaseLib.Graph;
 using Analog.BaseLib.HWCommsCallback;
 using Analog.BaseLib.IC;
 
-using Analog.ICLogic;
 using Analog.Logging;
 
-using DataLib.Row;
-using DataLib.Table;
 
 using SharcPubLib.Forms;
-using SharcPubLib.IO;
 
 namespace SharcPubLib
 {

@@ -16,17 +16,13 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Northwoods.Go;
-using Northwoods.Go.Xml;
-using AnalogDesigns.ADIUSB;
 using RALDARENCtrls;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.View;
 using Analog.BaseLib.Undo;
 using Analog.BaseLib.Cell;
 using Analog.ComplexN;
-using BaseLibMD;
 using FixIntLib;
 
 namespace SharcPubLib
@@ -196,7 +192,7 @@ namespace SharcPubLib
 	        this.rect.Brush = Brushes.CadetBlue;
         }
 		// create alg controls
-		public override Control CreateAlgCtrl(int a)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int a)
 		{
 			// The control is a 1 by 8 label in the same CadetBlue as the rectangle.
 			Label lbl = new Label();

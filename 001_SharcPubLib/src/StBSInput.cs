@@ -26,7 +26,7 @@ namespace SharcPubLib
 	[Serializable()]
 	[PinsAttribute(0,1)]
 	[TreeToolBoxAtt("Signal Input")]
-	[AlgFriendlyNameAttribute("Signal Input")]
+	[AlgFriendlyName("Signal Input")]
 	public class StBSInput :BaseSharcAlgorithm,IGenericInput
 	{
 		public override long SizeState32Mem

@@ -1,14 +1,372 @@
 // Stand-in for the host's Analog.BaseLib.Algorithm: BaseAlgorithm, the base of every block
-// placed on an IC, and its attributes.
+// placed on an IC, its repeaters and its attributes. Initialize does what the host does when a
+// cell takes an algorithm: it makes the pins named by the Pins attribute through MakePin, makes
+// the repeater, and names the pins.
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Windows.Forms;
+using Analog.BaseLib.Cell;
+using Analog.BaseLib.IC;
+using Analog.BaseLib.Pin;
 
 namespace Analog.BaseLib.Algorithm
 {
-    [Serializable]
-    public abstract class BaseAlgorithm
+    /// <summary>The name the host's toolbox shows for an algorithm class.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class AlgFriendlyName : Attribute
     {
+        public string Name;
+
+        public AlgFriendlyName(string name)
+        {
+            Name = name;
+        }
+
+        public static AlgFriendlyName GetAttr(Type t) => (AlgFriendlyName)GetCustomAttribute(t, typeof(AlgFriendlyName));
+    }
+
+    /// <summary>A block the host places on an IC: pins, repeat count, values in and code out.</summary>
+    [Serializable]
+    public abstract class BaseAlgorithm : ISerializable
+    {
+        protected string _text;
+        protected BaseCell _cell;
+        protected ArrayList _pins = new ArrayList();
+        protected BaseRepeater _rep;
+        public ArrayList algcontrols = new ArrayList();
+        protected int _algCellIdx = -1;
+        protected int blockSize = 1;
+        private BaseIC dsp;
+        private string dspName = "";
+        private double fs = 48000;
+        public bool HasFSBeenSet;
+        public bool EnableTF = true;
+        public StringBuilder MessageStr = new StringBuilder();
+
+        protected BaseAlgorithm()
+        {
+            _rep = new BaseRepeater();
+        }
+
+        protected BaseAlgorithm(SerializationInfo info, StreamingContext context) : this()
+        {
+            _text = info.GetString("Text");
+            dspName = info.GetString("DspName");
+            _rep.RepeatCount = info.GetInt64("RepCount");
+            blockSize = info.GetInt32("BlockSize");
+            fs = info.GetDouble("FS");
+        }
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("Text", _text);
+            info.AddValue("DspName", dspName);
+            info.AddValue("RepCount", RepCount);
+            info.AddValue("BlockSize", blockSize);
+            info.AddValue("FS", fs);
+        }
+
+        public virtual string Text
+        {
+            get => _text;
+            set => _text = value;
+        }
+
+        /// <summary>The IC the algorithm runs on (set by the host when the cell is placed on an IC).</summary>
+        public virtual BaseIC Dsp
+        {
+            get => dsp;
+            set => dsp = value;
+        }
+
+        public string DspName
+        {
+            get => dspName;
+            set => dspName = value;
+        }
+
+        public string FriendlyName => AlgFriendlyName.GetAttr(GetType())?.Name ?? GetType().Name;
+
+        public BaseCell Cell
+        {
+            get => _cell;
+            set => _cell = value;
+        }
+
+        public ArrayList Pins => _pins;
+
+        public int PinCount => _pins.Count;
+
+        public virtual long InputPinCount => PinsAttribute.GetAttr(GetType())?.Inputs ?? 0;
+
+        public virtual long OutputPinCount => PinsAttribute.GetAttr(GetType())?.Outputs ?? 0;
+
+        public int GetCurrentOutputPins
+        {
+            get
+            {
+                int n = 0;
+                foreach (BasePin p in _pins)
+                    if (p.Direction == BasePin.PinDirection.Output) n++;
+                return n;
+            }
+        }
+
+        public long RepCount
+        {
+            get => _rep.RepeatCount;
+            set => _rep.RepeatCount = value;
+        }
+
+        public int CellIndex => _algCellIdx;
+
+        public virtual int BlockSize
+        {
+            get => blockSize;
+            set => blockSize = value;
+        }
+
+        public double FS
+        {
+            get => fs;
+            set { fs = value; HasFSBeenSet = true; }
+        }
+
+        public virtual RepeaterAttribute RepAttr => RepeaterAttribute.GetAttr(GetType()) ?? new RepeaterAttribute(1, 1);
+
+        /// <summary>Makes one pin of the algorithm; subclasses choose its signal and data type.</summary>
+        public virtual BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
+        {
+            BasePin p = new BasePin(dir, signal, data, _pins.Count);
+            p.Algorithm = this;
+            return p;
+        }
+
+        public void AddPin(BasePin pin)
+        {
+            pin.Algorithm = this;
+            _pins.Add(pin);
+            _cell?.Add(pin);
+        }
+
+        public void InsertPins(int index, BasePin pin)
+        {
+            pin.Algorithm = this;
+            _pins.Insert(index, pin);
+            _cell?.Add(pin);
+        }
+
+        /// <summary>What the host does when a cell takes the algorithm: pins from the Pins attribute, repeater, pin names.</summary>
+        public virtual void Initialize(BaseCell cell, string sDspName, int iAlgCellIdx)
+        {
+            _cell = cell;
+            dspName = sDspName;
+            _algCellIdx = iAlgCellIdx;
+            if (_pins.Count == 0)
+            {
+                for (long i = 0; i < InputPinCount; i++)
+                    AddPin(MakePin(BasePin.PinDirection.Input, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+                for (long i = 0; i < OutputPinCount; i++)
+                    AddPin(MakePin(BasePin.PinDirection.Output, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+            }
+            _rep.Initialize(cell, this);
+            for (int i = 0; i < _pins.Count; i++)
+            {
+                BasePin p = (BasePin)_pins[i];
+                if (string.IsNullOrEmpty(p.Name))
+                    p.Name = (_text ?? GetType().Name) + "_" + i;
+            }
+            SetToolTipPinName();
+        }
+
+        public virtual void SetToolTipPinName()
+        {
+        }
+
+        public virtual bool SetOutputBufferSize(int nOutBufSize) => false;
+
+        public virtual bool SetOutputBlockSize(int nPCMxBlocksize) => false;
+
+        public virtual void AddAlgorithmMenuItemContextMenu(ContextMenu cm)
+        {
+        }
+
+        /// <summary>Values from the cell's controls for repeat number repcount.</summary>
+        public virtual void ReceiveData(ArrayList arr, int repcount)
+        {
+        }
+
+        public virtual bool ReserveResources(int a) => true;
+
+        public virtual void ReturnResources()
+        {
+        }
+
+        /// <summary>Fills the output pins' transfer functions (TFarr) from the input pins'.</summary>
+        public virtual void CalculateTF()
+        {
+        }
+
+        public virtual bool SetFS() => true;
+
+        public virtual void SetParamFlags()
+        {
+        }
+
+        public virtual void FinishDeserialize()
+        {
+        }
+
         /// <summary>The block's code lines, as the IC's code generator emits them.</summary>
         public virtual ArrayList Code => new ArrayList();
+    }
+
+    /// <summary>A repeater: how many times the algorithm's pins and controls repeat, with its panel.</summary>
+    [Serializable]
+    public class BaseRepeater
+    {
+        private long count = 1;
+        [NonSerialized]
+        public Panel Panel;
+        protected int index;
+
+        public virtual long RepeatCount
+        {
+            get => count;
+            set => count = value;
+        }
+
+        public virtual void Initialize(BaseCell cell, BaseAlgorithm alg)
+        {
+            if (Panel == null)
+                Panel = new Panel();
+        }
+    }
+
+    /// <summary>Marks an algorithm that processes blocks of samples.</summary>
+    public interface IBlockAlg
+    {
+    }
+
+    /// <summary>Marks an input algorithm.</summary>
+    public interface IInput
+    {
+    }
+
+    /// <summary>Marks an output algorithm.</summary>
+    public interface IOutput
+    {
+    }
+
+    /// <summary>An algorithm with two repeat counts, N and M.</summary>
+    public interface IMultiRepeaterAlgorithm
+    {
+        long RepCountN { get; set; }
+        long RepCountM { get; set; }
+    }
+
+    /// <summary>One of the two repeaters of a multi-repeater algorithm.</summary>
+    [Serializable]
+    public class MultiRepeater : BaseRepeater
+    {
+        public MultiRepeater(int index)
+        {
+            this.index = index;
+        }
+    }
+
+    /// <summary>The limits of the two repeat counts of a multi-repeater algorithm.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class MultiRepeaterAttribute : Attribute
+    {
+        public int MaxN, MaxM;
+
+        public MultiRepeaterAttribute(int maxN, int maxM)
+        {
+            MaxN = maxN;
+            MaxM = maxM;
+        }
+
+        public static MultiRepeaterAttribute GetAttr(Type t) => (MultiRepeaterAttribute)GetCustomAttribute(t, typeof(MultiRepeaterAttribute));
+    }
+
+    /// <summary>The names of an algorithm's input and output pins, for tooltips.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class PinNameAtt : Attribute
+    {
+        public string[] InPinNames, OutPinNames;
+
+        public PinNameAtt(string[] inPinNames, string[] outPinNames)
+        {
+            InPinNames = inPinNames;
+            OutPinNames = outPinNames;
+        }
+
+        public static PinNameAtt GetAttr(Type t) => (PinNameAtt)GetCustomAttribute(t, typeof(PinNameAtt), false);
+    }
+
+    /// <summary>How many input and output pins an algorithm has for one repeat.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class PinsAttribute : Attribute
+    {
+        public int Inputs, Outputs;
+
+        public PinsAttribute(int inputs, int outputs)
+        {
+            Inputs = inputs;
+            Outputs = outputs;
+        }
+
+        public static PinsAttribute GetAttr(Type t) => (PinsAttribute)GetCustomAttribute(t, typeof(PinsAttribute));
+    }
+
+    /// <summary>How an algorithm repeats: limits, control, code and pin growth.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RepeaterAttribute : Attribute
+    {
+        public enum RepeaterControl { Unaffected, FullControl, OneCtrMultAlg, Up_Down, Relaxed }
+
+        [Flags]
+        public enum RepeaterCode { NoCode = 0, Rerun = 1, Linear = 2, Power2 = 4 }
+
+        public enum PinGrowth { None, Stay, Down, Right, Left, DoubleOut }
+
+        public int Min, Max;
+        public RepeaterControl RepeatControl;
+        public RepeaterCode Code;
+        public PinGrowth InputGrowth, OutputGrowth;
+
+        public RepeaterAttribute(int min, int max)
+            : this(min, max, RepeaterControl.Unaffected, RepeaterCode.NoCode, PinGrowth.None, PinGrowth.None)
+        {
+        }
+
+        public RepeaterAttribute(int min, int max, RepeaterControl control, RepeaterCode code, PinGrowth inputGrowth, PinGrowth outputGrowth)
+        {
+            Min = min;
+            Max = max;
+            RepeatControl = control;
+            Code = code;
+            InputGrowth = inputGrowth;
+            OutputGrowth = outputGrowth;
+        }
+
+        public static RepeaterAttribute GetAttr(Type t) => (RepeaterAttribute)GetCustomAttribute(t, typeof(RepeaterAttribute));
+    }
+
+    /// <summary>Where the host's toolbox tree lists an algorithm ("Folder.Sub").</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TreeToolBoxAtt : Attribute
+    {
+        public string Path;
+
+        public TreeToolBoxAtt(string path)
+        {
+            Path = path;
+        }
+
+        public static TreeToolBoxAtt GetAttr(Type t) => (TreeToolBoxAtt)GetCustomAttribute(t, typeof(TreeToolBoxAtt));
     }
 }

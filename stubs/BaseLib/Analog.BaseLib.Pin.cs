@@ -1,17 +1,136 @@
 // Stand-in for the host's Analog.BaseLib.Pin: BasePin, a Go port on a block, with the pin enums
-// in every spelling the callers use.
+// holding every member name their callers use.
 using System;
+using System.Drawing;
+using System.Runtime.Serialization;
+using Analog.BaseLib.Algorithm;
+using Analog.ComplexN;
 using Northwoods.Go;
 
 namespace Analog.BaseLib.Pin
 {
+    /// <summary>A link between two pins, as the host draws it.</summary>
     [Serializable]
-    public class BasePin : GoPort
+    public class BaseLink : GoLink, IBaseLink
+    {
+        public BaseLink(BasePin from, BasePin to)
+        {
+            FromPort = from;
+            ToPort = to;
+        }
+
+        public IGoPort GetOtherPort(IGoPort port) => port == FromPort ? ToPort : FromPort;
+    }
+
+    [Serializable]
+    public class BasePin : GoPort, ISerializable
     {
         public enum PinDirection { Input, Output }
 
-        public enum PinSignal { Audio, Control }
+        public enum PinSignal { Audio, Control, ANALOG, Bitstream, ByRef, CHARACTER, DIGITAL, Digital, IQ, None, POS, Tempo_Int, generic, sTypeAnalog }
 
-        public enum PinData { Float, Fixed, Control }
+        public enum PinData { Float, Fixed, Control, Audio, Audio32_PCMx, BOTH, BitStream, Byte, COMPLEX, Chained, Float32, Int, Int32, Int32_Digital, PCM, PCM48, REAL, Short, Single, dTypeAudio, u4_Digital }
+
+        protected PinDirection _direction;
+        protected PinSignal _signal;
+        protected PinData _data;
+        protected int _pinAlgIdx;
+        private bool active = true;
+        private string name = "";
+        [NonSerialized]
+        private BaseAlgorithm algorithm;
+        /// <summary>The transfer function at this pin (frequency response), filled by CalculateTF.</summary>
+        public ComplexArr TFarr;
+        public string GPToolTipName = "";
+        public Pen Pen = Pens.Black;
+
+        public BasePin(PinDirection dir, PinSignal signal, PinData data, int pinAlgIdx)
+        {
+            _direction = dir;
+            _signal = signal;
+            _data = data;
+            _pinAlgIdx = pinAlgIdx;
+        }
+
+        public BasePin(SerializationInfo info, StreamingContext context)
+        {
+            _direction = (PinDirection)info.GetValue("Direction", typeof(PinDirection));
+            _signal = (PinSignal)info.GetValue("Signal", typeof(PinSignal));
+            _data = (PinData)info.GetValue("Data", typeof(PinData));
+            name = info.GetString("Name");
+            active = info.GetBoolean("Active");
+        }
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("Direction", _direction);
+            info.AddValue("Signal", _signal);
+            info.AddValue("Data", _data);
+            info.AddValue("Name", name);
+            info.AddValue("Active", active);
+        }
+
+        public PinDirection Direction => _direction;
+
+        public PinSignal Signal => _signal;
+
+        public PinData Data => _data;
+
+        public bool Active
+        {
+            get => active;
+            set => active = value;
+        }
+
+        public string Name
+        {
+            get => name;
+            set => name = value;
+        }
+
+        public string ToolTipName => string.IsNullOrEmpty(GPToolTipName) ? name : GPToolTipName;
+
+        public BaseAlgorithm Algorithm
+        {
+            get => algorithm;
+            set => algorithm = value;
+        }
+
+        /// <summary>Hands this pin's transfer function to every linked pin and recalculates their algorithms.</summary>
+        public void SendToOpposedPin()
+        {
+            foreach (IGoLink l in Links)
+            {
+                BasePin other = (l.FromPort == this ? l.ToPort : l.FromPort) as BasePin;
+                if (other == null) continue;
+                other.TFarr = TFarr;
+                other.Algorithm?.CalculateTF();
+            }
+        }
+
+        /// <summary>The algorithm at the other end of this pin's first link, if any.</summary>
+        public BaseAlgorithm LinkedAlg
+        {
+            get
+            {
+                foreach (IGoLink l in Links)
+                {
+                    IGoPort other = l.FromPort == this ? l.ToPort : l.FromPort;
+                    return (other as BasePin)?.Algorithm;
+                }
+                return null;
+            }
+        }
+    }
+
+    /// <summary>Marks pins that take several links.</summary>
+    public interface IAcceptMultipleLinks
+    {
+    }
+
+    /// <summary>A link as pins see it.</summary>
+    public interface IBaseLink : IGoLink
+    {
+        IGoPort GetOtherPort(IGoPort port);
     }
 }

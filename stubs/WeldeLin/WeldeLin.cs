@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
@@ -101,6 +102,25 @@ namespace WeldeLin
                 if (string.Equals(name, m, StringComparison.OrdinalIgnoreCase))
                     return "Math." + m;
             return name;
+        }
+    }
+
+    /// <summary>A channel tick box of an input cell (its text is the channel number).</summary>
+    public class InputCtrl : CheckBox
+    {
+        public InputCtrl()
+        {
+            AutoSize = true;
+        }
+    }
+
+    /// <summary>A numeric spin box with a settable upper limit.</summary>
+    public class MySpinText : NumericUpDown
+    {
+        public double SetMax
+        {
+            get => (double)Maximum;
+            set => Maximum = (decimal)value;
         }
     }
 

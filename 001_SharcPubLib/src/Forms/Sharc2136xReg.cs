@@ -9,10 +9,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections;
-using SharcPubLib.GlobDat;
-using SharcPubLib.GlobFunc;
 using SharcPubLib;
-using BaseLib;
 
 namespace SharcPubLib.Forms
 {

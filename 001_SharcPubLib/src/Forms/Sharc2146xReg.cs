@@ -9,9 +9,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections;
-using SharcPubLib.GlobDat;
-using SharcPubLib.GlobFunc;
-using BaseLib;
 
 namespace SharcPubLib.Forms
 {

@@ -1,0 +1,289 @@
+// Stand-in for the host's Analog.BaseLib.Cell: BaseCell, the schematic block that holds a stack of
+// algorithms, their pins and their control panel, and hands control changes to the algorithms
+// (DefineUI binds a control event to PackData; SendData hands the values to ReceiveData).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.Pin;
+using Analog.Data;
+using Northwoods.Go;
+
+namespace Analog.BaseLib.Cell
+{
+    /// <summary>The algorithms of a cell, in stack order.</summary>
+    [Serializable]
+    public class AlgorithmList : ArrayList
+    {
+        public new BaseAlgorithm this[int index]
+        {
+            get => (BaseAlgorithm)base[index];
+            set => base[index] = value;
+        }
+    }
+
+    /// <summary>A block on the schematic: algorithms (AlgStack), their pins and the control panel.</summary>
+    [Serializable]
+    public abstract class BaseCell : GoNode, ISerializable
+    {
+        public enum LayoutPinEnumType { Standard, Compact }
+
+        protected AlgorithmList _arAlgStack = new AlgorithmList();
+        public ArrayList controlarr = new ArrayList();
+        [NonSerialized]
+        protected Panel _pnlAlg = new Panel();
+        protected RectangleF rect = new RectangleF(0, 0, 120, 60);
+        [NonSerialized]
+        protected GoContextMenu cm;
+        public bool Initializing;
+        public bool SuspendsUpdates;
+        public bool IsClipboardCopy;
+        public bool ControlEnable = true;
+        public bool EnableTF = true;
+        public double FS = 48000;
+        public int PartID;
+        public SizeF MinimumIconSize = new SizeF(40, 40);
+        private readonly List<GoObject> children = new List<GoObject>();
+        private readonly Dictionary<object, int> controlRep = new Dictionary<object, int>();
+        private GoText label;
+
+        protected BaseCell()
+        {
+        }
+
+        protected BaseCell(SerializationInfo info, StreamingContext context)
+        {
+            Text = info.GetString("Text");
+            _arAlgStack = (AlgorithmList)info.GetValue("AlgStack", typeof(AlgorithmList));
+        }
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("Text", Text);
+            info.AddValue("AlgStack", _arAlgStack);
+        }
+
+        public AlgorithmList AlgStack => _arAlgStack;
+
+        public Panel AlgorithmPanel => _pnlAlg;
+
+        public GoText Label => label;
+
+        /// <summary>The first algorithm of the stack.</summary>
+        public BaseAlgorithm Algorithm => _arAlgStack.Count > 0 ? (BaseAlgorithm)_arAlgStack[0] : null;
+
+        public virtual int DspAlgCount => _arAlgStack.Count;
+
+        public void Add(GoObject child)
+        {
+            if (!children.Contains(child)) children.Add(child);
+            child.Parent = this;
+        }
+
+        public void Remove(GoObject child)
+        {
+            children.Remove(child);
+            child.Parent = null;
+        }
+
+        public virtual GoText CreateLabel()
+        {
+            label = new GoText { Text = Text };
+            return label;
+        }
+
+        /// <summary>Makes an algorithm of the given type, initializes it on this cell and stacks it.</summary>
+        public virtual BaseAlgorithm AddAlgorithm(Type tAlg, string sDspName)
+        {
+            BaseAlgorithm alg = (BaseAlgorithm)Activator.CreateInstance(tAlg);
+            alg.Text = Text + (_arAlgStack.Count > 0 ? "_" + _arAlgStack.Count : "");
+            alg.Initialize(this, sDspName, _arAlgStack.Count);
+            _arAlgStack.Add(alg);
+            Control c = CreateAlgCtrl(_arAlgStack.Count - 1);
+            if (c != null)
+                _pnlAlg.Controls.Add(c);
+            return alg;
+        }
+
+        public virtual void AddAlgorithmDefault()
+        {
+        }
+
+        /// <summary>Removes the top algorithm of the stack with its pins and controls; false when the stack is empty.</summary>
+        public virtual bool RemoveAlgorithm()
+        {
+            if (_arAlgStack.Count == 0) return false;
+            BaseAlgorithm alg = _arAlgStack[_arAlgStack.Count - 1];
+            alg.ReturnResources();
+            _arAlgStack.RemoveAt(_arAlgStack.Count - 1);
+            foreach (BasePin p in alg.Pins)
+                Remove(p);
+            if (_pnlAlg.Controls.Count > _arAlgStack.Count)
+                _pnlAlg.Controls.RemoveAt(_pnlAlg.Controls.Count - 1);
+            return true;
+        }
+
+        /// <summary>Makes the controls of one algorithm (repeat) of the stack.</summary>
+        public virtual Control CreateAlgCtrl(int a) => null;
+
+        /// <summary>Binds a control's event to PackData and remembers which repeat the control belongs to.</summary>
+        public EventHandler DefineUI(int rep, string eventName, object control, string property, object value)
+        {
+            controlRep[control] = rep;
+            return new EventHandler(PackData);
+        }
+
+        public IUIData DefineUInoBinding(int rep, string name, object value)
+        {
+            return new UIData { Data = value };
+        }
+
+        /// <summary>Called when a bound control changes: the cell gathers its values and calls SendData.</summary>
+        public virtual void PackData(object sender, EventArgs evt)
+        {
+        }
+
+        /// <summary>Hands the values of a control to every algorithm of the stack (ReceiveData) for the control's repeat.</summary>
+        public void SendData(object sender, ArrayList data)
+        {
+            int rep = sender != null && controlRep.TryGetValue(sender, out int r) ? r : 0;
+            foreach (BaseAlgorithm alg in _arAlgStack)
+                alg.ReceiveData(data, rep);
+        }
+
+        /// <summary>Stops this cell's next writes from reaching the hardware (the host re-enables them).</summary>
+        public void DisableCommunication()
+        {
+        }
+
+        public virtual void FinishDeserialize()
+        {
+        }
+
+        public virtual void CloseChildForms()
+        {
+        }
+
+        public virtual bool IsChipSupported(Type tDsp, Type tAlg) => true;
+
+        protected virtual bool changeICTypeCheck(Type icCurrent, Type icTarget) => true;
+
+        protected virtual bool copyCellAttributes(BaseCell cellNew, bool bPasting) => true;
+
+        protected virtual void GrowReduceAlgorithm(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void AddGrowReduceMenu()
+        {
+        }
+
+        protected virtual bool CreateContextMenu(GoInputEventArgs evt, GoView view)
+        {
+            cm = new GoContextMenu(view);
+            return true;
+        }
+
+        public override bool OnContextClick(GoInputEventArgs evt, GoView view)
+        {
+            return CreateContextMenu(evt, view);
+        }
+
+        public virtual GoObject CopyObject(GoCopyDictionary env, bool bReserveResources, bool bGenerateUniqueName)
+        {
+            return (GoObject)MemberwiseClone();
+        }
+
+        public void InitializeCellView(GoView view)
+        {
+        }
+
+        /// <summary>Places the pins along the cell's left (inputs) and right (outputs) edges.</summary>
+        public virtual void LayoutPins(LayoutPinEnumType LayoutType, int inputp, int outputp)
+        {
+            float fIn = 0, fOut = 0;
+            foreach (BaseAlgorithm alg in _arAlgStack)
+            {
+                fIn = LayoutAlgPins(alg, BasePin.PinDirection.Input, new PointF(Left, Top), fIn);
+                fOut = LayoutAlgPins(alg, BasePin.PinDirection.Output, new PointF(Right, Top), fOut);
+            }
+        }
+
+        protected virtual float LayoutAlgPins(BaseAlgorithm algCalc, BasePin.PinDirection dirCalc, PointF ptSrc, float fSrc)
+        {
+            foreach (BasePin p in algCalc.Pins)
+            {
+                if (p.Direction != dirCalc) continue;
+                p.SetSpotLocation(dirCalc == BasePin.PinDirection.Input ? GoObject.TopRight : GoObject.TopLeft, new PointF(ptSrc.X, ptSrc.Y + fSrc));
+                fSrc += p.Height;
+            }
+            return fSrc;
+        }
+
+        protected virtual int LayoutAlgPins2(BaseAlgorithm algCalc, BasePin.PinDirection dirCalc, PointF ptSrc, int pinn, int inpinn, int outpinn)
+        {
+            return pinn;
+        }
+
+        public virtual void LayoutLabel()
+        {
+        }
+
+        protected virtual void LayoutRectangle(int inputpins, int ouputpins, int pinheight)
+        {
+            rect = new RectangleF(rect.X, rect.Y, rect.Width, Math.Max(inputpins, ouputpins) * pinheight);
+        }
+
+        protected virtual RectangleF ComputeBounds() => rect;
+    }
+
+    /// <summary>The name the host's toolbox shows for a cell class.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class CellFriendlyName : Attribute
+    {
+        public string Name;
+
+        public CellFriendlyName(string name)
+        {
+            Name = name;
+        }
+    }
+
+    /// <summary>The algorithm interface(s) a cell's algorithms must implement.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RequiredAlgIntfAttribute : Attribute
+    {
+        public Type[] Interfaces;
+
+        public RequiredAlgIntfAttribute(Type intf)
+        {
+            Interfaces = new[] { intf };
+        }
+
+        public RequiredAlgIntfAttribute(Type[] intfs)
+        {
+            Interfaces = intfs;
+        }
+    }
+
+    /// <summary>How a cell stacks its algorithms.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class StackingAttribute : Attribute
+    {
+        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward }
+
+        public StackDir Direction;
+
+        public StackingAttribute()
+        {
+        }
+
+        public StackingAttribute(StackDir dir)
+        {
+            Direction = dir;
+        }
+    }
+}

@@ -102,7 +102,7 @@ namespace SharcPubLib {
 		{
 			if( Dsp != null )
 				return (Dsp as IDSPSharcIC).MaxBitsteamChannels;
-			return RepCount;
+			return (int)RepCount;
 		}
 
 		// MaxBitsteamChannels only grows: channel 6 on a maximum of 4 raises it to 6, while

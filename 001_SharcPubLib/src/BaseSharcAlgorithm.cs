@@ -76,6 +76,32 @@ namespace SharcPubLib
       }
 
       /// <summary>
+      /// Deserialization constructor: reads back the optional entries GetObjectData adds.
+      /// </summary>
+      [MethodImplAttribute(MethodImplOptions.NoInlining)]
+      public BaseSharcAlgorithm(SerializationInfo info, StreamingContext context) : base(info, context)
+      {
+         _initcodeoffset = -1;
+         _bschannel = -1;
+         savecompatiblelist = new ArrayList();
+         savepluginver = "";
+         foreach (SerializationEntry e in info)
+         {
+            if (e.Name == "OutputBufferSize") _outblocksize = (int)e.Value;
+            else if (e.Name == "PlugInVersion") savepluginver = (string)e.Value;
+            else if (e.Name == "SaveCompatiblePlugInVersions") savecompatiblelist = (ArrayList)e.Value;
+            else if (e.Name == "bCorruptSerInfo") bCorruptSerInfo = (bool)e.Value;
+         }
+      }
+
+      /// <summary>
+      /// Defines the block's constants; this base defines none.
+      /// </summary>
+      protected virtual void DefConstants_dm()
+      {
+      }
+
+      /// <summary>
       /// Size of the 32-bit state area. Code emits a "state32" .VAR line for it only when it is
       /// greater than zero in the block path, but always in the non-block path.
       /// </summary>
@@ -950,8 +976,8 @@ namespace SharcPubLib
             }
             // If there are more than enough pins for the normal set use the last 
             // repeat set onwards
-            int pincountinoffset = (inpinnames.Length - this.InputPinCount);
-            int pincountoutoffset = (outpinnames.Length - this.OutputPinCount);
+            int pincountinoffset = (int)(inpinnames.Length - this.InputPinCount);
+            int pincountoutoffset = (int)(outpinnames.Length - this.OutputPinCount);
 
 
             Analog.BaseLib.Pin.BasePin myPin;
@@ -961,8 +987,8 @@ namespace SharcPubLib
             {
                myPin = (BasePin)myPin2;
                // Reset the offsets to point back at the first repeat if necessary
-               if (pincountinoffset >= inpinnames.Length) pincountinoffset = (inpinnames.Length - this.InputPinCount);
-               if (pincountoutoffset >= outpinnames.Length) pincountoutoffset = (outpinnames.Length - this.OutputPinCount);
+               if (pincountinoffset >= inpinnames.Length) pincountinoffset = (int)(inpinnames.Length - this.InputPinCount);
+               if (pincountoutoffset >= outpinnames.Length) pincountoutoffset = (int)(outpinnames.Length - this.OutputPinCount);
 
                if (myPin.Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
                {

@@ -56,8 +56,8 @@ namespace SharcPubLib
             // folder is built relative to the parent.
             if (Directory.GetParent(workDir) == null)
             {
-                base.compileroutput.Clear();
-                base.compileroutput.Add("ERROR: Try closing Visual DSP before compiling");
+                compileroutput.Clear();
+                compileroutput.Add("ERROR: Try closing Visual DSP before compiling");
                 return false;
             }
             // Setting the current directory makes the relative paths used below, for SPORTIO.dcf
@@ -91,8 +91,8 @@ namespace SharcPubLib
             {
                 // Any exception while creating the folder or file ends the call with its message
                 // and no output written.
-                base.compileroutput.Clear();
-                base.compileroutput.Add("IO ERROR: " + exception.Message);
+                compileroutput.Clear();
+                compileroutput.Add("IO ERROR: " + exception.Message);
                 return false;
             }
             // Null lists are treated as empty, so the loops below need no null checks.
@@ -130,8 +130,8 @@ namespace SharcPubLib
                 {
                     if (((pin.Link != null) && (pin.LinkedAlg.Dsp != dsp)) && (pin.LinkedAlg.Dsp != null))
                     {
-                        base.compileroutput.Clear();
-                        base.compileroutput.Add("Schematic must have all algorithms part of a single DSP.");
+                        compileroutput.Clear();
+                        compileroutput.Add("Schematic must have all algorithms part of a single DSP.");
                         writer.Close();
                         return false;
                     }
@@ -145,8 +145,8 @@ namespace SharcPubLib
                 {
                     if (((pin.Link != null) && (pin.LinkedAlg.Dsp != dsp)) && (pin.LinkedAlg.Dsp != null))
                     {
-                        base.compileroutput.Clear();
-                        base.compileroutput.Add("Schematic must have all algorithms part of a single DSP.");
+                        compileroutput.Clear();
+                        compileroutput.Add("Schematic must have all algorithms part of a single DSP.");
                         writer.Close();
                         return false;
                     }
@@ -157,7 +157,7 @@ namespace SharcPubLib
             if ((blockalgo.Count != 0) && (streamalgo.Count != 0))
             {
                 SigmaMessageBox.Show("The schematic cannot contain both blocksize and streaming algorithms", "Code Generator", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                base.compileroutput.Clear();
+                compileroutput.Clear();
                 writer.Close();
                 return false;
             }
@@ -168,7 +168,7 @@ namespace SharcPubLib
                 if (((algo as BaseAlgorithm) is IInput) && ((algo as BaseAlgorithm).BlockSize != GlobalBlockSize))
                 {
                     SigmaMessageBox.Show("All algorithms must have block size equal to the global blocksize when an input is present", "Code Generator", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    base.compileroutput.Clear();
+                    compileroutput.Clear();
                     writer.Close();
                     return false;
                 }
@@ -635,9 +635,9 @@ namespace SharcPubLib
                     writer.Close();
                     return false;
                 }
-                base.compileroutput.Add("INFO: " + manager.GetDYNVersion());
+                compileroutput.Add("INFO: " + manager.GetDYNVersion());
             }
-            base.compileroutput.Add("");
+            compileroutput.Add("");
             // aExtModuleParamInfo and aAddressResolve get one entry each per ISharcExt block
             // module, in the same order, so index i in one matches index i in the other.
             this.aExtModuleParamInfo = new ArrayList();
@@ -1111,7 +1111,7 @@ namespace SharcPubLib
             bool firstOutput = true;
             foreach (object output in analogoutputs)
             {
-                if (!(output as RALDARENCtrls.SpecificHardware).used && ((output as RALDARENCtrls.SpecificHardware).number <= this._maxOutputChannels))
+                if (!((RALDARENCtrls.SpecificHardware)output).used && (((RALDARENCtrls.SpecificHardware)output).number <= this._maxOutputChannels))
                 {
                     if (firstOutput)
                     {
@@ -1135,33 +1135,33 @@ namespace SharcPubLib
                         loopCode.Add("#ifdef CHIP_CA");
                         if (this._CodeGenVer > 0x20000000)
                         {
-                            loopCode.Add("#define _out_ch" + (((int) (output as RALDARENCtrls.SpecificHardware).number) - 1) + "  MASK_LEN_1_DM_IO_BUFF_OUTPUT");
+                            loopCode.Add("#define _out_ch" + (((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1) + "  MASK_LEN_1_DM_IO_BUFF_OUTPUT");
                             loopCode.Add("#define _out_ch_block_size");
                             loopCode.Add("#define _out_ch_block_count");
                             loopCode.Add("#endif // ANALOG_SCLK_ENABLE");
                         }
                         else
                         {
-                            loopCode.Add("#define _out_ch" + (((int) (output as RALDARENCtrls.SpecificHardware).number) - 1) + "  MASK_LEN_DM_IO_BUFF_OUTPUT");
+                            loopCode.Add("#define _out_ch" + (((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1) + "  MASK_LEN_DM_IO_BUFF_OUTPUT");
                             loopCode.Add("#endif // ANALOG_SCLK_ENABLE");
                         }
                         // Block schematics also get an alignment label built from the node's Text
                         // with spaces replaced by underscores, so "My DSP" gives "My_DSP_2" for
                         // channel 2.
-                        loopCode.Add(string.Concat(new object[] { "#define ", (this.GlobalBlockSize / 2), " _", ((Northwoods.Go.GoNode) this).Text.Replace(" ", "_"), "_", (((int) (output as RALDARENCtrls.SpecificHardware).number) - 1), "_align" }));
-                        loopCode.Add(((Northwoods.Go.GoNode) this).Text.Replace(" ", "_") + "_" + ((((int) (output as RALDARENCtrls.SpecificHardware).number) - 1)) + ":using _align;");
+                        loopCode.Add(string.Concat(new object[] { "#define ", (this.GlobalBlockSize / 2), " _", ((Northwoods.Go.GoNode) this).Text.Replace(" ", "_"), "_", (((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1), "_align" }));
+                        loopCode.Add(((Northwoods.Go.GoNode) this).Text.Replace(" ", "_") + "_" + ((((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1)) + ":using _align;");
                     }
                     else if (this._CodeGenVer > 0x20000000)
                     {
                         loopCode.Add("#ifdef CHIP_CA");
-                        loopCode.Add("#define _out_ch" + (((int) (output as RALDARENCtrls.SpecificHardware).number) - 1) + "  MASK_LEN_1_DM_IO_BUFF_OUTPUT");
+                        loopCode.Add("#define _out_ch" + (((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1) + "  MASK_LEN_1_DM_IO_BUFF_OUTPUT");
                         loopCode.Add("#endif // ANALOG_SCLK_ENABLE");
                         loopCode.Add("#define _out_ch_block_size");
                         loopCode.Add("#define _out_ch_block_count");
                     }
                     else
                     {
-                        loopCode.Add("#define _out_ch" + (((int) (output as RALDARENCtrls.SpecificHardware).number) - 1) + "  MASK_LEN_DM_IO_BUFF_OUTPUT");
+                        loopCode.Add("#define _out_ch" + (((int) ((RALDARENCtrls.SpecificHardware)output).number) - 1) + "  MASK_LEN_DM_IO_BUFF_OUTPUT");
                         loopCode.Add("#endif // ANALOG_SCLK_ENABLE");
                     }
                 }

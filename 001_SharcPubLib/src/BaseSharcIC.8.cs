@@ -191,7 +191,7 @@ namespace SharcPubLib
                 // column.
                 for (icount = 0; icount < (int)((BaseSharcAlgorithm)o).PinCount; icount++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.OUTPUT && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Active)
+                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Output && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Active)
                         data32memloc += 1;
                 }
 
@@ -338,7 +338,7 @@ namespace SharcPubLib
                     long repValue = 1;
                     try
                     {
-                        if (o.GetType().IsDefined(typeof(Analog.BaseLib.Algorithm.RepeatAttribute), true))
+                        if (o.GetType().IsDefined(typeof(Analog.BaseLib.Algorithm.RepeaterAttribute), true))
                         {
                             repValue = ((BaseSharcAlgorithm)o).RepCount;
                         }
@@ -368,7 +368,7 @@ namespace SharcPubLib
                 // this block's row.
                 for (icount = 0; icount < (int)((BaseSharcAlgorithm)o).PinCount; icount++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.OUTPUT && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Link!=null)
+                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Output && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[icount]).Link!=null)
                         param_memory += 1;
                 }
                 if (o is RALDARENCtrls.IFeedback)
@@ -430,7 +430,7 @@ namespace SharcPubLib
             {
                 for (int j = 0; j < ((BaseSharcAlgorithm)o).PinCount; j++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.OUTPUT && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Link == null
+                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Output && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Link == null
                         && ((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Active)
                     {
                         param_memory++;
@@ -449,7 +449,7 @@ namespace SharcPubLib
             {
                 for (int j = 0; j < ((BaseSharcAlgorithm)o).PinCount; j++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.OUTPUT && o is ISharcExt)
+                    if (((Analog.BaseLib.Pin.BasePin)((BaseSharcAlgorithm)o).Pins[j]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Output && o is ISharcExt)
                     {
                         param_memory += 4;
                         foundspecificblocks = true;

@@ -45,6 +45,47 @@ namespace SharcPubLib
         private long blockSize1;
         private string flag;
 
+        /// <summary>
+        /// Takes one module record per algorithm (name, repeat count as growth, estimated cycles
+        /// and memory sizes) and opens the three report files, named after the IC and the
+        /// schematic, in the current folder.
+        /// </summary>
+        public BaseSharcProfile(System.Collections.ArrayList algos, string icname, string schematicname, long sf, long blocksize)
+        {
+            sfreq = sf;
+            blockSize = blocksize;
+            blockSize1 = blocksize;
+            icName = icname;
+            schematicName = schematicname;
+            modulegthlistFull = new List<moduleInfo>();
+            foreach (BaseSharcAlgorithm alg in algos)
+            {
+                cycleInfo cycles = new cycleInfo(sf, blocksize);
+                getCycleCountEstimate(alg, cycles);
+                memInfo mem = new memInfo();
+                mem.SizeState32Mem = alg.SizeState32Mem;
+                mem.SizeState48Mem = alg.SizeState48Mem;
+                mem.SizeParamMem = alg.SizeParamMem;
+                mem.SizeCirc32Mem = alg.SizeCirc32Mem;
+                mem.SizeCirc48Mem = alg.SizeCirc48Mem;
+                mem.SizeSIMDCirc32Mem = alg.SizeSIMDCirc32Mem;
+                mem.SizeScratchMem = alg.SizeScratchMem;
+                mem.SizeScratchExtPreMem = alg.SizeScratchExtPreMem;
+                mem.SizeScratchMemPM = alg.SizeScratchMemPM;
+                mem.SizeTableMem = alg.SizeTableMem;
+                mem.IsSWC = alg.IsSWC;
+                mem.stateMem = alg.SizeState32Mem + alg.SizeState48Mem + alg.SizeCirc32Mem + alg.SizeCirc48Mem + alg.SizeSIMDCirc32Mem;
+                mem.paramMem = alg.SizeParamMem;
+                mem.tables = alg.SizeTableMem;
+                mem.scratchMem = alg.SizeScratchMem + alg.SizeScratchExtPreMem + alg.SizeScratchMemPM;
+                modulegthlistFull.Add(new moduleInfo(alg.FriendlyName, alg.RepCount, cycles, mem));
+            }
+            string prefix = icname + "_" + schematicname + "_";
+            swAddr1 = new StreamWriter(prefix + "ProfileGrowth.csv");
+            swAddr2 = new StreamWriter(prefix + "ProfileCycles.csv");
+            swAddr3 = new StreamWriter(prefix + "MemoryDetails.csv");
+        }
+
         // Get all cycle count estimation from static profiler
         public long getCycleCountEstimate(BaseAlgorithm cc, cycleInfo cycles1)
         {

@@ -18,6 +18,7 @@ using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.Data;
+using static PslibStrObf;
 
 namespace SharcPubLib
 {

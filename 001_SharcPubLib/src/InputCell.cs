@@ -80,7 +80,7 @@ namespace SharcPubLib
                     int iOutputPinsPrev = algPrev.GetCurrentOutputPins;
                     if (algNew.GetCurrentOutputPins != iOutputPinsPrev)
                     {
-                        BasePin.PinDirection dir = BasePin.PinDirection.Out;
+                        BasePin.PinDirection dir = BasePin.PinDirection.Output;
                         // Pin names come out as "Input<PartID>(<CellIndex>):<PinCount>". For
                         // example, PartID 7 and CellIndex 0 give "Input7(0):3" when the pin count
                         // after AddPin is 3.
@@ -207,7 +207,7 @@ namespace SharcPubLib
                 BasePin pin = algCalc.Pins[i] as BasePin;
                 if (pin.Direction == dirCalc)
                 {
-                    if (dirCalc == BasePin.PinDirection.In)
+                    if (dirCalc == BasePin.PinDirection.Input)
                     {
                         pin.SetSpotLocation(GoObject.TopRight, new PointF(ptSrc.X - ctrlsToPinsGap, ptSrc.Y + fSrc));
                         fSrc += pin.Height;
@@ -241,7 +241,7 @@ namespace SharcPubLib
                 if (pin.Direction == dirCalc)
                 {
                     var avheight = (float)(base.AlgorithmPanel.Height);
-                    if (dirCalc == BasePin.PinDirection.In)
+                    if (dirCalc == BasePin.PinDirection.Input)
                     {
                         // The k-th of N inputs lands at height * k / (N + 1). With a 100-high
                         // panel and 3 inputs, that gives 25, 50 and 75.
@@ -397,11 +397,11 @@ namespace SharcPubLib
                     {
                         if (LayoutType == BaseCell.LayoutPinEnumType.LayoutPinEnumEquallySpaced)
                         {
-                            spaceUsed = this.LayoutAlgPins(algCalc, BasePin.PinDirection.In, ptSrc, spaceUsed);
+                            spaceUsed = this.LayoutAlgPins(algCalc, BasePin.PinDirection.Input, ptSrc, spaceUsed);
                         }
                         else
                         {
-                            iInPinn = this.LayoutAlgPins2(algCalc, BasePin.PinDirection.In, ptSrc, iInPinn, inputp, outputp);
+                            iInPinn = this.LayoutAlgPins2(algCalc, BasePin.PinDirection.Input, ptSrc, iInPinn, inputp, outputp);
                         }
                     }
                     // Output pins start one unit inside the right edge.
@@ -419,17 +419,17 @@ namespace SharcPubLib
                     {
                         if (LayoutType == BaseCell.LayoutPinEnumType.LayoutPinEnumEquallySpaced)
                         {
-                            spaceUsed2 = this.LayoutAlgPins(algCalc, BasePin.PinDirection.Out, ptSrc, spaceUsed2);
+                            spaceUsed2 = this.LayoutAlgPins(algCalc, BasePin.PinDirection.Output, ptSrc, spaceUsed2);
                         }
                         else
                         {
-                            iOutPinn = this.LayoutAlgPins2(algCalc, BasePin.PinDirection.Out, ptSrc, iOutPinn, inputp, outputp);
+                            iOutPinn = this.LayoutAlgPins2(algCalc, BasePin.PinDirection.Output, ptSrc, iOutPinn, inputp, outputp);
                         }
                     }
                     // The panel height becomes the bottom of the last checkbox plus 2.
                     if (controlarr.Count > 0)
                     {
-                        goAlg.Height = (float)(controlarr[controlarr.Count - 1] as Control).Bottom + 2f;
+                        goAlg.Height = (float)(controlarr[controlarr.Count - 1] as System.Windows.Forms.Control).Bottom + 2f;
                     }
                 }
                 base.Initializing = false;

@@ -40,6 +40,15 @@ namespace SharcPubLib
 			_repM 				= new MultiRepeater(1);
 		}
 
+		public MultiBaseSharcAlgorithm(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		    algmulticontrols 	= new Dictionary<int, List<System.Windows.Forms.Control>>();
+			_rep 				= new MultiRepeater(0);
+			_repM 				= new MultiRepeater(1);
+			_rep.RepeatCount	= info.GetInt64("RepCount");
+			_repM.RepeatCount	= info.GetInt64("RepCountM");
+		}
+
 		#endregion Constructors
 
 		// ---------------------------------------------------------------------

@@ -614,6 +614,20 @@ namespace SharcPubLib
         /// </summary>
         public System.Collections.ArrayList oInBlocks;
         public System.Collections.ArrayList oOutBlocks;
+
+        /// <summary>
+        /// A module with the given input and output pin counts, one instance in each growth
+        /// dimension and no block lists yet.
+        /// </summary>
+        public ExtModParamInfo(uint inputs, uint outputs)
+        {
+            nInputs = inputs;
+            nOutputs = outputs;
+            nGrowth = 1;
+            nGrowthB = 1;
+            oInBlocks = new System.Collections.ArrayList();
+            oOutBlocks = new System.Collections.ArrayList();
+        }
     }
     
     /// <summary>

@@ -213,11 +213,11 @@ namespace SharcPubLib
 			{ // no routing functions 
 				// Default pins are COMPLEX and ANALOG, which is what PinData and PinSignal return
 				// for the constructor's "Complex" selection.
-				SplTCellP p0 = new SplTCellP(BasePin.PinDirection.INPUT, BasePin.PinSignal.ANALOG, BasePin.PinData.COMPLEX, 0);
+				SplTCellP p0 = new SplTCellP(BasePin.PinDirection.Input, BasePin.PinSignal.ANALOG, BasePin.PinData.COMPLEX, 0);
 				((SplTConnectionAlg)this.AlgStack[0]).AddPin(p0);
 			}
 			{ // no routing functions 
-				SplTP p0 = new SplTP(BasePin.PinDirection.OUTPUT, BasePin.PinSignal.ANALOG, BasePin.PinData.COMPLEX, 0);
+				SplTP p0 = new SplTP(BasePin.PinDirection.Output, BasePin.PinSignal.ANALOG, BasePin.PinData.COMPLEX, 0);
 				((SplTConnectionAlg)this.AlgStack[0]).AddPin(p0);
 			}
 
@@ -249,11 +249,11 @@ namespace SharcPubLib
 			alg = (SplTConnectionAlg)newobj.AddAlgorithm(typeof(SplTConnectionAlg), "TConnection");
 			(newobj.AlgStack[0] as ISplTConnection).ChangeSelection((this.AlgStack[0] as ISplTConnection).CurrentSelection);
 			{ // no routing functions 
-				SplTCellP p0 = new SplTCellP(BasePin.PinDirection.INPUT, (this.AlgStack[0] as ISplTConnection).PinSignal, (this.AlgStack[0] as ISplTConnection).PinData, 0);
+				SplTCellP p0 = new SplTCellP(BasePin.PinDirection.Input, (this.AlgStack[0] as ISplTConnection).PinSignal, (this.AlgStack[0] as ISplTConnection).PinData, 0);
 				((SplTConnectionAlg)newobj.AlgStack[0]).AddPin(p0);
 			}
 			{ // no routing functions 
-				SplTP p0 = new SplTP(BasePin.PinDirection.OUTPUT, (this.AlgStack[0] as ISplTConnection).PinSignal, (this.AlgStack[0] as ISplTConnection).PinData, 0);
+				SplTP p0 = new SplTP(BasePin.PinDirection.Output, (this.AlgStack[0] as ISplTConnection).PinSignal, (this.AlgStack[0] as ISplTConnection).PinData, 0);
 				((SplTConnectionAlg)newobj.AlgStack[0]).AddPin(p0);
 			}
 
@@ -398,7 +398,7 @@ namespace SharcPubLib
             foreach (BasePin pin in this.Pins)
             {
                 if (pin.LinkedAlg != null)
-                    if (pin.Direction == BasePin.PinDirection.OUTPUT)
+                    if (pin.Direction == BasePin.PinDirection.Output)
                     {
                         // check if this algorithm is already set
                         // if already set to different vals, leave everything unresolved
@@ -551,7 +551,7 @@ namespace SharcPubLib
 				return false;
 			
 			// Input cannot be multiply linked.  Output pins are only linked once
-			if (this.LinksCount != 0  && this.Direction == PinDirection.INPUT) 
+			if (this.LinksCount != 0  && this.Direction == PinDirection.Input) 
 				return false; 
 			
 			// do not link pins of the same algorithm

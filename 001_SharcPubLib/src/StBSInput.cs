@@ -14,6 +14,7 @@ using System.Collections;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using CodeText = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1;
 
 namespace SharcPubLib
@@ -122,7 +123,7 @@ namespace SharcPubLib
 		public void SelectionChanged(string selection,int index)
 		{
 			BasePin.PinData dpt = BasePin.PinData.Short;
-			BasePin.PinDirection dirt = BasePin.PinDirection.Out;
+			BasePin.PinDirection dirt = BasePin.PinDirection.Output;
 			BasePin.PinSignal sigt = BasePin.PinSignal.None;
 			switch (selection)
 			{

@@ -16,7 +16,7 @@ using System.Drawing;
 
 namespace SharcPubLib
 {
-    internal class changePinAction : IUndoAction
+    internal class ChangePinTypeUndoAction : IUndoAction
     {
         /// <summary>
         /// Display name; Do appends the block name and mode to whatever was set through Name.
@@ -49,6 +49,19 @@ namespace SharcPubLib
         /// Global name of the block, the only way back to it once Do clears _cell.
         /// </summary>
         string _strObjName;
+
+        /// <summary>
+        /// Prepares the switch of the block's top algorithm to the pin mode named modPinType.
+        /// </summary>
+        public ChangePinTypeUndoAction(BaseCell cell, string modPinType)
+        {
+            _cell = cell;
+            _doc = cell.Document as IDesignDoc;
+            _tAlg = cell.AlgStack[cell.AlgStack.Count - 1].GetType();
+            _sDspName = cell.AlgStack[cell.AlgStack.Count - 1].DspName;
+            _sModPinType = modPinType;
+            _strActionName = "Change pin type";
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool Do()

@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
+using Analog.BaseLib;
 using Analog.Data;
 using Northwoods.Go;
 
@@ -29,18 +30,25 @@ namespace Analog.BaseLib.Cell
     [Serializable]
     public abstract class BaseCell : GoNode, ISerializable
     {
-        public enum LayoutPinEnumType { Standard, Compact }
+        public enum LayoutPinEnumType { Standard, Compact, StackPins, LayoutPinEnumEquallySpaced }
 
         protected AlgorithmList _arAlgStack = new AlgorithmList();
         public ArrayList controlarr = new ArrayList();
+        /// <summary>The algorithms' control panel as a diagram object (its Control is the Panel).</summary>
         [NonSerialized]
-        protected Panel _pnlAlg = new Panel();
-        protected RectangleF rect = new RectangleF(0, 0, 120, 60);
+        protected GoControl _pnlAlg = new GoControl { Control = new Panel() };
+        /// <summary>The cell's body rectangle.</summary>
+        protected GoRectangle rect = new GoRectangle { Bounds = new RectangleF(0, 0, 120, 60) };
+        /// <summary>Gap between the control panel and the pins.</summary>
+        protected float ctrlsToPinsGap = 6;
         [NonSerialized]
         protected GoContextMenu cm;
         public bool Initializing;
         public bool SuspendsUpdates;
         public bool IsClipboardCopy;
+        public bool IsClipboardPaste;
+        /// <summary>True while the cell is shown in a designer rather than on a schematic.</summary>
+        public bool DesignMode;
         public bool ControlEnable = true;
         public bool EnableTF = true;
         public double FS = 48000;
@@ -68,9 +76,15 @@ namespace Analog.BaseLib.Cell
 
         public AlgorithmList AlgStack => _arAlgStack;
 
-        public Panel AlgorithmPanel => _pnlAlg;
+        public GoControl AlgorithmPanel => _pnlAlg;
 
-        public GoText Label => label;
+        public Panel AlgorithmPanelControl => (Panel)_pnlAlg.Control;
+
+        public GoText Label
+        {
+            get => label;
+            set => label = value;
+        }
 
         /// <summary>The first algorithm of the stack.</summary>
         public BaseAlgorithm Algorithm => _arAlgStack.Count > 0 ? (BaseAlgorithm)_arAlgStack[0] : null;
@@ -89,10 +103,16 @@ namespace Analog.BaseLib.Cell
             child.Parent = null;
         }
 
-        public virtual GoText CreateLabel()
+        public virtual GoText CreateLabel(string text)
         {
-            label = new GoText { Text = Text };
+            label = new BaseCellText { Text = text };
             return label;
+        }
+
+        /// <summary>Gives a copied cell a name unique in the destination document.</summary>
+        protected void CopyObjectName(GoDocument doc, BaseCell copy, bool bGenerateUniqueName)
+        {
+            copy.Text = bGenerateUniqueName && doc is IDesignDoc d ? d.NextItemName(copy.GetType()) : Text;
         }
 
         /// <summary>Makes an algorithm of the given type, initializes it on this cell and stacks it.</summary>
@@ -104,7 +124,7 @@ namespace Analog.BaseLib.Cell
             _arAlgStack.Add(alg);
             Control c = CreateAlgCtrl(_arAlgStack.Count - 1);
             if (c != null)
-                _pnlAlg.Controls.Add(c);
+                AlgorithmPanelControl.Controls.Add(c);
             return alg;
         }
 
@@ -121,8 +141,8 @@ namespace Analog.BaseLib.Cell
             _arAlgStack.RemoveAt(_arAlgStack.Count - 1);
             foreach (BasePin p in alg.Pins)
                 Remove(p);
-            if (_pnlAlg.Controls.Count > _arAlgStack.Count)
-                _pnlAlg.Controls.RemoveAt(_pnlAlg.Controls.Count - 1);
+            if (AlgorithmPanelControl.Controls.Count > _arAlgStack.Count)
+                AlgorithmPanelControl.Controls.RemoveAt(AlgorithmPanelControl.Controls.Count - 1);
             return true;
         }
 
@@ -139,6 +159,14 @@ namespace Analog.BaseLib.Cell
         public IUIData DefineUInoBinding(int rep, string name, object value)
         {
             return new UIData { Data = value };
+        }
+
+        /// <summary>Calls the handler now and whenever one of the UI data changes.</summary>
+        public void UIsAddDataChanged(EventHandler handler, IUIData[] uis)
+        {
+            foreach (IUIData ui in uis)
+                if (ui != null) ui.DataChanged += handler;
+            handler(uis, EventArgs.Empty);
         }
 
         /// <summary>Called when a bound control changes: the cell gathers its values and calls SendData.</summary>
@@ -234,10 +262,16 @@ namespace Analog.BaseLib.Cell
 
         protected virtual void LayoutRectangle(int inputpins, int ouputpins, int pinheight)
         {
-            rect = new RectangleF(rect.X, rect.Y, rect.Width, Math.Max(inputpins, ouputpins) * pinheight);
+            rect.Height = Math.Max(inputpins, ouputpins) * pinheight;
         }
 
-        protected virtual RectangleF ComputeBounds() => rect;
+        protected virtual RectangleF ComputeBounds() => rect.Bounds;
+    }
+
+    /// <summary>The label text object of a cell.</summary>
+    [Serializable]
+    public class BaseCellText : GoText
+    {
     }
 
     /// <summary>The name the host's toolbox shows for a cell class.</summary>

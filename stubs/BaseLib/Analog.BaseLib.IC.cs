@@ -15,14 +15,18 @@ using Northwoods.Go;
 
 namespace Analog.BaseLib.IC
 {
-    public enum AccessModes { Write = 0, Read = 1, ReadWrite = 2 }
+    /// <summary>Package access modes (Package.mode): a write is sent as one continuous block.</summary>
+    public static class AccessModes
+    {
+        public const int Write = 0;
+    }
 
     /// <summary>An IC on the schematic: its address map, program and parameter data and the link to the hardware.</summary>
     [Serializable]
     public abstract class BaseIC : GoNode, ISerializable
     {
         /// <summary>The document the IC sits in (the host's document implements IDesignDoc).</summary>
-        public object _doc;
+        public GoDocument _doc;
         public bool _is_frozen;
         protected int _maxAddressMapSize;
         protected Hashtable _proptable;
@@ -30,12 +34,20 @@ namespace Analog.BaseLib.IC
         protected ArrayList otherpacks = new ArrayList();
         public Package Programdata = new Package(null, null, 0, 0);
         public Package Paramdata = new Package(null, null, 0, 0);
-        public ArrayList forms = new ArrayList();
+        public Form[] forms;
         public Form regwin;
         public Control panelCtrl;
         public bool DEBUG;
         public bool enablessnidDyColumnForUSB;
-        public static string SIGMASTUDIOVERSION = "2.1.0.7";
+        /// <summary>The host's version as a number (2.1.0 gives 210), from the entry assembly.</summary>
+        public int SIGMASTUDIOVERSION
+        {
+            get
+            {
+                Version v = System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(0, 0, 0);
+                return v.Major * 100 + v.Minor * 10 + Math.Max(0, v.Build);
+            }
+        }
         private int icBlockSize = 1;
         private string name = "";
 
@@ -100,15 +112,12 @@ namespace Analog.BaseLib.IC
 
         public bool DebugEnabled => DEBUG;
 
-        /// <summary>The schematic's file name without folder or extension.</summary>
-        public string WorkingSchematicName
-        {
-            get
-            {
-                string n = Document?.Name ?? "";
-                return System.IO.Path.GetFileNameWithoutExtension(n.Replace('\\', '/'));
-            }
-        }
+        /// <summary>The IC type's name as the host lists it (its Description attribute).</summary>
+        public string TypeFriendlyName =>
+            ((System.ComponentModel.DescriptionAttribute)Attribute.GetCustomAttribute(GetType(), typeof(System.ComponentModel.DescriptionAttribute)))?.Description ?? GetType().Name;
+
+        /// <summary>The full path of the schematic file the IC is in.</summary>
+        public string WorkingSchematicName => (Document as Analog.BaseLib.Document)?.FileName ?? Document?.Name ?? "";
 
         /// <summary>The host's feature (licence) check: this stand-in grants no feature.</summary>
         public bool IsFeatureAvailable(string feature)
@@ -409,10 +418,9 @@ namespace Analog.BaseLib.IC
             values = new byte[length];
         }
 
-        public Package(object sender, object chip, string parameterName, int length)
+        public Package(object sender, object chip, string parameterName, int rep)
             : this(sender, chip, parameterName)
         {
-            values = new byte[length];
         }
 
         /// <summary>Writes one word into a byte array, most significant byte first, as the IC reads it.</summary>

@@ -13,6 +13,10 @@ namespace Analog.BaseLib.Pin
     [Serializable]
     public class BaseLink : GoLink, IBaseLink
     {
+        private static int count;
+        /// <summary>The wire's name on the schematic (unique per run).</summary>
+        public string Name = "Link" + (++count);
+
         public BaseLink(BasePin from, BasePin to)
         {
             FromPort = from;
@@ -106,6 +110,26 @@ namespace Analog.BaseLib.Pin
                 other.TFarr = TFarr;
                 other.Algorithm?.CalculateTF();
             }
+        }
+
+        /// <summary>The pin's first link, or null when it is not linked.</summary>
+        public BaseLink Link
+        {
+            get
+            {
+                foreach (IGoLink l in Links)
+                    return l as BaseLink;
+                return null;
+            }
+        }
+
+        /// <summary>Takes the name, index and tooltip given in an editor and redraws the pin.</summary>
+        public void UpdateFromEditor(string name, int pinAlgIdx, string toolTip)
+        {
+            this.name = name;
+            _pinAlgIdx = pinAlgIdx;
+            GPToolTipName = toolTip;
+            InvalidateViews();
         }
 
         /// <summary>The algorithm at the other end of this pin's first link, if any.</summary>

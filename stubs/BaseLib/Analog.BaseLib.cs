@@ -4,9 +4,68 @@ using System;
 using System.Collections.Generic;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Undo;
+using Northwoods.Go;
 
 namespace Analog.BaseLib
 {
+    /// <summary>
+    /// The host's schematic document: the cells and ICs of one schematic file, the SHARC tool
+    /// settings, the compiler output window (Output) and the undo history.
+    /// </summary>
+    public class Document : GoDocument, IDesignDoc
+    {
+        private readonly Dictionary<Type, int> itemCount = new Dictionary<Type, int>();
+
+        /// <summary>Full path of the schematic file.</summary>
+        public string FileName;
+        /// <summary>Every compiler output line sent to the document.</summary>
+        public readonly List<string> CompilerOutput = new List<string>();
+        /// <summary>Where compiler output is shown (the host's output window); null shows nothing.</summary>
+        public System.IO.TextWriter Output;
+
+        public Document(string fileName)
+        {
+            FileName = System.IO.Path.GetFullPath(fileName);
+            Name = System.IO.Path.GetFileName(fileName);
+        }
+
+        public string password { get; set; }
+        public string ActiveToolChain { get; set; } = "";
+        public string DYNDLLPath { get; set; } = "";
+        public string SHARCToolPath { get; set; } = "";
+        public string SelectedSHARCTool { get; private set; } = "";
+        public UndoHistory UndoHistory { get; } = new UndoHistory();
+
+        public void SetSHARCToolChain(string toolChain)
+        {
+            SelectedSHARCTool = toolChain + " (" + SHARCToolPath + ")";
+        }
+
+        public void SendCompilerOutputText(List<string> lines)
+        {
+            CompilerOutput.AddRange(lines);
+            if (Output != null)
+                foreach (string l in lines) Output.WriteLine(l);
+        }
+
+        /// <summary>A new item name for the type: its name and a running number.</summary>
+        public string NextItemName(Type t)
+        {
+            itemCount.TryGetValue(t, out int n);
+            itemCount[t] = ++n;
+            return t.Name + n;
+        }
+
+        public string GetGlobalName(BaseCell cell) => cell.Text;
+
+        public object FindObject(string name)
+        {
+            foreach (GoObject o in this)
+                if (o is GoNode n && n.Text == name) return n;
+            return null;
+        }
+    }
+
     /// <summary>Marks an IC whose properties the host's editor shows through a type descriptor.</summary>
     public interface IAddressAbstractMetaData
     {
@@ -29,5 +88,28 @@ namespace Analog.BaseLib
         UndoHistory UndoHistory { get; }
         string GetGlobalName(BaseCell cell);
         object FindObject(string name);
+    }
+}
+
+namespace ExternalModule
+{
+    /// <summary>Provides external modules to block ICs.</summary>
+    public interface IBlockExtModProvider
+    {
+        /// <summary>Where an external module's code is placed.</summary>
+        public enum ExternalModuleType { ModuleAsm_InMemory = 0, ModuleAsm_InExtMem = 1 }
+    }
+}
+
+namespace Src
+{
+    /// <summary>The host program's folders.</summary>
+    public static class Constants
+    {
+        /// <summary>Folder of the IC files (loaders, symbol maps) the host ships.</summary>
+        /// <summary>Folder of the host's projects.</summary>
+        public static string PROJECT_PATH => System.IO.Directory.GetCurrentDirectory();
+
+        public static string IFILES_PATH => System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "IFiles");
     }
 }

@@ -6,12 +6,13 @@ namespace Analog.Data
     /// <summary>A value bound to a control property.</summary>
     public interface IUIBindable
     {
-        void Bind(object control, string property);
+        EventHandler Bind(object control, string property);
     }
 
     public interface IUIData
     {
         object Data { get; set; }
+        event EventHandler DataChanged;
     }
 
     /// <summary>A group of UI data (one repeat of a cell).</summary>
@@ -30,19 +31,22 @@ namespace Analog.Data
     [Serializable]
     public class UIData : IUIData, IUIBindable
     {
-        public object Data { get; set; }
+        private object data;
 
-        [NonSerialized]
-        private object control;
-        private string property;
-
-        public void Bind(object control, string property)
+        public object Data
         {
-            this.control = control;
-            this.property = property;
+            get => data;
+            set { data = value; DataChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        [field: NonSerialized]
+        public event EventHandler DataChanged;
+
+        /// <summary>Returns a handler that copies the control's property into Data when the control raises it.</summary>
+        public EventHandler Bind(object control, string property)
+        {
             var pi = control.GetType().GetProperty(property);
-            if (pi != null && pi.CanWrite && Data != null && pi.PropertyType.IsInstanceOfType(Data))
-                pi.SetValue(control, Data, null);
+            return (s, e) => { if (pi != null) Data = pi.GetValue(control, null); };
         }
     }
 

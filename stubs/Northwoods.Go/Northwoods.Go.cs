@@ -27,6 +27,28 @@ namespace Northwoods.Go
         }
     }
 
+    /// <summary>A Windows Forms control shown in a view as a diagram object.</summary>
+    public class GoControl : GoObject
+    {
+        private Control control;
+
+        public virtual Control Control
+        {
+            get => control;
+            set => control = value;
+        }
+
+        public override RectangleF Bounds
+        {
+            get => base.Bounds;
+            set
+            {
+                base.Bounds = value;
+                if (control != null) control.Bounds = Rectangle.Round(value);
+            }
+        }
+    }
+
     /// <summary>Maps originals to copies while a selection is copied into a document.</summary>
     public class GoCopyDictionary : Hashtable
     {
@@ -180,6 +202,11 @@ namespace Northwoods.Go
         {
         }
 
+        /// <summary>Asks the views that show the object to repaint it.</summary>
+        public virtual void InvalidateViews()
+        {
+        }
+
         public virtual void Remove()
         {
             Document?.Remove(this);
@@ -244,6 +271,13 @@ namespace Northwoods.Go
         public void Reset() => index = -1;
     }
 
+    /// <summary>A filled rectangle.</summary>
+    public class GoRectangle : GoObject
+    {
+        public Brush Brush = Brushes.White;
+        public Pen Pen = Pens.Black;
+    }
+
     /// <summary>A text label.</summary>
     public class GoText : GoObject
     {
@@ -251,6 +285,7 @@ namespace Northwoods.Go
         public bool Editable;
         public bool Bold;
         public float FontSize = 8;
+        public Font Font = new Font("Arial", 8f);
         public Color TextColor = Color.Black;
     }
 

@@ -1317,6 +1317,9 @@ namespace SharcPubLib.Forms {
 		}
 
 		//	constructors
+		public SharcICForm() : this(new ArrayList()) {
+		}
+
 		public SharcICForm(ArrayList ControlArr) {
 			//
 			// Required for Windows Form Designer support

@@ -33,7 +33,7 @@ namespace SharcPubLib.Forms
             this.Init();
 
             //  Entries in richtigen Zustand versetzen
-            this.UpdateEntries(ControlArr, true);
+            this.UpdateEntries(ControlArr, true, 0);
             base.FollowUpdateEntries();
         }
 

@@ -38,6 +38,7 @@ namespace Analog.BaseLib.Algorithm
         public ArrayList algcontrols = new ArrayList();
         protected int _algCellIdx = -1;
         protected int blockSize = 1;
+        [NonSerialized]
         private BaseIC dsp;
         private string dspName = "";
         private double fs = 48000;
@@ -74,10 +75,17 @@ namespace Analog.BaseLib.Algorithm
             set => _text = value;
         }
 
-        /// <summary>The IC the algorithm runs on (set by the host when the cell is placed on an IC).</summary>
+        /// <summary>The IC the algorithm runs on: the IC named DspName in the cell's document.</summary>
         public virtual BaseIC Dsp
         {
-            get => dsp;
+            get
+            {
+                if (dsp == null && _cell?.Document != null)
+                    foreach (Northwoods.Go.GoObject o in _cell.Document)
+                        if (o is BaseIC ic && ic.Name == dspName)
+                            dsp = ic;
+                return dsp;
+            }
             set => dsp = value;
         }
 
@@ -240,8 +248,6 @@ namespace Analog.BaseLib.Algorithm
 
         public virtual void Initialize(BaseCell cell, BaseAlgorithm alg)
         {
-            if (Panel == null)
-                Panel = new Panel();
         }
     }
 
@@ -304,7 +310,7 @@ namespace Analog.BaseLib.Algorithm
             OutPinNames = outPinNames;
         }
 
-        public static PinNameAtt GetAttr(Type t) => (PinNameAtt)GetCustomAttribute(t, typeof(PinNameAtt), false);
+        public static PinNameAtt GetAttr(Type t) => (PinNameAtt)GetCustomAttribute(t, typeof(PinNameAtt));
     }
 
     /// <summary>How many input and output pins an algorithm has for one repeat.</summary>

@@ -36,7 +36,7 @@ namespace Analog.BaseLib.Cell
         public ArrayList controlarr = new ArrayList();
         /// <summary>The algorithms' control panel as a diagram object (its Control is the Panel).</summary>
         [NonSerialized]
-        protected GoControl _pnlAlg = new GoControl { Control = new Panel() };
+        protected GoControl _pnlAlg = new GoControl();
         /// <summary>The cell's body rectangle.</summary>
         protected GoRectangle rect = new GoRectangle { Bounds = new RectangleF(0, 0, 120, 60) };
         /// <summary>Gap between the control panel and the pins.</summary>
@@ -78,7 +78,8 @@ namespace Analog.BaseLib.Cell
 
         public GoControl AlgorithmPanel => _pnlAlg;
 
-        public Panel AlgorithmPanelControl => (Panel)_pnlAlg.Control;
+        /// <summary>The control panel itself, made when first needed.</summary>
+        public Panel AlgorithmPanelControl => (Panel)(_pnlAlg.Control ?? (_pnlAlg.Control = new Panel()));
 
         public GoText Label
         {

@@ -1,0 +1,184 @@
+// The host's part for the SHARC IC jobs of SharcPubLib (001): the toolbox list, one algorithm on
+// an IC, and the IC jobs. Each command is a few lines over the plug-in's own classes; the host's
+// document, cell and hardware driver are the stand-ins of stubs/BaseLib.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Analog.BaseLib;
+using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.Cell;
+using Analog.BaseLib.Channel;
+using Analog.BaseLib.IC;
+using Analog.BaseLib.Pin;
+using Analog.ComplexN;
+using Analog.Logging;
+
+namespace SharcHostExample
+{
+    /// <summary>The host's generic cell: holds the algorithms it is given.</summary>
+    [Serializable]
+    class HostCell : BaseCell
+    {
+    }
+
+    /// <summary>The host's capture window: keeps every package written to the IC.</summary>
+    class CaptureDriver : HWDriver
+    {
+        public readonly List<Package> Written = new List<Package>();
+
+        public override bool Write(Package pack)
+        {
+            Written.Add(pack);
+            return true;
+        }
+
+        public override PackageReturn Read(Package pack) => null;
+    }
+
+    static class CommandIC
+    {
+        public static readonly Assembly Plugin = typeof(SharcPubLib.BaseSharcAlgorithm).Assembly;
+        static readonly double[] TFFreqs = { 20, 100, 250, 1000, 3000, 10000, 20000 };
+
+        /// <summary>Finds a class of the plug-in by its name.</summary>
+        public static Type PluginType(string name) =>
+            Plugin.GetTypes().FirstOrDefault(t => t.Name == name) ?? throw new ArgumentException("no class " + name);
+
+        /// <summary>A document in a fresh folder with an IC of the given family on it (213xx or 214xx).</summary>
+        public static (Document doc, BaseIC ic) NewDesign(string family, string folder = null)
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            folder = folder ?? Path.Combine(Path.GetTempPath(), "sharc-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(folder);
+            Document doc = new Document(Path.Combine(folder, "Demo.dsp")) { Output = Console.Out };
+            Type icType = PluginType(family == "214xx" ? "Sharc46xDSP" : "SharcDSP");
+            BaseIC ic = (BaseIC)Activator.CreateInstance(icType, true);
+            ic.Name = "IC1";
+            ic.Text = "IC 1";
+            ic._doc = doc;
+            doc.Add(ic);
+            return (doc, ic);
+        }
+
+        /// <summary>Puts an algorithm in a new cell on the IC, as the host does when a block is dropped.</summary>
+        public static BaseAlgorithm Place(Document doc, BaseIC ic, Type algType, string name)
+        {
+            HostCell cell = new HostCell { Text = name };
+            doc.Add(cell);
+            BaseAlgorithm alg = cell.AddAlgorithm(algType, ic.Name);
+            alg.Text = name;
+            return alg;
+        }
+
+        /// <summary>Runs one step of a job and prints the error it ends with, if any.</summary>
+        public static void Step(string what, Action step)
+        {
+            try
+            {
+                step();
+            }
+            catch (Exception e)
+            {
+                Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                Console.WriteLine("{0}: {1}: {2}", what, inner.GetType().Name, inner.Message);
+            }
+        }
+
+        /// <summary>A command-line value as the cell would hand it: a number when it parses, text otherwise.</summary>
+        static object Value(string s) =>
+            double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : s;
+
+        public static void PrintPackages(IEnumerable<Package> packs)
+        {
+            foreach (Package p in packs)
+            {
+                string words = string.Join(" ", Enumerable.Range(0, p.values.Length / 4)
+                    .Select(i => ((uint)(p.values[4 * i] << 24 | p.values[4 * i + 1] << 16 | p.values[4 * i + 2] << 8 | p.values[4 * i + 3])).ToString("X8")));
+                string dbl = p is FloatPackage f ? " = " + f.DoubleValue.ToString("G6", CultureInfo.InvariantCulture)
+                    : p is FixInt32Package x ? " = " + x.DoubleValue.ToString("G6", CultureInfo.InvariantCulture)
+                    : p is FloatArrayPackage fa ? " = " + string.Join(", ", fa.DoubleValues.Select(v => v.ToString("G6", CultureInfo.InvariantCulture)))
+                    : p is FixInt32ArrayPackage xa ? " = " + string.Join(", ", xa.DoubleValues.Select(v => v.ToString("G6", CultureInfo.InvariantCulture)))
+                    : "";
+                Console.WriteLine("  {0} [{1}] @0x{2:X}: {3}{4}", p.parameterName, p.FriendlyName, p.address, words, dbl);
+            }
+        }
+
+        [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
+        static int List(string[] args)
+        {
+            foreach (Type t in Plugin.GetTypes().Where(t => !t.IsAbstract).OrderBy(t => t.Name))
+            {
+                if (typeof(BaseAlgorithm).IsAssignableFrom(t) && AlgFriendlyName.GetAttr(t) != null)
+                    Console.WriteLine("algorithm {0,-32} {1,-40} {2}", t.Name, AlgFriendlyName.GetAttr(t).Name, TreeToolBoxAtt.GetAttr(t)?.Path);
+                else if (typeof(BaseCell).IsAssignableFrom(t) && t.GetCustomAttribute<CellFriendlyName>() != null)
+                    Console.WriteLine("cell      {0,-32} {1}", t.Name, t.GetCustomAttribute<CellFriendlyName>().Name);
+                else if (typeof(BaseIC).IsAssignableFrom(t))
+                    Console.WriteLine("ic        {0,-32} {1}", t.Name, t.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()?.Description);
+            }
+            return 0;
+        }
+
+        [Command("alg", "<Class> [values...] [+ReceiveX values...]  one algorithm on a SharcDSP: packages, code, sizes, transfer function")]
+        static int Alg(string[] args)
+        {
+            var (doc, ic) = NewDesign(args.Length > 1 && args[1] == "214xx" ? "214xx" : "213xx");
+            CaptureDriver capture = new CaptureDriver();
+            ic.Driver = capture;
+            Type t = PluginType(args[0]);
+            BaseAlgorithm alg = Place(doc, ic, t, args[0] + "1");
+            Console.WriteLine("{0} on {1} ({2}): {3} pins, ReserveResources = {4}", t.Name, ic.Name, ic.GetType().Name,
+                alg.PinCount, alg.ReserveResources(0));
+
+            // values for ReceiveData, then "+Method values" groups
+            int i = 1;
+            ArrayList data = new ArrayList();
+            while (i < args.Length && !args[i].StartsWith("+")) data.Add(Value(args[i++]));
+            if (data.Count > 0)
+            {
+                Console.WriteLine("ReceiveData({0}):", string.Join(", ", data.ToArray()));
+                Step("ReceiveData", () => alg.ReceiveData(data, 0));
+                PrintPackages(capture.Written);
+                capture.Written.Clear();
+            }
+            while (i < args.Length)
+            {
+                string method = args[i++].Substring(1);
+                List<string> vals = new List<string>();
+                while (i < args.Length && !args[i].StartsWith("+")) vals.Add(args[i++]);
+                MethodInfo m = t.GetMethods().First(x => x.Name == method);
+                ParameterInfo[] ps = m.GetParameters();
+                object[] call = ps.Length == 1 && ps[0].ParameterType.IsArray
+                    ? new object[] { Array.ConvertAll(vals.ToArray(), v => Convert.ChangeType(Value(v), ps[0].ParameterType.GetElementType(), CultureInfo.InvariantCulture)) }
+                    : ps.Length == 1 && ps[0].ParameterType == typeof(ArrayList) ? new object[] { new ArrayList(vals.Select(Value).ToArray()) }
+                    : ps.Select((p, k) => p.ParameterType == typeof(bool) ? (object)(Convert.ToDouble(Value(vals[k])) != 0)
+                        : Convert.ChangeType(Value(vals[k]), p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+                Console.WriteLine("{0}({1}):", method, string.Join(", ", vals));
+                Step(method, () => m.Invoke(alg, call));
+                PrintPackages(capture.Written);
+                capture.Written.Clear();
+            }
+
+            Console.WriteLine("code:");
+            Step("Code", () => { foreach (object line in alg.Code) Console.WriteLine("  " + line); });
+            Console.WriteLine("sizes:");
+            foreach (PropertyInfo p in t.GetProperties().Where(p => p.Name.StartsWith("Size") && p.PropertyType == typeof(long)).OrderBy(p => p.Name))
+                Step(p.Name, () => Console.WriteLine("  {0} = {1}", p.Name, p.GetValue(alg)));
+
+            if (t.GetMethod("CalculateTF").DeclaringType != typeof(BaseAlgorithm))
+            {
+                double[] w = TFFreqs.Select(f => 2 * Math.PI * f / alg.FS).ToArray();
+                foreach (BasePin p in alg.Pins)
+                    if (p.Direction == BasePin.PinDirection.Input) p.TFarr = new ComplexArr(w);
+                Step("CalculateTF", alg.CalculateTF);
+                foreach (BasePin p in alg.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Output && p.TFarr != null))
+                    Console.WriteLine("|H| at {0} Hz on {1}: {2}", string.Join("/", TFFreqs), p.Name,
+                        string.Join(" ", p.TFarr.Magnitude.Select(m => (20 * Math.Log10(m)).ToString("0.00", CultureInfo.InvariantCulture) + "dB")));
+            }
+            return 0;
+        }
+    }
+}

@@ -61,6 +61,8 @@ namespace SharcHostExample
             ic.Text = "IC 1";
             ic._doc = doc;
             doc.Add(ic);
+            // The host keeps the IC's whole parameter memory as the download image.
+            ic.Paramdata.values = new byte[((IProgramableIC)ic).MaxParameterMemory * ic.ParamWordLengthInBytes];
             return (doc, ic);
         }
 
@@ -105,6 +107,85 @@ namespace SharcHostExample
                     : "";
                 Console.WriteLine("  {0} [{1}] @0x{2:X}: {3}{4}", p.parameterName, p.FriendlyName, p.address, words, dbl);
             }
+        }
+
+        /// <summary>
+        /// Chains the algorithms (Class or Class=v1,v2 to hand values to ReceiveData) on one IC,
+        /// each output pin linked to the next algorithm's input, reserves their resources and
+        /// compiles: block algorithms go to ReceiveOrderedBlockAlgorithms, the others to Compile.
+        /// </summary>
+        public static (Document doc, BaseIC ic, List<BaseAlgorithm> algs, bool failed) CompileDesign(string[] args)
+        {
+            string family = args.Length > 0 && (args[0] == "213xx" || args[0] == "214xx") ? args[0] : "213xx";
+            var (doc, ic) = NewDesign(family);
+            doc.SHARCToolPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
+            doc.DYNDLLPath = AppDomain.CurrentDomain.BaseDirectory;
+            List<BaseAlgorithm> algs = new List<BaseAlgorithm>();
+            foreach (string a in args.Where(a => a != "213xx" && a != "214xx"))
+            {
+                string[] parts = a.Split('=');
+                BaseAlgorithm alg = Place(doc, ic, PluginType(parts[0]), parts[0] + (algs.Count + 1));
+                if (algs.Count > 0)
+                {
+                    BasePin from = algs.Last().Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Output && p.LinksCount == 0);
+                    BasePin to = alg.Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Input);
+                    if (from != null && to != null) doc.Add(new BaseLink(from, to));
+                }
+                alg.ReserveResources(0);
+                if (parts.Length > 1)
+                    Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
+                algs.Add(alg);
+            }
+            ((IBlockIC)ic).ReceiveOrderedBlockAlgorithms(new ArrayList(algs.Where(x => x is IBlockAlg).ToArray()));
+            bool failed = ((IProgramableIC)ic).Compile(new ArrayList(algs.Where(x => !(x is IBlockAlg)).ToArray()));
+            return (doc, ic, algs, failed);
+        }
+
+        [Command("compile", "[213xx|214xx] <Class[=values]>...  chain algorithms on an IC and compile (easm21k stand-in)")]
+        static int Compile(string[] args)
+        {
+            var (doc, ic, algs, failed) = CompileDesign(args);
+            Console.WriteLine("Compile {0}; program {1} bytes, parameters {2} bytes, other packages {3}",
+                failed ? "failed" : "succeeded", ic.Programdata?.values.Length, ic.Paramdata?.values.Length, ic.OtherPacks.Count);
+            string folder = Path.GetDirectoryName(doc.FileName);
+            foreach (string f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f))
+                Console.WriteLine("  {0} ({1} bytes)", f.Substring(folder.Length + 1), new FileInfo(f).Length);
+            return failed ? 1 : 0;
+        }
+
+        /// <summary>Prints the frames the board took since the given count, with the chip they went to.</summary>
+        public static void PrintFrames(USBiBoard board, int from)
+        {
+            for (int i = from; i < board.Frames.Count; i++)
+            {
+                var f = board.Frames[i];
+                Console.WriteLine("  chip {0}{1}: {2} words: {3}", f.chip, f.checksumOk ? "" : " (bad frame)", f.words.Length,
+                    string.Join(" ", f.words.Take(12).Select(w => w.ToString("X8"))) + (f.words.Length > 12 ? " ..." : ""));
+            }
+        }
+
+        [Command("download", "[213xx|214xx] <Class[=values]>...  compile, then DownLoad, SendParameterInfo and master bypass to the board")]
+        static int Download(string[] args)
+        {
+            var (doc, ic, algs, failed) = CompileDesign(args);
+            if (failed) return 1;
+            ic.GetICForms();    // the host shows the IC's settings forms once the IC is on the schematic
+            USBiBoard board = new USBiBoard();
+            USBiHWDriver usbi = (USBiHWDriver)Activator.CreateInstance(PluginType("RALDAREN_SHARC_USBi"));
+            usbi.Board = board;
+            ic.Driver = usbi;
+            Console.WriteLine("DownLoad: {0}", ic.DownLoad());
+            PrintFrames(board, 0);
+            int n = board.Frames.Count;
+            ic.SendParameterInfo();
+            Console.WriteLine("SendParameterInfo:");
+            PrintFrames(board, n);
+            n = board.Frames.Count;
+            Console.WriteLine("master bypass: {0}", ic.UpdateICControlProperties(SharcPubLib.SharcConstants.EMBypass, true));
+            ic.SendParameterInfo();
+            PrintFrames(board, n);
+            Console.WriteLine("board: {0} program words, {1} memory words", board.ProgramWords, board.Memory.Count);
+            return 0;
         }
 
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
@@ -181,4 +262,10 @@ namespace SharcHostExample
             return 0;
         }
     }
+}
+
+/// <summary>The host's extension point the IC asks (by reflection on the entry assembly) for the SHARC tool chain in use.</summary>
+public class MyExtensions
+{
+    public string GetCurrentToolchain() => "easm21k stand-in";
 }

@@ -143,8 +143,12 @@ namespace SharcPubLib
                 File.Delete(Name + ".gen\\" + filename + ".o");
                 // The tool path is joined without adding a separator, so SHARCToolPath must
                 // already end with one.
+                // The assembler reads the processing module from <IC>.gen\<doc>.asm and writes
+                // <IC>.gen\<doc>.o beside it.
+                Directory.CreateDirectory(Name + ".gen");
+                WriteProcessModule(Name + ".gen\\" + filename + ".asm", sampleBlockList);
                 process.StartInfo.FileName = ((IDesignDoc)_doc).SHARCToolPath + "easm21k";
-                process.StartInfo.Arguments = arguments;
+                process.StartInfo.Arguments = "\"" + arguments + "\" -o \"" + Name + ".gen\\" + filename + ".o\" \"" + Name + ".gen\\" + filename + ".asm\"";
                 process.StartInfo.RedirectStandardOutput = true;
                 process.StartInfo.RedirectStandardError = true;
                 // Redirecting the output and error streams requires UseShellExecute to be false.
@@ -218,6 +222,72 @@ namespace SharcPubLib
             if (delgenfile)
                 File.Delete(Name + ".gen\\" + filename + ".o");
             return asmbuffer;
+        }
+
+        /// <summary>
+        /// Writes the processing module the assembler turns into the .text code read back above:
+        /// each algorithm's code after an _alg label, in list order, with one _alg label after the
+        /// last algorithm (before the module's return) and one closing the module; a block algorithm that is not an external
+        /// module is a call to its function, whose code follows once per type and repeat count
+        /// after a _fun label and ends with a return (one more label closes them); the init code of external block
+        /// modules with an init offset follows after _init labels (one more closes them). These
+        /// are the label counts PrepareAlgorithmSize, PrepareFunctionSize,
+        /// PrepareAlgorithmInitSize and GenOutputMessage read.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WriteProcessModule(string path, ArrayList algos)
+        {
+            List<string> lines = new List<string>();
+            List<string> functions = new List<string>();
+            List<string> inits = new List<string>();
+            List<string> keys = new List<string>();
+            int nAlg = 0, nFun = 0, nInit = 0;
+            lines.Add(".section/pm .text;");
+            foreach (object o in algos)
+            {
+                BaseSharcAlgorithm algo = (BaseSharcAlgorithm)o;
+                lines.Add("_alg" + nAlg++ + ":");
+                if (algo is Analog.BaseLib.Algorithm.IBlockAlg && !(algo is ISharcExt))
+                {
+                    long rep = algo.GetType().IsDefined(typeof(Analog.BaseLib.Algorithm.RepeaterAttribute), true) ? algo.RepCount : 1;
+                    lines.Add("call _" + algo.AlgorithmType.Replace('.', '_') + "_" + rep + ";");
+                    if (!keys.Contains(algo.AlgorithmType + "_" + rep))
+                    {
+                        keys.Add(algo.AlgorithmType + "_" + rep);
+                        functions.Add("_fun" + nFun++ + ":");
+                        functions.Add("_" + algo.AlgorithmType.Replace('.', '_') + "_" + rep + ":");
+                        foreach (object line in algo.Code)
+                            functions.Add(line.ToString());
+                        functions.Add("rts;");
+                    }
+                }
+                else
+                {
+                    foreach (object line in algo.Code)
+                        lines.Add(line.ToString());
+                }
+                if (algo is Analog.BaseLib.Algorithm.IBlockAlg && algo is ISharcExt && algo.ExtModuleInitOffset > 0)
+                {
+                    inits.Add("_init" + nInit++ + ":");
+                    foreach (object line in algo.InitCode)
+                        inits.Add(line.ToString());
+                    inits.Add("rts;");
+                }
+            }
+            lines.Add("_alg" + nAlg++ + ":");
+            lines.Add("rts;");
+            if (nFun > 0)
+            {
+                lines.AddRange(functions);
+                lines.Add("_fun" + nFun + ":");
+            }
+            if (nInit > 0)
+            {
+                lines.AddRange(inits);
+                lines.Add("_init" + nInit + ":");
+            }
+            lines.Add("_alg" + nAlg + ":");
+            File.WriteAllLines(path, lines.ToArray());
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace SharcPubLib
         /// SetAddress reuses the first matching entry when the document has a password, and
         /// GetObjectData saves the list only for a frozen IC.
         /// </summary>
-        protected System.Collections.ArrayList aDLMTables;
+        protected System.Collections.ArrayList aDLMTables = new System.Collections.ArrayList();
         protected bool bBlockSchematic = false;
         private uint nParamBufferOffset = 0;// this is the local offset within params buffer for pm algos
         protected int nTableParamOffset = 0;
@@ -149,7 +149,7 @@ namespace SharcPubLib
         /// Maps each symbol name to its address. It must exist before FillSymbolAddressTable runs,
         /// because that method clears it without a null check.
         /// </summary>
-        protected Hashtable htXMLSymbolAddr;
+        protected Hashtable htXMLSymbolAddr = new Hashtable();
 
         protected string _xmlfilename = "";
 
@@ -168,7 +168,7 @@ namespace SharcPubLib
         private System.Collections.ArrayList FuncOffset;
         private System.Collections.ArrayList InitOffset;
 
-        protected List<string> compileroutput;
+        protected List<string> compileroutput = new List<string>();
 
         /// <summary>
         /// Follows _sAPISelection, so when the stored selection is "1" the result also depends on

@@ -140,10 +140,25 @@ namespace Analog.BaseLib.IC
         {
             if (pack == null || !SetAddress(pack))
                 return false;
+            if (pack.sender is Analog.BaseLib.Algorithm.BaseAlgorithm)
+                KeepParameters(pack);
             if (Driver == null)
                 return false;
             pack.chip = pack.chip ?? this;
             return Driver.Write(pack);
+        }
+
+        /// <summary>Keeps an algorithm's values in the parameter image (Paramdata) at their word address, for download.</summary>
+        private void KeepParameters(Package pack)
+        {
+            int at = (int)pack.address * ParamWordLengthInBytes;
+            if (Paramdata.values.Length < at + pack.values.Length)
+            {
+                byte[] grown = new byte[at + pack.values.Length];
+                Array.Copy(Paramdata.values, grown, Paramdata.values.Length);
+                Paramdata.values = grown;
+            }
+            Array.Copy(pack.values, 0, Paramdata.values, at, pack.values.Length);
         }
 
         public virtual bool Write(Package[] packs)

@@ -164,16 +164,34 @@ namespace SharcHostExample
             }
         }
 
+        /// <summary>Connects the IC to the board stand-in through the plug-in's USBi driver, as the host's hardware link does.</summary>
+        public static USBiBoard Connect(BaseIC ic)
+        {
+            USBiBoard board = USBiBoard.Default;
+            ic.Driver = (USBiHWDriver)Activator.CreateInstance(PluginType("RALDAREN_SHARC_USBi"));
+            return board;
+        }
+
+        [Command("boot", "<file.ldr> [debug option] [214xx]  boot the board from a loader file (BootTargetIC)")]
+        static int Boot(string[] args)
+        {
+            var (doc, ic) = NewDesign(args.Contains("214xx") ? "214xx" : "213xx");
+            USBiBoard board = Connect(ic);
+            ArrayList bootArgs = args.Length > 1 && int.TryParse(args[1], out int opt) ? new ArrayList { opt } : null;
+            Console.WriteLine("BootTargetIC({0}): {1}", args[0], ic.BootTargetIC(args[0], bootArgs));
+            byte[] sent = board.BootBytes.ToArray();
+            Console.WriteLine("board took {0} boot bytes in {1} transfers; first bytes: {2}", sent.Length, board.BootTransfers,
+                BitConverter.ToString(sent.Take(16).ToArray()));
+            return 0;
+        }
+
         [Command("download", "[213xx|214xx] <Class[=values]>...  compile, then DownLoad, SendParameterInfo and master bypass to the board")]
         static int Download(string[] args)
         {
             var (doc, ic, algs, failed) = CompileDesign(args);
             if (failed) return 1;
             ic.GetICForms();    // the host shows the IC's settings forms once the IC is on the schematic
-            USBiBoard board = new USBiBoard();
-            USBiHWDriver usbi = (USBiHWDriver)Activator.CreateInstance(PluginType("RALDAREN_SHARC_USBi"));
-            usbi.Board = board;
-            ic.Driver = usbi;
+            USBiBoard board = Connect(ic);
             Console.WriteLine("DownLoad: {0}", ic.DownLoad());
             PrintFrames(board, 0);
             int n = board.Frames.Count;
@@ -184,7 +202,55 @@ namespace SharcHostExample
             Console.WriteLine("master bypass: {0}", ic.UpdateICControlProperties(SharcPubLib.SharcConstants.EMBypass, true));
             ic.SendParameterInfo();
             PrintFrames(board, n);
-            Console.WriteLine("board: {0} program words, {1} memory words", board.ProgramWords, board.Memory.Count);
+            Console.WriteLine("board: {0} words loaded, {1} memory words", board.LoadedWords, board.Memory.Count);
+            return 0;
+        }
+
+        [Command("symbols", "<file.xml>  load symbol addresses from the XML the IC's Load Symbols reads")]
+        static int Symbols(string[] args)
+        {
+            var (doc, ic) = NewDesign("213xx");
+            // what the Load Symbols menu does after its file dialog
+            typeof(SharcPubLib.BaseSharcIC).GetField("_xmlfilename", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ic, args[0]);
+            ((SharcPubLib.BaseSharcIC)ic).FillSymbolAddressTable(new[] { ic.Name });
+            Hashtable table = (Hashtable)typeof(SharcPubLib.BaseSharcIC).GetField("htXMLSymbolAddr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ic);
+            Console.WriteLine("IsFeatureAvailable: {0}; symbol table: {1} entries", ic.IsFeatureAvailable(""), table.Count);
+            SharcPubLib.SS4SHXML xml = new SharcPubLib.SS4SHXML(args[0]);
+            Console.WriteLine("the file holds for {0}: readXml {1}, {2} symbols, loader {3}", ic.Name, xml.readXml(ic.Name),
+                xml.oICInfo.symbols.Count, xml.oICInfo.ldr?.LDRFileName ?? "none");
+            foreach (var sym in xml.oICInfo.symbols)
+                Console.WriteLine("  {0} {1}", sym.name, sym.address);
+            return 0;
+        }
+
+        [Command("readback", "[hex address]  download a schematic, then read status, load, version and memory back through DataReady (Xvfb)")]
+        static int ReadBack(string[] args)
+        {
+            var (doc, ic, algs, failed) = CompileDesign(new[] { "PCMxFeedBkAlgoBlk=4096" });
+            SharcPubLib.BaseSharcIC sic = (SharcPubLib.BaseSharcIC)ic;
+            System.Windows.Forms.Form form = ic.GetICForms()[0];
+            USBiBoard board = Connect(ic);
+            ic.DownLoad();
+            form.Show();
+            Func<string, object> field = n => form.GetType().BaseType.GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            ((System.Windows.Forms.CheckBox)field("cbReadBack")).Checked = true;     // back channel on
+            board.Log = Console.Out;
+            Step("Read MIPS", () => ((System.Windows.Forms.Button)field("btnMIPS")).PerformClick());
+            Console.WriteLine("load: {0} MIPS, peak {1}", sic._mipsValue, sic._peakmipsValue);
+            Step("Read Version", () => ((System.Windows.Forms.Button)field("btnVersion")).PerformClick());
+            Console.WriteLine("version: {0}", sic._versionInfo);
+            // a value the algorithm writes (as its cell would), then read back from its address
+            FloatPackage probe = new FloatPackage(algs[0], ic, algs[0].Text + "_probe") { DoubleValue = 0.75 };
+            probe.address = 2;
+            ic.Write(probe);
+            string at = args.Length > 0 ? args[0] : probe.address.ToString("X");
+            Console.WriteLine("wrote 0.75 (0x3F400000) at 0x{0:X}", probe.address);
+            ((System.Windows.Forms.TextBox)field("tbMemoryAddr")).Text = at;
+            Step("Read Memory", () => ((System.Windows.Forms.Button)field("btnMemory")).PerformClick());
+            Console.WriteLine("memory at 0x{0}: {1}", at,
+                BitConverter.ToString(sic._memValue.Cast<object>().Select(Convert.ToByte).ToArray()));
+            Step("ReadTargetStatus", () => Console.WriteLine("status: {0}", ic.ReadTargetStatus("Status")));
+            form.Close();
             return 0;
         }
 

@@ -410,7 +410,8 @@ namespace SharcPubLib
         }
 
         /// <summary>
-        /// Requests the firmware version by name. DataReady stores the reply in _versionInfo.
+        /// Requests the firmware version at its reserved address, which the Read override names.
+        /// DataReady stores the reply in _versionInfo.
         /// </summary>
         protected void VersionRead_Requested(object sender, EventArgs e)
         {
@@ -419,11 +420,13 @@ namespace SharcPubLib
             SendtoDev.parameterName = "VersionValueReadBack";
             SendtoDev.read = true;
             SendtoDev.capture = false;
+            SendtoDev.address = 0xFFFFFFFE;
             Read(SendtoDev);
         }
 
         /// <summary>
-        /// Requests the current and peak load by name. DataReady stores both values from the reply.
+        /// Requests the current and peak load at its reserved address, which the Read override
+        /// names. DataReady stores both values from the reply.
         /// </summary>
         protected void MIPSRead_Requested(object sender, EventArgs e)
         {
@@ -432,6 +435,7 @@ namespace SharcPubLib
             SendtoDev.parameterName = "MIPSMetaDataMemoryLocation";
             SendtoDev.read = true;
             SendtoDev.capture = false;
+            SendtoDev.address = 0xFFFFFFFF;
             Read(SendtoDev);
         }
 

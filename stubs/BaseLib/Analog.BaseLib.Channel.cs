@@ -85,8 +85,8 @@ namespace Analog.BaseLib.Channel
     /// frame add up to zero), keeps parameter and program words in a memory, and answers read-back
     /// requests with a framed reply: a begin word carrying the size (3 per payload word) in bits
     /// 8-15, payload words holding 16 data bits in their top half and their index in the low
-    /// nibble (the first one tagged 0xA in bits 4-7), and an end word carrying the checksum in
-    /// bits 8-15. Boot bytes written through the adapter's boot path are kept as they come.
+    /// nibble (the first one also the reply type in bits 4-7: 10 values, 8 version, 2 status),
+    /// and an end word carrying the checksum in bits 8-15. Boot bytes written through the adapter's boot path are kept as they come.
     /// </summary>
     public class USBiBoard
     {
@@ -104,8 +104,10 @@ namespace Analog.BaseLib.Channel
             new System.Collections.Generic.SortedDictionary<uint, uint>();
         /// <summary>Boot bytes received (kernel and application), in order.</summary>
         public readonly System.Collections.Generic.List<byte> BootBytes = new System.Collections.Generic.List<byte>();
-        /// <summary>Number of program words received.</summary>
-        public int ProgramWords;
+        /// <summary>Number of transfers on the boot path.</summary>
+        public int BootTransfers;
+        /// <summary>Number of words loaded by continuous (program and parameter) frames.</summary>
+        public int LoadedWords;
         /// <summary>Firmware version the board reports.</summary>
         public uint Version = 0x0101;
         public uint ErrorCode;
@@ -136,12 +138,13 @@ namespace Analog.BaseLib.Channel
             {
                 case PARAM_NO_SAFE: // continuous words from the frame address
                     for (int i = 0; i < d.Length; i++) Memory[addr + (uint)i] = d[i];
+                    LoadedWords += d.Length;
                     break;
                 case PARAM_SAFE: // data/address pairs
                     for (int i = 0; i + 1 < d.Length; i += 2) Memory[d[i + 1]] = d[i];
                     break;
                 case PROGRAM_APP:
-                    ProgramWords += d.Length;
+                    LoadedWords += d.Length;
                     break;
                 case CMD3: // read-back request: count, then request words
                     Answer(d);
@@ -153,32 +156,52 @@ namespace Analog.BaseLib.Channel
         /// <summary>Takes bytes sent on the boot path.</summary>
         public bool WriteBoot(int chip, byte header, byte[] data, int size)
         {
+            BootTransfers++;
             BootBytes.Add(header);
             for (int i = 0; i < size; i++) BootBytes.Add(data[i]);
             Log?.WriteLine("board <- boot chip " + chip + ": " + (size + 1) + " bytes");
             return true;
         }
 
+        /// <summary>Reply type codes (bits 4-7 of the first payload word).</summary>
+        public const uint REPLY_STATUS = 2, REPLY_VERSION = 8, REPLY_VALUES = 10;
+        /// <summary>The board's status word, answered to a read with no request word.</summary>
+        public uint Status = 1;
+
         private void Answer(uint[] d)
         {
             if (d.Length < 2) return;
             System.Collections.Generic.List<float> values = new System.Collections.Generic.List<float>();
+            uint tag = REPLY_VALUES;
             switch (d[1])
             {
                 case MIPS_VALUE:
-                    // Load in MIPS at 48 kHz, one cycle per program word: current and peak.
-                    values.Add(ProgramWords * 48000f / 1e6f);
-                    values.Add(ProgramWords * 48000f / 1e6f);
+                    // Load in MIPS at 48 kHz, one cycle per loaded word: current and peak.
+                    values.Add(LoadedWords * 48000f / 1e6f);
+                    values.Add(LoadedWords * 48000f / 1e6f);
                     break;
                 case VERSION_INFO:
                     values.Add(Version);
+                    tag = REPLY_VERSION;
                     break;
                 case ERROR_CODE:
                     values.Add(ErrorCode);
                     break;
                 case READBACK_VALUE:
+                    // Request word: the kind in bits 28-31 (3: a memory block counted in bytes,
+                    // otherwise words) and the count in bits 0-11; then the address. The two top
+                    // addresses are the board's metadata: load (current and peak MIPS) and version.
                     if (d.Length < 4) return;
-                    uint words = Math.Max(1, Math.Min(7, d[2] & 0xFF));
+                    if (d[3] == 0xFFFFFFFF) goto case MIPS_VALUE;
+                    if (d[3] == 0xFFFFFFFE) goto case VERSION_INFO;
+                    if (d[2] == 0)
+                    {
+                        // A read with no request word asks for the board's status.
+                        pending = Frame(new[] { BitConverter.ToSingle(BitConverter.GetBytes(Status << 16), 0) }, REPLY_STATUS);
+                        return;
+                    }
+                    uint count = d[2] & 0xFFF;
+                    uint words = Math.Max(1, Math.Min(7, d[2] >> 28 == 3 ? count / 4 : count));
                     for (uint i = 0; i < words; i++)
                     {
                         Memory.TryGetValue(d[3] + i, out uint m);
@@ -188,11 +211,11 @@ namespace Analog.BaseLib.Channel
                 default:
                     return;
             }
-            pending = Frame(values.ToArray());
+            pending = Frame(values.ToArray(), tag);
         }
 
-        /// <summary>Frames floats as a read-back reply.</summary>
-        public static uint[] Frame(float[] values)
+        /// <summary>Frames floats as a read-back reply of the given type.</summary>
+        public static uint[] Frame(float[] values, uint tag)
         {
             int n = 2 * values.Length;
             uint[] f = new uint[n + 2];
@@ -203,7 +226,7 @@ namespace Analog.BaseLib.Channel
                 f[2 * i + 1] = (v << 16) | (uint)(2 * i + 1);
                 f[2 * i + 2] = (v & 0xFFFF0000) | (uint)(2 * i + 2);
             }
-            f[1] |= 0xA0;
+            f[1] |= tag << 4;
             uint root = 0, crc = 0;
             for (int i = 1; i <= n; i++) root += f[i];
             for (int s = 0; s < 32; s += 8) crc += (root >> s) & 0xFF;

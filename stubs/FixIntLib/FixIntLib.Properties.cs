@@ -1,5 +1,6 @@
 // Stand-in for the host's FixIntLib.Properties.Resources: the names the host gives the IC's
-// reserved packages and generated-code macros. Each string is the resource's own name.
+// reserved packages and generated-code macros. Each string is the resource's own name, except the
+// boot image's package name, which is the name the USBi driver sends on its kernel path.
 namespace FixIntLib.Properties
 {
     public static class Resources
@@ -55,7 +56,7 @@ namespace FixIntLib.Properties
         public static string DagZPDataPlusBuffer => "DagZPDataPlusBuffer";
         public static string DagZPIIIndex => "DagZPIIIndex";
         public static string DagZPIndex => "DagZPIndex";
-        public static string DataString => "DataString";
+        public static string DataString => "Kernel";
         public static string EnableVISA => "EnableVISA";
         public static string EndMemRange => "EndMemRange";
         public static string ExtModMemDMPM => "ExtModMemDMPM";

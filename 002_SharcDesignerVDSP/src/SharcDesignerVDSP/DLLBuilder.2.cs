@@ -22,8 +22,6 @@ using System.Diagnostics;
 using System.Text;
 
 using Infragistics.Win.UltraWinTabControl;
-using SharcDesigner.xmlUtilities;
-using SharcDesignerUtilities;
 
 namespace SharcDesignerVDSP
 {

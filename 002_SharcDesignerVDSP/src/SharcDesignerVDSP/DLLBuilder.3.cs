@@ -9,7 +9,6 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SharcPublisher;
 
 namespace SharcDesignerVDSP
 {
@@ -17,12 +16,6 @@ namespace SharcDesignerVDSP
     {
         private void FormatTheInterface()
         {
-#pragma warning disable 162
-            // The condition is always true, so the method always returns here and ctdi keeps
-            // whatever value it had.
-            if (true) //suppress Cell interface (this has been deprecated)
-                return;
-#pragma warning restore 
             //INTERFACE CLASS: ICellType
             //interface of the Cell used by SHARC Processor
             CodeTypeDeclaration e = new CodeTypeDeclaration();

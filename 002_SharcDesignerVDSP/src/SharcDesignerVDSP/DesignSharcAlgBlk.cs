@@ -7,11 +7,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.AdspTypes;
-using Analog.BaseLib.HostInt;
 using SharcPubLib;
 using Analog.BaseLib.IC;
-using SharcPubLib.AdspTypes;
 
 namespace SharcDesignerVDSP
 {

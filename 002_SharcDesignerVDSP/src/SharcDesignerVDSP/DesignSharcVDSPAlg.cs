@@ -10,11 +10,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.AdspTypes;
-using Analog.BaseLib.HostInt;
 using Analog.BaseLib.IC;
 using SharcPubLib;
-using SharcPubLib.AdspTypes;
 
 namespace SharcDesignerVDSP
 {

@@ -1012,7 +1012,7 @@ namespace SharcDesignerVDSP
 					else
 						isBlockAlgo = false;
 
-					_extmodule = (sender as ListBox).Text.Substring(0, (sender as ListBox).Text.Length - 4);
+					_extmodule = (sender as ListBox).Text.Substring(0, (sender as ListBox).Text.Length - 8);
 
 					// The readers must run in this order: UpdatePropertyGrid below needs the pin
 					// types, sizes, label scheme and growth data they set.

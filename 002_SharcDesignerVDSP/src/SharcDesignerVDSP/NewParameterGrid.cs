@@ -19,7 +19,6 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Drawing.Design;
 using Analog.Logging;
-using Analog.Utilities;
 
 namespace SharcDesignerVDSP
 {
@@ -405,11 +404,10 @@ namespace SharcDesignerVDSP
 				CompilerParameters cp = new CompilerParameters();
 				cp.GenerateInMemory = true;
 				cp.GenerateExecutable = false;
-				cp.ReferencedAssemblies.Add("system.dll");
-				cp.ReferencedAssemblies.Add("system.core.dll");
-				cp.ReferencedAssemblies.Add("system.math.dll");
-				cp.ReferencedAssemblies.Add("system.windows.forms.dll");
-				cp.ReferencedAssemblies.Add("system.drawing.dll");
+				cp.ReferencedAssemblies.Add("System.dll");
+				cp.ReferencedAssemblies.Add("System.Core.dll");
+				cp.ReferencedAssemblies.Add("System.Windows.Forms.dll");
+				cp.ReferencedAssemblies.Add("System.Drawing.dll");
 
 				// Shared using lines placed before every row's code.
 				string code = @"using System;using System.Collections.Generic;
@@ -646,11 +644,10 @@ using System.Drawing;
 			CompilerParameters cp = new CompilerParameters();
 			cp.GenerateInMemory = true;
 			cp.GenerateExecutable = false;
-			cp.ReferencedAssemblies.Add("system.dll");
-			cp.ReferencedAssemblies.Add("system.core.dll");
-			cp.ReferencedAssemblies.Add("system.math.dll");
-			cp.ReferencedAssemblies.Add("system.windows.forms.dll");
-			cp.ReferencedAssemblies.Add("system.drawing.dll");
+			cp.ReferencedAssemblies.Add("System.dll");
+			cp.ReferencedAssemblies.Add("System.Core.dll");
+			cp.ReferencedAssemblies.Add("System.Windows.Forms.dll");
+			cp.ReferencedAssemblies.Add("System.Drawing.dll");
 
 			string code = @"using System;using System.Collections.Generic;
 					using System.Runtime.InteropServices;
@@ -825,7 +822,7 @@ using System.Drawing;
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public double Evaluate(double[] values, int index)
 		{
-			string className = "testnamespace" + index.ToString();
+			string className = "testnamespace" + index.ToString() + ".testclass" + index.ToString();
 			Type cgenType;
 			// Errors.Count includes warnings, so any warning also yields 0. Requires a prior
 			// compile to have set cr.

@@ -1,7 +1,7 @@
 /*
  * Entry point for running the designer without the host. It reads the command line and builds the
  * designer window, either with input and output paths and a message flag or with no arguments.
- * After building the window it calls Application.Exit without starting a message loop here.
+ * Without arguments it runs the built window's message loop; then it calls Application.Exit.
  */
 using System;
 using System.Windows.Forms;
@@ -52,7 +52,7 @@ namespace SharcDesignerVDSP
                 // them on.
                 InitializeDesignWindow(args[1], args[2], (((args[3] == "false") || (args[3] == "0")) ? false : true));
             }
-            else if (args.Length > 1)
+            else if (args.Length > 2)
             {
                 // In this branch messages are always on.
                 InitializeDesignWindow(args[1], args[2], true);
@@ -60,6 +60,7 @@ namespace SharcDesignerVDSP
             else
             {
                 InitializeDesignWindow();
+                Application.Run(designwin);
             }
 
             Application.Exit();

@@ -27,13 +27,8 @@ using System.CodeDom.Compiler;						// Required for Code Dom Provider
 using System.Xml;
 using System.Runtime.InteropServices;
 
-using RALDARENPluginLib;
-using BasicHostPlugin;
 
 
-using SharcPubLibNameSpace;
-using DataLibNameSpace;
-using FixIntLibNameSpace;
 
 using Infragistics.Win;			
 using Infragistics.Win.UltraWinTabControl;
@@ -41,7 +36,6 @@ using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinDock;
 
 using RALDARENCtrls;
-using CBLib;
 
 using Analog.Logging;
 
@@ -140,7 +134,17 @@ namespace SharcDesignerVDSP
 			InitializeComponent();
 			// Replaces the caption that InitializeComponent assigns.
 			this.Text = "Sigma Studio SHARC with SigmaStudio Core 4.0 Framework"; 
+			AddTabForNewHost("Design", null);
 		}		
+
+		/// <summary>
+		/// Batch build: opens the project, then generates the library into output.
+		/// </summary>
+		public SharcDesignerMain(string input, string output, bool dispmsg) : this()
+		{
+			Open(input, dispmsg);
+			GenerateLibrary(true, output, dispmsg);
+		}
 		 
 		/// <summary>
 		/// Raised by the library panel when a method is selected; refreshes parameter and memory
@@ -1121,8 +1125,8 @@ namespace SharcDesignerVDSP
 				case "ButtonTool_Delete_Tool":
 					// Edit commands always reach the cell builder and parameter panels, but reach
 					// the design surface only when it has focus.
-					cellBuilderDlg1.PerformAction(e.Tool.Key);
-					paramCtl1.PerformAction(e.Tool.Key);
+					cellBuilderDlg1.PerformAction(e.Tool.Key.Substring(11, e.Tool.Key.Length - 16).Replace("_", ""));
+					paramCtl1.PerformAction(e.Tool.Key.Substring(11, e.Tool.Key.Length - 16).Replace("_", ""));
 
 					if(designerTab.VisibleTabs[0].TabPage.ContainsFocus)
 					{
@@ -1264,6 +1268,7 @@ namespace SharcDesignerVDSP
 				return;
 			}	
 
+			buildInfo = new DLLBuilderInfo();
 			if(GUIBuilderGetData(buildInfo) == false)
 				return;
 
@@ -1474,7 +1479,7 @@ namespace SharcDesignerVDSP
 		public void Save(bool saveas)
 		{
 			// if not currently open save as.
-			if(currentdir == string.Empty)
+			if(string.IsNullOrEmpty(currentdir))
 			{
 				SaveAs();
 				return; 
@@ -1633,7 +1638,7 @@ namespace SharcDesignerVDSP
 					{
 						textReader.MoveToElement();
 					
-						if ((textReader.Name == "StudioDocument") && (textReader.NodeType == XmlNodeType.Element))
+						if ((textReader.Name == "CellInfo") && (textReader.NodeType == XmlNodeType.Element))
 						{
 							cellBuilderDlg1.LoadData(textReader);
 						}
@@ -1646,7 +1651,7 @@ namespace SharcDesignerVDSP
 						{
 							paramCtl1.LoadData(textReader);
 						}
-						else if ((textReader.Name == "Library") && (textReader.NodeType == XmlNodeType.Element))
+						else if ((textReader.Name == "ADIBRIDGE") && (textReader.NodeType == XmlNodeType.Element))
 						{
 							// When the library fails to load, the reader is closed and loading
 							// stops before control parameters are applied and before the caption
@@ -1657,7 +1662,7 @@ namespace SharcDesignerVDSP
 								return;
 							}
 						}
-						else if ((textReader.Name == "Assignments") && (textReader.NodeType == XmlNodeType.Element))
+						else if ((textReader.Name == "AssignmentList") && (textReader.NodeType == XmlNodeType.Element))
 						{
 							LoadAssignments(textReader);
 						}
@@ -1782,14 +1787,14 @@ namespace SharcDesignerVDSP
 			surface.UseSnapLines();
 
 			// Surface Host Service
-			surface.AddService( typeof(System.Windows.Forms.Design.IToolboxService), toolbox1);
+			surface.AddService( typeof(System.Drawing.Design.IToolboxService), toolbox1);
 			surface.AddService( typeof(System.Windows.Forms.PropertyGrid), propertyGrid1);
 
 			// Adding service for Event Binding
 			System.ComponentModel.Design.IServiceContainer container = surface.GetService(typeof(IDesignerHost)) as IServiceContainer;						// Surface container
 			// The event binding service uses the host's service container, which lets the property
 			// grid's Events tab bind handlers.
-			surface.AddService(typeof(System.Windows.Forms.Design.IEventBindingService), new EventBindingServiceImp(container));	// Adding op service for surface
+			surface.AddService(typeof(System.ComponentModel.Design.IEventBindingService), new EventBindingServiceImp(container));	// Adding op service for surface
 
 			UserControl UC = (UserControl)surface.CreateRootComponent(typeof(System.Windows.Forms.UserControl), new Size(150, 150), loader);
 			if (UC == null)

@@ -1,0 +1,154 @@
+/*
+ * The builder's constructor and FormatTheAlgorithm, which CreateDLL calls after FormatTheCell and
+ * FormatTheInterface. FormatTheAlgorithm declares the algorithm class of the generated cell: a
+ * BaseSharcAlgorithm that implements the cell-type interface (one field and one set_ method per
+ * run-time parameter and buffer), reports the memory sizes of the parameter pane, returns the
+ * module's code, relocation and buffer lists taken from the library, and writes the parameter
+ * packages to the IC in ReceiveData. The result is left in ctdAlgs.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.CodeDom;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Analog.BaseLib.IC;
+
+namespace SharcDesignerVDSP
+{
+    public partial class DLLBuilder
+    {
+        /// <summary>
+        /// The path gets a trailing separator, because CreateDLL joins m_path and m_strFileName
+        /// with nothing between them. The cell class takes the cell name; the cell-type interface
+        /// takes the same name with an I in front.
+        /// </summary>
+        public DLLBuilder(DLLBuilderInfo info, string name, string path)
+        {
+            m_dllInfo = info;
+            m_strFileName = name;
+            m_path = path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
+            m_cellName = info.cellName;
+            m_cellTypeName = "I" + info.cellName;
+        }
+
+        private void FormatTheAlgorithm()
+        {
+            CodeTypeDeclaration a = new CodeTypeDeclaration(m_cellName + "Alg");
+            a.IsClass = true;
+            a.TypeAttributes = TypeAttributes.Public;
+            a.BaseTypes.Add("Analog.BaseLib.Algorithm.BaseSharcAlgorithm");
+            a.BaseTypes.Add(m_cellTypeName);
+            if (m_dllInfo.aDPSs != null && m_dllInfo.aDPSs.Count > 0)
+                a.BaseTypes.Add("ISharcDSP");
+            if (m_dllInfo.IsBlockProcessing)
+                a.BaseTypes.Add("IBlockAlg");
+            a.CustomAttributes.Add(new CodeAttributeDeclaration("Serializable"));
+            a.CustomAttributes.Add(new CodeAttributeDeclaration("AlgFriendlyName", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.algfriendlyName))));
+
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("\t\tpublic " + a.Name + "() { }");
+            sb.AppendLine("\t\tpublic " + a.Name + "(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }");
+
+            // Run-time parameters and buffers: the interface setters store the value that the
+            // memory size formulas read.
+            foreach (Dictionary<string, double> values in new Dictionary<string, double>[] { m_dllInfo.rtParameters, m_dllInfo.rtBuffers })
+            {
+                foreach (KeyValuePair<string, double> kvp in values)
+                {
+                    sb.AppendLine("\t\tpublic double " + kvp.Key + " = " + kvp.Value.ToString("R", CultureInfo.InvariantCulture) + ";");
+                    sb.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { " + kvp.Key + " = value; }");
+                }
+            }
+
+            sb.AppendLine(SizeProperty("SizeState32Mem", m_dllInfo.stateMem));
+            sb.AppendLine(SizeProperty("SizeState48Mem", m_dllInfo.extPreStateMem));
+            sb.AppendLine(SizeProperty("SizeState32BMem", m_dllInfo.stateBMem));
+            sb.AppendLine(SizeProperty("SizeState32CMem", m_dllInfo.stateCMem));
+            sb.AppendLine(SizeProperty("SizeScratchMem", m_dllInfo.scratchDMMem));
+            sb.AppendLine(SizeProperty("SizeScratchMemPM", m_dllInfo.scratchPMMem));
+            sb.AppendLine(SizeProperty("SizeCirc32Mem", null));
+            sb.AppendLine(SizeProperty("SizeCirc48Mem", null));
+            sb.AppendLine(SizeProperty("SizeTableMem", m_dllInfo.aGlobTab == null ? null : m_dllInfo.aGlobTab.Count.ToString()));
+
+            // The parameter memory ends with the package that reaches furthest.
+            long paramWords = 0;
+            foreach (Package pack in m_dllInfo.aParamPacks)
+                paramWords = Math.Max(paramWords, pack.address + Math.Max(1, pack.DoubleValues.Length));
+            sb.AppendLine(SizeProperty("SizeParamMem", paramWords.ToString()));
+
+            sb.AppendLine("\t\tpublic override bool IsSWC { get { return " + (m_dllInfo.bIsVISA ? "true" : "false") + "; } }");
+            sb.AppendLine("\t\tpublic override long ExtModuleInitOffset { get { return " + m_dllInfo.nInitCodeOffset + "; } }");
+            sb.AppendLine(ListProperty("ExtModuleCode", m_dllInfo.aCode));
+            sb.AppendLine(ListProperty("ExtModuleCodeBlockB", m_dllInfo.aCodeB));
+            sb.AppendLine(ListProperty("GlobalRelInfo", m_dllInfo.aRelInfo));
+            sb.AppendLine(ListProperty("GlobalStateBuff", m_dllInfo.aGlobBuff));
+            sb.AppendLine(ListProperty("GlobalDataRelInfo", m_dllInfo.aDtaSectCodeRelInfo));
+            sb.AppendLine(ListProperty("GlobalDataRelInfo2", m_dllInfo.aDtaSectDataRelInfo));
+
+            // The table words go out as one big-endian byte block.
+            byte[] table = IntArr2ByteArr(m_dllInfo.aGlobTab);
+            sb.AppendLine("\t\tpublic static readonly byte[] TableBytes = new byte[] { " + (table == null ? "" : string.Join(", ", Array.ConvertAll(table, b => b.ToString()))) + " };");
+
+            // Each parameter package is written at its own offset in parameter memory.
+            sb.AppendLine("\t\tpublic override void ReceiveData(ArrayList arr, int repcount)");
+            sb.AppendLine("\t\t{");
+            foreach (Package pack in m_dllInfo.aParamPacks)
+            {
+                string kind = pack is FloatPackage || pack is FloatArrayPackage ? "Float" : "FixInt32";
+                string values = string.Join(", ", Array.ConvertAll(pack.DoubleValues, v => v.ToString("R", CultureInfo.InvariantCulture)));
+                sb.AppendLine("\t\t\t{ " + kind + "ArrayPackage pkg = new " + kind + "ArrayPackage(this, Dsp, Text + \"_" + pack.parameterName + "\", " + pack.address + ");");
+                sb.AppendLine("\t\t\t  pkg.DoubleValues = new double[] { " + values + " }; Dsp.Write(pkg); }");
+            }
+            sb.AppendLine("\t\t}");
+
+            a.Members.Add(new CodeSnippetTypeMember(sb.ToString()));
+            ctdAlgs = a;
+        }
+
+        /// <summary>
+        /// A size formula of the parameter pane becomes the property's expression; names in it are
+        /// the run-time parameters declared above. No formula gives 0.
+        /// </summary>
+        private static string SizeProperty(string name, string formula)
+        {
+            if (string.IsNullOrEmpty(formula) || formula.Trim().Length == 0)
+                formula = "0";
+            return "\t\tpublic override long " + name + " { get { return (long)(" + formula + "); } }";
+        }
+
+        /// <summary>
+        /// The library lists are initializer rows ("    3,", "    0x1A,", "    RA,", "{ 0x01 0x02 }",
+        /// "    name,"), some with a trailing comment. Numbers stay numbers (R and a character become
+        /// that character's code), anything else becomes a string.
+        /// </summary>
+        private static string ListProperty(string name, ArrayList rows)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("\t\tpublic override ArrayList " + name + " { get { return new ArrayList(new object[] {");
+            if (rows != null)
+            {
+                foreach (object row in rows)
+                {
+                    string item = row.ToString();
+                    int comment = item.IndexOf("//");
+                    if (comment >= 0)
+                        item = item.Substring(0, comment);
+                    item = item.Trim().TrimEnd(',').Trim();
+                    if (item.Length == 2 && item[0] == 'R')
+                        item = ((int)item[1]).ToString();
+                    long number;
+                    if (item.StartsWith("0x") && long.TryParse(item.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out number))
+                        item = ((int)number).ToString();
+                    else if (!long.TryParse(item, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
+                        item = "\"" + item.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+                    sb.Append(" " + item + ",");
+                }
+            }
+            sb.Append(" }); } }");
+            return sb.ToString();
+        }
+    }
+}

@@ -30,6 +30,40 @@ namespace SharcDesignerVDSP
 		private int paramoffset;
 		#endregion
 
+		/// <summary>
+		/// Builds the five child fields in the order the properties read them; a format of
+		/// "float" puts a text field in slot 2, any other format a format field.
+		/// </summary>
+		public NewParameterGridItem(Control owner, string name, string function, string format)
+			: base(owner, name, 24)
+		{
+			variables = new ArrayList();
+			isfloat = (format == "float");
+			TextField child1 = new TextField(this, 150, name, true);
+			FunctionField child2 = new FunctionField(this, 100, function, false);
+			child2.VerifyRequested += new EventHandler(child2_VerifyRequested);
+			child2.FunctionChanged += new EventHandler(child2_FunctionChanged);
+			child2.AutoSize = true;
+			Field child3;
+			if (isfloat)
+				child3 = new TextField(this, 60, format, true);
+			else
+			{
+				child3 = new FormatField(this, 60, format, false);
+				((FormatField)child3).ValueChanged += new EventHandler(child3_ValueChanged);
+			}
+			CheckBoxField child4 = new CheckBoxField(this, 40, false, false);
+			child4.CheckedChanged += new EventHandler(child4_CheckedChanged);
+			CheckBoxField child5 = new CheckBoxField(this, 40, false, false);
+			child5.CheckedChanged += new EventHandler(child5_CheckedChanged);
+
+			base.ChildFields.Add(child1);
+			base.ChildFields.Add(child2);
+			base.ChildFields.Add(child3);
+			base.ChildFields.Add(child4);
+			base.ChildFields.Add(child5);
+		}
+
 		public bool IsIndirectAddress
 		{
 			get

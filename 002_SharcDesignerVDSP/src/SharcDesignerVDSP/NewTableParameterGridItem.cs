@@ -41,6 +41,38 @@ namespace SharcDesignerVDSP
 			}
 		}
 
+		/// Builds the five child fields in the order the properties read them: name, function,
+		/// format (a text field for VarType.IF_FLOAT), safe-load box and point count.
+		public NewTableParameterGridItem(Control owner, string name, string function, string format, int points)
+			: base(owner, name, 24)
+		{
+			variables = new ArrayList();
+			isfloat = (format == VarType.IF_FLOAT);
+			TextField child1 = new TextField(this, 150, name, true);
+			FunctionField child2 = new FunctionField(this, 100, function, false);
+			child2.VerifyRequested += new EventHandler(child2_VerifyRequested);
+			child2.FunctionChanged += new EventHandler(child2_FunctionChanged);
+			child2.AutoSize = true;
+			Field child3;
+			if (isfloat)
+				child3 = new TextField(this, 60, VarType.DEFAULT_FORMAT, true);
+			else
+			{
+				child3 = new FormatField(this, 60, format, false);
+				((FormatField)child3).ValueChanged += new EventHandler(child3_ValueChanged);
+			}
+			CheckBoxField child4 = new CheckBoxField(this, 40, false, false);
+			child4.CheckedChanged += new EventHandler(child4_CheckedChanged);
+			TextField child5 = new TextField(this, 80, string.Empty, true);
+
+			ChildFields.Add(child1);
+			ChildFields.Add(child2);
+			ChildFields.Add(child3);
+			ChildFields.Add(child4);
+			ChildFields.Add(child5);
+			NumberOfPoints = points;
+		}
+
 		/// Public interface to access first childfield text
 		public string ParameterName
 		{

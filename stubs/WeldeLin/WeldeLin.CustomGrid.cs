@@ -39,6 +39,12 @@ namespace WeldeLin.CustomGrid
         }
     }
 
+    /// <summary>The kinds of row the grid draws an image for (the stand-in draws none).</summary>
+    public static class DataTypeImageFactory
+    {
+        public enum DataTypes { Variable }
+    }
+
     /// <summary>
     /// One cell of a row: its own control, width and name. A row is itself a field whose children
     /// are its cells.
@@ -270,6 +276,10 @@ namespace WeldeLin.CustomGrid
     {
         protected Point actuallocation;
         protected Size size;
+
+        public MyDataGridItem(Control owner, string name, DataTypeImageFactory.DataTypes type) : this(owner, name, 24)
+        {
+        }
 
         public MyDataGridItem(Control owner, string name, int height) : base(null, 0, new Panel())
         {

@@ -42,11 +42,11 @@ namespace SharcDesignerVDSP
             a.BaseTypes.Add("Analog.BaseLib.Algorithm.BaseSharcAlgorithm");
             a.BaseTypes.Add(m_cellTypeName);
             if (m_dllInfo.aDPSs != null && m_dllInfo.aDPSs.Count > 0)
-                a.BaseTypes.Add("ISharcDSP");
+                a.BaseTypes.Add("Analog.BaseLib.IC.ISharcDSP");
             if (m_dllInfo.IsBlockProcessing)
-                a.BaseTypes.Add("IBlockAlg");
+                a.BaseTypes.Add("Analog.BaseLib.Algorithm.IBlockAlg");
             a.CustomAttributes.Add(new CodeAttributeDeclaration("Serializable"));
-            a.CustomAttributes.Add(new CodeAttributeDeclaration("AlgFriendlyName", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.algfriendlyName))));
+            a.CustomAttributes.Add(new CodeAttributeDeclaration("Analog.BaseLib.Algorithm.AlgFriendlyName", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.algfriendlyName))));
 
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("\t\tpublic " + a.Name + "() { }");
@@ -63,6 +63,13 @@ namespace SharcDesignerVDSP
                 }
             }
 
+            // U, V and W, the growth variables every formula may use, count one growth step.
+            foreach (string growth in new string[] { "U", "V", "W" })
+            {
+                if (!m_dllInfo.rtParameters.ContainsKey(growth) && !m_dllInfo.rtBuffers.ContainsKey(growth))
+                    sb.AppendLine("\t\tpublic double " + growth + " = 1;");
+            }
+
             sb.AppendLine(SizeProperty("SizeState32Mem", m_dllInfo.stateMem));
             sb.AppendLine(SizeProperty("SizeState48Mem", m_dllInfo.extPreStateMem));
             sb.AppendLine(SizeProperty("SizeState32BMem", m_dllInfo.stateBMem));
@@ -76,7 +83,7 @@ namespace SharcDesignerVDSP
             // The parameter memory ends with the package that reaches furthest.
             long paramWords = 0;
             foreach (Package pack in m_dllInfo.aParamPacks)
-                paramWords = Math.Max(paramWords, pack.address + Math.Max(1, pack.DoubleValues.Length));
+                paramWords = Math.Max(paramWords, pack.address + pack.values.Length / 4);
             sb.AppendLine(SizeProperty("SizeParamMem", paramWords.ToString()));
 
             sb.AppendLine("\t\tpublic override bool IsSWC { get { return " + (m_dllInfo.bIsVISA ? "true" : "false") + "; } }");
@@ -92,15 +99,14 @@ namespace SharcDesignerVDSP
             byte[] table = IntArr2ByteArr(m_dllInfo.aGlobTab);
             sb.AppendLine("\t\tpublic static readonly byte[] TableBytes = new byte[] { " + (table == null ? "" : string.Join(", ", Array.ConvertAll(table, b => b.ToString()))) + " };");
 
-            // Each parameter package is written at its own offset in parameter memory.
+            // Each parameter package is written at its own offset in parameter memory, with the
+            // words its float or fixed-point format gave it.
             sb.AppendLine("\t\tpublic override void ReceiveData(ArrayList arr, int repcount)");
             sb.AppendLine("\t\t{");
             foreach (Package pack in m_dllInfo.aParamPacks)
             {
-                string kind = pack is FloatPackage || pack is FloatArrayPackage ? "Float" : "FixInt32";
-                string values = string.Join(", ", Array.ConvertAll(pack.DoubleValues, v => v.ToString("R", CultureInfo.InvariantCulture)));
-                sb.AppendLine("\t\t\t{ " + kind + "ArrayPackage pkg = new " + kind + "ArrayPackage(this, Dsp, Text + \"_" + pack.parameterName + "\", " + pack.address + ");");
-                sb.AppendLine("\t\t\t  pkg.DoubleValues = new double[] { " + values + " }; Dsp.Write(pkg); }");
+                sb.AppendLine("\t\t\t{ Analog.BaseLib.IC.Package pkg = new Analog.BaseLib.IC.Package(this, Dsp, Text + \"_" + pack.parameterName + "\", " + pack.values.Length + ");");
+                sb.AppendLine("\t\t\t  pkg.address = " + pack.address + "; pkg.values = new byte[] { " + string.Join(", ", Array.ConvertAll(pack.values, b => b.ToString())) + " }; Dsp.Write(pkg); }");
             }
             sb.AppendLine("\t\t}");
 
@@ -110,12 +116,14 @@ namespace SharcDesignerVDSP
 
         /// <summary>
         /// A size formula of the parameter pane becomes the property's expression; names in it are
-        /// the run-time parameters declared above. No formula gives 0.
+        /// the run-time parameters and buffers declared above, and sizeof(buffer) is the buffer's
+        /// size. No formula gives 0.
         /// </summary>
         private static string SizeProperty(string name, string formula)
         {
             if (string.IsNullOrEmpty(formula) || formula.Trim().Length == 0)
                 formula = "0";
+            formula = formula.Replace("sizeof(", "(");
             return "\t\tpublic override long " + name + " { get { return (long)(" + formula + "); } }";
         }
 

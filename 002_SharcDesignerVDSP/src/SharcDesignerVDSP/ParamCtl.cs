@@ -74,7 +74,7 @@ namespace SharcDesignerVDSP
                 {
                     if (grid.Items.Count > 0)
                     {
-                        grid.Items.RemoveAt(grid.Items.Count - 1);
+                        grid.Remove((MyDataGridItem)grid.Items[grid.Items.Count - 1]);
                         UpdateVariables();
                     }
                 };
@@ -173,7 +173,7 @@ namespace SharcDesignerVDSP
         /// </summary>
         public void RefreshParameterList(ArrayList paraminfo, ArrayList memsizeinfo)
         {
-            paramGrid.Items.Clear();
+            paramGrid.Clear();
             tables = new ArrayList();
             foreach (ParamInfo p in paraminfo)
             {
@@ -205,7 +205,7 @@ namespace SharcDesignerVDSP
             for (int i = paramGrid.Items.Count - 1; i >= 0; i--)
             {
                 if (paramGrid.Items[i] is NewMemSizeGridItem)
-                    paramGrid.Items.RemoveAt(i);
+                    paramGrid.Remove((MyDataGridItem)paramGrid.Items[i]);
             }
             for (int i = 0; i < memsizeinfo.Count && i < MemSizeLabels.Length; i++)
             {
@@ -288,12 +288,15 @@ namespace SharcDesignerVDSP
         /// </summary>
         public List<Package> GetAllParameterPackages(bool displayErrors)
         {
-            if (!paramGrid.VerifyAll() && !paramGrid.VerifyGridItem(0))
+            // Evaluate reads the grid's last compile, so the formulas are compiled once more.
+            if (!paramGrid.VerifyAll() || (paramGrid.Items.Count > 0 && !paramGrid.VerifyGridItem(0)))
                 return null;
             List<double> values = new List<double>(GetRunTimeParameters().Values);
             values.AddRange(new double[] { 1, 1, 1 });
             values.AddRange(GetRunTimeBuffers().Values);
             double[] args = values.ToArray();
+            // Table formulas are written over the buffers alone.
+            double[] bufferArgs = new List<double>(GetRunTimeBuffers().Values).ToArray();
 
             List<Package> packs = new List<Package>();
             int group = -1;
@@ -306,9 +309,12 @@ namespace SharcDesignerVDSP
                         NewParameterGridItem g = (NewParameterGridItem)paramGrid.Items[i];
                         group = g.SLGroupLeader ? i : (g.SLGroupMember ? group : -1);
                         double v = paramGrid.Evaluate(args, i);
-                        Package p = g.IsFloat ? (Package)new FloatPackage(null, null, g.ParameterName, g.ParamOffset)
-                            : new FixInt32Package(null, null, g.ParameterName, g.ParamOffset, g.FormatInt, g.FormatFractional);
-                        p.DoubleValue = v;
+                        Package p;
+                        if (g.IsFloat)
+                            p = new FloatPackage(null, null, g.ParameterName) { DoubleValue = v };
+                        else
+                            p = new FixInt32Package(null, null, g.ParameterName, g.FormatInt, g.FormatFractional, 1, g.ParameterName) { DoubleValue = v };
+                        p.address = (uint)g.ParamOffset;
                         p.deviceAddress = group;
                         packs.Add(p);
                     }
@@ -317,10 +323,13 @@ namespace SharcDesignerVDSP
                         NewTableParameterGridItem t = (NewTableParameterGridItem)paramGrid.Items[i];
                         double[] table = new double[t.NumberOfPoints];
                         for (int k = 0; k < table.Length; k++)
-                            table[k] = paramGrid.Evaluate(args, i);
-                        Package p = t.IsFloat ? (Package)new FloatArrayPackage(null, null, t.ParameterName, t.ParamOffset)
-                            : new FixInt32ArrayPackage(null, null, t.ParameterName, t.ParamOffset, t.FormatInt, t.FormatFractional);
-                        p.DoubleValues = table;
+                            table[k] = paramGrid.Evaluate(bufferArgs, i);
+                        Package p;
+                        if (t.IsFloat)
+                            p = new FloatArrayPackage(null, null, t.ParameterName, table.Length) { DoubleValues = table };
+                        else
+                            p = new FixInt32ArrayPackage(null, null, t.ParameterName, t.FormatInt, t.FormatFractional, table.Length) { DoubleValues = table };
+                        p.address = (uint)t.ParamOffset;
                         p.deviceAddress = -1;
                         packs.Add(p);
                     }
@@ -372,9 +381,9 @@ namespace SharcDesignerVDSP
 
         public void ClearAll()
         {
-            paramGrid.Items.Clear();
-            variableGrid.Items.Clear();
-            bufferGrid.Items.Clear();
+            paramGrid.Clear();
+            variableGrid.Clear();
+            bufferGrid.Clear();
             memSize = null;
             tables = null;
             UpdateVariables();
@@ -435,8 +444,8 @@ namespace SharcDesignerVDSP
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(textReader.ReadSubtree());
-            variableGrid.Items.Clear();
-            bufferGrid.Items.Clear();
+            variableGrid.Clear();
+            bufferGrid.Clear();
             foreach (XmlElement e in doc.DocumentElement.ChildNodes)
             {
                 if (e.Name == "Variable" || e.Name == "Buffer")

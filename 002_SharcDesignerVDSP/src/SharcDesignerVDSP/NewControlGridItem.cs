@@ -18,6 +18,29 @@ namespace SharcDesignerVDSP
 	public class NewControlGridItem : 
 		WeldeLin.CustomGrid.MyDataGridItem
 	{
+		/// Builds the name, minimum, maximum and step fields and the value control, in the order
+		/// the properties read them.
+		public NewControlGridItem(Control owner, string name, double minimum, double maximum, double step, double val)
+			: base(owner, name, 24)
+		{
+			TextField child1 = new TextField(this, 100, name, false);
+			NumericField child2 = new NumericField(this, 60, minimum, false);
+			child2.ValueChanged += new EventHandler(child2_ValueChanged);
+			NumericField child3 = new NumericField(this, 60, maximum, false);
+			child3.ValueChanged += new EventHandler(child3_ValueChanged);
+			NumericField child4 = new NumericField(this, 60, step, false);
+			child4.ValueChanged += new EventHandler(child4_ValueChanged);
+			NumericControlField child5 = new NumericControlField(this, 100, val, minimum, maximum, step);
+			child5.ValueChanged += new EventHandler(child5_ValueChanged);
+			child5.AutoSize = true;
+
+			ChildFields.Add(child1);
+			ChildFields.Add(child2);
+			ChildFields.Add(child3);
+			ChildFields.Add(child4);
+			ChildFields.Add(child5);
+		}
+
 		/// Public interface to the first childfield
 		public string ParameterName
 		{

@@ -24,6 +24,35 @@ namespace SharcDesignerVDSP
 		private int paramoffset;
 		private TableEditor tedit;
 
+		/// <summary>
+		/// Builds the title, the button that opens the table editor, the format and the point
+		/// count, in the order the properties read them.
+		/// </summary>
+		public NewMultiParameterGridItem(Control owner, string name, string title, double[] values, string format)
+			: base(owner, name, 24)
+		{
+			parametername = name;
+			this.title = title ?? name;
+			tablevalues = values;
+			numberofpoints = values.Length;
+			isfloat = (format == "float");
+			TextField child1 = new TextField(this, 150, this.title, true);
+			ButtonField child2 = new ButtonField(this, 60, "Table");
+			child2.ButtonPressed += new EventHandler(child2_ButtonPressed);
+			Field child3;
+			if (isfloat)
+				child3 = new TextField(this, 60, format, true);
+			else
+				child3 = new FormatField(this, 60, format, false);
+			TextField child4 = new TextField(this, 80, values.Length.ToString() + " point", true);
+			child4.AutoSize = true;
+
+			base.ChildFields.Add(child1);
+			base.ChildFields.Add(child2);
+			base.ChildFields.Add(child3);
+			base.ChildFields.Add(child4);
+		}
+
 		#region properties
 
 		/// <summary>

@@ -134,8 +134,6 @@ namespace SharcDesignerVDSP
 			InitializeComponent();
 			// Replaces the caption that InitializeComponent assigns.
 			this.Text = "Sigma Studio SHARC with SigmaStudio Core 4.0 Framework"; 
-			foreach (Type t in new Type[] { typeof(MyButton), typeof(MyGroupBox), typeof(MyHSlider), typeof(MyLabel), typeof(MyPanel), typeof(MyVSlider) })
-				toolbox1.AddToolboxItem(new System.Drawing.Design.ToolboxItem(t));
 			AddTabForNewHost("Design", null);
 		}		
 

@@ -16,7 +16,7 @@ namespace WeldeLin
 
     /// <summary>
     /// Turns a formula over named values into a C# expression. Each name found in the list becomes
-    /// variables[k], k its position in the list; a mathematical function name (sin, sqrt, pow, ...)
+    /// variables[k] (see ArrayName), k its position in the list; a mathematical function name (sin, sqrt, pow, ...)
     /// becomes the System.Math member, pi becomes Math.PI; whole numbers become double literals so
     /// that 1/2 is 0.5; any other text is kept as written. Names may hold letters, digits, '_' and
     /// '%'. With the list [gain, %B], "gain*sqrt(%B)/2" gives "variables[0]*Math.Sqrt(variables[1])/2.0".
@@ -28,6 +28,12 @@ namespace WeldeLin
             "Abs", "Acos", "Asin", "Atan", "Atan2", "Ceiling", "Cos", "Cosh", "Exp", "Floor", "Log", "Log10",
             "Max", "Min", "Pow", "Round", "Sign", "Sin", "Sinh", "Sqrt", "Tan", "Tanh",
         };
+
+        /// <summary>
+        /// The name of the value array in the output: "variables" by default; the VDSP designer's
+        /// formulas take their values as i[k] and set it to "i".
+        /// </summary>
+        public static string ArrayName = "variables";
 
         public static string ParseEquation(string function, ArrayList variables)
         {
@@ -77,7 +83,7 @@ namespace WeldeLin
                     int index = variables == null ? -1 : variables.IndexOf(name);
                     bool member = start > 0 && text[start - 1] == '.';
                     if (index >= 0 && !member)
-                        sb.Append("variables[" + index.ToString(CultureInfo.InvariantCulture) + "]");
+                        sb.Append(ArrayName + "[" + index.ToString(CultureInfo.InvariantCulture) + "]");
                     else if (equation && !member)
                         sb.Append(MathName(name));
                     else

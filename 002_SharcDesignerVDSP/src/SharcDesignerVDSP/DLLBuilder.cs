@@ -173,6 +173,9 @@ namespace SharcDesignerVDSP
                 cpParms.CompilerOptions = "/recurse:" + directoryName + @"\*.cs"
                               + " /r:CommLib.dll";
             }
+            // The host assemblies named by file above are looked up in the program's folder, since
+            // the current directory is the one holding the build's temporary files.
+            cpParms.CompilerOptions += " /lib:" + execDir;
                                                         
 
 

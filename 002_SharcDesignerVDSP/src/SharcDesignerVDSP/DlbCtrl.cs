@@ -1222,8 +1222,11 @@ namespace SharcDesignerVDSP
 				_filepath = textReader.ReadElementString("DLBdirectory");
 				timestamp = textReader.ReadElementString("DLBTimeStamp").ToCharArray();
 				// A saved relative directory such as "..\c\" becomes full, and GetDirectoryName
-				// drops the trailing separator.
-				if (!Path.IsPathRooted(_filepath))
+				// drops the trailing separator; "\" (what Save writes for the save directory
+				// itself) is the current directory.
+				if (_filepath == @"\")
+					_filepath = Directory.GetCurrentDirectory();
+				else if (!Path.IsPathRooted(_filepath))
 					_filepath = Path.GetDirectoryName(Path.GetFullPath(_filepath));
 				_objectfile = _filepath + @"\" + _filename + ".dlb";
 			}

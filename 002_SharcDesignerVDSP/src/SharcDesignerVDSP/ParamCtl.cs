@@ -40,6 +40,8 @@ namespace SharcDesignerVDSP
 
         public ParamCtl()
         {
+            // The formula rows compile formulas over an array named i (i[n] is variable n).
+            WeldeLin.DumbFunctionParser.ArrayName = "i";
             tabs = new TabControl();
             tabs.Dock = DockStyle.Fill;
             paramGrid = new NewParameterGrid();

@@ -1347,11 +1347,11 @@ namespace SharcDesignerVDSP
 					// Memory sizes are looked up in the parameter panel by these exact label
 					// strings.
 					buildInfo.stateMem = paramCtl1.GetMemorySize("Internal State Memory");
-					buildInfo.stateBMem = paramCtl1.GetMemorySize("Real Time Buffer Memory");
-					buildInfo.stateCMem = paramCtl1.GetMemorySize("Internal State matrix B Memory");
-					buildInfo.extPreStateMem = paramCtl1.GetMemorySize("Internal State matrix C Memory");
-					buildInfo.scratchDMMem = paramCtl1.GetMemorySize("PreStateExtMem");
-					buildInfo.scratchPMMem = paramCtl1.GetMemorySize("Scratch DM Memory");
+					buildInfo.stateBMem = paramCtl1.GetMemorySize("Internal State matrix B Memory");
+					buildInfo.stateCMem = paramCtl1.GetMemorySize("Internal State matrix C Memory");
+					buildInfo.extPreStateMem = paramCtl1.GetMemorySize("PreStateExtMem");
+					buildInfo.scratchDMMem = paramCtl1.GetMemorySize("Scratch DM Memory");
+					buildInfo.scratchPMMem = paramCtl1.GetMemorySize("Scratch PM Memory");
 
                     if (buildInfo.aParamPacks == null)
 						return false;

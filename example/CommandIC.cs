@@ -254,6 +254,64 @@ namespace SharcHostExample
             return 0;
         }
 
+        static void PrintMenu(System.Windows.Forms.Menu.MenuItemCollection items, string indent)
+        {
+            foreach (System.Windows.Forms.MenuItem m in items)
+            {
+                Console.WriteLine("{0}{1}{2}{3}", indent, m.Text, m.Checked ? " (checked)" : "", m.Enabled ? "" : " (disabled)");
+                PrintMenu(m.MenuItems, indent + "  ");
+            }
+        }
+
+        static void PrintControls(System.Windows.Forms.Control parent, string indent)
+        {
+            foreach (System.Windows.Forms.Control c in parent.Controls.Cast<System.Windows.Forms.Control>().OrderBy(c => c.TabIndex))
+            {
+                string value = c is System.Windows.Forms.CheckBox cb ? cb.Checked.ToString()
+                    : c is System.Windows.Forms.RadioButton rb ? rb.Checked.ToString()
+                    : c is System.Windows.Forms.NumericUpDown nud ? nud.Value.ToString()
+                    : c is System.Windows.Forms.ComboBox combo ? Convert.ToString(combo.SelectedItem) + " of " + combo.Items.Count
+                    : c.Text;
+                if (c.Visible || c.Controls.Count > 0)
+                    Console.WriteLine("{0}{1} {2}: {3}", indent, c.GetType().Name, c.Name, value);
+                PrintControls(c, indent + "  ");
+            }
+        }
+
+        [Command("icform", "[213xx|214xx]  the IC's register form and context menu in a window (Xvfb)")]
+        static int ICForm(string[] args)
+        {
+            var (doc, ic) = NewDesign(args.Contains("214xx") ? "214xx" : "213xx");
+            // the host's schematic window, with the view the IC's panel sits in
+            System.Windows.Forms.Form host = new System.Windows.Forms.Form { Text = doc.FileName };
+            Northwoods.Go.GoView view = new Northwoods.Go.GoView { Dock = System.Windows.Forms.DockStyle.Fill };
+            host.Controls.Add(view);
+            ic.panelCtrl = view;
+            host.Show();
+            System.Windows.Forms.Form form = ic.GetICForms()[0];
+            form.Show(host);
+            System.Windows.Forms.Application.DoEvents();
+            Console.WriteLine("{0} \"{1}\" ({2} controls):", form.GetType().Name, form.Text, form.Controls.Count);
+            PrintControls(form, "  ");
+
+            Northwoods.Go.GoContextMenu menu = null;
+            view.MenuShowing += (m, pt) => menu = m;
+            Console.WriteLine("context menu (OnContextClick = {0}):", ic.OnContextClick(new Northwoods.Go.GoInputEventArgs { ViewPoint = new System.Drawing.Point(20, 20) }, view));
+            PrintMenu(menu.MenuItems, "  ");
+            System.Windows.Forms.MenuItem debug = menu.MenuItems.Cast<System.Windows.Forms.MenuItem>().First(m => m.MenuItems.Count == 5);
+            debug.MenuItems[4].PerformClick();
+            ic.OnContextClick(new Northwoods.Go.GoInputEventArgs(), view);
+            Console.WriteLine("after choosing {0} > {1}:", debug.Text, debug.MenuItems[4].Text);
+            PrintMenu(menu.MenuItems.Cast<System.Windows.Forms.MenuItem>().First(m => m.MenuItems.Count == 5).MenuItems, "  ");
+            menu.MenuItems.Cast<System.Windows.Forms.MenuItem>().First(m => m.MenuItems.Count == 0).PerformClick();   // Read Address Map
+            System.Windows.Forms.Application.DoEvents();
+            Console.WriteLine("register window: {0}", ic.regwin?.Text);
+            ic.regwin?.Close();
+            form.Close();
+            host.Close();
+            return 0;
+        }
+
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
         static int List(string[] args)
         {

@@ -25,6 +25,15 @@ namespace Northwoods.Go
         {
             View = view;
         }
+
+        /// <summary>Opens the menu at the point; a view that handles MenuShowing opens it itself.</summary>
+        public new void Show(Control control, Point pos)
+        {
+            if (View != null && View.HandlesMenus)
+                View.OnMenuShowing(this, pos);
+            else
+                base.Show(control, pos);
+        }
     }
 
     /// <summary>A Windows Forms control shown in a view as a diagram object.</summary>
@@ -293,6 +302,13 @@ namespace Northwoods.Go
     public class GoView : Control
     {
         public GoDocument Document = new GoDocument();
+
+        /// <summary>Raised instead of opening a context menu when handled (a host that opens menus its own way).</summary>
+        public event Action<GoContextMenu, Point> MenuShowing;
+
+        public bool HandlesMenus => MenuShowing != null;
+
+        internal void OnMenuShowing(GoContextMenu menu, Point pos) => MenuShowing?.Invoke(menu, pos);
     }
 
     public interface IGoLink

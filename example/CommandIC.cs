@@ -131,7 +131,6 @@ namespace SharcHostExample
                     BasePin to = alg.Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Input);
                     if (from != null && to != null) doc.Add(new BaseLink(from, to));
                 }
-                alg.ReserveResources(0);
                 if (parts.Length > 1)
                     Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
                 algs.Add(alg);
@@ -312,6 +311,84 @@ namespace SharcHostExample
             return 0;
         }
 
+        /// <summary>The algorithm classes a cell can take: those implementing the interfaces its RequiredAlgIntf names.</summary>
+        public static Type[] AlgorithmsFor(Type cellType)
+        {
+            RequiredAlgIntfAttribute req = cellType.GetCustomAttribute<RequiredAlgIntfAttribute>();
+            return Plugin.GetTypes().Where(t => !t.IsAbstract && typeof(BaseAlgorithm).IsAssignableFrom(t)
+                && AlgFriendlyName.GetAttr(t) != null && req != null && req.Interfaces.All(i => i.IsAssignableFrom(t))).ToArray();
+        }
+
+        [Command("cell", "<Cell> [Algorithm] [214xx]  a cell's panel in a window; each control change prints the packages (Xvfb)")]
+        static int Cell(string[] args)
+        {
+            var (doc, ic) = NewDesign(args.Contains("214xx") ? "214xx" : "213xx");
+            CaptureDriver capture = new CaptureDriver();
+            ic.Driver = capture;
+            Type cellType = PluginType(args[0]);
+            Type[] candidates = AlgorithmsFor(cellType);
+            Console.WriteLine("{0} takes: {1}", cellType.Name, string.Join(", ", candidates.Select(t => t.Name)));
+            Type algType = args.Length > 1 && args[1] != "214xx" ? PluginType(args[1]) : candidates.First();
+            BaseCell cell = (BaseCell)Activator.CreateInstance(cellType);
+            cell.Text = cellType.Name + "1";
+            doc.Add(cell);
+            // a cell that adds its own algorithm (AddAlgorithmDefault) is placed that way
+            if (cellType.GetMethod("AddAlgorithmDefault").DeclaringType != typeof(BaseCell)) cell.AddAlgorithmDefault();
+            else cell.AddAlgorithm(algType, ic.Name);
+            BaseAlgorithm alg = cell.AlgStack[0];
+            Console.WriteLine("{0} with {1}: {2} pins", cell.Text, alg.GetType().Name, alg.PinCount);
+            PrintPackages(capture.Written);
+            capture.Written.Clear();
+
+            System.Windows.Forms.Form window = new System.Windows.Forms.Form { Text = cell.Text, AutoSize = true };
+            window.Controls.Add(cell.AlgorithmPanelControl);
+            cell.AlgorithmPanelControl.AutoSize = true;
+            window.Show();
+            System.Windows.Forms.Application.DoEvents();
+            Console.WriteLine("panel:");
+            PrintControls(cell.AlgorithmPanelControl, "  ");
+            // change each control once, as a user would, and print what the algorithm writes
+            foreach (System.Windows.Forms.Control c in cell.controlarr.Cast<System.Windows.Forms.Control>().Take(3))
+            {
+                Step("change " + c.GetType().Name, () => ChangeControl(c));
+                System.Windows.Forms.Application.DoEvents();
+                Console.WriteLine("after changing {0} {1}: active pins {2}", c.GetType().Name, c.Text,
+                    string.Join(" ", alg.Pins.Cast<BasePin>().Select(p => p.Active ? "1" : "0")));
+                PrintPackages(capture.Written);
+                capture.Written.Clear();
+            }
+            Northwoods.Go.GoView view = new Northwoods.Go.GoView();
+            Northwoods.Go.GoContextMenu menu = null;
+            view.MenuShowing += (m, pt) => menu = m;
+            if (cell.OnContextClick(new Northwoods.Go.GoInputEventArgs(), view))
+            {
+                Console.WriteLine("context menu:");
+                PrintMenu(menu.MenuItems, "  ");
+                System.Windows.Forms.MenuItem pick = menu.MenuItems.Cast<System.Windows.Forms.MenuItem>()
+                    .SelectMany(m => m.MenuItems.Count > 0 ? m.MenuItems.Cast<System.Windows.Forms.MenuItem>() : new[] { m }).FirstOrDefault(m => m.Enabled);
+                if (pick != null)
+                {
+                    Step(pick.Text, pick.PerformClick);
+                    alg = cell.AlgStack[cell.AlgStack.Count - 1];
+                    Console.WriteLine("after {0}: pins {1}", pick.Text, string.Join(" ", alg.Pins.Cast<BasePin>().Select(p => p.Direction + "/" + p.Signal + "/" + p.Data)));
+                }
+            }
+            Console.WriteLine("code:");
+            Step("Code", () => { foreach (object line in alg.Code) Console.WriteLine("  " + line); });
+            window.Close();
+            return 0;
+        }
+
+        /// <summary>One user change of a control: toggles a tick box, picks the next list entry, or steps a number.</summary>
+        static void ChangeControl(System.Windows.Forms.Control c)
+        {
+            System.Windows.Forms.Control inner = c.Controls.Cast<System.Windows.Forms.Control>().FirstOrDefault(x => x is System.Windows.Forms.ComboBox);
+            if (c is System.Windows.Forms.CheckBox cb) cb.Checked = !cb.Checked;
+            else if (c is System.Windows.Forms.ComboBox combo && combo.Items.Count > 0) combo.SelectedIndex = (combo.SelectedIndex + 1) % combo.Items.Count;
+            else if (inner is System.Windows.Forms.ComboBox ic && ic.Items.Count > 0) ic.SelectedIndex = (ic.SelectedIndex + 1) % ic.Items.Count;
+            else if (c.GetType().GetProperty("Checked") is PropertyInfo p) p.SetValue(c, !(bool)p.GetValue(c));
+        }
+
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
         static int List(string[] args)
         {
@@ -335,8 +412,7 @@ namespace SharcHostExample
             ic.Driver = capture;
             Type t = PluginType(args[0]);
             BaseAlgorithm alg = Place(doc, ic, t, args[0] + "1");
-            Console.WriteLine("{0} on {1} ({2}): {3} pins, ReserveResources = {4}", t.Name, ic.Name, ic.GetType().Name,
-                alg.PinCount, alg.ReserveResources(0));
+            Console.WriteLine("{0} on {1} ({2}): {3} pins, resources reserved on placing", t.Name, ic.Name, ic.GetType().Name, alg.PinCount);
 
             // values for ReceiveData, then "+Method values" groups
             int i = 1;

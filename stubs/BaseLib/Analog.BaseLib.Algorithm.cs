@@ -189,6 +189,27 @@ namespace Analog.BaseLib.Algorithm
             SetToolTipPinName();
         }
 
+        /// <summary>Sets the repeat count, adding one repeat's pins for each repeat beyond the first, as the attribute's pin growth says.</summary>
+        internal void GrowRepeats(int count)
+        {
+            RepeaterAttribute rep = RepAttr;
+            bool inputs = rep.InputGrowth != RepeaterAttribute.PinGrowth.None && rep.InputGrowth != RepeaterAttribute.PinGrowth.Stay;
+            bool outputs = rep.OutputGrowth != RepeaterAttribute.PinGrowth.None && rep.OutputGrowth != RepeaterAttribute.PinGrowth.Stay;
+            long outs = rep.OutputGrowth == RepeaterAttribute.PinGrowth.DoubleOut ? 2 * OutputPinCount : OutputPinCount;
+            for (long r = RepCount; r < count; r++)
+            {
+                for (long i = 0; inputs && i < InputPinCount; i++)
+                    AddPin(MakePin(BasePin.PinDirection.Input, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+                for (long i = 0; outputs && i < outs; i++)
+                    AddPin(MakePin(BasePin.PinDirection.Output, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+            }
+            RepCount = count;
+            for (int i = 0; i < _pins.Count; i++)
+                if (string.IsNullOrEmpty(((BasePin)_pins[i]).Name))
+                    ((BasePin)_pins[i]).Name = (_text ?? GetType().Name) + "_" + i;
+            SetToolTipPinName();
+        }
+
         public virtual void SetToolTipPinName()
         {
         }

@@ -81,9 +81,10 @@ namespace Analog.BaseLib.Cell
         /// <summary>The control panel itself, made when first needed.</summary>
         public Panel AlgorithmPanelControl => (Panel)(_pnlAlg.Control ?? (_pnlAlg.Control = new Panel()));
 
+        /// <summary>The cell's name label, made from its Text when first needed.</summary>
         public GoText Label
         {
-            get => label;
+            get => label ?? CreateLabel(Text);
             set => label = value;
         }
 
@@ -117,15 +118,31 @@ namespace Analog.BaseLib.Cell
         }
 
         /// <summary>Makes an algorithm of the given type, initializes it on this cell and stacks it.</summary>
+        /// <summary>
+        /// Makes an algorithm of the given type, initializes it on this cell, reserves its resources
+        /// on its IC and stacks it; it starts with the least repeat count its RepAttr allows (pins grow with each repeat), and
+        /// each repeat gets its controls from CreateAlgCtrl, kept in controlarr and the
+        /// algorithm's algcontrols and shown one under the other on the panel.
+        /// </summary>
         public virtual BaseAlgorithm AddAlgorithm(Type tAlg, string sDspName)
         {
             BaseAlgorithm alg = (BaseAlgorithm)Activator.CreateInstance(tAlg);
             alg.Text = Text + (_arAlgStack.Count > 0 ? "_" + _arAlgStack.Count : "");
             alg.Initialize(this, sDspName, _arAlgStack.Count);
             _arAlgStack.Add(alg);
-            Control c = CreateAlgCtrl(_arAlgStack.Count - 1);
-            if (c != null)
-                AlgorithmPanelControl.Controls.Add(c);
+            if (alg.Dsp != null && !alg.ReserveResources(0))
+                Analog.Logging.SigmaMessageBox.Show("Not enough resources on " + sDspName + " for " + alg.Text, "Resources");
+            alg.GrowRepeats(Math.Max(1, alg.RepAttr.Min));
+            for (int r = 0; r < alg.RepCount; r++)
+            {
+                Control c = CreateAlgCtrl(r);
+                if (c == null) continue;
+                controlarr.Add(c);
+                alg.algcontrols.Add(c);
+                Control.ControlCollection shown = AlgorithmPanelControl.Controls;
+                c.Top = shown.Count == 0 ? 0 : shown[shown.Count - 1].Bottom + 2;
+                shown.Add(c);
+            }
             return alg;
         }
 
@@ -216,9 +233,13 @@ namespace Analog.BaseLib.Cell
             return true;
         }
 
+        /// <summary>Builds the cell's context menu and opens it where the view was clicked.</summary>
         public override bool OnContextClick(GoInputEventArgs evt, GoView view)
         {
-            return CreateContextMenu(evt, view);
+            if (!CreateContextMenu(evt, view))
+                return false;
+            cm.Show(view, evt.ViewPoint);
+            return true;
         }
 
         public virtual GoObject CopyObject(GoCopyDictionary env, bool bReserveResources, bool bGenerateUniqueName)

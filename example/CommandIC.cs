@@ -365,9 +365,10 @@ namespace SharcHostExample
                 Console.WriteLine("context menu:");
                 PrintMenu(menu.MenuItems, "  ");
                 System.Windows.Forms.MenuItem pick = menu.MenuItems.Cast<System.Windows.Forms.MenuItem>()
-                    .SelectMany(m => m.MenuItems.Count > 0 ? m.MenuItems.Cast<System.Windows.Forms.MenuItem>() : new[] { m }).FirstOrDefault(m => m.Enabled);
+                    .SelectMany(m => m.MenuItems.Count > 0 ? m.MenuItems.Cast<System.Windows.Forms.MenuItem>() : new[] { m }).FirstOrDefault(m => m.Enabled && m.Text != "-");
                 if (pick != null)
                 {
+                    AcceptDialogs();
                     Step(pick.Text, pick.PerformClick);
                     alg = cell.AlgStack[cell.AlgStack.Count - 1];
                     Console.WriteLine("after {0}: pins {1}", pick.Text, string.Join(" ", alg.Pins.Cast<BasePin>().Select(p => p.Direction + "/" + p.Signal + "/" + p.Data)));
@@ -377,6 +378,22 @@ namespace SharcHostExample
             Step("Code", () => { foreach (object line in alg.Code) Console.WriteLine("  " + line); });
             window.Close();
             return 0;
+        }
+
+        /// <summary>Plays the user at any dialog that opens: prints its fields and answers Yes.</summary>
+        static void AcceptDialogs()
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    Console.WriteLine("dialog {0} \"{1}\": {2}", f.GetType().Name, f.Text,
+                        string.Join(", ", f.Controls.Cast<System.Windows.Forms.Control>().OfType<System.Windows.Forms.TextBox>().Select(t => t.Text)));
+                    f.DialogResult = System.Windows.Forms.DialogResult.Yes;
+                }
+            };
+            timer.Start();
         }
 
         /// <summary>One user change of a control: toggles a tick box, picks the next list entry, or steps a number.</summary>

@@ -233,10 +233,17 @@ namespace Analog.BaseLib.Cell
             return true;
         }
 
-        /// <summary>Builds the cell's context menu and opens it where the view was clicked.</summary>
+        /// <summary>
+        /// Builds the cell's context menu, lets each algorithm add its items, and opens it where
+        /// the view was clicked.
+        /// </summary>
         public override bool OnContextClick(GoInputEventArgs evt, GoView view)
         {
-            if (!CreateContextMenu(evt, view))
+            CreateContextMenu(evt, view);
+            if (cm == null) cm = new GoContextMenu(view);
+            foreach (BaseAlgorithm alg in _arAlgStack)
+                alg.AddAlgorithmMenuItemContextMenu(cm);
+            if (cm.MenuItems.Count == 0)
                 return false;
             cm.Show(view, evt.ViewPoint);
             return true;

@@ -136,12 +136,12 @@ namespace SharcPubLib
                         // design's DYNDLLPath, extracts their sections and their lengths.
                         DLMManager dLMManager = new DLMManager((_doc as IDesignDoc).DYNDLLPath);
                         Byte[] ProcessedByteCode = null;
-                        // Each list item is a hex string of one byte. _visaEnabled selects the
+                        // Each list item is a decimal string of one byte. _visaEnabled selects the
                         // compressed instruction image DLM_VISA instead of DLM.
                         if( _visaEnabled)
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
                         else
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
 
                         if (ProcessedByteCode != null)
                         {
@@ -241,9 +241,9 @@ namespace SharcPubLib
                         DLMManager dLMManager = new DLMManager((_doc as IDesignDoc).DYNDLLPath);
                         Byte[] ProcessedByteCode = null;
                         if (_visaEnabled)
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
                         else
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
 
                         if (ProcessedByteCode != null)
                         {
@@ -360,9 +360,9 @@ namespace SharcPubLib
                     {
                         Byte[] ProcessedByteCode = null;
                         if (_visaEnabled)
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
                         else
-                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                            ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
 
                         if ((ProcessedByteCode != null) && (ProcessedByteCode.Length > 0))
                         {
@@ -419,9 +419,9 @@ namespace SharcPubLib
                         {
                             Byte[] ProcessedByteCode = null;
                             if (_visaEnabled)
-                                ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                                ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM_VISA.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
                             else
-                                ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value, 16))).ToArray();
+                                ProcessedByteCode = (((oAlgo as BaseSharcAlgorithm).DLM.ToArray(typeof(string)) as String[]).Select(value => Convert.ToByte(value))).ToArray();
 
                             if (ProcessedByteCode != null)
                             {

@@ -497,10 +497,10 @@ namespace SharcPubLib
                                         // base.
                                         Int32 memType = paraminfo & 0xffff;
                                         Int32 offset = (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo[counter];
-                                        // Offsets count 32-bit words, so offset 3 covers bytes 12
+                                        // Offsets count 32-bit words, read most significant byte first as they are written back below, so offset 3 covers bytes 12
                                         // to 15 of pack.values. An offset past the end throws and
                                         // SetAddress returns false.
-                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[offset * 4], pack.values[(offset * 4) + 1], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 3] }, 0);
+                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[(offset * 4) + 3], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 1], pack.values[offset * 4] }, 0);
                                         if (memType != 0) //ALGO_STATE_B
                                         {
                                             AddrConst = AddrConst + _codeBAddress + (Int32)immStateAddr;
@@ -527,7 +527,7 @@ namespace SharcPubLib
                                     for (int counter = 1; counter <= (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo[0]; counter++)
                                     {
                                         Int32 offset = (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo[counter];
-                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[offset * 4], pack.values[(offset * 4) + 1], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 3] }, 0);
+                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[(offset * 4) + 3], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 1], pack.values[offset * 4] }, 0);
                                         AddrConst = AddrConst + _codeAddress + _genCodeLen + (Int32)immInstr;
                                         pack.values[(offset * 4) + 3] = (byte)(AddrConst & 0xff);
                                         pack.values[(offset * 4) + 2] = (byte)((AddrConst & 0xff00) >> 8);
@@ -549,7 +549,7 @@ namespace SharcPubLib
                                     {
                                         Int32 paraminfo = (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo2[counter++];
                                         Int32 offset = (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo2[counter];
-                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[offset * 4], pack.values[(offset * 4) + 1], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 3] }, 0);
+                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[(offset * 4) + 3], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 1], pack.values[offset * 4] }, 0);
                                         // Example: a word read as 0x8 with _tableAddress 0x2000
                                         // and algbaseaddress 0x400 becomes 0x2408.
                                         AddrConst = AddrConst + _tableAddress + pack.algbaseaddress;
@@ -564,7 +564,7 @@ namespace SharcPubLib
                                     for (int counter = 1; counter <= (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo2[0]; counter++)
                                     {
                                         Int32 offset = (Int32)(pack.sender as BaseSharcAlgorithm).GlobalDataRelInfo2[counter];
-                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[offset * 4], pack.values[(offset * 4) + 1], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 3] }, 0);
+                                        Int32 AddrConst = System.BitConverter.ToInt32(new byte[] { pack.values[(offset * 4) + 3], pack.values[(offset * 4) + 2], pack.values[(offset * 4) + 1], pack.values[offset * 4] }, 0);
                                         AddrConst = AddrConst + _tableAddress + pack.algbaseaddress;
                                         pack.values[(offset * 4) + 3] = (byte)(AddrConst & 0xff);
                                         pack.values[(offset * 4) + 2] = (byte)((AddrConst & 0xff00) >> 8);

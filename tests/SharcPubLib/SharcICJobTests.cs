@@ -1,0 +1,244 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Analog.BaseLib;
+using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.Cell;
+using Analog.BaseLib.Channel;
+using Analog.BaseLib.IC;
+using Analog.BaseLib.Pin;
+using Analog.Logging;
+using Northwoods.Go;
+using SharcPubLib;
+using Xunit;
+
+namespace SharcTests.SharcPubLib
+{
+    // The IC jobs as the host example joins them: a document with an IC, the host's cell, the
+    // USBi driver on the board stand-in. One class, so the jobs (which change the current
+    // folder) run one after the other.
+    public class SharcICJobTests
+    {
+        [Serializable]
+        class HostCell : BaseCell
+        {
+        }
+
+        class Capture : HWDriver
+        {
+            public readonly ArrayList Written = new ArrayList();
+            public override bool Write(Package pack) { Written.Add(pack); return true; }
+            public override PackageReturn Read(Package pack) => null;
+        }
+
+        // An algorithm whose parameter words at offsets 1 and 2 hold code and table addresses.
+        [Serializable]
+        class Relocated : FeedBkAlgo
+        {
+            public override ArrayList GlobalDataRelInfo => new ArrayList { 1, 1 };
+            public override ArrayList GlobalDataRelInfo2 => new ArrayList { 1, 2 };
+        }
+
+        static (Document doc, BaseSharcIC ic) Design(bool sharc46x = false)
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string folder = Path.Combine(Path.GetTempPath(), "sharc-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var doc = new Document(Path.Combine(folder, "Demo.dsp"))
+            {
+                SHARCToolPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "bin")) + Path.DirectorySeparatorChar,
+            };
+            BaseSharcIC ic = sharc46x ? new Sharc46xDSP() : (BaseSharcIC)new SharcDSP();
+            ic.Name = "IC1";
+            ic._doc = doc;
+            doc.Add(ic);
+            ic.Paramdata.values = new byte[4096];
+            return (doc, ic);
+        }
+
+        static BaseAlgorithm Place(Document doc, BaseIC ic, Type t, string name)
+        {
+            var cell = new HostCell { Text = name };
+            doc.Add(cell);
+            BaseAlgorithm alg = cell.AddAlgorithm(t, ic.Name);
+            alg.Text = name;
+            return alg;
+        }
+
+        static USBiBoard Connect(BaseIC ic)
+        {
+            USBiBoard.Default = new USBiBoard();
+            ic.Driver = new RALDAREN_SHARC_USBi();
+            return USBiBoard.Default;
+        }
+
+        static bool Compile(BaseSharcIC ic, params BaseAlgorithm[] algs)
+        {
+            ((IBlockIC)ic).ReceiveOrderedBlockAlgorithms(new ArrayList(algs.Where(a => a is IBlockAlg).ToArray()));
+            return ((IProgramableIC)ic).Compile(new ArrayList(algs.Where(a => !(a is IBlockAlg)).ToArray()));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Compile_writes_the_process_code_assembles_links_and_reports(bool sharc46x)
+        {
+            var (doc, ic) = Design(sharc46x);
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+
+            Assert.False(Compile(ic, alg));   // Compile returns true on failure
+            string folder = Path.GetDirectoryName(doc.FileName);
+            Assert.True(File.Exists(Path.Combine(folder, "IC1\\Demo\\SPORTIO.dcf")));
+            Assert.Contains("Feedback1", File.ReadAllText(Path.Combine(folder, "IC1\\Demo\\memory_variables.h")) + string.Join("\n", doc.CompilerOutput));
+            Assert.True(ic.Programdata.values.Length > 6);
+            Assert.Equal(ic.Programdata.values.Length, ic.Programdata.values.Length / 6 * 6);
+        }
+
+        [Fact]
+        public void Download_sends_checksummed_frames_and_the_master_bypass_flag()
+        {
+            var (doc, ic) = Design();
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+            Assert.False(Compile(ic, alg));
+            ic.GetICForms();
+            USBiBoard board = Connect(ic);
+
+            Assert.True(ic.DownLoad());
+            Assert.All(board.Frames, f => Assert.True(f.checksumOk));
+            Assert.Contains(board.Frames, f => f.words.Length == 6 + ic.Programdata.values.Length / 4);
+            ic.UpdateICControlProperties(SharcConstants.EMBypass, true);
+            ic.SendParameterInfo();
+            Assert.Equal(0x10u, board.Frames.Last().words[3] & 0x10u);   // IO data word: bypass bit
+        }
+
+        [Fact]
+        public void Boot_sends_the_patched_loader_bit_reversed_through_the_kernel_path()
+        {
+            var (doc, ic) = Design();
+            USBiBoard board = Connect(ic);
+            byte[] ldr = new byte[1536 + 24 + 12];
+            BitConverter.GetBytes(4).CopyTo(ldr, 1536);            // 32-bit block, 3 words
+            BitConverter.GetBytes(3).CopyTo(ldr, 1540);
+            BitConverter.GetBytes(0x12345678).CopyTo(ldr, 1552);   // the debug-option marker
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, ldr);
+
+            Assert.True(ic.BootTargetIC(path, new ArrayList { 3 }));
+            byte[] sent = board.BootBytes.ToArray();
+            Assert.Equal(ldr.Length, sent.Length);
+            Assert.Equal(0xC0, sent[1552]);                          // 3 (0x03) bit-reversed, in place of the marker
+            Assert.Equal(new byte[] { 0, 0, 0 }, sent.Skip(1553).Take(3));
+        }
+
+        [Fact]
+        public void Read_back_of_the_load_and_of_memory_arrives_through_DataReady()
+        {
+            var (doc, ic) = Design();
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+            Assert.False(Compile(ic, alg));
+            var form = ic.GetICForms()[0];
+            USBiBoard board = Connect(ic);
+            ic.DownLoad();
+            board.Memory[0x40] = 0x3F400000;   // 0.75
+            form.Show();
+            Func<string, System.Windows.Forms.Control> control = n => (System.Windows.Forms.Control)typeof(global::SharcPubLib.Forms.SharcICForm)
+                .GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+
+            ((System.Windows.Forms.CheckBox)control("cbReadBack")).Checked = true;
+            ((System.Windows.Forms.Button)control("btnMIPS")).PerformClick();
+            Assert.Equal(board.LoadedWords * 0.048, ic._mipsValue, 3);
+            control("tbMemoryAddr").Text = "40";
+            ((System.Windows.Forms.Button)control("btnMemory")).PerformClick();
+            Assert.Equal(new byte[] { 0x3F, 0x40, 0, 0 }, ic._memValue.Cast<byte>().Skip(8).ToArray());
+            form.Close();
+        }
+
+        [Fact]
+        public void Spi_frames_checksum_to_zero_both_ways_and_a_corrupt_reply_is_refused()
+        {
+            var pack = new Package(null, null, 0, 8) { values = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, address = 0x40 };
+            new SPIProtocolSh().rePacketize(pack, true, 0);
+            uint sum = 0;
+            for (int i = 1; i < pack.values.Length; i += 4) sum += USBiBoard.Word(pack.values, i);
+            Assert.Equal(0u, sum);
+
+            var usbi = new RALDAREN_SHARC_USBi();
+            uint[] reply = USBiBoard.Frame(new[] { 1.5f, -2f }, USBiBoard.REPLY_VALUES);
+            Assert.True(usbi.CRCCheck(reply));
+            reply[2] ^= 0x10000;
+            Assert.False(usbi.CRCCheck(reply));
+        }
+
+        [Fact]
+        public void SetAddress_rebases_static_packages_and_relocates_their_address_words()
+        {
+            var (doc, ic) = Design();
+            var capture = new Capture();
+            ic.Driver = capture;
+            BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Place(doc, ic, typeof(Relocated), "Reloc1");
+            ic._codeAddress = 0x1000;
+            ic._genCodeLen = 0x200;
+            ic._tableAddress = 0x2000;
+            ic.AddressMapFill(alg.AlgorithmType, 0x400);
+            ic.AddressMapFill(alg.AlgorithmType + "_imminstr", 4);
+            ic.AddressMapFill(alg.AlgorithmType + "_immstateaddr", 0);
+            var pack = new FixInt32ArrayPackage(alg, ic, "words", 32, 0, 3) { DoubleValues = new double[] { 7, 0x10, 0x8 }, isstatic = true, address = 0x20 };
+
+            Assert.True(ic.Write(pack));
+            Assert.Equal(0x420u, pack.address);
+            Assert.Equal(0x400, pack.algbaseaddress);
+            Assert.Equal(new byte[] { 0, 0, 0, 7, 0, 0, 0x12, 0x14, 0, 0, 0x24, 0x08 }, pack.values);
+        }
+
+        [Fact]
+        public void Context_menu_debug_levels_map_to_the_boot_debug_option()
+        {
+            var (doc, ic) = Design();
+            ic.GetICForms();
+            var view = new GoView();
+            GoContextMenu menu = null;
+            view.MenuShowing += (m, p) => menu = m;
+
+            Assert.True(ic.OnContextClick(new GoInputEventArgs(), view));
+            menu.MenuItems[1].MenuItems[4].PerformClick();   // Debug Option > Verbose
+            ic.OnContextClick(new GoInputEventArgs(), view);
+            Assert.True(menu.MenuItems[1].MenuItems[4].Checked);
+            Assert.False(menu.MenuItems[0].MenuItems[0].Enabled);   // no loader chosen: Boot Target > Standard off
+        }
+
+        [Fact]
+        public void Input_cell_channel_boxes_drive_pins_and_the_ic_inputs()
+        {
+            var (doc, ic) = Design();
+            var cell = new InputCell { Text = "In1" };
+            doc.Add(cell);
+            cell.AddAlgorithm(typeof(AudioInputAlgorithm), ic.Name);
+            var pins = cell.AlgStack[0].Pins.Cast<BasePin>().ToArray();
+
+            Assert.Equal(((IDSPSharcIC)ic).MaxInputChannels, cell.controlarr.Count);
+            Assert.True(pins[0].Active);
+            Assert.True(((IDSPSharcIC)ic).InputsTicked()[0].used);
+            ((WeldeLin.InputCtrl)cell.controlarr[0]).Checked = false;
+            Assert.False(pins[0].Active);
+            Assert.False(((IDSPSharcIC)ic).InputsTicked()[0].used);
+        }
+
+        [Fact]
+        public void Profile_reports_cycles_growth_and_memory_per_module()
+        {
+            var (doc, ic) = Design();
+            BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(doc.FileName));
+
+            var profile = new BaseSharcProfile(new ArrayList { alg }, "IC1", "Demo", 48000, 64);
+            profile.GenerateProfileCycles();
+            profile.GenerateProfileGrowth();
+            profile.GenerateMemoryDetails();
+            string memory = File.ReadAllText("IC1_Demo_MemoryDetails.csv");
+            Assert.Contains("\"Signal Feedback\":1,1", memory);
+            Assert.Contains("TOTAL," + alg.SizeCirc32Mem + ",", memory);
+            Assert.Contains("\"CYCLES\":", File.ReadAllText("IC1_Demo_ProfileCycles.csv"));
+        }
+    }
+}

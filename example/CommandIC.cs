@@ -406,6 +406,23 @@ namespace SharcHostExample
             else if (c.GetType().GetProperty("Checked") is PropertyInfo p) p.SetValue(c, !(bool)p.GetValue(c));
         }
 
+        [Command("dlm", "<image.doj>  a dynamic module image through DLMManager on the libdynsharc stand-in")]
+        static int Dlm(string[] args)
+        {
+            byte[] image = File.ReadAllBytes(args[0]);
+            var dlm = new SharcPubLib.DLMManager(AppDomain.CurrentDomain.BaseDirectory);
+            var table = new Hashtable { { "Code_A", 0x90100 }, { "Code_B", 0x93c4e }, { "Param", 0xc0000 } };
+            Console.WriteLine("library missing: {0}; version {1}", dlm.CheckLibrary(), dlm.GetDYNVersion());
+            Console.WriteLine("Code_A {0} words, Code_B {1} words", dlm.GetSectionLengthCodeA(image, false), dlm.GetSectionLengthCodeB(image, false));
+            Console.WriteLine("process entry offset {0}, init entry offset {1}", dlm.GetProcessEntryPointOffset(image, false), dlm.GetInitEntryPointOffset(image, false));
+            foreach (DictionaryEntry e in dlm.GetGlobalEntryPoints(image, table))
+                Console.WriteLine("  entry {0} at 0x{1:X}", e.Key, e.Value);
+            Console.WriteLine("Code_A placed: {0}", BitConverter.ToString(dlm.GetCodeSectionData(image, table, false, "Code_A") ?? new byte[0]));
+            Console.WriteLine("Param: {0}", BitConverter.ToString(dlm.GetParamData(image, table) ?? new byte[0]));
+            Console.WriteLine("module version 0x{0:X8}", dlm.GetVersionInfo(image, table));
+            return 0;
+        }
+
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
         static int List(string[] args)
         {

@@ -191,6 +191,28 @@ namespace SharcPubLib
             }
         }
 
+        protected BaseSharcIC()
+        {
+        }
+
+        /// <summary>
+        /// Deserialization constructor: reads back the optional entries GetObjectData adds.
+        /// </summary>
+        protected BaseSharcIC(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            foreach (SerializationEntry e in info)
+            {
+                switch (e.Name)
+                {
+                    case Resources.uProgramdataB: ProgramdataB = (Package)e.Value; break;
+                    case Resources.uSSnID: _SSnID = (int)e.Value; _SSnIDEnable = true; break;
+                    case Resources.ubBypassVersion: _bBypassVersion = (bool)e.Value; break;
+                    case Resources.ubMasterBypass: _bMasterBypass = (bool)e.Value; break;
+                    case Resources.uDLMTables: aDLMTables = (ArrayList)e.Value; break;
+                }
+            }
+        }
+
         /// <summary>
         /// This abstract method should call UpdateControlForm method of the iccontrol to refresh
         /// its m_ControlForm member

@@ -98,6 +98,59 @@ namespace SharcPubLib
             DefineRegisters();
         }
 
+        /// <summary>
+        /// Deserialization constructor: the defaults of a new IC, then every value GetObjectData
+        /// saved, read back under the same keys.
+        /// </summary>
+        public Sharc46xDSP(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            inputs = new SpecificHardware[32];
+            pcmxinputs = new SpecificHardware[32];
+            inputsticked = new SpecificHardware[32];
+            analogoutputs = new SpecificHardware[32];
+            bitstreamip = new SpecificHardware[32];
+            bsiptype = new int[32];
+            Init();
+            DefineRegisters();
+            foreach (SerializationEntry e in info)
+            {
+                switch (e.Name)
+                {
+                    case "DAC_Channels": analogoutputs = (SpecificHardware[])e.Value; break;
+                    case "ADC_Channels": inputs = (SpecificHardware[])e.Value; break;
+                    case "MaximumInputChannels": _maxInputChannels = (int)e.Value; break;
+                    case "MaximumOutputChannels": _maxOutputChannels = (int)e.Value; break;
+                    case "InterleavedBuffer": _interleavedBuffer = (bool)e.Value; break;
+                    case "ExtraPrecisionBlock": _extraPrecisionBlock = (int)e.Value; break;
+                    case "DataMemSize": _data32MemSize = (int)e.Value; break;
+                    case "PMDataMemSize": _data48MemSize = (int)e.Value; break;
+                    case "CodeMemSize": _codeMemSize = (int)e.Value; break;
+                    case "ParameterMemSize": _paramMemSize = (int)e.Value; break;
+                    case "VISAEnabled": _visaEnabled = (bool)e.Value; break;
+                    case "CodeAddress": _codeAddress = (int)e.Value; break;
+                    case "TableAddress": _tableAddress = (int)e.Value; break;
+                    case "BufferAddress": _bufferAddress = (int)e.Value; break;
+                    case "WordReceive": _wordRecieve = (bool)e.Value; break;
+                    case "GlobalBlockSize": GlobalBlockSize = (int)e.Value; break;
+                    case "ParamBufferSize": ParamBufferSize = (uint)e.Value; break;
+                    case "ScratchPMMemSize": ScratchPMMemSize = (uint)e.Value; break;
+                    case "ExtModuleParamInfo": aExtModuleParamInfo = (ArrayList)e.Value; break;
+                    case "MemoryOffsets": MemOffsets = (ArrayList)e.Value; break;
+                    case "BlockProperties": BlockProperties = (ArrayList)e.Value; break;
+                    case "BlockSchematic": bBlockSchematic = (bool)e.Value; break;
+                    case "CompilerOutput": compileroutput = (System.Collections.Generic.List<string>)e.Value; break;
+                    case "CodeBAddress": _codeBAddress = (int)e.Value; break;
+                    case "CodeBMemSize": _codeBMemSize = (int)e.Value; break;
+                    case "Data32BMemSize": _data32BMemSize = (int)e.Value; break;
+                    case "Data32CMemSize": _data32CMemSize = (int)e.Value; break;
+                    case "GenCodeLen": _genCodeLen = (int)e.Value; break;
+                    case "AddressResolver": aAddressResolve = (ArrayList)e.Value; break;
+                    case "InterOut": _nInout = (int)e.Value; break;
+                    case "API Selected": _sAPISelection = (string)e.Value; break;
+                }
+            }
+        }
+
         private void Init()
         {
             // Each loop numbers its slots from 1, so index 0 holds channel 1 and index 31 holds

@@ -102,6 +102,52 @@ namespace SharcPubLib
         }
         #endregion // Constructor
 
+        /// <summary>
+        /// Deserialization constructor: the defaults of a new IC, then every value GetObjectData
+        /// saved, read back under the same keys.
+        /// </summary>
+        public SharcDSP(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            Init();
+            DefineRegisters();
+            foreach (SerializationEntry e in info)
+            {
+                switch (e.Name)
+                {
+                    case "AnalogOutputs": analogoutputs = (SpecificHardware[])e.Value; break;
+                    case "Inputs": inputs = (SpecificHardware[])e.Value; break;
+                    case "maxInputChannels": _maxInputChannels = (int)e.Value; break;
+                    case "maxOutputChannels": _maxOutputChannels = (int)e.Value; break;
+                    case "interleavedBuffer": _interleavedBuffer = (bool)e.Value; break;
+                    case "intExprBlock": _extraPrecisionBlock = (int)e.Value; break;
+                    case "data32MemSize": _data32MemSize = (int)e.Value; break;
+                    case "data48MemSize": _data48MemSize = (int)e.Value; break;
+                    case "codeMemSize": _codeMemSize = (int)e.Value; break;
+                    case "paramMemSize": _paramMemSize = (int)e.Value; break;
+                    case "codeAddress": _codeAddress = (int)e.Value; break;
+                    case "tableAddress": _tableAddress = (int)e.Value; break;
+                    case "bufferAddress": _bufferAddress = (int)e.Value; break;
+                    case "wordReceive": _wordRecieve = (bool)e.Value; break;
+                    case "GlobalBlockSize": GlobalBlockSize = (int)e.Value; break;
+                    case "ParamBufferSize": ParamBufferSize = (uint)e.Value; break;
+                    case "ScratchPMMemSize": ScratchPMMemSize = (uint)e.Value; break;
+                    case "aExtModuleParamInfo": aExtModuleParamInfo = (ArrayList)e.Value; break;
+                    case "MemOffsets": MemOffsets = (ArrayList)e.Value; break;
+                    case "BlockProperties": BlockProperties = (ArrayList)e.Value; break;
+                    case "bBlockSchematic": bBlockSchematic = (bool)e.Value; break;
+                    case "CompilerOutput": compileroutput = (List<string>)e.Value; break;
+                    case "codeBAddress": _codeBAddress = (int)e.Value; break;
+                    case "codeBMemSize": _codeBMemSize = (int)e.Value; break;
+                    case "data32BMemSize": _data32BMemSize = (int)e.Value; break;
+                    case "data32CMemSize": _data32CMemSize = (int)e.Value; break;
+                    case "genCodeLen": _genCodeLen = (int)e.Value; break;
+                    case "aAddressResolve": aAddressResolve = (ArrayList)e.Value; break;
+                    case "nInout": _nInout = (int)e.Value; break;
+                    case "sAPISelection": _sAPISelection = (string)e.Value; break;
+                }
+            }
+        }
+
         #region Initialization
 
 

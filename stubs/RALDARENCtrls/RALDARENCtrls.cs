@@ -47,6 +47,7 @@ namespace RALDARENCtrls
     }
 
     /// <summary>One hardware channel of an IC: its 1-based number and whether a block holds it.</summary>
+    [Serializable]
     public struct SpecificHardware
     {
         public int number;

@@ -240,5 +240,26 @@ namespace SharcTests.SharcPubLib
             Assert.Contains("TOTAL," + alg.SizeCirc32Mem + ",", memory);
             Assert.Contains("\"CYCLES\":", File.ReadAllText("IC1_Demo_ProfileCycles.csv"));
         }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_saved_ic_loads_back_with_its_settings_and_program(bool sharc46x)
+        {
+            var (doc, ic) = Design(sharc46x);
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+            Assert.False(Compile(ic, alg));
+            ic._codeAddress = 0x12340;
+            var stream = new MemoryStream();
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            formatter.Serialize(stream, ic);
+            stream.Position = 0;
+
+            var loaded = (BaseSharcIC)formatter.Deserialize(stream);
+            Assert.Equal(0x12340, loaded._codeAddress);
+            Assert.Equal(ic.Programdata.values, loaded.Programdata.values);
+            Assert.Equal(ic.GlobalBlockSize, loaded.GlobalBlockSize);
+            Assert.Equal("IC1", loaded.Name);
+        }
     }
 }

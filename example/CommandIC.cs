@@ -423,6 +423,35 @@ namespace SharcHostExample
             return 0;
         }
 
+        [Command("control", "<Control> [points]  a table control of the plug-in in a window: its editor opens, a value is edited and saved (Xvfb)")]
+        static int TableControl(string[] args)
+        {
+            Type t = PluginType(args[0]);
+            System.Windows.Forms.Control c = (System.Windows.Forms.Control)(args.Length > 1
+                ? Activator.CreateInstance(t, int.Parse(args[1])) : Activator.CreateInstance(t));
+            foreach (EventInfo ev in t.GetEvents().Where(ev => ev.EventHandlerType == typeof(EventHandler) && ev.DeclaringType == t))
+            {
+                string name = ev.Name;
+                ev.AddEventHandler(c, new EventHandler((s, e) => Console.WriteLine("{0}: {1}", name,
+                    string.Join(" ", ((double[])t.GetProperty("Values").GetValue(c)).Select(v => v.ToString(CultureInfo.InvariantCulture))))));
+            }
+            System.Windows.Forms.Form window = new System.Windows.Forms.Form { Text = t.Name };
+            window.Controls.Add(c);
+            window.Show();
+            System.Windows.Forms.Button graph = c.Controls.OfType<System.Windows.Forms.Button>().First();
+            graph.PerformClick();                                               // opens the table editor
+            System.Windows.Forms.Application.DoEvents();
+            System.Windows.Forms.Form editor = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().First(f => f != window);
+            System.Windows.Forms.DataGridView grid = editor.Controls.OfType<System.Windows.Forms.DataGridView>().First();
+            Console.WriteLine("{0} \"{1}\" with {2} rows", editor.GetType().Name, editor.Text, grid.Rows.Count - (grid.AllowUserToAddRows ? 1 : 0));
+            grid.Rows[1].Cells[0].Value = "0.5";                                 // the user edits the second point
+            graph.PerformClick();                                               // saves and closes the editor
+            System.Windows.Forms.Application.DoEvents();
+            Console.WriteLine("values now: {0}", string.Join(" ", ((double[])t.GetProperty("Values").GetValue(c)).Select(v => v.ToString(CultureInfo.InvariantCulture))));
+            window.Close();
+            return 0;
+        }
+
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
         static int List(string[] args)
         {

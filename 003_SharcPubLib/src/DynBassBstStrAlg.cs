@@ -15,13 +15,7 @@ using System.Windows.Forms;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.InputLines;
-using Analog.BaseLib.Storage;
-using Analog.BaseLib.Log;
-using Analog.BaseLib.Signal;
-using Analog.BaseLib.Globals;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Chip;
 
 
 namespace SharcPubLib
@@ -315,7 +309,7 @@ namespace SharcPubLib
 				// appended with a leading comma.
 				for(int i = 0; i<this.PinCount; i++)
 				{
-					if((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.INPUT)
+					if((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 					{
 						if(first)
 						{

@@ -17,7 +17,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Analog.Utility;
 using SharcPubLib;
 using WeldeLin;
 
@@ -73,24 +72,24 @@ namespace SharcPubLib
 			packarr[4] = new FloatPackage(this, Dsp, Text + ".lpfV4");
 
 
-			packarr[0].mode = (mode)PackageMode.MemMap;
-			packarr[1].mode = (mode)PackageMode.MemMap;
-			packarr[2].mode = (mode)PackageMode.MemMap;
-			packarr[3].mode = (mode)PackageMode.MemMap;
-			packarr[4].mode = (mode)PackageMode.MemMap;
+			packarr[0].mode = 1;
+			packarr[1].mode = 1;
+			packarr[2].mode = 1;
+			packarr[3].mode = 1;
+			packarr[4].mode = 1;
 
 			pack1 = new FloatPackage(this,Dsp,Text + ".gain");
-			pack1.mode = (mode)PackageMode.MemMap;
+			pack1.mode = 1;
 
 			pack2 = new FloatPackage(this,Dsp,Text + ".a");
-			pack2.mode = (mode)PackageMode.MemMap;
+			pack2.mode = 1;
 
 
 			pack3 = new FloatPackage(this,Dsp,Text + ".SetPoint");
-			pack3.mode = (mode)PackageMode.MemMap;
+			pack3.mode = 1;
 
 			pack4 = new FloatPackage(this,Dsp,Text + ".boost");
-			pack4.mode = (mode)PackageMode.MemMap;
+			pack4.mode = 1;
 
 
 

@@ -14,7 +14,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.IC.SHARC;
 using RALDARENCtrls;
 namespace SharcPubLib
 {

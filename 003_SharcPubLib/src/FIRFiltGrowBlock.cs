@@ -12,13 +12,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Analog.RALDARENCtrls;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Config;
 using Analog.BaseLib.Pin;
-using Analog.DataLib;
 using Analog.ComplexN;
 namespace SharcPubLib
 {

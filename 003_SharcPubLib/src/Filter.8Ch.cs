@@ -17,7 +17,6 @@ using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.BaseLib.SHARC;
 using Analog.BaseLib.IC;
 using Analog.Data;
 using RALDARENCtrls;

@@ -156,10 +156,10 @@ namespace SharcPubLib
                 switch (selected)
                 {
                     case 0:
-                        fc = FilterMath.FirstOrderFilter(fcVal, FirstOrderType.Lowpass, fqVal, FS);
+                        fc = FilterMath.FirstOrderFilter(fcVal, FirstOrderType.LowPass, fqVal, FS);
                         break;
                     case 1:
-                        fc = FilterMath.FirstOrderFilter(fcVal, FirstOrderType.Highpass, fqVal, FS);
+                        fc = FilterMath.FirstOrderFilter(fcVal, FirstOrderType.HighPass, fqVal, FS);
                         break;
                     case 2:
                         fc = FilterMath.FirstOrderFilter(fcVal, FirstOrderType.Allpass, fqVal, FS);
@@ -308,7 +308,7 @@ namespace SharcPubLib
 		        {
 			        for(int i = 0; i < PinCount; i++)
 			        {
-				        if((Pins[i] as BasePin).Direction == BasePin.PinDirection.OUTPUT)
+				        if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
 				        {
 					        arr.Add(".var "+(Pins[i] as BasePin).Name +";");
 					        arr.Add("");
@@ -325,7 +325,7 @@ namespace SharcPubLib
 		        {
 			        for(int i = 0; i < PinCount; i++)
 			        {
-				        if((Pins[i] as BasePin).Direction == BasePin.PinDirection.OUTPUT)
+				        if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
 				        {
 					        arr.Add(".var "+(Pins[i] as BasePin).Name +";");
                             arr.Add("r4 = pm(__Ncells,m13);");

@@ -13,9 +13,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Collections;
 
-using Analog.Utility;
-using Analog.Moddef;
-using Analog.Filters;
 using Analog.ComplexN;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
@@ -228,20 +225,20 @@ namespace SharcPubLib{
                 // Word addresses are 5*repcount + 0..4, so band 0 uses 0 to 4 and band 2 uses 10
                 // to 14; parameter names use the 1-based band number.
                 packarr[0].DoubleValue = cf.B0;
-                packarr[0].mode = FixedPointMode.Dual16;
+                packarr[0].mode = 1;
                 packarr[0].parameterName = Text + "_b0_" + (repcount + 1).ToString();
                 packarr[0].address = (uint)(5 * repcount);
                 s.b0 = packarr[0].TruncatedValue; // extract truncated coeff
 
 
                 packarr[1].DoubleValue = cf.B1;
-                packarr[1].mode = FixedPointMode.Dual16;
+                packarr[1].mode = 1;
                 packarr[1].parameterName = Text + "_b1_" + (repcount + 1).ToString();
                 packarr[1].address = (uint)(5 * repcount + 1);
                 s.b1 = packarr[1].TruncatedValue; // extract truncated coeff
 
                 packarr[2].DoubleValue = cf.B2;
-                packarr[2].mode = FixedPointMode.Dual16;
+                packarr[2].mode = 1;
                 packarr[2].parameterName = Text + "_b2_" + (repcount + 1).ToString();
                 packarr[2].address = (uint)(5 * repcount + 2);
                 s.b2 = packarr[2].TruncatedValue; // extract truncated coeff
@@ -250,13 +247,13 @@ namespace SharcPubLib{
                 // negate the truncated value back so CalculateTF sees the design's sign; A1 = -1.8
                 // is written as 1.8 and stored as -1.8 after truncation.
                 packarr[3].DoubleValue = -cf.A1;
-                packarr[3].mode = FixedPointMode.Dual16;
+                packarr[3].mode = 1;
                 packarr[3].parameterName = Text + "_a1_" + (repcount + 1).ToString();
                 packarr[3].address = (uint)(5 * repcount + 3);
                 s.a1 = -packarr[3].TruncatedValue; // extract truncated coeff
 
                 packarr[4].DoubleValue = -cf.A2;
-                packarr[4].mode = FixedPointMode.Dual16;
+                packarr[4].mode = 1;
                 packarr[4].parameterName = Text + "_a2_" + (repcount + 1).ToString();
                 packarr[4].address = (uint)(5 * repcount + 4);
                 s.a2 = -packarr[4].TruncatedValue; // extract truncated coeff

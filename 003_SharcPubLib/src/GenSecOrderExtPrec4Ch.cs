@@ -15,14 +15,10 @@ using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic;
 using Analog;
 using Analog.ComplexN;
-using Analog.BaseLib.Util;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Actions;
-using Analog.BaseLib.Utils;
 using Analog.Data;
-using Analog.Data.FileParser;
 using RALDARENCtrls;
 using WeldeLin;
 using SharcPubLib;
@@ -339,7 +335,7 @@ namespace SharcPubLib
 					code.Add(TrialProtection.GetString(60258));
 					for(int i = 0; i < PinCount; i++)
 					{
-						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						{
 							if(first == true)
 							{
@@ -375,7 +371,7 @@ namespace SharcPubLib
                 int i2 = 0;
                 for (; i2 < PinCount; i2++)
                 {
-					if((Pins[i2] as BasePin).Direction == BasePin.PinDirection.IN)
+					if((Pins[i2] as BasePin).Direction == BasePin.PinDirection.Input)
 					{
 						if(first == true)
 						{

@@ -12,12 +12,10 @@ using System;
 using System.Windows.Forms;
 using System.Collections;
 using Analog.BaseLib.Algorithm;
-using Analog.DataLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.ComplexN;
 using RALDARENCtrls;
-using Analog.Controls.UI.Protocol;
 
 namespace SharcPubLib
 {
@@ -102,18 +100,18 @@ namespace SharcPubLib
             if(packarr==null)
             {
                 packarr=new FloatPackage[5];  
-                packarr[0] = new FloatPackage(this, _dsp, "", rep,"B0");
-                packarr[1] = new FloatPackage(this, _dsp, "", rep,"B1");
-                packarr[2] = new FloatPackage(this, _dsp, "", rep,"B2");
-                packarr[3] = new FloatPackage(this, _dsp, "", rep,"A1");
-                packarr[4] = new FloatPackage(this, _dsp, "", rep,"A2");
+                packarr[0] = new FloatPackage(this, Dsp, "", rep,"B0");
+                packarr[1] = new FloatPackage(this, Dsp, "", rep,"B1");
+                packarr[2] = new FloatPackage(this, Dsp, "", rep,"B2");
+                packarr[3] = new FloatPackage(this, Dsp, "", rep,"A1");
+                packarr[4] = new FloatPackage(this, Dsp, "", rep,"A2");
             }
         }//end func
         
         public override void ReceiveData(ArrayList rarr, int repcount)
         {
             AlgDataStructure ads= (AlgDataStructure)gendataarr[repcount];//za repcount
-            WeldeLin.FilterCoefficients fc=RALDARENCtrls.EQAlg.GetCoef(rarr,_fs);
+            WeldeLin.FilterCoefficients fc=RALDARENCtrls.EQAlg.GetCoef(rarr,FS);
             bool invertCoeff=false;
             bool nzn=true;
 
@@ -150,7 +148,7 @@ namespace SharcPubLib
                     }
                }
                 packarr[0].DoubleValue			=	fc.B0;
-                packarr[0].mode					=	RALDARENMode.PutLS1;
+                packarr[0].mode					=	1;
                 packarr[0].parameterName		=	this.Text+" B0 "+(repcount+1).ToString();  
                 packarr[0].address				=	(uint)(5*repcount);
                 // Stores the package's TruncatedValue rather than fc.B0, so the response drawn
@@ -158,13 +156,13 @@ namespace SharcPubLib
                 ads.b0=packarr[0].TruncatedValue;
 
                 packarr[1].DoubleValue			=	fc.B1;
-                packarr[1].mode					=	RALDARENMode.PutLS1;
+                packarr[1].mode					=	1;
                 packarr[1].parameterName		=	this.Text+" B1 "+(repcount+1).ToString();  
                 packarr[1].address				=	(uint)(5*repcount+1);
                 ads.b1=packarr[1].TruncatedValue;
 
                 packarr[2].DoubleValue			=	fc.B2;
-                packarr[2].mode					=	RALDARENMode.PutLS1;
+                packarr[2].mode					=	1;
                 packarr[2].parameterName		=	this.Text+" B2 "+(repcount+1).ToString();  
                 packarr[2].address				=	(uint)(5*repcount+2);
                 ads.b2=packarr[2].TruncatedValue;
@@ -173,20 +171,20 @@ namespace SharcPubLib
                 // the truncated value again, so ads.a1 and ads.a2 keep the sign that EQAlg
                 // returned.
                 packarr[3].DoubleValue			=	(-fc.A1);
-                packarr[3].mode					=	RALDARENMode.PutLS1;
+                packarr[3].mode					=	1;
                 packarr[3].parameterName		=	this.Text+" A1 "+(repcount+1).ToString();  
                 packarr[3].address				=	(uint)(5*repcount+3);
                 ads.a1=-packarr[3].TruncatedValue;
 
                 packarr[4].DoubleValue			=	(-fc.A2);
-                packarr[4].mode					=	RALDARENMode.PutLS1;
+                packarr[4].mode					=	1;
                 packarr[4].parameterName		=	this.Text+" A2 "+(repcount+1).ToString();  
                 packarr[4].address				=	(uint)(5*repcount+4);
                 ads.a2=-packarr[4].TruncatedValue;
 
                 // All five coefficients of the stage go to the chip in one Write call, after every
                 // package has been filled in.
-                _dsp.Write(packarr);
+                Dsp.Write(packarr);
                 
             }
             catch

@@ -182,7 +182,7 @@ namespace SharcPubLib
                 // Every package gets the same parameter name; the address is 5 * repcount + slot,
                 // so repcount 2 places b0 at 10 and a2 at 14.
                 packarr[0].DoubleValue = coef.B0;
-                packarr[0].mode = Package.Mode.floatingPoint;
+                packarr[0].mode = 1;
                 packarr[0].parameterName = Text + " " + "reg " + (repcount + 1).ToString();
                 packarr[0].address = (uint)(5 * repcount + 0);
                 // The truncated value is stored rather than coef.B0, so the computed response
@@ -190,13 +190,13 @@ namespace SharcPubLib
                 algdata.b0 = packarr[0].TruncatedValue;
 
                 packarr[1].DoubleValue = coef.B1;
-                packarr[1].mode = Package.Mode.floatingPoint;
+                packarr[1].mode = 1;
                 packarr[1].parameterName = Text + " " + "reg " + (repcount + 1).ToString();
                 packarr[1].address = (uint)(5 * repcount + 1);
                 algdata.b1 = packarr[1].TruncatedValue;
 
                 packarr[2].DoubleValue = coef.B2;
-                packarr[2].mode = Package.Mode.floatingPoint;
+                packarr[2].mode = 1;
                 packarr[2].parameterName = Text + " " + "reg " + (repcount + 1).ToString();
                 packarr[2].address = (uint)(5 * repcount + 2);
                 algdata.b2 = packarr[2].TruncatedValue;
@@ -205,13 +205,13 @@ namespace SharcPubLib
                 // the sign convention of coef after truncation. For example, A1 = -1.8 writes 1.8,
                 // which truncates to T and is stored as -T.
                 packarr[3].DoubleValue = -coef.A1;
-                packarr[3].mode = Package.Mode.floatingPoint;
+                packarr[3].mode = 1;
                 packarr[3].parameterName = Text + " " + "reg " + (repcount + 1).ToString();
                 packarr[3].address = (uint)(5 * repcount + 3);
                 algdata.a1 = -packarr[3].TruncatedValue;
 
                 packarr[4].DoubleValue = -coef.A2;
-                packarr[4].mode = Package.Mode.floatingPoint;
+                packarr[4].mode = 1;
                 packarr[4].parameterName = Text + " " + "reg " + (repcount + 1).ToString();
                 packarr[4].address = (uint)(5 * repcount + 4);
                 algdata.a2 = -packarr[4].TruncatedValue;
@@ -230,7 +230,7 @@ namespace SharcPubLib
                 algdata.b1 = 0;
                 algdata.b2 = 0;
 
-                throw (new ArgumentOutOfRangeException("", ErrMsgs.EqNotValid));
+                throw (new ArgumentOutOfRangeException("", PeregrineWrapper.Instance.GetResString("EqNotValid")));
             }
 
             // Runs after every successful update and recombines all records, not only the one just

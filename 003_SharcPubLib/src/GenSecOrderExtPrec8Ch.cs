@@ -186,7 +186,7 @@ namespace  SharcPubLib
                     // Each record field takes TruncatedValue rather than the requested double, so
                     // the computed response reflects the precision actually written.
                     packarr[0].DoubleValue = fc.B0;
-                    packarr[0].mode = FloatPackage.FloatMode.Extended;
+                    packarr[0].mode = 1;
                     packarr[0].parameterName = Text + ".B0 Value " + (repcount + 1).ToString();
                     // Stage addresses are contiguous in blocks of five; for example, stage 2 uses
                     // addresses 10 to 14.
@@ -194,13 +194,13 @@ namespace  SharcPubLib
                     fdata.b0 = packarr[0].TruncatedValue;
 
                     packarr[1].DoubleValue = fc.B1;
-                    packarr[1].mode = FloatPackage.FloatMode.Extended;
+                    packarr[1].mode = 1;
                     packarr[1].parameterName = Text + ".B1 Value " + (repcount + 1).ToString();
                     packarr[1].address = (uint)(5 * repcount + 1);
                     fdata.b1 = packarr[1].TruncatedValue;
 
                     packarr[2].DoubleValue = fc.B2;
-                    packarr[2].mode = FloatPackage.FloatMode.Extended;
+                    packarr[2].mode = 1;
                     packarr[2].parameterName = Text + ".B2 Value " + (repcount + 1).ToString();
                     packarr[2].address = (uint)(5 * repcount + 2);
                     fdata.b2 = packarr[2].TruncatedValue;
@@ -209,13 +209,13 @@ namespace  SharcPubLib
                     // value, which restores the original sign; for example, A1 = -1.8 is written
                     // as 1.8 and stored as -1.8.
                     packarr[3].DoubleValue = -fc.A1;
-                    packarr[3].mode = FloatPackage.FloatMode.Extended;
+                    packarr[3].mode = 1;
                     packarr[3].parameterName = Text + ".A1 Value " + (repcount + 1).ToString();
                     packarr[3].address = (uint)(5 * repcount + 3);
                     fdata.a1 = -packarr[3].TruncatedValue;
 
                     packarr[4].DoubleValue = -fc.A2;
-                    packarr[4].mode = FloatPackage.FloatMode.Extended;
+                    packarr[4].mode = 1;
                     packarr[4].parameterName = Text + ".A2 Value " + (repcount + 1).ToString();
                     packarr[4].address = (uint)(5 * repcount + 4);
                     fdata.a2 = -packarr[4].TruncatedValue;

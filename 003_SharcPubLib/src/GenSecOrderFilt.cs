@@ -11,15 +11,11 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using Go = Northwoods.Go;
-using Analog.ADSP46xFilter;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Bus;
 using Analog.Data;
 using Analog.ComplexN;
-using Analog.BaseLib.IC.Implementation;
 using Analog.BaseLib.IC;
-using RALDARENCtrls.Interfaces;
 using SharcPubLib;
 
 using ProgressPackage = Analog.BaseLib.IC.FloatPackage;
@@ -229,7 +225,7 @@ namespace SharcPubLib
                 }
 
                 packarr[0].DoubleValue = (double)s.B0;
-                packarr[0].mode = (int)FloatPackage.Mode.coeff_dag1;
+                packarr[0].mode = 1;
                 packarr[0].parameterName = this.Text + ".Coefs.F32Values.B0." + (repcount + 1).ToString();
                 // Address 5*repcount plus the coefficient's position; repetition 2 uses words 10
                 // to 14.
@@ -240,14 +236,14 @@ namespace SharcPubLib
                 gendata.b0 = (double)packarr[0].TruncatedValue;
 
                 packarr[1].DoubleValue = (double)s.B1;
-                packarr[1].mode = (int)FloatPackage.Mode.coeff_dag1;
+                packarr[1].mode = 1;
                 packarr[1].parameterName = this.Text + ".Coefs.F32Values.B1." + (repcount + 1).ToString();
                 packarr[1].address = (uint)(5 * repcount + 1);
 
                 gendata.b1 = (double)packarr[1].TruncatedValue;
 
                 packarr[2].DoubleValue = (double)s.B2;
-                packarr[2].mode = (int)FloatPackage.Mode.coeff_dag1;
+                packarr[2].mode = 1;
                 packarr[2].parameterName = this.Text + ".Coefs.F32Values.B2." + (repcount + 1).ToString();
                 packarr[2].address = (uint)(5 * repcount + 2);
 
@@ -256,14 +252,14 @@ namespace SharcPubLib
                 // The feedback coefficients are written with their sign flipped, and the stored
                 // copy flips it back, so gendata.a1 keeps the sign of s.A1.
                 packarr[3].DoubleValue = -(double)s.A1;
-                packarr[3].mode = (int)FloatPackage.Mode.coeff_dag1;
+                packarr[3].mode = 1;
                 packarr[3].parameterName = this.Text + ".Coefs.F32Values.A1." + (repcount + 1).ToString();
                 packarr[3].address = (uint)(5 * repcount + 3);
 
                 gendata.a1 = -(double)packarr[3].TruncatedValue;
 
                 packarr[4].DoubleValue = -(double)s.A2;
-                packarr[4].mode = (int)FloatPackage.Mode.coeff_dag1;
+                packarr[4].mode = 1;
                 packarr[4].parameterName = this.Text + ".Coefs.F32Values.A2." + (repcount + 1).ToString();
                 packarr[4].address = (uint)(5 * repcount + 4);
 
@@ -348,7 +344,7 @@ namespace SharcPubLib
                 {
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             arr.Add("Vector " + (Pins[i] as BasePin).Name + " float");
                             arr.Add("/* Y(z) = X(z)*(B0+B1*z^^-1+B2*z^^-2)/(1+A1*z^^-1+A2*z^^-2) */");
@@ -369,7 +365,7 @@ namespace SharcPubLib
                 // block's Text and pin number, repeated RepCount times.
                 for (int i = 0; i < PinCount; i++)
                 {
-                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         arr.Add("Matrix " + (Pins[i] as BasePin).Name + " float");
 

@@ -123,7 +123,7 @@ namespace SharcPubLib
 				}
 
 				packarr[0].DoubleValue = tmpCoef.B0;
-				packarr[0].mode = Modes.ANALOG;
+				packarr[0].mode = 1;
 				packarr[0].parameterName = Text + "_B0_" + (repcount + 1);
 				// Each repeat owns five consecutive words from 5*repcount, in the order B2, B1,
 				// B0, -A2, -A1; repeat 1 uses addresses 5 to 9.
@@ -131,13 +131,13 @@ namespace SharcPubLib
 				tmpstruct.b0 = packarr[0].TruncatedValue;					
 	
 				packarr[1].DoubleValue = tmpCoef.B1;
-				packarr[1].mode = Modes.ANALOG;
+				packarr[1].mode = 1;
 				packarr[1].parameterName = Text + "_B1_" + (repcount + 1);
 				packarr[1].address = (uint)(5*repcount + 1);						
 				tmpstruct.b1 = packarr[1].TruncatedValue;					
 	
 				packarr[2].DoubleValue = tmpCoef.B2;
-				packarr[2].mode = Modes.ANALOG;
+				packarr[2].mode = 1;
 				packarr[2].parameterName = Text + "_B2_" + (repcount + 1);
 				packarr[2].address = (uint)(5*repcount);						
 				tmpstruct.b2 = packarr[2].TruncatedValue;					
@@ -145,13 +145,13 @@ namespace SharcPubLib
 				// A1 and A2 are sent negated, and their stored forms are negated back so tmpstruct
 				// keeps the original sign.
 				packarr[3].DoubleValue = -tmpCoef.A1;
-				packarr[3].mode = Modes.ANALOG;
+				packarr[3].mode = 1;
 				packarr[3].parameterName = Text + "_A1_" + (repcount + 1);	
 				packarr[3].address = (uint)(5*repcount + 4);						
 				tmpstruct.a1 = -packarr[3].TruncatedValue;					
 
 				packarr[4].DoubleValue = -tmpCoef.A2;
-				packarr[4].mode = Modes.ANALOG;
+				packarr[4].mode = 1;
 				packarr[4].parameterName = Text + "_A2_" + (repcount + 1);
 				packarr[4].address = (uint)(5*repcount + 3);						
 				tmpstruct.a2 = -packarr[4].TruncatedValue;					

@@ -9,8 +9,6 @@
  */
 using System;
 using WeldeLin;
-using Northwoods.GoXKit;
-using Northwoods.GoXKit.Serialize;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib;
@@ -146,7 +144,7 @@ namespace SharcPubLib
 				}
 
 				packarr[0].DoubleValue = gain;
-				packarr[0].mode = (IOFormat)IOFormat.EXTPREC;
+				packarr[0].mode = 1;
 				packarr[0].parameterName = Text + "_b0" + (repcount+1).ToString();
 				// Every repeat writes its gain to the same address after all the coefficient
 				// blocks, so the last write holds the full product.
@@ -156,7 +154,7 @@ namespace SharcPubLib
 				// b1 and b2 are divided by b0 because b0 now lives in the shared gain; a b0 of 0
 				// yields infinity or NaN rather than an exception.
 				packarr[1].DoubleValue = filt.B1/filt.B0;
-				packarr[1].mode = (IOFormat)IOFormat.EXTPREC;
+				packarr[1].mode = 1;
 				packarr[1].parameterName = Text + "_b1" + (repcount+1).ToString();
 				// Each repeat owns four words at 4*repcount: a2 at +0, a1 at +1, b2 at +2 and b1
 				// at +3, so repeat 1 uses words 4 to 7.
@@ -164,20 +162,20 @@ namespace SharcPubLib
 				algdata.b1 = filt.B1;
 
 				packarr[2].DoubleValue = filt.B2/filt.B0;
-				packarr[2].mode = (IOFormat)IOFormat.EXTPREC;
+				packarr[2].mode = 1;
 				packarr[2].parameterName = Text + "_b2" + (repcount+1).ToString();
 				packarr[2].address = (uint)(4*repcount+2);
 				algdata.b2 = filt.B2;
 
 				// The feedback coefficients are stored negated.
 				packarr[3].DoubleValue = -filt.A1;
-				packarr[3].mode = (IOFormat)IOFormat.EXTPREC;
+				packarr[3].mode = 1;
 				packarr[3].parameterName = Text + "_a1" + (repcount+1).ToString();
 				packarr[3].address = (uint)(4*repcount+1);
 				algdata.a1 = filt.A1;
 
 				packarr[4].DoubleValue = -filt.A2;
-				packarr[4].mode = (IOFormat)IOFormat.EXTPREC;
+				packarr[4].mode = 1;
 				packarr[4].parameterName = Text + "_a2" + (repcount+1).ToString();
 				packarr[4].address = (uint)(4*repcount);
 				algdata.a2 = filt.A2;    

@@ -354,7 +354,7 @@ namespace SharcPubLib
                     // This loop should write to every input pin's declaration
                     for (int p = 0; p < PinCount; p++)
                     {
-                        if ((this.Pins[p] as BasePin).Direction == BasePin.PinDirection.IN)
+                        if ((this.Pins[p] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             // The first input pin gets only a declaration line, and each later
                             // input adds a reserve line with paramNum counting from 0; two inputs
@@ -392,7 +392,7 @@ namespace SharcPubLib
                 // This loop should write to every input pin's declaration
                 for (int p = 0; p < PinCount; p++)
                 {
-                    if ((this.Pins[p] as BasePin).Direction == BasePin.PinDirection.IN)
+                    if ((this.Pins[p] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         if (firstPin)
                         {

@@ -14,10 +14,7 @@ using System.Drawing;
 using Northwoods.Go;
 
 using Analog.BaseLib.IC;
-using Analog.Algorithm;
-using Analog.Runtime;
 using Analog.Data;
-using Analog.Interface;
 using Analog.BaseLib.Algorithm;
 
 namespace SharcPubLib
@@ -173,7 +170,7 @@ namespace SharcPubLib
                 }
                 
 
-                (base.packarr[0] as ABA48IFPackage).DoubleValue = coefs.B0;
+                (base.packarr[0] as FloatPackage).DoubleValue = coefs.B0;
                 // Each repeat owns a five-word block with B2 at its base, then B1, B0, A2 and A1.
                 // For repcount 1 the addresses are B2 5, B1 6, B0 7, A2 8 and A1 9. Parameter
                 // names carry the 1-based repeat number.
@@ -184,24 +181,24 @@ namespace SharcPubLib
             // Keeps the value as the package reports it after conversion, rather than the double
             // that was computed, so the transfer function uses the coefficient the processor
             // receives.
-            _algs.b0 = (base.packarr[0] as ABA48IFPackage).TruncatedValue;
+            _algs.b0 = (base.packarr[0] as FloatPackage).TruncatedValue;
 
-                (base.packarr[1] as ABA48IFPackage).DoubleValue = coefs.B1;
+                (base.packarr[1] as FloatPackage).DoubleValue = coefs.B1;
                 base.packarr[1].mode = 1;
                 (base.packarr)[1].parameterName = this.Text + ".B1" + "_" + (repcount + 1).ToString();
                 (base.packarr)[1].address = (uint)(5 * repcount + 1);
 
-            _algs.b1 = (base.packarr[1] as ABA48IFPackage).TruncatedValue;
+            _algs.b1 = (base.packarr[1] as FloatPackage).TruncatedValue;
 
 
-                (base.packarr[2] as ABA48IFPackage).DoubleValue = coefs.B2;
+                (base.packarr[2] as FloatPackage).DoubleValue = coefs.B2;
                 base.packarr[2].mode = 1;
                 (base.packarr)[2].parameterName = this.Text + ".B2" + "_" + (repcount + 1).ToString();
                 (base.packarr)[2].address = (uint)(5 * repcount);
 
-            _algs.b2 = (base.packarr[2] as ABA48IFPackage).TruncatedValue;
+            _algs.b2 = (base.packarr[2] as FloatPackage).TruncatedValue;
 
-                (base.packarr[3] as ABA48IFPackage).DoubleValue = -coefs.A1;
+                (base.packarr[3] as FloatPackage).DoubleValue = -coefs.A1;
                 base.packarr[3].mode = 1;
                 (base.packarr)[3].parameterName = this.Text + ".A1" + "_" + (repcount + 1).ToString();
                 (base.packarr)[3].address = (uint)(5 * repcount + 4);
@@ -209,16 +206,16 @@ namespace SharcPubLib
                 // The feedback coefficients go to the processor negated, and the stored value is
                 // negated back. With A1 = -1.8 the package gets 1.8, and _algs.a1 holds about -1.8
                 // again.
-                _algs.a1 = -(base.packarr[3] as ABA48IFPackage).TruncatedValue;
+                _algs.a1 = -(base.packarr[3] as FloatPackage).TruncatedValue;
 
 
-                (base.packarr[4] as ABA48IFPackage).DoubleValue = -coefs.A2;
+                (base.packarr[4] as FloatPackage).DoubleValue = -coefs.A2;
                 base.packarr[4].mode = 1;
                 (base.packarr)[4].parameterName = this.Text + ".A2" + "_" + (repcount + 1).ToString();
                 (base.packarr)[4].address = (uint)(5 * repcount + 3);
 
 
-                _algs.a2 = -(base.packarr[4] as ABA48IFPackage).TruncatedValue;
+                _algs.a2 = -(base.packarr[4] as FloatPackage).TruncatedValue;
 
                 // All five packages go out in one write, and only after every value and address
                 // has been set.

@@ -14,7 +14,6 @@ using System.Drawing.Drawing2D;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.UI;
 
 using Analog.Data;
 using WeldeLin;
@@ -99,13 +98,13 @@ namespace SharcPubLib
 					}
 				}
 				// read this algorithm's UI control states at the absolute rep position, so it takes into consideration the previous algorithms
-				if(_cell.UIs.GetUIRep(pos+repcount)[CID.IsContrChk] is UIData)
+				if(_cell.UIs.GetUIRep(pos+repcount)["Invert"] is UIData)
 				{
-					UIContrState=(bool)(_cell.UIs.GetUIRep(pos+repcount)[CID.IsContrChk]as UIData).Data;
+					UIContrState=(bool)(_cell.UIs.GetUIRep(pos+repcount)["Invert"]as UIData).Data;
 				}
-				if(_cell.UIs.GetUIRep(pos+repcount)[CID.SignInv] is UIData)
+				if(_cell.UIs.GetUIRep(pos+repcount)["SignInv"] is UIData)
 				{
-					SignInvState=(bool)(_cell.UIs.GetUIRep(pos+repcount)[CID.SignInv]as UIData).Data;
+					SignInvState=(bool)(_cell.UIs.GetUIRep(pos+repcount)["SignInv"]as UIData).Data;
 				}
 				gain=1.0;
 				// Inversion needs both checkboxes set, because SignInv defaults to true but

@@ -322,7 +322,7 @@ namespace SharcPubLib
 				{
 					for (int i = 0; i < base.PinCount; i++)
 					{
-						if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+						if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						{
 							// The post-increments read pins i, i+1, i+2 and i+3 for one group, and
 							// the loop step then moves to i+4.
@@ -362,7 +362,7 @@ namespace SharcPubLib
 				{
 					for (int i = 0; i < this.PinCount; i++)
 					{
-						if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+						if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						{
 							// Here i is advanced four times, so with the loop step the next pin
 							// examined is i+5.

@@ -345,7 +345,7 @@ namespace SharcPubLib
 					// be adjacent.
 					for(int i = 0; i < PinCount; i++)
 					{
-						if(((BasePin)Pins[i]).Direction==BasePin.PinDirection.IN)
+						if(((BasePin)Pins[i]).Direction==BasePin.PinDirection.Input)
 						{
 							rtnval.Add("#define "+((BasePin)Pins[i++]).Name+" r4");
 							rtnval.Add("#define "+((BasePin)Pins[i++]).Name+" r0");
@@ -383,7 +383,7 @@ namespace SharcPubLib
 				{
 					for(int i = 0; i < PinCount; i++)
 					{
-						if(((BasePin)Pins[i]).Direction==BasePin.PinDirection.IN)
+						if(((BasePin)Pins[i]).Direction==BasePin.PinDirection.Input)
 						{
 							rtnval.Add("#define "+((BasePin)Pins[i++]).Name+" r4");
 							rtnval.Add("#define "+((BasePin)Pins[i++]).Name+" r0");

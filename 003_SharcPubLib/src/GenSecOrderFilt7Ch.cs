@@ -14,7 +14,6 @@ using Analog.BaseLib.Algorithm;
 using RALDARENCtrls;
 using Analog.Data;
 using Analog.BaseLib.IC;
-using Analog.Schema;
 using Analog.BaseLib.Pin;
 using System.Collections;
 using Analog.ComplexN;
@@ -379,7 +378,7 @@ namespace SharcPubLib
 					// meets only output pins.
 					for(int k=0; k < this.PinCount ; k++) 
 					{
-					 if(((BasePin)this.Pins[k]).Direction==BasePin.PinDirection.IN) 
+					 if(((BasePin)this.Pins[k]).Direction==BasePin.PinDirection.Input) 
 					 { 
 					 	 f.Add(	  ".FRAME     = " +  ((BasePin)this.Pins[k++]).Name + ";" );
 					 	 f.Add(	  "icntl      = " +  ((BasePin)this.Pins[k++]).Name + ";" );
@@ -425,7 +424,7 @@ namespace SharcPubLib
 		 // each input pin found.
 		 for(int i = 0; i<this.PinCount ; i++)
 			 {
-			  if(((BasePin)this.Pins[i]).Direction==BasePin.PinDirection.IN) 
+			  if(((BasePin)this.Pins[i]).Direction==BasePin.PinDirection.Input) 
 			     { 
 				 	 f.Add(	  ".FRAME     = " +  ((BasePin)this.Pins[i++]).Name + ";" );
 				 	 f.Add(	  "icntl      = " +  ((BasePin)this.Pins[i++]).Name + ";" );

@@ -9,17 +9,11 @@
  */
 using System;
 using System.Runtime.Serialization;
-using API = Analog.API;
 using BaseLib = Analog.BaseLib;
-using ADISP = Analog.ADISPLib.DSPControl;
 using System.Collections;
-using Analog.Graphics;
-using Analog.BlockGraphics;
 using System.Drawing;
-using Northwoods.GoXLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
-using Analog.Numeric;
 
 namespace SharcPubLib
 {

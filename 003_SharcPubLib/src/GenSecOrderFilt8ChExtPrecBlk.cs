@@ -13,8 +13,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.Data;
 using WeldeLin;
-using DataLib;
-using SharcLib;
 using System.Runtime.Serialization;
 
 namespace SharcPubLib

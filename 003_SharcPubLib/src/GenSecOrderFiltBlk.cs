@@ -12,23 +12,12 @@ using System;
 using System.Collections;
 using Analog.Data;
 using System.Drawing;
-using RALDAREN.Dsp.Tools.SSPSweep;
-using RALDAREN.Wrapper;
 using System.Runtime.Serialization;
-using Analog.Utility;
-using FDA.Converter;
 using System.Windows.Forms;
 using WeldeLin;
 
-using Analog.BaseLib.DSP.Mem;
-using Analog.RALDAREN.Controls;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Group;
-using Analog.BaseLib.Block;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Msg;
-using Analog.BaseLib.Msg.Symb;
-using Analog.BaseLib.DSP;
 namespace SharcPubLib
 {
     /// <summary>

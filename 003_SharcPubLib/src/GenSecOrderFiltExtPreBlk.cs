@@ -11,7 +11,6 @@ using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
-using Analog.Serialization;
 
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
@@ -115,19 +114,19 @@ namespace SharcPubLib
 				// Offsets run in reverse within the slot: b2 at 0, b1 at 1, b0 at 2, a2 at 3, a1
 				// at 4. For repcount 1, b2 goes to 5 and a1 to 9.
 				packarr[0].DoubleValue = HP_coeff.B0;
-				packarr[0].mode = (int)Package.Mode.PARA;
+				packarr[0].mode = 1;
 				packarr[0].parameterName = this.Text + "_(b0_HP)" + (repcount + 1).ToString();
 				packarr[0].address = (uint)(5*repcount + 2);	
 				data.b0 = packarr[0].TruncatedValue;
 
 				packarr[1].DoubleValue = HP_coeff.B1;
-				packarr[1].mode = (int)Package.Mode.PARA;
+				packarr[1].mode = 1;
 				packarr[1].parameterName = this.Text + "_(b1_HP)" + (repcount + 1).ToString();
 				packarr[1].address = (uint)(5 *repcount + 1);	
 				data.b1 = packarr[1].TruncatedValue;
 
 				packarr[2].DoubleValue = HP_coeff.B2;
-				packarr[2].mode = (int)Package.Mode.PARA;
+				packarr[2].mode = 1;
 				packarr[2].parameterName = this.Text + "_(b2_HP)" + (repcount + 1).ToString();
 				packarr[2].address = (uint)(5 *repcount);	
 				data.b2 = packarr[2].TruncatedValue;
@@ -135,13 +134,13 @@ namespace SharcPubLib
 				// Memory holds -a1. Negating the truncated value gives data the original sign at
 				// the truncated precision.
 				packarr[3].DoubleValue = -HP_coeff.A1;
-				packarr[3].mode = (int)Package.Mode.PARA;
+				packarr[3].mode = 1;
 				packarr[3].parameterName = this.Text + "_(a1_HP)" + (repcount + 1).ToString();
 				packarr[3].address = (uint)(5 *repcount + 4);	
 				data.a1 = -packarr[3].TruncatedValue;
 
 				packarr[4].DoubleValue = -HP_coeff.A2;
-				packarr[4].mode = (int)Package.Mode.PARA;
+				packarr[4].mode = 1;
 				packarr[4].parameterName = this.Text + "_(a2_HP)" + (repcount + 1).ToString();
 				packarr[4].address = (uint)(5 *repcount + 3);	
 				data.a2 = -packarr[4].TruncatedValue;

@@ -12,14 +12,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Collections;
-using FixIntLib.FixedLib;
-using FixIntLib.IntLib;
-using BaseLib;
-using DataLib;
 using SharcPubLib;
-using SharcPubLib.Form;
-using SharcPubLib.FormPlot;
-using SharcPubLib.GUI3;
 using Northwoods.Go;
 using Microsoft.Win32;
 using Analog.BaseLib.Algorithm;
@@ -50,6 +43,8 @@ namespace SharcPubLib
         /// Recomputed from 1 on every ReceiveData call as the product of all stages' B0 values, so
         /// it never depends on earlier calls except through gainsfilt.
         /// </summary>
+        // Parameter name parts of the gain and stage words, as the single-precision form names them.
+        const string _ParameterName = ".Gain.", _ParameterNameb1 = ".b1.", _ParameterNameb2 = ".b2.", _ParameterNamea1 = ".a1.", _ParameterNamea2 = ".a2.";
         double gain;                    // actual gain due to feedforward term is maintained separately        
         /// <summary>
         /// Holds each stage's B0, indexed by repcount. Entries start at zero, so the product in

@@ -10,17 +10,10 @@
 using System;
 using System.Runtime.Serialization;
 using System.Collections;
-using Analog.PostMessage;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Synch;
-using Analog.Dsp.DspControl;
-using Analog.Instruments;
 using Analog.Data;
-using Analog.Dsp.BaseLib;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Chip;
-using Analog.Exceptions;
 
 namespace SharcPubLib
 {
@@ -133,7 +126,7 @@ namespace SharcPubLib
 				// Per-repetition layout from base 5 * repcount: B2 +0, B1 +1, B0 +2, A2 +3, A1 +4.
 				// For example, repcount 1 puts B0 at 7 and A1 at 9.
 				packarr[0].DoubleValue = fc.B0;
-				packarr[0].mode = (int)(DataMode.Normal);
+				packarr[0].mode = 1;
 				packarr[0].parameterName = Text + "B0" +
                     (repcount + 1).ToString();
                 packarr[0].address = 5 * (uint)repcount + 2;
@@ -142,14 +135,14 @@ namespace SharcPubLib
 				dataStruct.b0 = packarr[0].TruncatedValue;
 
 				packarr[1].DoubleValue = fc.B1;
-				packarr[1].mode = (int)(DataMode.Normal);
+				packarr[1].mode = 1;
 				packarr[1].parameterName  = Text + "B1" +
 					(repcount + 1).ToString();
 				packarr[1].address = 5 * (uint)repcount + 1;
 				dataStruct.b1 = packarr[1].TruncatedValue;
             
 				packarr[2].DoubleValue = fc.B2;
-				packarr[2].mode = (int)(DataMode.Normal);
+				packarr[2].mode = 1;
 				packarr[2].parameterName  = Text + "B2" +
 					(repcount + 1).ToString();
                 packarr[2].address = 5 * (uint)repcount;
@@ -158,14 +151,14 @@ namespace SharcPubLib
 				// Feedback terms are written negated. The matching assignments negate
 				// TruncatedValue back, so dataStruct keeps A1 and A2 with fc's sign.
 				packarr[3].DoubleValue = - fc.A1;
-				packarr[3].mode = (int)(DataMode.Normal);
+				packarr[3].mode = 1;
 				packarr[3].parameterName = Text + "A1" +
 					(repcount + 1).ToString();
                 packarr[3].address = 5 * (uint)repcount + 4;
 				dataStruct.a1 = -packarr[3].TruncatedValue;
                 		
 				packarr[4].DoubleValue = - fc.A2;
-				packarr[4].mode = (int)(DataMode.Normal);
+				packarr[4].mode = 1;
 				packarr[4].parameterName = Text + "A2" +
 					(repcount + 1).ToString();
                 packarr[4].address = 5 * (uint)repcount + 3;

@@ -11,9 +11,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using RALDARENCtrls;
 using WeldeLin;
-using Analog.BaseLib.Config;
 using Analog.Data;
-using Analog.BaseLib.Hardware;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 

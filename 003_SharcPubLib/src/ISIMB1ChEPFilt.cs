@@ -14,6 +14,7 @@ namespace SharcPubLib
     using System.Collections;
     using System.Runtime.CompilerServices;
     using Analog.BaseLib.Algorithm;
+    using Analog.BaseLib.IC;
     using BasePin = Analog.BaseLib.Pin.BasePin;
 
     [AlgFriendlyName("1Ch ISIMB Filter Float - Extended Precision"), TreeToolBoxAtt("Second Order.Look Up.Extended Precision Float.1 Ch"), PinsAttribute(2, 1), PinNameAtt(new string[] { "Index Select Input", "Input" }, new string[] { "Output" }), Serializable]

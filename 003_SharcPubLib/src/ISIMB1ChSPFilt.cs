@@ -15,7 +15,6 @@ using System.Collections;
 using System.Windows.Forms;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.CodeGen;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 using RALDARENCtrls;
@@ -55,6 +54,8 @@ namespace SharcPubLib
         // CodeGen 
         protected int _checkidx;
         protected bool _compiled;
+        // Shows the SIMD (SSE) path's debug output; the block form turns it off.
+        protected bool SseDebugVisibile;
         // Cascade length per repetition, kept as doubles and cast to uint or int wherever it is
         // counted.
         protected double[] _numloops;

@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.CodeGen;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using SharcPubLib;
@@ -325,7 +324,7 @@ namespace SharcPubLib
 				UpdateLoopCount();
 				// Lines are emitted only when the first pin is an input that carries FLOAT2FIX
 				// data; in every other case the list comes back empty.
-				if(((BasePin)Pins[0]).Direction == BasePin.PinDirection.INPUT && ((BasePin)Pins[0]).Data == Analog.BaseLib.Pin.BasePin.PinData.FLOAT2FIX)
+				if(((BasePin)Pins[0]).Direction == BasePin.PinDirection.Input && ((BasePin)Pins[0]).Data == Analog.BaseLib.Pin.BasePin.PinData.FLOAT2FIX)
 				{	
 					c.Add("#define NUMCHAN1CHSOFTPROG 1");
 					c.Add("#define DATUM_WIDTH 4");

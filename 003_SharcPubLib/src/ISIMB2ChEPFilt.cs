@@ -13,17 +13,9 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
-using DateCodeOptions = RALDARENCtrls.ISIO.DateCodeOptions;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.FB;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Tools;
-using SharcPubLib.Circuit.Custom;
-using SharcPubLib.Circuit.Optional;
-using SharcPubLib.Circuit.Table;
-using SharcPubLib.Tool;
-using Analog.BaseLib.Misc;
 
 namespace SharcPubLib
 {
@@ -573,7 +565,7 @@ namespace SharcPubLib
                     // Only this one section's five words are written, so the other sections of the
                     // bank keep their values in memory.
                     ArrayPack = new FloatArrayPackage(this, Dsp, Text + "__idx_" + rep.ToString() + index.ToString(), 5);
-                    ArrayPack.mode = RALDARENPackage.PackageContextMode.Parameter;
+                    ArrayPack.mode = 1;
                     // The counts occupy the first RepCount words, so the section sits at RepCount
                     // + 5*(earlier sections + index); for example, RepCount 3, rep 1 and index 2
                     // with numLoops {2,4,1} give 3 + 5*4 = 23.
@@ -615,7 +607,7 @@ namespace SharcPubLib
                         FixInt32ArrayPackage FixVals = new FixInt32ArrayPackage(this, Dsp, Text + "_NumFilts_", 32, 0, (int)this.RepCount); //reconstruct _NumFilts from data
                         FixVals.FriendlyName = "Renvirel The Number of Filters Are...";
                         FixVals.DoubleValues = this.numLoops;
-                        FixVals.mode = RALDARENPackage.PackageContextMode.Parameter;
+                        FixVals.mode = 1;
                         // The counts fill addresses 0 to RepCount-1, which is why every
                         // coefficient address is offset by RepCount.
                         FixVals.address = 0; //Explicitly put #FiltperRep's from address 0
@@ -707,7 +699,7 @@ namespace SharcPubLib
 
                     ArrayPack = new FloatArrayPackage(this, Dsp, Text + "__idx_" + repcount.ToString(), 5 * (int)this.numLoops[repcount]);
                     ArrayPack.FriendlyName = "Base Parameter Address " + repcount.ToString();
-                    ArrayPack.mode = RALDARENPackage.PackageContextMode.Parameter;
+                    ArrayPack.mode = 1;
                     // Repeat blocks are packed back to back after the count words; for example,
                     // RepCount 3 and repcount 2 with numLoops {2,4,1} start at 3 + 5*6 = 33.
                     ArrayPack.address = (uint)(RepCount + (5 * CascadeFiltCount));
@@ -752,7 +744,7 @@ namespace SharcPubLib
                     // Complex inputs, such as the index select pin, get a data-memory buffer and a
                     // program-memory Index area of MaxCascade*2 + 3 words; for example, MaxCascade
                     // 4 gives 11.
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.In && (this.Pins[i] as BasePin).Data == BasePin.PinData.Complex)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Complex)
                     {
 
                         //Code for buffer delay line
@@ -769,7 +761,7 @@ namespace SharcPubLib
                         CodeArr.Add("  .ENDSEG;");
                         CodeArr.Add(" ");
                     }
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.In && (this.Pins[i] as BasePin).Data == BasePin.PinData.Float)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Float)
                     {
                         //Code for Pins
                         CodeArr.Add("  .SECTION/PM   seg_pmco;");

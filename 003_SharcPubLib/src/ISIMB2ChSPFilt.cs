@@ -417,7 +417,7 @@ namespace SharcPubLib
 				filt[index].a2 = -(float)Biquad[4];
 
 				ArrayPack = new FloatArrayPackage(this, Dsp, Text + @".filtblk" + rep.ToString() + index.ToString(), 5);
-				ArrayPack.mode = Package.WriteOrDump;
+				ArrayPack.mode = 1;
 				// Example: RepCount 2, CascadeFiltCount 3 and index 1 give address 2 + 4*5 = 22.
 				ArrayPack.address = (uint)(this.RepCount + (this.CascadeFiltCount + index) * 5);
 				ArrayPack.DoubleValues = Biquad;
@@ -449,7 +449,7 @@ namespace SharcPubLib
 					FixInt32ArrayPackage Packrep = new FixInt32ArrayPackage(this, Dsp, Text + @".rep", 32, 0, (int)this.RepCount);
 					Packrep.FriendlyName = "Rep";
 					Packrep.DoubleValues = numLoops;
-					Packrep.mode = Package.WriteOrDump;
+					Packrep.mode = 1;
 					Packrep.address = 0;
 					Dsp.Write(Packrep);
 				}
@@ -528,7 +528,7 @@ namespace SharcPubLib
 
 				ArrayPack = new FloatArrayPackage(this, Dsp, Text + @".filtblk" + repcount.ToString(), 5 * (int)numLoops[repcount]);
 				ArrayPack.FriendlyName = @"Filterblock" + repcount.ToString();
-				ArrayPack.mode = Package.WriteOrDump;
+				ArrayPack.mode = 1;
 				// Example: RepCount 2, loops [3,2] and repcount 1 give address 2 + 5*3 = 17.
 				ArrayPack.address = (uint)(this.RepCount + (uint)5 * this.CascadeFiltCount); ;
 				ArrayPack.DoubleValues = Biquad;

@@ -14,15 +14,10 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Northwoods.Go;
 using WeldeLin;
-using Analog.BaseLib.Tools;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Container;
-using Analog.BaseLib.Memory;
-using Analog.BaseLib.SigmaStudio;
 using Analog.BaseLib.IC;
 using System.Collections;
-using Analog.Toolkit.FixInt;
 
 namespace SharcPubLib
 {
@@ -388,7 +383,7 @@ namespace SharcPubLib
 
 				// Source lines are produced only when pin 0 is an input carrying FLOAT data; any
 				// other setting returns the empty list.
-				if (	(Pins[0] as BasePin).Direction != BasePin.PinDirection.INPUT || 
+				if (	(Pins[0] as BasePin).Direction != BasePin.PinDirection.Input || 
 						(Pins[0] as BasePin).Data != BasePin.PinData.FLOAT )
 				{
 					// no code is generated until the input pin is set to FLOAT

@@ -16,17 +16,12 @@ using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib;
 using System.Collections;
-using Analog.BaseLib.Resources;
 using RALDARENCtrls.Filters;
 using System.Runtime.Serialization;
 using FixIntLib;
-using Analog.BaseLib.Librarian;
 using Analog.BaseLib.Algorithm;
-using Lex;
 using System.Windows.Forms;
 using Northwoods.Go;
-using Analog.BaseLib.Sharc;
-using Analog.BaseLib.Sharc46x;
 
 namespace SharcPubLib
 {
@@ -248,15 +243,15 @@ namespace SharcPubLib
                     // at 4 and 6 switch each stage from Low to High, and the booleans at 9 and 10
                     // are passed through unchanged.
                     case 6:
-                        WeldeLin.FirstOrderType first = WeldeLin.FirstOrderType.Low;
-                        WeldeLin.FirstOrderType second = WeldeLin.FirstOrderType.Low;
+                        WeldeLin.FirstOrderType first = WeldeLin.FirstOrderType.LowPass;
+                        WeldeLin.FirstOrderType second = WeldeLin.FirstOrderType.LowPass;
                         if ((bool)arr[4])
                         {
-                            first = WeldeLin.FirstOrderType.High;
+                            first = WeldeLin.FirstOrderType.HighPass;
                         }
                         if ((bool)arr[6])
                         {
-                            second = WeldeLin.FirstOrderType.High;
+                            second = WeldeLin.FirstOrderType.HighPass;
                         }
 
                         coeff = WeldeLin.FilterMath.FirstOrderFilters((double)arr[3], first, (double)arr[5], second, (double)arr[7], (double)arr[8], (bool)arr[9], (bool)arr[10], this.FS);
@@ -421,15 +416,15 @@ namespace SharcPubLib
                             }
                             break;
                         case 6:
-                            WeldeLin.FirstOrderType first = WeldeLin.FirstOrderType.Low;
-                            WeldeLin.FirstOrderType second = WeldeLin.FirstOrderType.Low;
+                            WeldeLin.FirstOrderType first = WeldeLin.FirstOrderType.LowPass;
+                            WeldeLin.FirstOrderType second = WeldeLin.FirstOrderType.LowPass;
                             if ((bool)localarr[4])
                             {
-                                first = WeldeLin.FirstOrderType.High;
+                                first = WeldeLin.FirstOrderType.HighPass;
                             }
                             if ((bool)localarr[6])
                             {
-                                second = WeldeLin.FirstOrderType.High;
+                                second = WeldeLin.FirstOrderType.HighPass;
                             }
 
                             coeff = WeldeLin.FilterMath.FirstOrderFilters((double)localarr[3], first, (double)localarr[5], second, (double)localarr[7], (double)localarr[8], (bool)localarr[9], (bool)localarr[10], this.FS);

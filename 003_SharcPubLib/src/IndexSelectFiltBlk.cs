@@ -5,7 +5,7 @@
  * ReceiveSingleBiQuad rewrites one filter's five words at 3 + 5 * index in that same layout, so
  * the two methods must keep the word order identical. Both copy one filter's coefficients into a
  * gendataarr entry and then call CalculateTF, which reads that entry. Code emits the matching
- * assembler declarations, with layouts that change with RepCount and with DEBUG.DEB.
+ * assembler declarations, with layouts that change with RepCount and with Dsp.DEBUG.
  */
 using System;
 using System.Collections;
@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 
 using RALDARENCtrls.Filters;
-using RALDARENCtrls.Actuators;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
@@ -129,7 +128,7 @@ namespace SharcPubLib
 		{
 
 			// In debug mode nothing is computed or written.
-			if (DEBUG.DEB)
+			if (Dsp.DEBUG)
 				return;
 			AlgDataStructure structure = gendataarr[0] as AlgDataStructure;
 			FloatArrayPackage arrpkg = new FloatArrayPackage(this, Dsp, Text + "_Par_idx_" + index.ToString(), 5);
@@ -199,15 +198,15 @@ namespace SharcPubLib
 					case 6://first order
 						// arr[4] and arr[6] choose high-pass for each of the two first-order
 						// stages; the values at arr[3] and arr[5] go with those stages.
-						FirstOrderType t1 = FirstOrderType.LOWPASS;
-						FirstOrderType t2 = FirstOrderType.LOWPASS;
+						FirstOrderType t1 = FirstOrderType.LowPass;
+						FirstOrderType t2 = FirstOrderType.LowPass;
 						if ((bool)arr[4] == true)
 						{
-							t1 = FirstOrderType.HIGHPASS;
+							t1 = FirstOrderType.HighPass;
 						}
 						if ((bool)arr[6] == true)
 						{
-							t2 = FirstOrderType.HIGHPASS;
+							t2 = FirstOrderType.HighPass;
 						}
 						fc = FilterMath.FirstOrderFilters((double)arr[3], t1, (double)arr[5], t2, (double)arr[7], (double)arr[8], (bool)arr[9], (bool)arr[10], FS);
 						break;
@@ -253,7 +252,7 @@ namespace SharcPubLib
 			structure.a2 = -1 * fpn[3];
 			structure.a1 = -1 * fpn[4];
 
-			arrpkg.mode = Package.PackageMode.MP_FLOAT;
+			arrpkg.mode = 1;
 			arrpkg.DoubleValues = fpn;
 			// Skips the three header words, e.g. index 2 writes words 13 to 17.
 			arrpkg.address = (uint)(3 + index * 5);
@@ -271,7 +270,7 @@ namespace SharcPubLib
 		/// </summary>
 		public override void ReceiveData(ArrayList arra, int repcount)
 		{
-			if (DEBUG.DEB)
+			if (Dsp.DEBUG)
 				return;
 			AlgDataStructure structure = gendataarr[repcount] as AlgDataStructure;
 			
@@ -358,15 +357,15 @@ namespace SharcPubLib
 							}
 							break;
 						case 6://first order
-							FirstOrderType t1 = FirstOrderType.LOWPASS;
-							FirstOrderType t2 = FirstOrderType.LOWPASS;
+							FirstOrderType t1 = FirstOrderType.LowPass;
+							FirstOrderType t2 = FirstOrderType.LowPass;
 							if ((bool)subset[4] == true)
 							{
-								t1 = FirstOrderType.HIGHPASS;
+								t1 = FirstOrderType.HighPass;
 							}
 							if ((bool)subset[6] == true)
 							{
-								t2 = FirstOrderType.HIGHPASS;
+								t2 = FirstOrderType.HighPass;
 							}
 							fc = FilterMath.FirstOrderFilters((double)subset[3], t1, (double)subset[5], t2, (double)subset[7], (double)subset[8], (bool)subset[9], (bool)subset[10], FS);
 							break;
@@ -403,7 +402,7 @@ namespace SharcPubLib
 				fpn[increment++] = -1 * fc.A1;
 
 			}
-			arrpkg.mode = Package.PackageMode.MP_FLOAT;
+			arrpkg.mode = 1;
 			arrpkg.DoubleValues = fpn;
 			arrpkg.address = 0;
 			// Only repetition 0 writes to the processor; other repetitions only refresh their own
@@ -447,7 +446,7 @@ namespace SharcPubLib
 			get
 			{
 				ArrayList bwarr;
-				if (DEBUG.DEB == false)
+				if (Dsp.DEBUG == false)
 				{
 					#region Deal with Pin configuration
 					bwarr = new ArrayList();
@@ -456,7 +455,7 @@ namespace SharcPubLib
 						// Each audio input pin gets two half-block ping-pong buffers in scratch
 						// and in PM. The _3 alias, one full block in, is added only when RepCount
 						// is not 1.
-						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.INPUT && (Pins[i] as BasePin).Data == BasePin.PinData.AUDIO)
+						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (Pins[i] as BasePin).Data == BasePin.PinData.AUDIO)
 						{
 							bwarr.Add(".var");
 							bwarr.Add(".align 2");
@@ -475,7 +474,7 @@ namespace SharcPubLib
 							bwarr.Add("DM(" + Text + "_" + i.ToString() + "_input)=scr_audin" + (i + 1) + ";");
 							bwarr.Add("DM(" + Text + "_" + i.ToString() + "_output)=PM_audin" + (i + 1) + ";");
 						}
-						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.OUTPUT && (Pins[i] as BasePin).Data == BasePin.PinData.GENERAL)
+						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output && (Pins[i] as BasePin).Data == BasePin.PinData.GENERAL)
 						{
 							// Sized from NumFilters - 1, e.g. NumFilters 4 gives 18 words.
 							bwarr.Add(".var scr_param[" + (3 + 5 * (NumFilters - 1)) + "];"); //3 = NumFliters, BQLoopCount1, BQLoopCount2; 5 = 5 parameters per filter
@@ -494,7 +493,7 @@ namespace SharcPubLib
 					bwarr.Add(".var scr_BQR_z=scr_scratch+4*" + BlockSize + ";");
 
 					// Same length as SizeParamMem, 3 + 5 * NumFilters.
-					bwarr.Add(".var _" + Text + "_PM_BQ"+NumBiquads+"_c[" + (3 + 5 * NumFilters) + "];");
+					bwarr.Add(".var _" + Text + "_PM_BQ"+NumFilters+"_c[" + (3 + 5 * NumFilters) + "];");
 
 
 					// A single repetition ends here: the filter pointer is the y region, and preBQ
@@ -502,10 +501,10 @@ namespace SharcPubLib
 					if (RepCount == 1)
 					{
 
-						bwarr.Add(".var PM_filter = _BQ" + NumBiquads + "_c;");
+						bwarr.Add(".var PM_filter = _BQ" + NumFilters + "_c;");
 						bwarr.Add(".var PM_scratch[" + (2 * BlockSize) + "]; /* tempory scratch pad memory */");
-						bwarr.Add(".var PM_BQ" + NumBiquads + "_x=PM_scratch;");
-						bwarr.Add(".var PM_BQ" + NumBiquads + "_z=PM_scratch+" + BlockSize + ";");
+						bwarr.Add(".var PM_BQ" + NumFilters + "_x=PM_scratch;");
+						bwarr.Add(".var PM_BQ" + NumFilters + "_z=PM_scratch+" + BlockSize + ";");
 
 						bwarr.Add(".var scr_BQR_filter = scr_BQR_y;");
 
@@ -613,7 +612,7 @@ namespace SharcPubLib
 				else
 				{
 					// The condition reduces to pin 0 carrying audio, whichever its direction.
-					if (((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.INPUT) || ((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.OUTPUT))
+					if (((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Input) || ((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Output))
 					{
 						bwarr = new ArrayList();
 						bwarr.Add(".ALIGN 2;");

@@ -209,10 +209,10 @@ namespace SharcPubLib
                          // Elements 4 and 6 choose LR instead of RC for the numerator and
                          // denominator; the other settings pass straight through to
                          // FirstOrderFilters.
-                         WeldeLin.FirstOrderType Num=WeldeLin.FirstOrderType.RC;
-                         WeldeLin.FirstOrderType Den=WeldeLin.FirstOrderType.RC;
-                         if((bool)arr[4]) Num=WeldeLin.FirstOrderType.LR;
-                         if((bool)arr[6]) Den=WeldeLin.FirstOrderType.LR;
+                         WeldeLin.FirstOrderType Num=WeldeLin.FirstOrderType.LowPass;
+                         WeldeLin.FirstOrderType Den=WeldeLin.FirstOrderType.LowPass;
+                         if((bool)arr[4]) Num=WeldeLin.FirstOrderType.HighPass;
+                         if((bool)arr[6]) Den=WeldeLin.FirstOrderType.HighPass;
                          FC=WeldeLin.FilterMath.FirstOrderFilters((double)arr[3], Num, (double)arr[5], Den, (double)arr[7], (double)arr[8], (bool)arr[9], (bool)arr[10], FS);
                          break;
                     case 7:
@@ -339,10 +339,10 @@ namespace SharcPubLib
                               if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.ChebyshevHighPass((double)tempface[4], (double)tempface[6], (double)tempface[5], FS);
                               break;
                          case 6:
-                              WeldeLin.FirstOrderType Num=WeldeLin.FirstOrderType.RC;
-                              WeldeLin.FirstOrderType Den=WeldeLin.FirstOrderType.RC;
-                              if((bool)tempface[4]) Num=WeldeLin.FirstOrderType.LR;
-                              if((bool)tempface[6]) Den=WeldeLin.FirstOrderType.LR;
+                              WeldeLin.FirstOrderType Num=WeldeLin.FirstOrderType.LowPass;
+                              WeldeLin.FirstOrderType Den=WeldeLin.FirstOrderType.LowPass;
+                              if((bool)tempface[4]) Num=WeldeLin.FirstOrderType.HighPass;
+                              if((bool)tempface[6]) Den=WeldeLin.FirstOrderType.HighPass;
                               FC=WeldeLin.FilterMath.FirstOrderFilters((double)tempface[3], Num, (double)tempface[5], Den, (double)tempface[7], (double)tempface[8], (bool)tempface[9], (bool)tempface[10], FS);
                               break;
                          case 7:

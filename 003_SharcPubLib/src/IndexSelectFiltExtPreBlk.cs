@@ -253,15 +253,15 @@ namespace SharcPubLib
                     // digital to analog. Elements 3, 5, 7 and 8 are numeric settings, and elements
                     // 9 and 10 are passed through as flags.
                     case 6:
-                        FirstOrderType ftype = FirstOrderType.digital;
-                        FirstOrderType ztype = FirstOrderType.digital;
+                        FirstOrderType ftype = FirstOrderType.LowPass;
+                        FirstOrderType ztype = FirstOrderType.LowPass;
                         if ((Boolean)arr[4])
                         {
-                            ftype = FirstOrderType.analog;
+                            ftype = FirstOrderType.HighPass;
                         }
                         if ((Boolean)arr[6])
                         {
-                            ztype = FirstOrderType.analog;
+                            ztype = FirstOrderType.HighPass;
                         }
 
                         coeffs = FilterMath.FirstOrderFilters((Double)arr[3], ftype, (Double)arr[5], ztype, (Double)arr[7], (Double)arr[8], (Boolean)arr[9], (Boolean)arr[10], FS);
@@ -319,7 +319,7 @@ namespace SharcPubLib
 
             // Absolute mode with the address computed below places these five values over the
             // existing slot in the parameter table.
-            dataarr.mode = PackageMode.absolute;
+            dataarr.mode = 1;
             dataarr.DoubleValues = floatarr;
             // The slot follows the three header words: index 2 lands at 3 + 10 = 13, the same
             // layout ReceiveData writes.
@@ -442,15 +442,15 @@ namespace SharcPubLib
                             break;
 
                         case 6:
-                            FirstOrderType ftype = FirstOrderType.digital;
-                            FirstOrderType ztype = FirstOrderType.digital;
+                            FirstOrderType ftype = FirstOrderType.LowPass;
+                            FirstOrderType ztype = FirstOrderType.LowPass;
                             if ((Boolean)auxarr[4])
                             {
-                                ftype = FirstOrderType.analog;
+                                ftype = FirstOrderType.HighPass;
                             }
                             if ((Boolean)auxarr[6])
                             {
-                                ztype = FirstOrderType.analog;
+                                ztype = FirstOrderType.HighPass;
                             }
 
                             coeffs = FilterMath.FirstOrderFilters((Double)auxarr[3], ftype, (Double)auxarr[5], ztype, (Double)auxarr[7], (Double)auxarr[8], (Boolean)auxarr[9], (Boolean)auxarr[10], FS);
@@ -494,7 +494,7 @@ namespace SharcPubLib
                 floatarr[increment++] = -1 * coeffs.A1;
             }
 
-            dataarr.mode = PackageMode.absolute;
+            dataarr.mode = 1;
             dataarr.DoubleValues = floatarr;
             // The table starts at word 0 of parameter memory, so header and coefficients go out in
             // a single write.

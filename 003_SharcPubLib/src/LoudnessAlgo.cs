@@ -13,17 +13,11 @@ using System.Runtime.Serialization;
 using SharcPubLib;
 // External:
 using Analog;
-using Analog.ADSP.Disassemble;
-using Analog.Attributes;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.FixInt;
-using Analog.Management;
-using Analog.Primitives;
-using Analog.PubLib;
 using System.Runtime.CompilerServices;
 
 namespace SharcPubLib

@@ -296,7 +296,7 @@ namespace SharcPubLib
                 // b2, b1 and b0 fall on the CPARAM offsets 0, 1 and 2 of the generated code. For
                 // example, repcount 1 puts b0 at 7 and a1 at 9.
                 packarr[0].DoubleValue = coef.B0;
-                packarr[0].mode = (int)IC_PACKAGE_MODE.RAMSPACE;
+                packarr[0].mode = 1;
                 // Names carry the 1-based repetition number, so repcount 0 produces names ending
                 // in 1.
                 packarr[0].parameterName = this.Text + "Param b0" + (repcount + 1).ToString();
@@ -307,13 +307,13 @@ namespace SharcPubLib
 
 
                 packarr[1].DoubleValue = coef.B1;
-                packarr[1].mode = (int)IC_PACKAGE_MODE.RAMSPACE;
+                packarr[1].mode = 1;
                 packarr[1].parameterName = this.Text + "Param b1" + (repcount + 1).ToString();
                 packarr[1].address = (uint)(5 * repcount + 1);
                 adstruct.b1 = packarr[1].TruncatedValue;
 
                 packarr[2].DoubleValue = coef.B2;
-                packarr[2].mode = (int)IC_PACKAGE_MODE.RAMSPACE;
+                packarr[2].mode = 1;
                 packarr[2].parameterName = this.Text + "Param b2" + (repcount + 1).ToString();
                 packarr[2].address = (uint)(5 * repcount + 0);
                 adstruct.b2 = packarr[2].TruncatedValue;
@@ -322,13 +322,13 @@ namespace SharcPubLib
                 // that gendataarr keeps the design sign for Polinomial. For example, coef.A1 =
                 // -1.8 is written as 1.8 and stored as about -1.8.
                 packarr[3].DoubleValue = -coef.A1;
-                packarr[3].mode = (int)IC_PACKAGE_MODE.RAMSPACE;
+                packarr[3].mode = 1;
                 packarr[3].parameterName = this.Text + "Param a1" + (repcount + 1).ToString();
                 packarr[3].address = (uint)(5 * repcount + 4);
                 adstruct.a1 = -packarr[3].TruncatedValue;
 
                 packarr[4].DoubleValue = -coef.A2;
-                packarr[4].mode = (int)IC_PACKAGE_MODE.RAMSPACE;
+                packarr[4].mode = 1;
                 packarr[4].parameterName = this.Text + "Param a2" + (repcount + 1).ToString();
                 packarr[4].address = (uint)(5 * repcount + 3);
                 adstruct.a2 = -packarr[4].TruncatedValue;

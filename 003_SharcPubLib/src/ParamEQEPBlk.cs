@@ -17,9 +17,7 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.Fixed;
 using WeldeLin;
-using DataLib;
 using Northwoods.Go;
 
 namespace SharcPubLib
@@ -207,10 +205,10 @@ namespace SharcPubLib
 						// FirstOrderFilters as given.
 						FirstOrderType zero;
 						FirstOrderType pole;
-						zero=FirstOrderType.Bilinear;
-						pole=FirstOrderType.Bilinear;
-						if ((bool)arr[3]) zero =FirstOrderType.Ztransform;
-						if ((bool)arr[5]) pole =FirstOrderType.Ztransform;
+						zero=FirstOrderType.LowPass;
+						pole=FirstOrderType.LowPass;
+						if ((bool)arr[3]) zero =FirstOrderType.HighPass;
+						if ((bool)arr[5]) pole =FirstOrderType.HighPass;
                         fc = FilterMath.FirstOrderFilters((double)arr[2], zero, (double)arr[4], pole, (double)arr[6], (double)arr[7], (bool)arr[8], (bool)arr[9], FS);
 						break;
 					// Raw coefficients taken as entered, in the order A1, A2, B0, B1, B2 from
@@ -259,27 +257,27 @@ namespace SharcPubLib
 				// Addresses mirror ReceiveData's order B2, B1, B0, -A2, -A1 from 1+5*index; for
 				// index 2 that puts B2 at 11, B1 at 12, B0 at 13, -A2 at 14 and -A1 at 15.
 				packcoeff[0].DoubleValue=fc.B0;
-                packcoeff[0].mode = PackageMode.SinglewriteToParam;
+                packcoeff[0].mode = 1;
 				packcoeff[0].parameterName=this.Text+"_LoopCnt_"+index.ToString();
 				packcoeff[0].address=(uint)(1+5*index+2);
 
 				packcoeff[1].DoubleValue=fc.B1;
-				packcoeff[1].mode = PackageMode.SinglewriteToParam;
+				packcoeff[1].mode = 1;
 				packcoeff[1].parameterName=this.Text+"_LoopCnt_"+index.ToString();
 				packcoeff[1].address=(uint)(5*index+1+1);
 
 				packcoeff[2].DoubleValue=fc.B2;
-				packcoeff[2].mode = PackageMode.SinglewriteToParam;
+				packcoeff[2].mode = 1;
 				packcoeff[2].parameterName=this.Text+"_LoopCnt_"+index.ToString();
 				packcoeff[2].address=(uint)(5*index+1);
 
 				packcoeff[3].DoubleValue=-fc.A1;
-				packcoeff[3].mode = PackageMode.SinglewriteToParam;
+				packcoeff[3].mode = 1;
 				packcoeff[3].parameterName=this.Text+"_LoopCnt_"+index.ToString();
 				packcoeff[3].address=(uint)(5*index+4+1);
 
 				packcoeff[4].DoubleValue=-fc.A2;
-				packcoeff[4].mode = PackageMode.SinglewriteToParam;
+				packcoeff[4].mode = 1;
 				packcoeff[4].parameterName=this.Text+"_LoopCnt_"+index.ToString();
 				packcoeff[4].address=(uint)(5*index+3+1);
 				
@@ -309,7 +307,7 @@ namespace SharcPubLib
 			// Word 0 receives the filter count as a 32-bit integer, e.g. 26 entries give 2.
 			packarr[0]=new FixInt32Package(this,Dsp,this.Text+"_LoopCnt",32,0,-1,"circ");
 			packarr[0].DoubleValue=(double)(uint)NoFilters;
-            packarr[0].mode = PackageMode.SinglewriteToParam;
+            packarr[0].mode = 1;
 			packarr[0].address=0;		
 			if(repcount==0) Dsp.Write(packarr);
 			double [] coeffvalues = new double[5*NoFilters];
@@ -361,10 +359,10 @@ namespace SharcPubLib
 					case 6:
 						FirstOrderType zero;
 						FirstOrderType pole;
-						zero=FirstOrderType.Bilinear;
-						pole=FirstOrderType.Bilinear;
-						if ((bool)temparr[3]) zero =FirstOrderType.Ztransform;
-						if ((bool)temparr[5]) pole =FirstOrderType.Ztransform;
+						zero=FirstOrderType.LowPass;
+						pole=FirstOrderType.LowPass;
+						if ((bool)temparr[3]) zero =FirstOrderType.HighPass;
+						if ((bool)temparr[5]) pole =FirstOrderType.HighPass;
 						fc = FilterMath.FirstOrderFilters((double)temparr[2], zero, (double)temparr[4], pole, (double)temparr[6], (double)temparr[7], (bool)temparr[8], (bool)temparr[9],FS);
 						break;
 					case 7:
@@ -392,7 +390,7 @@ namespace SharcPubLib
 				coeffvalues[val] = -1*fc.A1;data.a1=-1*coeffvalues[val];val++;
 				gendataarr.Add(data);
 			}
-            AddrParam.mode = PackageMode.SinglewriteToParam;
+            AddrParam.mode = 1;
 			AddrParam.DoubleValues=coeffvalues;
 			// Coefficients start right after the loop-count word at address 0.
 			AddrParam.address=1;

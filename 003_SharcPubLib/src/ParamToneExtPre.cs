@@ -14,12 +14,8 @@ using System.Windows.Forms;
 using RALDARENCtrls;
 using WeldeLin;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Quantity;
-using Analog.BaseLib.Signal;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Util;
-using DataLibSupport;
 
 
 namespace SharcPubLib
@@ -295,7 +291,7 @@ namespace SharcPubLib
 
                 // The index block is emitted only when pin 0 is a float input, which MakePin
                 // ensures for the first pin's data type.
-                if (((Pins[0] as BasePin).Direction == BasePin.PinDirection.DIR_IN) &&
+                if (((Pins[0] as BasePin).Direction == BasePin.PinDirection.Input) &&
                         ((Pins[0] as BasePin).Data == BasePin.PinData.DATA_FLOAT))
                 {
                     codeVec.Add("mx0 = DM(\"" + (Pins[0] as BasePin).Name + "\");");
@@ -318,7 +314,7 @@ namespace SharcPubLib
                 // nops, for each remaining input pin; output pins are skipped.
                 for (i = 1; i < PinCount; i++)
                 {
-                    if ((((Pins[i] as BasePin).Direction != BasePin.PinDirection.DIR_IN))) continue;
+                    if ((((Pins[i] as BasePin).Direction != BasePin.PinDirection.Input))) continue;
 
                     codeVec.Add("r4 = dm(\"" + (Pins[i] as BasePin).Name + "\");");
 

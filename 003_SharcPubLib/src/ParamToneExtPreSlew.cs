@@ -21,15 +21,12 @@ using System.Windows.Forms;
 
 
 
-using Analog.Filters;
 
 
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Algorithm.Stream;
-using Analog.BaseLib.Transform;
 
 
 namespace SharcPubLib

@@ -9,8 +9,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Analog.Utility;
-using Analog.RALDARENLink;
 using RALDARENCtrls;
 using WeldeLin;
 using Analog.BaseLib;
@@ -25,8 +23,8 @@ namespace SharcPubLib
 	/// Dsp, FS, BlockSize and RepCount come from the base class.
 	/// </summary>
 	[Serializable]
-	[AlgFriendlyNameAttribute("Parameter Tone Slew with Index Lookup Tables - Extended Precision (Block)")]
-	[TreeToolBoxAttAttribute("Second Order.Look Up.Extended Precision Float")]
+	[AlgFriendlyName("Parameter Tone Slew with Index Lookup Tables - Extended Precision (Block)")]
+	[TreeToolBoxAtt("Second Order.Look Up.Extended Precision Float")]
 	public class ParamToneExtPreSlewBlk:ParamToneExtPreSlew,IBlockAlg
 	{
 		/// <summary>

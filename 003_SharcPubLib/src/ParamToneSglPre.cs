@@ -401,7 +401,7 @@ namespace SharcPubLib
                 // buffer. cnt counts those input pins so each can be matched against RepCount.
                 for( int i = 1; i < PinCount; i++ )
                 {
-                    if( ( Pins[ i ] as BasePin ).Direction == BasePin.PinDirection.In )
+                    if( ( Pins[ i ] as BasePin ).Direction == BasePin.PinDirection.Input )
                     {
                         arra.Add( ".var/circ/dm " + ( Pins[ i ] as BasePin ).Name + @"[1]={0};" );
                         cnt++;

@@ -20,20 +20,9 @@ using RALDARENCtrls;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
-using Analog.BaseLib.Analysis;
-using Analog.BaseLib.Analysis.Controls;
-using Analog.BaseLib.Analysis.IPropertyControls;
 
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Meter;
-using Analog.BaseLib.Meter.Controls;
 
-using Analog.BaseLib.Control;
-using Analog.BaseLib.Control.Units;
-using Analog.BaseLib.Control.Controls;
-using Analog.BaseLib.Control.IPropertyControls;
-using Analog.BaseLib.Control.CellControls;
-using Analog.BaseLib.Control.FilterControls;
 
 
 namespace SharcPubLib {
@@ -195,7 +184,7 @@ namespace SharcPubLib {
 
 				}
 				// The whole array goes out in one write starting at address 0, header first.
-				data.mode = (int)FPConCtrl.PackageMode.IN;
+				data.mode = 1;
 				data.DoubleValues = d;
 
 				data.address = 0;
@@ -213,7 +202,7 @@ namespace SharcPubLib {
 			get {
 				ArrayList asm = new ArrayList();
 				for (int i = 0; i < PinCount; i++) {
-					if ((((Pins[i]) as BasePin).Direction == BasePin.PinDirection.OUT) &&
+					if ((((Pins[i]) as BasePin).Direction == BasePin.PinDirection.Output) &&
 						(((Pins[i]) as BasePin).Data == BasePin.PinData.FP))  {
 						//Set up base MEM/PM Parameters...general to all block algorithm...
 						asm.Add("DM(i4, m5) = m4 ;");

@@ -90,12 +90,12 @@ namespace SharcPubLib {
 				// Any repcount above 1 returns null. Otherwise, the first input pin found goes to
 				// .ch1.pkg and every later input to .ch2.pkg, so a third input would add a second
 				// .ch2.pkg line.
-				if (repcount > 1)
+				if (RepCount > 1)
 					return null;
 				ArrayList al = new ArrayList();
 				bool first = true;
 				for(int i = 0; i < PinCount; i++) {
-					if((Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+					if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						if(first == true) {
 							al.Add(".ch1.pkg	= " + (Pins[i] as BasePin).Name + ";");
 							first = false;

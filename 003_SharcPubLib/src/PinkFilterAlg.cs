@@ -74,6 +74,17 @@ namespace SharcPubLib
 		{
 			Init();
 		}
+
+		// While set, ReceiveData and ReceiveIOData send nothing.
+		private bool SuppressUpdateData;
+
+		/// <summary>
+		/// Lets updates through; the table waits for SetParamFlags and the gains for ReceiveIOData.
+		/// </summary>
+		private void Init()
+		{
+			SuppressUpdateData = false;
+		}
 		
 		/// <summary>
 		/// This sets the flag that tells whether the parameter data needs to be sent.
@@ -111,7 +122,7 @@ namespace SharcPubLib
 						packinitarr.DoubleValues = (
 							new Double[]{0.99886,0.99332,0.0555179,0.0750759,0.969,0.8665,0.153852,0.3104856,0.55,-0.7616,0.5329522,-0.016898,0.115926,0.5362}
 							);
-						packinitarr.mode = BasePackage.Mode.DM;
+						packinitarr.mode = 1;
 						packinitarr.address = 0;
 						Dsp.Write(packinitarr);
 						PackAllParams = false;
@@ -139,13 +150,13 @@ namespace SharcPubLib
 					packarr = new FloatPackage[2];
 					packarr[0] = new FloatPackage(this, this.Dsp, this.Text + "inputgain", -1,"inputgain");
 					packarr[0].DoubleValue = input; 
-					packarr[0].mode = BasePackage.Mode.DM;
+					packarr[0].mode = 1;
 					packarr[0].address = 0;
 					inputGain = input;
 
 					packarr[1] = new FloatPackage(this, this.Dsp, this.Text + "outputgain", -1,"outputgain");
 					packarr[1].DoubleValue = output; 
-					packarr[1].mode = BasePackage.Mode.DM;
+					packarr[1].mode = 1;
 					packarr[1].address= 15;
 					outputGain = output;
 						
@@ -161,7 +172,7 @@ namespace SharcPubLib
 
 		public override void CalculateTF()
 		{
-			if(DontCalculateTF == false)
+			if(EnableTF == true)
 			{
 			if( (Pins[0] as BasePin).TFarr != null)
 			{

@@ -23,7 +23,7 @@ namespace SharcPubLib
     /// A class that implements a State Variable Filter with Q value given by parameters.
     /// </summary>
     [Serializable()]
-    [AlgFriendlyNameAttribute("State Variable Filter with parameter Q")]    
+    [AlgFriendlyName("State Variable Filter with parameter Q")]    
     public class StateVarFiltBlkAlg:StateVarFiltAlg, IBlockAlg 
     {
         /// <summary>

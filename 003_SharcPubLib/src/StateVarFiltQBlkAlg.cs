@@ -23,7 +23,7 @@ namespace SharcPubLib
     /// A class that implements a State Variable Filter with external Q value.
     /// </summary>
     [Serializable()]
-    [AlgFriendlyNameAttribute("State Variable filter (external Q)")]
+    [AlgFriendlyName("State Variable filter (external Q)")]
     public class StateVarFiltQBlkAlg:StateVarFiltQAlg, IBlockAlg 
     {
         #region properties

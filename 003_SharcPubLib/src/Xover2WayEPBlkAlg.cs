@@ -14,7 +14,6 @@ using System.Runtime.Serialization;
 
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Communication;
 
 using WeldeLin;
 
@@ -105,13 +104,13 @@ namespace SharcPubLib
                 // With nParamCount 5 (second low biquad), b0 goes to 10, b1 to 9, a1 to 12, b2 to
                 // 8 and a2 to 11.
                 packarr[0].DoubleValue = coeffs.B0;
-                packarr[0].mode = PkgMode.Burst48Bit;
+                packarr[0].mode = 1;
                 packarr[0].address = 5 + nParamCount;
                 packarr[0].parameterName = Text + "::b0_" + type + i.ToString();
                 packarr[0].FriendlyName = "::b0_" + type + i.ToString();
                 TFResponseData[i].B0 = packarr[0].TruncatedValue;
                 packarr[1].DoubleValue = coeffs.B1;
-                packarr[1].mode = PkgMode.Burst48Bit;
+                packarr[1].mode = 1;
                 packarr[1].address = 4 + nParamCount;
                 packarr[1].parameterName = Text + "::b1_" + type + i.ToString();
                 packarr[1].FriendlyName = "::b1_" + type + i.ToString();
@@ -119,7 +118,7 @@ namespace SharcPubLib
                 // The feedback coefficients are stored negated, so the processor receives -A1 and
                 // -A2.
                 packarr[2].DoubleValue = (-1) * coeffs.A1;
-                packarr[2].mode = PkgMode.Burst48Bit;
+                packarr[2].mode = 1;
                 packarr[2].address = 7 + nParamCount;
                 packarr[2].parameterName = Text + "::a1_" + type + i.ToString();
                 packarr[2].FriendlyName = "::a1_" + type + i.ToString();
@@ -127,13 +126,13 @@ namespace SharcPubLib
                 // matches the sign of coeffs but uses the value the package reports.
                 TFResponseData[i].A1 = -1 * packarr[2].TruncatedValue;
                 packarr[3].DoubleValue = coeffs.B2;
-                packarr[3].mode = PkgMode.Burst48Bit;
+                packarr[3].mode = 1;
                 packarr[3].address = 3 + nParamCount;
                 packarr[3].parameterName = Text + "::b2_" + type + i.ToString();
                 packarr[3].FriendlyName = "::b2_" + type + i.ToString();
                 TFResponseData[i].B2 = packarr[3].TruncatedValue;
                 packarr[4].DoubleValue = (-1) * coeffs.A2;
-                packarr[4].mode = PkgMode.Burst48Bit;
+                packarr[4].mode = 1;
                 packarr[4].address = 6 + nParamCount;
                 packarr[4].parameterName = Text + "::a2_" + type + i.ToString();
                 packarr[4].FriendlyName = "::a2_" + type + i.ToString();
@@ -170,7 +169,7 @@ namespace SharcPubLib
                 this.writeFilterData(lpf, ref nLoFiltCount, algData.LowFilt, ref nLoParamCount, "lpf");
 
                 packlow = new FixInt32Package( this, Dsp, Text + "::NumLoFilters", 32, 0, -1, "number of biquads in lo" );
-                packlow.mode = PkgMode.Burst48Bit;
+                packlow.mode = 1;
                 // Address 1 holds the number of low biquads.
                 packlow.address = 1;
                 packlow.DoubleValue = (double)nLoFiltCount;
@@ -206,7 +205,7 @@ namespace SharcPubLib
                 nHiParamCount -= nLoParamCount;
 
                 packhigh = new FixInt32Package( this, Dsp, Text + "::NumHiFilters", 32, 0, -1, "number of biquads in hi" );
-                packhigh.mode = PkgMode.Burst48Bit;
+                packhigh.mode = 1;
                 packhigh.address = 2;
                 packhigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(packhigh);
@@ -240,19 +239,19 @@ namespace SharcPubLib
                 IlowFlag = bIsLow ? -1 : 1;
 
                 pack = new FloatPackage( this, Dsp, Text + "::IlowFlag", -1, "::IlowFlag" );
-                pack.mode = PkgMode.Burst48Bit;
+                pack.mode = 1;
                 // Address 0 holds IlowFlag ahead of the two counts.
                 pack.address = 0;
                 pack.DoubleValue = IlowFlag;
                 if (Dsp != null) Dsp.Write(pack);
                 
                 packhigh = new FixInt32Package( this, Dsp, Text + "::NumHiFilters", 32, 0, -1, "number of biquads in hi" );
-                packhigh.mode = PkgMode.Burst48Bit;
+                packhigh.mode = 1;
                 packhigh.address = 2;
                 packhigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(packhigh);
                 packlow = new FixInt32Package( this, Dsp, Text + "::NumLoFilters", 32, 0, -1, "number of biquads in lo" );
-                packlow.mode = PkgMode.Burst48Bit;
+                packlow.mode = 1;
                 packlow.address = 1;
                 packlow.DoubleValue = (double)nLoFiltCount;
                 if (Dsp != null) Dsp.Write(packlow);

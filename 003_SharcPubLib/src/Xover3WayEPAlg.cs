@@ -866,18 +866,18 @@ namespace SharcPubLib
                 ArrayList rList = new ArrayList();
                 uint index = 0;
 
-                rList.Add("//----------------------- " + Name + "  ------------------------");
+                rList.Add("//----------------------- " + Text + "  ------------------------");
                 // The length is four times SizeCirc48Mem, so it follows the section count.
                 // Example: 8 sections give 25 * 4 = 100.
-                rList.Add("#define " + Name + "_LEN " + (SizeCirc48Mem * 4).ToString());
+                rList.Add("#define " + Text + "_LEN " + (SizeCirc48Mem * 4).ToString());
 
                 // index 0, 1 and 2 are the low, mid (mid-low then mid-high) and high bands, in the
                 // order FiltBands returns them.
                 foreach (List<WeldeLin.FilterCoefficients> lf in algData.FiltBands)
                 {
-                    rList.Add("\n//          " + Name + "  " + (Pins[0] as BasePin).Name + " WBF Filter Coefficients");
+                    rList.Add("\n//          " + Text + "  " + (Pins[0] as BasePin).Name + " WBF Filter Coefficients");
 
-                    rList.Add(".VAR/DM/CIRC/RAMINIT  " + Name + "_Coeff_48_" + index.ToString() + "[] = ");
+                    rList.Add(".VAR/DM/CIRC/RAMINIT  " + Text + "_Coeff_48_" + index.ToString() + "[] = ");
 
                     if (index == 0) rList.Add("{");
                     if (index == 2) rList.Add("{ // Set Up Init For Filter Coeffs and Delay Line");
@@ -890,7 +890,7 @@ namespace SharcPubLib
                         // Uses the same first-order test as writeFilterData: three zero words for
                         // B0, B1 and A1, plus two for B2 and A2 when the section is second-order.
                         bool isFirstOrderLp = lf[i].A2 == 0 && lf[i].B2 == 0;
-                        rList.Add("  " + Name + "_Coeff_48_" + index.ToString() + "_" + i.ToString() + ":");
+                        rList.Add("  " + Text + "_Coeff_48_" + index.ToString() + "_" + i.ToString() + ":");
                         rList.Add("   //  " + "  B0   B1   A1");
                         rList.Add("   0.0," +  "0.0,  0.0,");
 

@@ -18,7 +18,6 @@ using WeldeLin;
 
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Utilities;
 namespace SharcPubLib {
     /// <summary>
     /// Crossover Alg derived from Xover3WayExtPrec to enable block processing
@@ -110,17 +109,17 @@ namespace SharcPubLib {
                 // B2, B1, B0, -A2, -A1; the 5 skips the header words. With nParamCount 5, B2 lands
                 // at 10, B1 at 11, B0 at 12, -A2 at 13 and -A1 at 14. The response copy takes
                 // TruncatedValue, so the display shows the quantized coefficient.
-                packarr[0].DoubleValue = (double)fc1.B0; ((Package)packarr[0]).mode = FixedPointModes.Q1_31; ((Package)packarr[0]).address = 7 + nParamCount;
+                packarr[0].DoubleValue = (double)fc1.B0; ((Package)packarr[0]).mode = 1; ((Package)packarr[0]).address = 7 + nParamCount;
                 ((Package)packarr[0]).parameterName = Text + ".ybmidhi" + type + j.ToString(); ((Package)packarr[0]).FriendlyName = ".ybmidhi" + type + j.ToString(); TFResponseData[j].B0 = packarr[0].TruncatedValue;
-                packarr[1].DoubleValue = (double)fc1.B1; ((Package)packarr[1]).mode = FixedPointModes.Q1_31; ((Package)packarr[1]).address = 6 + nParamCount;
+                packarr[1].DoubleValue = (double)fc1.B1; ((Package)packarr[1]).mode = 1; ((Package)packarr[1]).address = 6 + nParamCount;
                 ((Package)packarr[1]).parameterName = Text + ".ybmidlo" + type + j.ToString(); ((Package)packarr[1]).FriendlyName = ".ybmidlo" + type + j.ToString(); TFResponseData[j].B1 = packarr[1].TruncatedValue;
                 // The feedback coefficient is stored negated; the response copy negates the
                 // truncated value back, so TFResponseData keeps the same sign as fc.
-                packarr[2].DoubleValue = -1 * fc1.A1; ((Package)packarr[2]).mode = FixedPointModes.Q1_31; ((Package)packarr[2]).address = 9 + nParamCount;
+                packarr[2].DoubleValue = -1 * fc1.A1; ((Package)packarr[2]).mode = 1; ((Package)packarr[2]).address = 9 + nParamCount;
                 ((Package)packarr[2]).parameterName = Text + ".ab1low" + type + j.ToString(); ((Package)packarr[2]).FriendlyName = ".ab1low" + type + j.ToString(); TFResponseData[j].A1 = -1 * packarr[2].TruncatedValue;
-                packarr[3].DoubleValue = (double)fc1.B2; ((Package)packarr[3]).mode = FixedPointModes.Q1_31; ((Package)packarr[3]).address = 5 + nParamCount;
+                packarr[3].DoubleValue = (double)fc1.B2; ((Package)packarr[3]).mode = 1; ((Package)packarr[3]).address = 5 + nParamCount;
                 ((Package)packarr[3]).parameterName = Text + ".ybmidhif" + type + j.ToString(); ((Package)packarr[3]).FriendlyName = ".ybmidhif" + type + j.ToString(); TFResponseData[j].B2 = packarr[3].TruncatedValue;
-                packarr[4].DoubleValue = -1 * fc1.A2; ((Package)packarr[4]).mode = FixedPointModes.Q1_31; ((Package)packarr[4]).address = 8 + nParamCount;
+                packarr[4].DoubleValue = -1 * fc1.A2; ((Package)packarr[4]).mode = 1; ((Package)packarr[4]).address = 8 + nParamCount;
                 ((Package)packarr[4]).parameterName = Text + ".ab2low" + type + j.ToString(); ((Package)packarr[4]).FriendlyName = ".ab2low" + type + j.ToString(); TFResponseData[j].A2 = -1 * packarr[4].TruncatedValue;
                 // Both counters come in by ref and are only incremented, so callers seed them
                 // first and can chain two calls to get running totals.
@@ -152,7 +151,7 @@ namespace SharcPubLib {
                 nLoParamCount = 0;
                 writeFilterData(l_lower, ref nLoFiltCount, algstruct.LowFilt, ref nLoParamCount, "lo");
                 // Address 2 receives the number of low sections.
-                cntlow = new FixInt32Package(this, Dsp, Text + ".cntlow", 32, 0, -1, "cntlow"); cntlow.mode = FixedPointModes.Q1_31; cntlow.address = 2;
+                cntlow = new FixInt32Package(this, Dsp, Text + ".cntlow", 32, 0, -1, "cntlow"); cntlow.mode = 1; cntlow.address = 2;
                 cntlow.DoubleValue = (double)nLoFiltCount;
                 if (Dsp != null) Dsp.Write(cntlow);
                 // A new low section count moves the mid band's base address, so the saved mid
@@ -186,7 +185,7 @@ namespace SharcPubLib {
                 // Removes the low offset so nMidParamCount holds only the mid band's words; e.g.
                 // low 10, mid-low 1 section and mid-high 2 sections end at 25, leaving 15.
                 nMidParamCount -= (uint)nLoParamCount;
-                cntmid = new FixInt32Package(this, Dsp, Text + ".cntmid", 32, 0, -1, "cntmid"); cntmid.mode = FixedPointModes.Q1_31; cntmid.address = 3;
+                cntmid = new FixInt32Package(this, Dsp, Text + ".cntmid", 32, 0, -1, "cntmid"); cntmid.mode = 1; cntmid.address = 3;
                 cntmid.DoubleValue = (double)nMidFiltCount;
                 if (Dsp != null) Dsp.Write(cntmid);
                 // The high band starts after the mid band, so the saved high settings are replayed
@@ -224,7 +223,7 @@ namespace SharcPubLib {
                 nHiParamCount = (uint)(nLoParamCount + nMidParamCount); writeFilterData(l_upper, ref nHiFiltCount, astr.HighFilt, ref nHiParamCount, "lo");
                 // Leaves only the high band's own word count.
                 nHiParamCount -= (uint)(nLoParamCount + nMidParamCount);
-                cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = FixedPointModes.Q1_31; cnthigh.address = 4;
+                cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = 1; cnthigh.address = 4;
                 cnthigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(cnthigh);
             }
@@ -280,22 +279,22 @@ namespace SharcPubLib {
                 //lower band inverted          
                 packlow = new FloatPackage(this, Dsp, Text + ".gainlow", -1, "gainlow");
                 // Gain for the low band at address 0; the high gain follows at address 1.
-                packlow.mode = FixedPointModes.Q1_31; packlow.address = 0;
+                packlow.mode = 1; packlow.address = 0;
                 packlow.DoubleValue = IlowFlag; if (Dsp != null) Dsp.Write(packlow);
 
                 //upper band inverted
                 packhigh = new FloatPackage(this, Dsp, Text + ".gainhigh", -1, "gainhigh");
-                packhigh.mode = FixedPointModes.Q1_31; packhigh.address = 1;
+                packhigh.mode = 1; packhigh.address = 1;
                 packhigh.DoubleValue = IhighFlag; if (Dsp != null) Dsp.Write(packhigh);
 
                 //count values
-                cntlow = new FixInt32Package(this, Dsp, Text + ".cntlow", 32, 0, -1, "cntlow"); cntlow.mode = FixedPointModes.Q1_31; cntlow.address = 2;
+                cntlow = new FixInt32Package(this, Dsp, Text + ".cntlow", 32, 0, -1, "cntlow"); cntlow.mode = 1; cntlow.address = 2;
                 cntlow.DoubleValue = (double)nLoFiltCount;
                 if (Dsp != null) Dsp.Write(cntlow);
-                cntmid = new FixInt32Package(this, Dsp, Text + ".cntmid", 32, 0, -1, "cntmid"); cntmid.mode = FixedPointModes.Q1_31; cntmid.address = 3;
+                cntmid = new FixInt32Package(this, Dsp, Text + ".cntmid", 32, 0, -1, "cntmid"); cntmid.mode = 1; cntmid.address = 3;
                 cntmid.DoubleValue = (double)nMidFiltCount;
                 if (Dsp != null) Dsp.Write(cntmid);
-                cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = FixedPointModes.Q1_31; cnthigh.address = 4;
+                cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = 1; cnthigh.address = 4;
                 cnthigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(cnthigh);
                 // nmidvals and nhivals are not set here, so later per-band replays use whatever

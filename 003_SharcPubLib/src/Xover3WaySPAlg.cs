@@ -11,9 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Analog.DspPins;
 using Analog.ComplexN;
-using Analog.Vector;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using SharcPubLib;

@@ -124,7 +124,7 @@ namespace SharcPubLib
 
                     InitializePack(2);
                     packarr[0].DoubleValue = filt.B0;
-                    packarr[0].mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                    packarr[0].mode = 1;
                     // Per-filter address order is B2, B1, B0, -A2, -A1 at offsets 5 to 9; for the
                     // second low filter (nParamCount 5), B0 lands at 12.
                     packarr[0].address = 7 + nParamCount;
@@ -133,7 +133,7 @@ namespace SharcPubLib
 
                     TFResponseData[i].B0 = packarr[0].TruncatedValue;
                     packarr[1].DoubleValue = filt.B1;
-                    packarr[1].mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                    packarr[1].mode = 1;
                     packarr[1].address = 6 + nParamCount;
                     packarr[1].parameterName = Text + "." + "FILTERCOEFF_" + type + i.ToString();
                     packarr[1].FriendlyName = "FILTERCOEFF_" + type + i.ToString();
@@ -142,19 +142,19 @@ namespace SharcPubLib
                     // copy is negated back; for A1 = -1.8, 1.8 is sent and about -1.8 is recorded
                     // after truncation.
                     packarr[2].DoubleValue = -1 * filt.A1;
-                    packarr[2].mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                    packarr[2].mode = 1;
                     packarr[2].address = 9 + nParamCount;
                     packarr[2].parameterName = Text + "." + "FILTERCOEFF_" + type + i.ToString();
                     packarr[2].FriendlyName = "FILTERCOEFF_" + type + i.ToString();
                     TFResponseData[i].A1 = -1 * packarr[2].TruncatedValue;
                     packarr[3].DoubleValue = filt.B2;
-                    packarr[3].mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                    packarr[3].mode = 1;
                     packarr[3].address = 5 + nParamCount;
                     packarr[3].parameterName = Text + "." + "FILTERCOEFF_" + type + i.ToString();
                     packarr[3].FriendlyName = "FILTERCOEFF_" + type + i.ToString();
                     TFResponseData[i].B2 = packarr[3].TruncatedValue;
                     packarr[4].DoubleValue = -1 * filt.A2;
-                    packarr[4].mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                    packarr[4].mode = 1;
                     packarr[4].address = 8 + nParamCount;
                     packarr[4].parameterName = Text + "." + "FILTERCOEFF_" + type + i.ToString();
                     packarr[4].FriendlyName = "FILTERCOEFF_" + type + i.ToString();
@@ -198,7 +198,7 @@ namespace SharcPubLib
                         writeFilterData(fc, ref nLoFiltCount, datastruct.LowFilt, ref nLoParamCount, "low");
 
                         cntlow = new FixInt32Package(this, Dsp, Text + "." + "cntlow", 32, 0, -1, "Lowband filter count");
-                        cntlow.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        cntlow.mode = 1;
 
                         // Header address 2 holds the low-band filter count.
                         cntlow.address = 2;
@@ -250,7 +250,7 @@ namespace SharcPubLib
                 // becomes 15.
                 nMidParamCount -= nLoParamCount;
                 cntmid = new FixInt32Package(this, Dsp, Text + "." + "cntmid", 32, 0, -1, "Midband filter count");
-                cntmid.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                cntmid.mode = 1;
 
                 cntmid.address = 3;
 
@@ -311,7 +311,7 @@ namespace SharcPubLib
                 nHiParamCount -= (nLoParamCount + nMidParamCount); // since arpamcount accumulates
                 cnthigh = new FixInt32Package(this, Dsp, Text + "." + "cnthigh", 32, 0, -1, "Highband filter count");
                
-                cnthigh.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                cnthigh.mode = 1;
 
                 // Header address 4 holds the high-band filter count.
                 cnthigh.address = 4;
@@ -382,7 +382,7 @@ namespace SharcPubLib
                         IhighFlag = (highfilterflag) ? -1 : 1;
 
                         packlow = new FloatPackage(this, Dsp, Text + "." + "Ilow", -1, "Lowband multiplier");
-                        packlow.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        packlow.mode = 1;
 
                             // Polarity multipliers occupy header addresses 0 (low) and 1 (high);
                             // the three counts follow at 2, 3 and 4.
@@ -395,7 +395,7 @@ namespace SharcPubLib
 
 
                         packhigh = new FloatPackage(this, Dsp, Text + "." + "Ihigh", -1, "Highband multiplier");                        
-                        packhigh.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        packhigh.mode = 1;
 
                             packhigh.address = 1;
 
@@ -405,7 +405,7 @@ namespace SharcPubLib
                             Dsp.Write(packhigh);
 
                         cntlow = new FixInt32Package(this, Dsp, Text + "." + "cntlow", 32, 0, -1, "Lowband filter count");
-                        cntlow.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        cntlow.mode = 1;
 
                             cntlow.address = 2;
 
@@ -416,7 +416,7 @@ namespace SharcPubLib
 
 
                         cntmid = new FixInt32Package(this, Dsp, Text + "." + "cntmid", 32, 0, -1, "Midband filter count");
-                        cntmid.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        cntmid.mode = 1;
 
                             cntmid.address = 3;
 
@@ -426,7 +426,7 @@ namespace SharcPubLib
                             Dsp.Write(cntmid);
 
                         cnthigh = new FixInt32Package(this, Dsp, Text + "." + "cnthigh", 32, 0, -1, "Highband filter count");
-                        cnthigh.mode = (int)Package.ReadWriteFlag.NoDisconnect;
+                        cnthigh.mode = 1;
 
                             cnthigh.address = 4;
 

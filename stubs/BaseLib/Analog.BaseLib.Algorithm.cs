@@ -27,6 +27,13 @@ namespace Analog.BaseLib.Algorithm
         public static AlgFriendlyName GetAttr(Type t) => (AlgFriendlyName)GetCustomAttribute(t, typeof(AlgFriendlyName));
     }
 
+    /// <summary>The memory an algorithm reports using, by kind (words).</summary>
+    [Serializable]
+    public class AlgMemoryInfo
+    {
+        public int Memory32Used;
+    }
+
     /// <summary>A block the host places on an IC: pins, repeat count, values in and code out.</summary>
     [Serializable]
     public abstract class BaseAlgorithm : ISerializable
@@ -44,6 +51,12 @@ namespace Analog.BaseLib.Algorithm
         private double fs = 48000;
         public bool HasFSBeenSet;
         public bool EnableTF = true;
+        /// <summary>False while the host leaves the algorithm out of the compiled code.</summary>
+        public bool CompileCode = true;
+        /// <summary>The colour the host draws the block in.</summary>
+        public System.Drawing.Color Color = System.Drawing.SystemColors.Control;
+        /// <summary>The memory the algorithm reports using (words).</summary>
+        public AlgMemoryInfo MemoryInfo = new AlgMemoryInfo();
         public StringBuilder MessageStr = new StringBuilder();
 
         protected BaseAlgorithm()
@@ -103,7 +116,7 @@ namespace Analog.BaseLib.Algorithm
             set => _cell = value;
         }
 
-        public ArrayList Pins => _pins;
+        public PinList Pins => new PinList(_pins);
 
         public int PinCount => _pins.Count;
 
@@ -141,6 +154,9 @@ namespace Analog.BaseLib.Algorithm
             get => fs;
             set { fs = value; HasFSBeenSet = true; }
         }
+
+        /// <summary>True while the IC is frozen: the block then sends no values.</summary>
+        public bool Locked => Dsp != null && Dsp._is_frozen;
 
         public virtual RepeaterAttribute RepAttr => RepeaterAttribute.GetAttr(GetType()) ?? new RepeaterAttribute(1, 1);
 

@@ -57,6 +57,8 @@ namespace Analog.BaseLib.Cell
         private readonly List<GoObject> children = new List<GoObject>();
         private readonly Dictionary<object, int> controlRep = new Dictionary<object, int>();
         private GoText label;
+        [NonSerialized]
+        private CellUIs uis;
 
         protected BaseCell()
         {
@@ -167,16 +169,27 @@ namespace Analog.BaseLib.Cell
         /// <summary>Makes the controls of one algorithm (repeat) of the stack.</summary>
         public virtual Control CreateAlgCtrl(int a) => null;
 
-        /// <summary>Binds a control's event to PackData and remembers which repeat the control belongs to.</summary>
+        /// <summary>The UI data of the cell's controls, by repeat and name (what DefineUI binds).</summary>
+        public CellUIs UIs => uis ?? (uis = new CellUIs(this));
+
+        /// <summary>
+        /// Binds a control's event to PackData and remembers which repeat the control belongs to;
+        /// the control's property is kept as UI data under the given name for that repeat.
+        /// </summary>
         public EventHandler DefineUI(int rep, string eventName, object control, string property, object value)
         {
             controlRep[control] = rep;
-            return new EventHandler(PackData);
+            UIData ui = new UIData { Data = value };
+            UIs.GetUIRep(rep)[eventName] = ui;
+            EventHandler bind = ui.Bind(control, property);
+            return (s, e) => { bind(s, e); PackData(s, e); };
         }
 
         public IUIData DefineUInoBinding(int rep, string name, object value)
         {
-            return new UIData { Data = value };
+            UIData ui = new UIData { Data = value };
+            UIs.GetUIRep(rep)[name] = ui;
+            return ui;
         }
 
         /// <summary>Calls the handler now and whenever one of the UI data changes.</summary>
@@ -313,6 +326,31 @@ namespace Analog.BaseLib.Cell
         {
             Name = name;
         }
+    }
+
+    /// <summary>
+    /// The UI data of a cell: one group per repeat (name -> UIData), the repeats of the stack's
+    /// algorithms one after another. A name nobody set reads as null.
+    /// </summary>
+    public class CellUIs
+    {
+        private readonly BaseCell cell;
+        private readonly List<Hashtable> reps = new List<Hashtable>();
+
+        public CellUIs(BaseCell cell)
+        {
+            this.cell = cell;
+        }
+
+        /// <summary>The UI data of one repeat.</summary>
+        public Hashtable GetUIRep(int rep)
+        {
+            while (reps.Count <= rep) reps.Add(new Hashtable());
+            return reps[rep];
+        }
+
+        /// <summary>How many repeats (UI groups) the stack's algorithm alg has.</summary>
+        public int RepeatLength(int alg) => alg < cell.AlgStack.Count ? (int)cell.AlgStack[alg].RepCount : 0;
     }
 
     /// <summary>The algorithm interface(s) a cell's algorithms must implement.</summary>

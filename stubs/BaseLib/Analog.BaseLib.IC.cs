@@ -469,4 +469,12 @@ namespace Analog.BaseLib.IC
             Number = number;
         }
     }
+
+    /// <summary>The processor generation the host builds for (SHARC; SIGMA300 is the host's other DSP family).</summary>
+    public static class Sharc
+    {
+        public static SharcVersion Version = SharcVersion.SHARC;
+    }
+
+    public enum SharcVersion { SHARC, SIGMA300 }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the host's Analog.BaseLib.Pin: BasePin, a Go port on a block, with the pin enums
 // holding every member name their callers use.
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
@@ -33,7 +34,7 @@ namespace Analog.BaseLib.Pin
 
         public enum PinSignal { Audio, Control, ANALOG, Bitstream, ByRef, CHARACTER, DIGITAL, Digital, IQ, None, POS, Tempo_Int, generic, sTypeAnalog }
 
-        public enum PinData { Float, Fixed, Control, Audio, Audio32_PCMx, BOTH, BitStream, Byte, COMPLEX, Chained, Float32, Int, Int32, Int32_Digital, PCM, PCM48, REAL, Short, Single, dTypeAudio, u4_Digital }
+        public enum PinData { Float, Fixed, Control, Audio, AUDIO, Audio32_PCMx, BOTH, BitStream, Byte, COMPLEX, Chained, Circular, Complex, Cont, DATA_FLOAT, Data, FLOAT, FLOAT2FIX, FP, FixedIntegerData, Float32, GENERAL, Int, Int32, Int32_Digital, PCM, PCM48, Parameter, REAL, Short, Simd, Single, Throughput, Type1Fixed, _16Bit, dTypeAudio, u4_Digital }
 
         protected PinDirection _direction;
         protected PinSignal _signal;
@@ -156,5 +157,43 @@ namespace Analog.BaseLib.Pin
     public interface IBaseLink : IGoLink
     {
         IGoPort GetOtherPort(IGoPort port);
+    }
+
+    /// <summary>An algorithm's pins as the host hands them out: a view of its pin list indexed as BasePin.</summary>
+    public class PinList : IList
+    {
+        private readonly ArrayList pins;
+
+        public PinList(ArrayList pins)
+        {
+            this.pins = pins;
+        }
+
+        public BasePin this[int index]
+        {
+            get => (BasePin)pins[index];
+            set => pins[index] = value;
+        }
+
+        object IList.this[int index]
+        {
+            get => pins[index];
+            set => pins[index] = value;
+        }
+
+        public int Count => pins.Count;
+        public bool IsFixedSize => false;
+        public bool IsReadOnly => false;
+        public bool IsSynchronized => false;
+        public object SyncRoot => pins.SyncRoot;
+        public int Add(object value) => pins.Add(value);
+        public void Clear() => pins.Clear();
+        public bool Contains(object value) => pins.Contains(value);
+        public void CopyTo(Array array, int index) => pins.CopyTo(array, index);
+        public IEnumerator GetEnumerator() => pins.GetEnumerator();
+        public int IndexOf(object value) => pins.IndexOf(value);
+        public void Insert(int index, object value) => pins.Insert(index, value);
+        public void Remove(object value) => pins.Remove(value);
+        public void RemoveAt(int index) => pins.RemoveAt(index);
     }
 }

@@ -8,6 +8,13 @@ using Northwoods.Go;
 
 namespace Analog.BaseLib
 {
+    /// <summary>The host's code generator conventions for generated SHARC code.</summary>
+    public static class CG
+    {
+        /// <summary>What starts a comment line.</summary>
+        public const string comment = "// ";
+    }
+
     /// <summary>
     /// The host's schematic document: the cells and ICs of one schematic file, the SHARC tool
     /// settings, the compiler output window (Output) and the undo history.

@@ -83,6 +83,8 @@ namespace Analog.ComplexN
 
         public static ComplexArr operator -(ComplexArr a, ComplexArr b) => a + (-1.0 * b);
 
+        public static ComplexArr operator -(double d, ComplexArr a) => d + (-1.0 * a);
+
         public static ComplexArr operator *(ComplexArr a, ComplexArr b)
         {
             ComplexArr r = Same(a);
@@ -102,6 +104,8 @@ namespace Analog.ComplexN
         }
 
         public static ComplexArr operator *(ComplexArr a, double d) => d * a;
+
+        public static ComplexArr operator /(ComplexArr a, double d) => (1.0 / d) * a;
 
         public static ComplexArr operator /(ComplexArr a, ComplexArr b)
         {

@@ -111,6 +111,206 @@ namespace WeldeLin
         }
     }
 
+    /// <summary>
+    /// One second-order section, H(z) = (B0 + B1 z^-1 + B2 z^-2) / (1 + A1 z^-1 + A2 z^-2). The
+    /// algorithms write B0, B1, B2 and the negated A1, A2 to the IC.
+    /// </summary>
+    [Serializable]
+    public class FilterCoefficients
+    {
+        public double B0 = 1, B1, B2, A1, A2;
+    }
+
+    /// <summary>
+    /// The filter designs the host's cells use, as second-order sections (FilterCoefficients, in
+    /// the sign convention written there) on the bilinear transform with the cut-off prewarped:
+    /// the biquad cookbook formulas for peaking, shelving, low/high/all pass, and Butterworth,
+    /// Bessel and Chebyshev (type I) prototypes. Frequencies are in Hz, boosts and gains in dB;
+    /// the gain scales the numerator.
+    /// </summary>
+    public static class FilterMath
+    {
+        private static FilterCoefficients Section(double b0, double b1, double b2, double a0, double a1, double a2, double gain)
+        {
+            double g = Math.Pow(10, gain / 20) / a0;
+            return new FilterCoefficients { B0 = b0 * g, B1 = b1 * g, B2 = b2 * g, A1 = a1 / a0, A2 = a2 / a0 };
+        }
+
+        /// <summary>Peaking EQ: boost dB at freq with quality Q.</summary>
+        public static FilterCoefficients Peaking(double boost, double freq, double Q, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, alpha = Math.Sin(w) / (2 * Q), A = Math.Pow(10, boost / 40);
+            return Section(1 + alpha * A, -2 * Math.Cos(w), 1 - alpha * A, 1 + alpha / A, -2 * Math.Cos(w), 1 - alpha / A, gain);
+        }
+
+        /// <summary>Peaking EQ of Db at Fc with quality Q, unity gain elsewhere.</summary>
+        public static FilterCoefficients PeakingFilter(double Fc, double Q, double Db, double FS)
+        {
+            return Peaking(Db, Fc, Q, 0, FS);
+        }
+
+        /// <summary>Low shelf: boost dB below freq, shelf slope S (1 is the steepest monotonic).</summary>
+        public static FilterCoefficients LowShelf(double boost, double freq, double S, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, c = Math.Cos(w), A = Math.Pow(10, boost / 40);
+            double beta = 2 * Math.Sqrt(A) * Math.Sin(w) / 2 * Math.Sqrt((A + 1 / A) * (1 / S - 1) + 2);
+            return Section(A * ((A + 1) - (A - 1) * c + beta), 2 * A * ((A - 1) - (A + 1) * c), A * ((A + 1) - (A - 1) * c - beta),
+                (A + 1) + (A - 1) * c + beta, -2 * ((A - 1) + (A + 1) * c), (A + 1) + (A - 1) * c - beta, gain);
+        }
+
+        /// <summary>High shelf: boost dB above freq, shelf slope S.</summary>
+        public static FilterCoefficients HighShelf(double boost, double freq, double S, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, c = Math.Cos(w), A = Math.Pow(10, boost / 40);
+            double beta = 2 * Math.Sqrt(A) * Math.Sin(w) / 2 * Math.Sqrt((A + 1 / A) * (1 / S - 1) + 2);
+            return Section(A * ((A + 1) + (A - 1) * c + beta), -2 * A * ((A - 1) + (A + 1) * c), A * ((A + 1) + (A - 1) * c - beta),
+                (A + 1) - (A - 1) * c + beta, 2 * ((A - 1) - (A + 1) * c), (A + 1) - (A - 1) * c - beta, gain);
+        }
+
+        /// <summary>Second-order low pass with natural frequency freq and quality Q.</summary>
+        public static FilterCoefficients GeneralLowPass(double freq, double Q, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, c = Math.Cos(w), alpha = Math.Sin(w) / (2 * Q);
+            return Section((1 - c) / 2, 1 - c, (1 - c) / 2, 1 + alpha, -2 * c, 1 - alpha, gain);
+        }
+
+        /// <summary>Second-order high pass with natural frequency freq and quality Q.</summary>
+        public static FilterCoefficients GeneralHighPass(double freq, double Q, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, c = Math.Cos(w), alpha = Math.Sin(w) / (2 * Q);
+            return Section((1 + c) / 2, -(1 + c), (1 + c) / 2, 1 + alpha, -2 * c, 1 - alpha, gain);
+        }
+
+        /// <summary>Second-order all pass at freq with quality Q.</summary>
+        public static FilterCoefficients AllPass(double freq, double Q, double gain, double FS)
+        {
+            double w = 2 * Math.PI * freq / FS, c = Math.Cos(w), alpha = Math.Sin(w) / (2 * Q);
+            return Section(1 - alpha, -2 * c, 1 + alpha, 1 + alpha, -2 * c, 1 - alpha, gain);
+        }
+
+        public static FilterCoefficients ButterWorthLowPass(double freq, double gain, double FS)
+        {
+            return GeneralLowPass(freq, Math.Sqrt(0.5), gain, FS);
+        }
+
+        public static FilterCoefficients ButterWorthHighPass(double freq, double gain, double FS)
+        {
+            return GeneralHighPass(freq, Math.Sqrt(0.5), gain, FS);
+        }
+
+        /// <summary>
+        /// Section stage (0-based) of a Butterworth low pass of the given order: the pole pairs
+        /// from the highest Q down; for an odd order the last stage is the real pole (first order).
+        /// </summary>
+        public static FilterCoefficients ButterWorthLowPassHigherOrder(double freq, double gain, double FS, int order, int stage)
+        {
+            double phi = Math.PI * (order - 1 - 2 * stage) / (2.0 * order);
+            if (phi <= 0)
+                return ButterFirstOrderFilter(freq, FirstOrderType.LowPass, gain, FS);
+            return GeneralLowPass(freq, 1 / (2 * Math.Cos(phi)), gain, FS);
+        }
+
+        public static FilterCoefficients ButterWorthHighPassHigherOrder(double freq, double gain, double FS, int order, int stage)
+        {
+            double phi = Math.PI * (order - 1 - 2 * stage) / (2.0 * order);
+            if (phi <= 0)
+                return ButterFirstOrderFilter(freq, FirstOrderType.HighPass, gain, FS);
+            return GeneralHighPass(freq, 1 / (2 * Math.Cos(phi)), gain, FS);
+        }
+
+        // Second-order Bessel: 3/(s^2+3s+3) has its -3 dB point at 1.36165, so a cut-off fc puts
+        // the poles at fc*sqrt(3)/1.36165 with Q = 1/sqrt(3).
+        private const double BesselScale = 1.7320508075688772 / 1.3616541287161306;
+
+        public static FilterCoefficients BesselLowPass(double freq, double gain, double FS)
+        {
+            return GeneralLowPass(freq * BesselScale, 1 / Math.Sqrt(3), gain, FS);
+        }
+
+        public static FilterCoefficients BesselHighPass(double freq, double gain, double FS)
+        {
+            return GeneralHighPass(freq / BesselScale, 1 / Math.Sqrt(3), gain, FS);
+        }
+
+        // Second-order Chebyshev type I with ripple dB: the pole pair of the prototype whose ripple
+        // band ends at 1, and the passband peaks at 0 dB (DC at -ripple).
+        private static void Chebyshev(double ripple, out double w0, out double Q, out double dc)
+        {
+            double eps = Math.Sqrt(Math.Pow(10, ripple / 10) - 1), v = Asinh(1 / eps) / 2;
+            double re = Math.Sinh(v) * Math.Sin(Math.PI / 4), im = Math.Cosh(v) * Math.Cos(Math.PI / 4);
+            w0 = Math.Sqrt(re * re + im * im);
+            Q = w0 / (2 * re);
+            dc = 20 * Math.Log10(1 / Math.Sqrt(1 + eps * eps));
+        }
+
+        private static double Asinh(double x) => Math.Log(x + Math.Sqrt(x * x + 1));
+
+        public static FilterCoefficients ChebyshevLowPass(double freq, double gain, double ripple, double FS)
+        {
+            Chebyshev(ripple, out double w0, out double Q, out double dc);
+            return GeneralLowPass(freq * w0, Q, gain + dc, FS);
+        }
+
+        public static FilterCoefficients ChebyshevHighPass(double freq, double gain, double ripple, double FS)
+        {
+            Chebyshev(ripple, out double w0, out double Q, out double dc);
+            return GeneralHighPass(freq / w0, Q, gain + dc, FS);
+        }
+
+        /// <summary>First-order low or high pass (Butterworth, bilinear) as a section with B2 = A2 = 0.</summary>
+        public static FilterCoefficients ButterFirstOrderFilter(double freq, FirstOrderType type, double gain, double FS)
+        {
+            FirstOrderCoefficients f = FirstOrderFilter(freq, type, gain, FS);
+            return new FilterCoefficients { B0 = f.B0, B1 = f.B1, A1 = -f.A1 };
+        }
+
+        /// <summary>
+        /// Two first-order sections (frequency, type and gain each) in one second-order section;
+        /// a section whose enable flag is false is left out.
+        /// </summary>
+        public static FilterCoefficients ButterFirstOrderFilters(double freq1, FirstOrderType type1, double freq2, FirstOrderType type2,
+            double gain1, double gain2, bool enable1, bool enable2, double FS)
+        {
+            FilterCoefficients one = enable1 ? ButterFirstOrderFilter(freq1, type1, gain1, FS) : new FilterCoefficients();
+            FilterCoefficients two = enable2 ? ButterFirstOrderFilter(freq2, type2, gain2, FS) : new FilterCoefficients();
+            return new FilterCoefficients
+            {
+                B0 = one.B0 * two.B0, B1 = one.B0 * two.B1 + one.B1 * two.B0, B2 = one.B1 * two.B1,
+                A1 = one.A1 + two.A1, A2 = one.A1 * two.A1,
+            };
+        }
+
+        public static FilterCoefficients FirstOrderFilters(double freq1, FirstOrderType type1, double freq2, FirstOrderType type2,
+            double gain1, double gain2, bool enable1, bool enable2, double FS)
+        {
+            return ButterFirstOrderFilters(freq1, type1, freq2, type2, gain1, gain2, enable1, enable2, FS);
+        }
+
+        /// <summary>First-order low, high or all pass at freq (bilinear, prewarped), gain in dB.</summary>
+        public static FirstOrderCoefficients FirstOrderFilter(double freq, FirstOrderType type, double gain, double FS)
+        {
+            double k = Math.Tan(Math.PI * freq / FS), a1 = (k - 1) / (k + 1), g = Math.Pow(10, gain / 20);
+            FirstOrderCoefficients f = new FirstOrderCoefficients { A1 = -a1 };
+            if (type == FirstOrderType.LowPass) { f.B0 = g * k / (1 + k); f.B1 = f.B0; }
+            else if (type == FirstOrderType.HighPass) { f.B0 = g / (1 + k); f.B1 = -f.B0; }
+            else { f.B0 = g * a1; f.B1 = g; }
+            return f;
+        }
+    }
+
+    /// <summary>
+    /// One first-order section as the IC runs it: y[n] = B0 x[n] + B1 x[n-1] + A1 y[n-1], that is
+    /// H(z) = (B0 + B1 z^-1) / (1 - A1 z^-1).
+    /// </summary>
+    [Serializable]
+    public class FirstOrderCoefficients
+    {
+        public double B0 = 1, B1, A1;
+    }
+
+    /// <summary>The kind of a first-order section.</summary>
+    public enum FirstOrderType { LowPass, HighPass, Allpass }
+
     /// <summary>A channel tick box of an input cell (its text is the channel number).</summary>
     public class InputCtrl : CheckBox
     {

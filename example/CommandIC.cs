@@ -463,6 +463,9 @@ namespace SharcHostExample
                     Console.WriteLine("cell      {0,-32} {1}", t.Name, t.GetCustomAttribute<CellFriendlyName>().Name);
                 else if (typeof(BaseIC).IsAssignableFrom(t))
                     Console.WriteLine("ic        {0,-32} {1}", t.Name, t.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()?.Description);
+                else continue;
+                System.Drawing.Image icon = t.GetCustomAttribute<System.Drawing.ToolboxBitmapAttribute>()?.GetImage(t);
+                if (icon != null) Console.WriteLine("          icon {0}x{1}", icon.Width, icon.Height);
             }
             return 0;
         }

@@ -11,9 +11,7 @@ namespace Northwoods.Go
     /// <summary>Carries the previous and new values of a changed object for undo and redo.</summary>
     public class GoChangedEventArgs : EventArgs
     {
-        public object Object;
         public int SubHint;
-        public object OldValue, NewValue;
     }
 
     /// <summary>A right-click menu opened on a view.</summary>
@@ -96,8 +94,6 @@ namespace Northwoods.Go
     public class GoInputEventArgs : EventArgs
     {
         public Point ViewPoint;
-        public PointF DocPoint;
-        public MouseButtons Buttons = MouseButtons.Right;
     }
 
     /// <summary>A link between two ports.</summary>
@@ -153,7 +149,6 @@ namespace Northwoods.Go
         public GoDocument Document;
         public GoObject Parent;
         public bool Visible = true;
-        public bool Selectable = true;
         public object UserObject;
 
         public virtual RectangleF Bounds
@@ -181,8 +176,6 @@ namespace Northwoods.Go
             get => Position;
             set => Position = value;
         }
-
-        public PointF Center => new PointF(Left + Width / 2, Top + Height / 2);
 
         /// <summary>The point of the given spot on this object's bounds.</summary>
         public virtual PointF GetSpotLocation(int spot)

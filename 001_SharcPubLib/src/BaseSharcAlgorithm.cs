@@ -1179,6 +1179,87 @@ namespace SharcPubLib
          }
       }
 
+      // Members the algorithms of 003 take from their base: the words of the block descriptor
+      // some Code listings start with, the set-up calls of their constructors, the master-mode
+      // checks, the message check and the user's own code lines.
+
+      /// <summary>Lines of the block descriptor: header, input pin, pin number prefix, buffer size and return.</summary>
+      protected const string ALGOBLK = "AlgoBlk;";
+      protected const string INPIN = "InPin;";
+      protected const string PINN = "PIN";
+      protected const string BLOCKSIZE = "BlockSize;";
+      protected const string RETSTR = "RTS;";
+
+      /// <summary>
+      /// Set-up calls of the algorithms' constructors. The pins and the data they hold are made
+      /// when the host initializes the algorithm on its cell (Initialize), so none has more to do.
+      /// </summary>
+      protected void InitializePin()
+      {
+      }
+
+      protected void InitializeAlgorithm()
+      {
+      }
+
+      protected void InitBlock()
+      {
+      }
+
+      protected void InitializeBlkData()
+      {
+      }
+
+      protected void InitializeComponent()
+      {
+      }
+
+      /// <summary>
+      /// Master-mode checks, named after the member that asks: a block writes its values (the
+      /// check answers false), computes its response and gives its code (the checks answer true).
+      /// </summary>
+      protected bool BaseBlockMasterMode(string member)
+      {
+         return false;
+      }
+
+      protected bool BaseCalcTFMasterMode(string member)
+      {
+         return true;
+      }
+
+      protected bool BaseCodeBlockMasterMode(string member)
+      {
+         return true;
+      }
+
+      /// <summary>
+      /// Shows the message the block has for the user (MessageStr), once; true lets the caller go
+      /// on with its work.
+      /// </summary>
+      protected bool ShowMessage()
+      {
+         if (MessageStr.Length > 0)
+         {
+            Analog.Logging.SigmaMessageBox.Show(MessageStr.ToString(), Text);
+            MessageStr.Length = 0;
+         }
+         return true;
+      }
+
+      protected bool ShowMessage(ArrayList data, int repcount)
+      {
+         return ShowMessage();
+      }
+
+      /// <summary>Code lines the user put in place of the generated ones; Code gives them while set.</summary>
+      public ArrayList Codes;
+
+      public bool IsCustomized
+      {
+         get { return Codes != null; }
+      }
+
    }
 
 

@@ -12,9 +12,7 @@ using System.Windows.Forms;
 using RALDARENCtrls;
 using Analog.BaseLib;  /* Any new sub-namespaces need to be added */
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Param;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Dsp;
 using Analog.BaseLib.Pin;
 
 namespace SharcPubLib

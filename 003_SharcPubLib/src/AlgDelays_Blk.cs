@@ -15,11 +15,7 @@ using Analog.ComplexN;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.DataBase;
-using Analog.BaseLib.Utility;
-using Analog.BaseLib.License;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Viewer;
 
 namespace SharcPubLib
 {

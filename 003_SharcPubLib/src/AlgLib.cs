@@ -14,6 +14,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
 #endregion

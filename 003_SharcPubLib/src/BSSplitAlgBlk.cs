@@ -11,6 +11,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
 namespace SharcPubLib

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using SharcPubLib;
 
 
@@ -24,6 +25,19 @@ namespace SharcPubLib
 	[Serializable ()]
 	public class BeepGenBlk : BeepGen , IBlockAlg
 	{
+        // Symbol and segment names of this instance in the generated code, each made from Text.
+        string memName { get { return Text + "_mem"; } }
+        string strName { get { return Text + "_str"; } }
+        string rndName { get { return Text + "_rnd"; } }
+        string inName { get { return Text + "_in"; } }
+        string outName { get { return Text + "_out"; } }
+        string fxShiftName { get { return Text + "_fxshift"; } }
+        string fractBlockName { get { return Text + "_fract"; } }
+        string segName { get { return "seg_" + Text; } }
+        string rndSegName { get { return "seg_rnd_" + Text; } }
+        string inSegName { get { return "seg_in_" + Text; } }
+        string outSegName { get { return "seg_out_" + Text; } }
+
         /// <summary>
         /// Default constructor.
         /// </summary>
@@ -61,7 +75,7 @@ namespace SharcPubLib
                 ArrayList theCode = new ArrayList();
                 // An inactive block still gets the memory segments below, but none of its labels
                 // are exported.
-                if(IsActive)
+                if(Enabled)
                 {
                     theCode.Add( ".GLOBAL " + memName + ", " + strName + ";" );
                     theCode.Add( ".GLOBAL " + rndName + ";" );

@@ -14,14 +14,10 @@ using System.Drawing;
 using System.Runtime.Serialization;
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 using WeldeLin;
-using CustomControls;
 
 namespace SharcPubLib
 {
@@ -116,7 +112,7 @@ namespace SharcPubLib
 		}
 
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 			SampleSelection sampleselect = null;
 			sampleselect = new SampleSelection();
@@ -223,5 +219,11 @@ namespace SharcPubLib
 
 
 
+	}
+
+	/// <summary>The algorithms the sample-select cell takes: the block size bounds the sample index.</summary>
+	public interface IBlockSampleSelect
+	{
+		int GetBlockSize();
 	}
 }

@@ -152,11 +152,11 @@ namespace SharcPubLib
                 // These are the start phase values. With rarr[2] = 0.25, sine and cosine are both
                 // sin/cos(0.25π) ≈ 0.7071, written to parameter addresses 0 and 1.
                 packarr[0].DoubleValue = (Math.Sin((double)rarr[2] * Math.PI));
-                packarr[0].mode = (int)BasePin.PinDirection.parameter;
+                packarr[0].mode = 1;
                 packarr[0].address = 0;
                 packarr[1] = new FixInt32Package(this, Dsp, Text+"_Cos", 2, 30, -1, "Cos");
                 packarr[1].DoubleValue = (Math.Cos((double)rarr[2] * Math.PI));
-                packarr[1].mode = (int)BasePin.PinDirection.parameter;
+                packarr[1].mode = 1;
                 packarr[1].address = 1;
                 Dsp.Write(packarr);
 
@@ -207,14 +207,14 @@ namespace SharcPubLib
                 packsamples = new FixInt32ArrayPackage(this, Dsp, Text+"_Samples", 32, 0, NumberOfPoints - 1);
                 packsamples.FriendlyName = "Samples";
                 packsamples.DoubleValues = samples;
-                packsamples.mode = (int)BasePin.PinDirection.parameter;
+                packsamples.mode = 1;
                 packsamples.address = 2;
                 Dsp.Write(packsamples);
 
                 packsinecos = new FixInt64ArrayPackage(this, Dsp, Text+"_SinCos", 2, 62, 2 * (NumberOfPoints - 1));
                 packsinecos.FriendlyName = "_SinCos";
                 packsinecos.DoubleValues = sinecos;
-                packsinecos.mode = (int)BasePin.PinDirection.parameter;
+                packsinecos.mode = 1;
                 // The step table starts right after the N-1 sample counts, which occupy addresses
                 // 2 through N.
                 packsinecos.address = (uint)NumberOfPoints + 1;
@@ -241,7 +241,7 @@ namespace SharcPubLib
 
                 for (int i = 0; i < PinCount; i++)
                 {
-                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.input)
+                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         arr.Add("/* " + (Pins[i] as BasePin).Name + ": Frequency Chime with Constant Gain p(n) = p(n-1)*a, with a > 1 */");
                         // NR_OF_SAMPLES is N-1, the same segment count used for the sample and
@@ -364,11 +364,11 @@ namespace SharcPubLib
             packarr = new FixInt32Package[2];
             packarr[0] = new FixInt32Package(this, Dsp, Text+"_Sine", 2, 30, -1, "Sine");
             packarr[0].DoubleValue = (Math.Sin((double)arr[1] * Math.PI));
-            packarr[0].mode = (int)BasePin.PinDirection.parameter;
+            packarr[0].mode = 1;
             packarr[0].address = 0;
             packarr[1] = new FixInt32Package(this, Dsp, Text+"_Cos", 2, 30, -1, "Cos");
             packarr[1].DoubleValue = (Math.Cos((double)arr[1] * Math.PI));
-            packarr[1].mode = (int)BasePin.PinDirection.parameter;
+            packarr[1].mode = 1;
             packarr[1].address = 1;
             Dsp.Write(packarr);
 
@@ -391,7 +391,7 @@ namespace SharcPubLib
             packsinecos = new FixInt64ArrayPackage(this, Dsp, Text+"_SinCos", 2, 62, 2 * (NumberOfPoints - 1));
             packsinecos.FriendlyName = "_SinCos";
             packsinecos.DoubleValues = sinecos;
-            packsinecos.mode = (int)BasePin.PinDirection.parameter;
+            packsinecos.mode = 1;
             packsinecos.address = (uint)NumberOfPoints + 1;
             Dsp.Write(packsinecos);
 
@@ -404,7 +404,7 @@ namespace SharcPubLib
                 packsamples = new FixInt32ArrayPackage(this, Dsp, Text+"_Samples", 32, 0, NumberOfPoints - 1);
                 packsamples.FriendlyName = "Samples";
                 packsamples.DoubleValues = samples;
-                packsamples.mode = (int)BasePin.PinDirection.parameter;
+                packsamples.mode = 1;
                 packsamples.address = 2;
                 Dsp.Write(packsamples);
             }

@@ -16,8 +16,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Control;
 
 #endregion
 

@@ -15,7 +15,6 @@ namespace SharcPubLib
 	using System.Collections;
 	using RALDARENCtrls;
 	using Analog.BaseLib.IC;
-	using Analog.BaseLib.Errors;
 	using Analog.BaseLib.Algorithm;
 	using Analog.BaseLib.Pin;
 	using System.Runtime.CompilerServices;

@@ -157,12 +157,12 @@ namespace SharcPubLib
 				// example, r = 0.25 gives an angle of π/4, so both sine and cosine are about
 				// 0.7071.
 				packarr[0].DoubleValue = Math.Sin((double)rarr[2]*Math.PI);
-				packarr[0].mode = WriteMode.AFTER_INIT;
+				packarr[0].mode = 1;
 				packarr[0].address = 0;
 				packarr[1] = new FixInt32Package(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.costone"),2,30,-1,Res.GetString("SharcModules.ChimeWGain.Write.costone2"));
 		
 				packarr[1].DoubleValue = Math.Cos((double)rarr[2]*Math.PI);
-				packarr[1].mode = WriteMode.AFTER_INIT;
+				packarr[1].mode = 1;
 				packarr[1].address = 1;
 
 				base.Dsp.Write(packarr);
@@ -219,14 +219,14 @@ namespace SharcPubLib
 				packsamples = new FixInt32ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Apackets"),32,0,NumberOfFreqPoints-1); 
 				packsamples.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.Apackets2");
 				packsamples.DoubleValues = sampleArr;
-				packsamples.mode = WriteMode.AFTER_INIT;
+				packsamples.mode = 1;
 				packsamples.address = (uint)(2);
 				base.Dsp.Write(packsamples);
 
 				packsinecos = new FixInt64ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Bpackets"),2,62,2*(NumberOfFreqPoints-1));
 				packsinecos.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.Bpackets2");
 				packsinecos.DoubleValues = cosArr;
-				packsinecos.mode = WriteMode.AFTER_INIT;
+				packsinecos.mode = 1;
 				// Address N+1 (that is, F+2) is the first word after the F sample positions
 				// written from address 2.
 				packsinecos.address = (uint)(NumberOfFreqPoints+1);
@@ -234,7 +234,7 @@ namespace SharcPubLib
 
 				Startgain = new FloatPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Startgain"),-1,Res.GetString("SharcModules.ChimeWGain.Write.Startgain2"));
 				Startgain.DoubleValue = (double)rarr[5];
-				Startgain.mode = WriteMode.AFTER_INIT;
+				Startgain.mode = 1;
 				// Start gain follows the 2 + F + 4F words of tone, positions and cosine/sine data.
 				Startgain.address = (uint)((NumberOfFreqPoints-1)*5+2);
 				base.Dsp.Write(Startgain);
@@ -245,7 +245,7 @@ namespace SharcPubLib
 				gainpacksamples = new FixInt32ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.GainNSamples"),32,0,NumberOfGainPoints-1); 
 				gainpacksamples.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.GainNSamples2");
 				gainpacksamples.DoubleValues = gainnumsamples;
-				gainpacksamples.mode = WriteMode.AFTER_INIT;
+				gainpacksamples.mode = 1;
 				// Gain sample counts directly follow the start gain.
 				gainpacksamples.address = (uint)((NumberOfFreqPoints-1)*5+3); 
 
@@ -256,7 +256,7 @@ namespace SharcPubLib
 				packgain = new FloatArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.GainN"),NumberOfGainPoints-1);
 				packgain.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.GainN2");
 				packgain.DoubleValues = gain ;
-				packgain.mode = WriteMode.AFTER_INIT;
+				packgain.mode = 1;
 				// Gain values follow the G gain sample counts.
 				packgain.address = (uint)((NumberOfFreqPoints-1)*5+(NumberOfGainPoints-1)+3); 
 				base.Dsp.Write(packgain); 
@@ -284,7 +284,7 @@ namespace SharcPubLib
 				for(int i = 0;i < base.PinCount;i++)
 				{
 					// Only input pins produce a code block; output pins are skipped.
-					if((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.INPUT)continue;
+					if((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.Input)continue;
 					arr.Add(Res.GetString("SharcPubLib.ChimeWGain.Code.start")+(base.Pins[i] as BasePin).Name+">>");
 					// The loop count in this line is the number of frequency segments, F.
 					arr.Add(Res.GetString("SharcPubLib.ChimeWGain.Code.var1")+(NumberOfFreqPoints-1).ToString()+Res.GetString("SharcPubLib.ChimeWGain.Code.var1a")); 
@@ -435,12 +435,12 @@ namespace SharcPubLib
 				packarr = new FixInt32Package[2];
 				packarr[0] = new FixInt32Package(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.sintone"),2,30,-1,Res.GetString("SharcModules.ChimeWGain.Write.sintone2"));
 				packarr[0].DoubleValue = Math.Sin((double)(arr[1])*Math.PI);
-				packarr[0].mode = WriteMode.AFTER_INIT;
+				packarr[0].mode = 1;
 				packarr[0].address = 0;
 				packarr[1] = new FixInt32Package(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.costone"),2,30,-1,Res.GetString("SharcModules.ChimeWGain.Write.costone2"));
 	
 				packarr[1].DoubleValue = Math.Cos((double)(arr[1])*Math.PI);
-				packarr[1].mode = WriteMode.AFTER_INIT;
+				packarr[1].mode = 1;
 				packarr[1].address = 1;
 
 				// This branch uses the positions in arr[2] only to compute rotations; it does not
@@ -473,7 +473,7 @@ namespace SharcPubLib
 				packsinecos = new FixInt64ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Bpackets"),2,62,2*(NumberOfFreqPoints-1));
 				packsinecos.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.Bpackets2");
 				packsinecos.DoubleValues = cosArr;
-				packsinecos.mode = WriteMode.AFTER_INIT;
+				packsinecos.mode = 1;
 				packsinecos.address = (uint)(NumberOfFreqPoints+1);
 				base.Dsp.Write(packsinecos);
 			}
@@ -487,7 +487,7 @@ namespace SharcPubLib
 				packsamples = new FixInt32ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Apackets"),32,0,NumberOfFreqPoints-1); 
 				packsamples.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.Apackets2");
 				packsamples.DoubleValues = sampleArr;
-				packsamples.mode = WriteMode.AFTER_INIT;
+				packsamples.mode = 1;
 				packsamples.address = (uint)2;
 				base.Dsp.Write(packsamples);
 
@@ -497,7 +497,7 @@ namespace SharcPubLib
 			{ 
 				Startgain = new FloatPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.Startgain"),-1,Res.GetString("SharcModules.ChimeWGain.Write.Startgain2"));
 				Startgain.DoubleValue = (double)arr[1];
-				Startgain.mode = WriteMode.AFTER_INIT;
+				Startgain.mode = 1;
 				Startgain.address = (uint)((NumberOfFreqPoints-1)*5+2);
 				base.Dsp.Write(Startgain);
 
@@ -506,7 +506,7 @@ namespace SharcPubLib
 				packgain = new FloatArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.GainN"),NumberOfGainPoints-1);
 				packgain.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.GainN2");
 				packgain.DoubleValues = gain;
-				packgain.mode = WriteMode.AFTER_INIT;
+				packgain.mode = 1;
 				packgain.address = (uint)((NumberOfFreqPoints-1)*5+(NumberOfGainPoints-1)+3);
 				base.Dsp.Write(packgain);
 			}
@@ -520,7 +520,7 @@ namespace SharcPubLib
 				gainpacksamples = new FixInt32ArrayPackage(this,base.Dsp,base.Text+Res.GetString("SharcModules.ChimeWGain.Write.GainNSamples"),32,0,NumberOfGainPoints-1);
 				gainpacksamples.FriendlyName = Res.GetString("SharcModules.ChimeWGain.Write.GainNSamples");
 				gainpacksamples.DoubleValues= gainNumSamples;
-				gainpacksamples.mode = WriteMode.AFTER_INIT;
+				gainpacksamples.mode = 1;
 				gainpacksamples.address = (uint)((NumberOfFreqPoints-1)*5+3); 
 
 				base.Dsp.Write(gainpacksamples); 

@@ -13,10 +13,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.UI;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Utils;
-using Analog.BaseLib.Error;
 using SharcPubLib;
 using RALDARENCtrls;
 using Analog.BaseLib.IC;
@@ -81,7 +78,7 @@ namespace SharcPubLib
         // receives index 2 writes the parameter Mux1DAUMUX2.
         FixInt32Package package=new FixInt32Package(this,Dsp,"",32,0,address,"DAUMUX"); 
         package.DoubleValue =(genData.scale);
-			 package.mode=ModifyMode.Value;
+			 package.mode=1;
         package.parameterName=Text+"DAUMUX"+address.ToString();
         package.address=(uint)address;
         // The value is written to the processor before the transfer function is recalculated. If

@@ -13,9 +13,7 @@ namespace SharcPubLib
    using System.Runtime.Serialization;
    using Analog.BaseLib.Algorithm;
    using Analog.BaseLib.Pin;
-   using Analog.BaseLib.Digital;
    using Analog.BaseLib.IC;
-   using Analog.BaseLib.Exceptions;
    using RALDARENCtrls;
 
    [PinsAttribute(1,1),

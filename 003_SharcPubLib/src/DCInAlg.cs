@@ -93,7 +93,7 @@ namespace SharcPubLib
             {
                 pack = new FloatPackage(this, Dsp, base.Text,repcount, "floatS");
                 pack.DoubleValue = (double)rarr[0];
-                pack.mode = (int)FixIntPackage.modes.STORELITTLE;
+                pack.mode = 1;
                 pack.address = 0;
                 Dsp.Write(pack);
             }
@@ -150,6 +150,8 @@ namespace SharcPubLib
             get
             {
                 ArrayList codearr;
+                // Numbers this block's segments apart from other DC blocks of the cell.
+                int num = CellIndex;
 
                 if(IsCustomized){
                       codearr = Codes;

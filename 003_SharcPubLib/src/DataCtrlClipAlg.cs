@@ -13,6 +13,7 @@ namespace SharcPubLib
    using System.Runtime.Serialization;
    using System.Runtime.Serialization.Formatters.Binary;
    using Analog.BaseLib.Algorithm;
+   using Analog.BaseLib.IC;
    using Analog.BaseLib.Pin;
    using RALDARENCtrls;
 

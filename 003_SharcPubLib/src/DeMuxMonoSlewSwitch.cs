@@ -3,7 +3,6 @@
  */
 using System;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Instruments;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib;
 using System.Collections;

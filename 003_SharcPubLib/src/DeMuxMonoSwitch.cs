@@ -15,10 +15,7 @@ using Analog.ComplexN;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.DataBase;
-using Analog.BaseLib.Utility;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Viewer;
 
 namespace SharcPubLib
 {
@@ -225,7 +222,7 @@ namespace SharcPubLib
                     // to Sw_Channel, a channel variable set to -1, and a one-word increase of the
                     // block's bsz_ symbol, so three outputs raise it by 3.
                     for (int i = 0; i < PinCount; i++)
-                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.output)
+                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
                         {
                             retarr.Add("#define "+(Pins[i] as BasePin).Name+"    Sw_Channel");
                             retarr.Add(".VAR    " + Text + "_Sw_Channel = - 1;");

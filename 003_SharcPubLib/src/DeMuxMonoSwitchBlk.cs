@@ -13,8 +13,6 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Analog.RALDARENCtrls;
-using Analog.FixIntLib;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;

@@ -10,17 +10,11 @@ using System.Collections;
 using System.Runtime.Serialization;
 
 using RALDARENCtrls;
-using RALDARENPubLib;
 
 using Analog.ComplexN;
-using Analog.ComplexN.Functions;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Symbol;
-using Analog.BaseLib.Rep;
-using Analog.BaseLib.Functions;
 
 namespace SharcPubLib
 {

@@ -124,7 +124,7 @@ namespace SharcPubLib
 				delay = (int)rarr[0];
                 pack = new FixInt32Package(this, Dsp, base.Text, 32,0,-1, "intS");
 				pack.DoubleValue = (double)delay;
-                pack.mode = (int)FixIntPackage.modes.STORELITTLE;
+                pack.mode = 1;
                 pack.address = 0;
                 // The package is written only for repetition 0, while the transfer functions are
                 // recalculated on every call.
@@ -196,7 +196,7 @@ namespace SharcPubLib
                     for (int i = 0; i < PinCount; i++)
                     {
                         //only generate code for the input piun
-                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.IN)
+                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input)
                         {
                             codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delay[" + (MaxDelay + 1) + "];"); // Add Prev Latitude Input buffer
                             if (first)
@@ -387,13 +387,13 @@ namespace SharcPubLib
                     // for either type.
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.IN && ((BasePin)Pins[i]).Data == BasePin.PinData.INT)
+                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input && ((BasePin)Pins[i]).Data == BasePin.PinData.INT)
                         {
 							codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delay[" + (MaxDelay + 1) + "];");
                             codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delayed[2];"); //some of these will not be used, but for address consistency these must be pre-instantiated
                             codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Idx;");
                         }
-                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.IN && ((BasePin)Pins[i]).Data == BasePin.PinData.FLOAT)
+                        if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input && ((BasePin)Pins[i]).Data == BasePin.PinData.FLOAT)
                         {
                             codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delay[" + (MaxDelay + 1) + "];");
                             if (RepCount == 1)

@@ -11,7 +11,6 @@ using System.Runtime.Serialization;
 using System.Collections;
 using Analog.BaseLib;
 using System.Windows.Forms;
-using Analog.BaseLib.IC.SHARC;
 using Analog.BaseLib.Algorithm;
 
 
@@ -25,7 +24,7 @@ namespace SharcPubLib {
 	[TreeToolBoxAtt("External Module")]
 	[AlgFriendlyName("External Module ")]
 	[Pins(1,1)]
-	public class ExtModuleAlgo : Analog.BaseLib.Algorithm.BaseSharcAlgorithm,IExt,Analog.BaseLib.IC.ISharcDSP,Analog.BaseLib.IC.ISharc46xDSP
+	public class ExtModuleAlgo : BaseSharcAlgorithm,IExt,Analog.BaseLib.IC.ISharcDSP,Analog.BaseLib.IC.ISharc46xDSP
 	{
         /// <summary>
         /// Reported by InputPinCount; set to 1 on construction and rewritten by ChangeAlgorithm.

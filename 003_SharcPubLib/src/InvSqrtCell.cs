@@ -13,12 +13,9 @@ using System.Reflection;
 
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 
 namespace SharcPubLib
 {
@@ -50,7 +47,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 
 			Assembly myAssembly = Assembly.GetExecutingAssembly();
@@ -74,5 +71,10 @@ namespace SharcPubLib
 		}
 
 
+	}
+
+	/// <summary>The algorithms the inverse square root cell takes.</summary>
+	public interface IInvSqrt
+	{
 	}
 }

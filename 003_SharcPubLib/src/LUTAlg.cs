@@ -15,8 +15,6 @@ using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Manager;
-using Analog.BaseLib.BaseLib;
 
 namespace SharcPubLib
 {
@@ -92,12 +90,12 @@ namespace SharcPubLib
         /// Factory for making output and input pins.
         /// If no pins are present in the algorithm, input pin for array is made.
         /// </summary>
-        public override Pin.BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
+        public override BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
         {
             // Pins created while fewer than two exist get array data whatever was asked. With one
             // input and one output declared, both the index pin and the output pin carry arrays.
             if(PinCount == 0 || PinCount == 1)
-                data = Pin.BasePin.PinData.Array;
+                data = BasePin.PinData.Array;
             return base.MakePin(dir, signal, data);
         }
 
@@ -128,7 +126,7 @@ namespace SharcPubLib
                     // The size word holds TableSize - 1, so an 8-entry table writes 7. This
                     // matches the lut_size declaration in Code.
                     pack.DoubleValue = (double)(TableSize - 1);
-                    pack.mode = Package.Mode.block;
+                    pack.mode = 1;
                     pack.address = 0;
                     Dsp.Write(pack);
 
@@ -147,7 +145,7 @@ namespace SharcPubLib
                     // items of rarr are taken and any extra items are ignored.
                     packarr = new FloatArrayPackage(this, Dsp, Text + ".lut_array", TableSize);
                     packarr.FriendlyName = ".lut_array";
-                    packarr.mode = Package.Mode.block;
+                    packarr.mode = 1;
                     packarr.address = 1;
                     packarr.DoubleValues = (double[])rarr.GetRange(0, TableSize).ToArray(typeof(double));
 
@@ -182,7 +180,7 @@ namespace SharcPubLib
                 // after the pin, lut_size, four empty lines, the circular table array and temp.
                 for (int i = 0; i < PinCount; ++i)
                 {
-                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.In )
+                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input )
                     {
                         // Define reference variables
                         lines.Add(".VAR/CIRC " + ((BasePin)Pins[i]).Name + ";");

@@ -12,8 +12,6 @@ using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Manager;
-using Analog.BaseLib.BaseLib;
 
 namespace SharcPubLib
 {
@@ -50,13 +48,13 @@ namespace SharcPubLib
 
                 for (int i = 0; i < PinCount; i++)
                 {
-                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.In)
+                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input)
                     {
                         lines.Add("");
                         lines.Add(".VAR/CIRC " + i + ";");
                         lines.Add("");
                     }
-                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Out)
+                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Output)
                     {
                         lines.Add("");
                         lines.Add(".VAR/CIRC " + i + ";");

@@ -13,8 +13,6 @@ using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Manager;
-using Analog.BaseLib.BaseLib;
 
 namespace SharcPubLib
 {

@@ -13,8 +13,6 @@ using Analog.BaseLib.Cell;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Manager;
-using Analog.BaseLib.BaseLib;
 
 namespace SharcPubLib
 {
@@ -65,7 +63,7 @@ namespace SharcPubLib
                     // The full entry count is written here rather than count minus one, so an
                     // 8-entry table sends 8.
                     pack.DoubleValue = (double)TableSize;
-                    pack.mode = Package.Mode.block;
+                    pack.mode = 1;
                     pack.address = 0;
                     Dsp.Write(pack);
 
@@ -83,7 +81,7 @@ namespace SharcPubLib
                     // TableSize + 1.
                     packarr = new FloatArrayPackage(this, Dsp, Text + ".lut_array", TableSize);
                     packarr.FriendlyName = ".lut_array";
-                    packarr.mode = Package.Mode.block;
+                    packarr.mode = 1;
                     packarr.address = 1;
                     // Only the first TableSize items of rarr are used, and fewer items than that
                     // throw into the catch.
@@ -115,13 +113,13 @@ namespace SharcPubLib
 
                 for (int i = 0; i < PinCount; i++)
                 {
-                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.In)
+                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Input)
                     {
                         lines.Add("");
                         lines.Add(".VAR/CIRC " + i + ";");
                         lines.Add("");
                     }
-                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Out)
+                    if (((BasePin)Pins[i]).Direction == BasePin.PinDirection.Output)
                     {
                         lines.Add("");
                         lines.Add(".VAR/CIRC " + i + ";");

@@ -10,6 +10,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Microsoft.VisualBasic;
 using System.Runtime.CompilerServices;
 

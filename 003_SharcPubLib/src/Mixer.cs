@@ -351,4 +351,13 @@ namespace SharcPubLib {
         
         #endregion Data send members
     }
+
+    /// <summary>
+    /// Named debug switches of the mixer blocks: while "audio" is on they write their gains and
+    /// give their code. It is on.
+    /// </summary>
+    static class Debugger {
+        public static readonly System.Collections.Generic.Dictionary<string, bool> enable =
+            new System.Collections.Generic.Dictionary<string, bool> { { "audio", true } };
+    }
 }

@@ -9,7 +9,6 @@ using Analog.Data;
 using Analog.BaseLib.Cell;
 using Analog.Logging;
 using Analog.BaseLib.Algorithm;
-using SharcPubLib.UI;
 using Cell = Analog.BaseLib.Cell;
 
 namespace SharcPubLib
@@ -49,7 +48,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl (int a)
+		public override System.Windows.Forms.Control CreateAlgCtrl (int a)
 		{
 			System.Reflection.Assembly assembly;
 			assembly = System.Reflection.Assembly.GetExecutingAssembly();
@@ -73,5 +72,10 @@ namespace SharcPubLib
 		public override void PackData(object sender, System.EventArgs evt)
 		{
 		}
+	}
+
+	/// <summary>The algorithms the mono to multichannel cell takes.</summary>
+	public interface IMono2Mult
+	{
 	}
 }

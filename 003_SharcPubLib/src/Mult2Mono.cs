@@ -14,12 +14,9 @@ using System.Reflection;
 
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 
 namespace SharcPubLib
 {
@@ -50,7 +47,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 
 			Assembly myAssembly = Assembly.GetExecutingAssembly();
@@ -77,5 +74,10 @@ namespace SharcPubLib
 		}
 
 
+	}
+
+	/// <summary>The algorithms the multichannel to mono cell takes.</summary>
+	public interface IMult2Mono
+	{
 	}
 }

@@ -9,8 +9,6 @@
 using System;
 using System.Collections;
 
-using Analog.FixedPoint;
-using Analog.Utility;
 using Analog.ComplexN;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
@@ -231,7 +229,7 @@ namespace SharcPubLib
                 for (int r = 0; r < this.PinCount; r++ )
                 {
 					 
-					if ((this.Pins[r] as Analog.BaseLib.Pin.BasePin).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.In)
+					if ((this.Pins[r] as Analog.BaseLib.Pin.BasePin).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
 					{
                         // The first input uses PX = PX-PY and every later one PX = PX+PY, so three
                         // inputs give -, +, +.

@@ -112,7 +112,7 @@ namespace SharcPubLib
                     double stepsize = System.Math.Pow(2, -SlewStepFactor);
                     steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, (string)".slewstep");
                     steppack.DoubleValue = stepsize;
-                    steppack.mode = (int)Package.MODEparams.DataPass;
+                    steppack.mode = 1;
                     steppack.address = 0;
                     InitialDownload = false;
 
@@ -125,7 +125,7 @@ namespace SharcPubLib
 				// unchanged.
 				gainpack.DoubleValue = (double)dataarr[0];
 				
-				gainpack.mode = (int)Package.MODEparams.DataPass;
+				gainpack.mode = 1;
                 // Repeat 0 lands at address 1 and repeat 2 at address 3, which leaves address 0
                 // for the slew step.
                 gainpack.address = (uint)(repcount + 1);// offset by one because of the slew factor

@@ -109,7 +109,7 @@ namespace SharcPubLib
                     double stepsize = System.Math.Pow(2, -SlewStepFactor);
                     steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, (string)".slewstep");
                     steppack.DoubleValue = stepsize;
-                    steppack.mode = (int)Package.MODEparams.DataPass;
+                    steppack.mode = 1;
                     steppack.address = 0;
                     InitialDownload = false;
 
@@ -120,7 +120,7 @@ namespace SharcPubLib
 				// drops the update, so the stored gain stays unchanged.
 				pack.DoubleValue = (double)dataarr[0];
 				
-				pack.mode = (int)Package.MODEparams.DataPass;
+				pack.mode = 1;
                 pack.address = (uint)(1 + repcount);  // offset by one because of the slew factor
 				// One gain for each pair, taken from the package's TruncatedValue and used for
 				// both channels in CalculateTF.

@@ -218,7 +218,7 @@ namespace SharcPubLib
                 // produce lines.
                 for (int r = 0; r < this.PinCount; r++)
                 {
-					if ((this.Pins[r] as Analog.BaseLib.Pin.BasePin).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.In)
+					if ((this.Pins[r] as Analog.BaseLib.Pin.BasePin).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
 					{
 						// r++ consumes the partner pin, so the loop steps over pairs: at r=2 this
 						// names pins 2 and 3, r becomes 3, and the loop moves on to 4. This relies

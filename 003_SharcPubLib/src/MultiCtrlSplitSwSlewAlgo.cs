@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib;
-using Analog.BaseLib.UI; 
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using RALDARENCtrls;

@@ -10,7 +10,6 @@ using Analog.Data;
 using Analog.BaseLib.Cell;
 using Analog.Logging;
 using Analog.BaseLib.Algorithm;
-using SharcPubLib.UI;
 using Cell = Analog.BaseLib.Cell;
 
 using System.Collections;
@@ -90,7 +89,7 @@ namespace SharcPubLib
 
 		}
 
-		public override Control CreateAlgCtrl (int a)
+		public override System.Windows.Forms.Control CreateAlgCtrl (int a)
 		{
 
 			RadioButton twn = new RadioButton ();
@@ -131,5 +130,10 @@ namespace SharcPubLib
 				SendData (sender, dataarr);
 			}
 		}
+	}
+
+	/// <summary>The algorithms the 12-channel switch cell takes.</summary>
+	public interface IMux12
+	{
 	}
 }

@@ -114,7 +114,7 @@ namespace SharcPubLib
 					if((double)dataarr[i] != 0d)
 					{
 						this.pack.DoubleValue = i;
-						this.pack.mode = FixInt32Package.packMode.JustWrite;
+						this.pack.mode = 1;
 						this.pack.parameterName = this.Text + "";
 						this.pack.address = 0;
 					}

@@ -7,6 +7,7 @@
  */
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;

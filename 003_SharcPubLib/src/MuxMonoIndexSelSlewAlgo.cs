@@ -26,6 +26,13 @@ namespace SharcPubLib
    Pins(2, 1), TreeToolBoxAtt("Multiplexers.Index Selectable.Clickless SW Slew.Mono")]
   public class MuxMonoIndexSelSlewAlgo : BaseSharcAlgorithm, IDCinputmuxAlgSlew, ISharcDSP, ISharc46xDSP
   {
+    // The block's symbols in the generated code: the selected input's index, the ramp (slew)
+    // values, and the store and load of the running slew state.
+    string in_ { get { return Text + "_in"; } }
+    string rs_ { get { return Text + "_ramp"; } }
+    string ss_ { get { return "dm(" + Text + "_state) = r4"; } }
+    string ls_ { get { return "r4 = dm(" + Text + "_state)"; } }
+
     // Holds the speed package built most recently by ReceiveData, which replaces it on every call;
     // nothing else in the class reads it.
     private FloatPackage pack;
@@ -96,7 +103,7 @@ namespace SharcPubLib
         // declared by SizeParamMem.
         pack = new FloatPackage(this, Dsp, Text + ":speed", -1, "U31.32");
         pack.DoubleValue = dec;
-        pack.mode = Package.Mode.write;
+        pack.mode = 1;
         pack.address = 0;
         // Every repetition rebuilds the package, but only the call with repcount 0 writes it, so a
         // block repeated three times sends one write. A failed cast or write throws, the empty

@@ -9,7 +9,6 @@
 using System;
 using RALDARENCtrls;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Csdsp;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
@@ -132,7 +131,7 @@ namespace SharcPubLib
                     if (data.scale == 1)
                     {
                         this.pack.DoubleValue = i;
-                        this.pack.mode = FixInt32Package.packMode.JustWrite;
+                        this.pack.mode = 1;
                         this.pack.address = 0;
                         this.Dsp.Write(this.pack);
                     }

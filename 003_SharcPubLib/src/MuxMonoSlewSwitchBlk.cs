@@ -17,11 +17,8 @@ using RALDARENCtrls;
 using RALDARENCtrls.Volume_Controls;
 
 using Analog.BaseLib.IC;
-using Analog.BaseLib.UI;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Utils;
-using Analog.BaseLib.Error;
 
 namespace SharcPubLib
 {  

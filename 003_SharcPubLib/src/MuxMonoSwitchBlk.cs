@@ -21,6 +21,9 @@ namespace SharcPubLib
   [AlgFriendlyName("Nx1 Mono Mux Switch (Block)")]
   public class MuxMonoSwitchBlk : MuxMonoSwitch, IBlockAlg
   {
+    // The block's input-selection variable in the generated code (the index the switch writes).
+    string in_ { get { return Text + "_in"; } }
+
     /// <summary>
     /// Instantiate a MuxMonoSwitchBlk instance
     /// </summary>

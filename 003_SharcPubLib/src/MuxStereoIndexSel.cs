@@ -8,6 +8,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using RALDARENCtrls;
 

@@ -10,9 +10,7 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Exceptions;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Util;
 
 namespace SharcPubLib
 {

@@ -301,7 +301,7 @@ namespace SharcPubLib
                     // direction produce output.
                     for (int i = 0; i < this.PinCount; i += 2)
                     {
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.free)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             // The first free pair only gets label comments. Code is emitted only
                             // for the free pairs that follow it.
@@ -359,7 +359,7 @@ namespace SharcPubLib
                     // reuse it inside their own algcntr == 0 blocks.
                     for (int i = 0; i < this.PinCount; i += 2)
                     {
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.free)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             if (firstmux)
                             {
@@ -588,7 +588,7 @@ namespace SharcPubLib
                 // its own label.
                 for (int ii = 0; ii < this.PinCount; ii++)
                 {
-                    if ((this.Pins[ii] as BasePin).Direction == BasePin.PinDirection.free)
+                    if ((this.Pins[ii] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         if (firstmux)
                         {

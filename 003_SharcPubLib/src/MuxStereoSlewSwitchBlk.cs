@@ -13,6 +13,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 
 using RALDARENCtrls.Volume_Controls;
 

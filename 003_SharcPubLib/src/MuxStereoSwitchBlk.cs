@@ -9,6 +9,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
 namespace SharcPubLib
@@ -21,6 +22,9 @@ namespace SharcPubLib
   [AlgFriendlyName("Nx2 Mux Switch (Block)")]
   public class MuxStereoSwitchBlk : MuxStereoSwitch, IBlockAlg
   {
+    // The block's input-selection variable in the generated code (the index the switch writes).
+    string in_ { get { return Text + "_in"; } }
+
     /// <summary>
     /// Instantiate a MuxStereoSwitchBlk instance
     /// </summary>

@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {
@@ -21,7 +22,7 @@ namespace SharcPubLib
     [Analog.BaseLib.Algorithm.AlgFriendlyName("N Channel Cross Mixer (Block)")]
     [Analog.BaseLib.Algorithm.PinsAttribute(1, 1)]
     [Obsolete]
-    public class MxNAlgo : MultiBaseSharcAlgorithm, RALDARENCtrls.INxMMixerAlg, ISharcDSP, ISharc46xDSP, Analog.BaseLib.Algorithm.IBlockAlg
+    public class MxNAlgo : MultiBaseSharcAlgorithm, RALDARENCtrls.INxMMixerAlg, IMxN, ISharcDSP, ISharc46xDSP, Analog.BaseLib.Algorithm.IBlockAlg
     {
         #region Member Variables
         /// <summary>
@@ -35,6 +36,20 @@ namespace SharcPubLib
         /// frequency grid of the first input pin that has a transfer function.
         /// </summary>
         private Analog.ComplexN.ComplexArr data;
+        /// <summary>
+        /// The block sits on an IC (the board's DSP), so gains can be written to it.
+        /// </summary>
+        private bool onMasterBD
+        {
+            get { return this.Dsp != null; }
+        }
+        /// <summary>
+        /// The block is loaded on its cell, so its pins carry transfer functions.
+        /// </summary>
+        private bool blockLoad
+        {
+            get { return this.Cell != null; }
+        }
 
         #endregion
 
@@ -230,7 +245,7 @@ namespace SharcPubLib
                 for (int i = 0; i < this.PinCount; i++)
                 {
                     //if we get an input Pin, then add it's transfer function to the sum
-                    if (((Analog.BaseLib.Pin.BasePin)this.Pins[i]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.PinIn)
+                    if (((Analog.BaseLib.Pin.BasePin)this.Pins[i]).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
                     {
                         // if we have a transfer function of the pin
                         if (((Analog.BaseLib.Pin.BasePin)this.Pins[i]).TFarr != null)
@@ -291,6 +306,32 @@ namespace SharcPubLib
         }
 
         /// <summary>
+        /// IMxN: the MxNMixer cell's table holds one gain per input and output, N*M values.
+        /// </summary>
+        public int GetNumOfCoeffs
+        {
+            get
+            {
+                return this.NCount * this.MCount;
+            }
+        }
+
+        /// <summary>
+        /// IMxN: the MxNMixer cell sets the number of inputs N; input pins are added or removed to match.
+        /// </summary>
+        public void SetInputPins(int n)
+        {
+            int inputs = 0;
+            foreach (Analog.BaseLib.Pin.BasePin pin in this.Pins)
+                if (pin.Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
+                    inputs++;
+            this.RemovePins(Analog.BaseLib.Pin.BasePin.PinDirection.Input, inputs - n);
+            for (; inputs < n; inputs++)
+                this.InsertPins(inputs, this.MakePin(Analog.BaseLib.Pin.BasePin.PinDirection.Input, Analog.BaseLib.Pin.BasePin.PinSignal.Audio, Analog.BaseLib.Pin.BasePin.PinData.Float));
+            this.RepeaterN.RepeatCount = n;
+        }
+
+        /// <summary>
         /// Generates the Code view.
         /// </summary>
         public override ArrayList Code
@@ -313,7 +354,7 @@ namespace SharcPubLib
                 n.Add("shared float " + Analog.BaseLib.Language.gMxGainScratch + "[" + this.PinCount + "];");
                 for (int i = 0; i < this.PinCount; i++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)(this.Pins[i])).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.PinIn)
+                    if (((Analog.BaseLib.Pin.BasePin)(this.Pins[i])).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
                     {
                         n.Add("");
                         n.Add("volatile shared float *" + i + "_ptr;");
@@ -326,7 +367,7 @@ namespace SharcPubLib
                 }
                 for (int i = 0; i < this.PinCount; i++)
                 {
-                    if (((Analog.BaseLib.Pin.BasePin)(this.Pins[i])).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.PinOut)
+                    if (((Analog.BaseLib.Pin.BasePin)(this.Pins[i])).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Output)
                     {
                         n.Add("volatile shared float *" + i + "_ptr;");
                         n.Add("extern int DelayTransliterate_" + j++ + "Y;");

@@ -12,7 +12,6 @@ using Analog.Data;
 using Analog.BaseLib.Cell;
 using Analog.Logging;
 using Analog.BaseLib.Algorithm;
-using SharcPubLib.UI;
 using Northwoods.Go;
 using WeldeLin;
 using Cell = Analog.BaseLib.Cell;
@@ -60,7 +59,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl (int a)
+		public override System.Windows.Forms.Control CreateAlgCtrl (int a)
 		{
 			MyTableCtrl td = new MyTableCtrl ();
 			td.ButtonText = "";
@@ -148,7 +147,7 @@ namespace SharcPubLib
 		public override void PackData(object sender, System.EventArgs evt)
 		{		
 			ArrayList datarr = new ArrayList ();
-			Control ctrl = sender as Control;
+			System.Windows.Forms.Control ctrl = sender as System.Windows.Forms.Control;
 			// The table's values are copied into the list in order, one per coefficient.
 			double[] temp = (ctrl as MyTableCtrl).Values;
 			datarr.AddRange (temp);
@@ -175,5 +174,13 @@ namespace SharcPubLib
 			return true;			
 		}
 		#endregion
+	}
+
+	/// <summary>The algorithms the MxNMixer cell takes: the gain count of its table and a settable input count.</summary>
+	public interface IMxN
+	{
+		int GetNumOfCoeffs { get; }
+
+		void SetInputPins(int n);
 	}
 }

@@ -170,7 +170,7 @@ namespace SharcPubLib
                     word.FriendlyName = Right.GetString(ByteView.ldecfJj("\x000d\x1d3@Q\x03\x03NC\x03I"));
 
                     // Load the words
-                    word.mode = Package.Overwrite;
+                    word.mode = 1;
                     
                     // Overwrite from address 0 replaces the block's whole parameter area in one
                     // write.
@@ -217,7 +217,7 @@ namespace SharcPubLib
                     // m are taken to be within the matrix a previous ReceiveData loaded.
                     DoubleValue = gain,
                     parameterName = Text + Right.GetString(ByteView.ldecfJj("\x000d*\x03")) + n + Right.GetString(ByteView.ldecfJj("\x000d*\x03")) + m,
-                    mode = Package.Increment,
+                    mode = 1,
                     address = (UInt32)(m + n*M)
                 };
 

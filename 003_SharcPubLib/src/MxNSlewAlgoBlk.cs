@@ -32,6 +32,8 @@ namespace SharcPubLib
 		/// </summary>
 		private System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, double>> multipliers;
 		private ComplexArr data;
+		// Name of the gain table's package and, with the two indices, of each gain.
+		const string Gain = "_Gain";
 
 		// Constructors
 		public MxNSlewAlgoBlk() :
@@ -110,7 +112,7 @@ namespace SharcPubLib
 				}
 				package.DoubleValues = result;
 				package.FriendlyName = Gain;
-				package.mode = FloatArrayPackage.Mode.BYNAME;
+				package.mode = 1;
 				package.address = 0;
 				// Gains are recorded for every repcount, but the package is written only on the
 				// first repetition.
@@ -140,7 +142,7 @@ namespace SharcPubLib
 				int colCount = (int)RepeaterM.RepeatCount + 1;
                 FloatPackage package = new FloatPackage(this, Dsp, "", 0, Gain) { DoubleValue = (double)gain };
 				package.parameterName = Text + Gain + n + Gain + m;
-				package.mode = FloatPackage.Mode.AT_INDEX;
+				package.mode = 1;
 				package.address =  (uint)(n * colCount + m);
 				updateGain(m, n, gain);
 				Dsp.Write(package);
@@ -184,7 +186,7 @@ namespace SharcPubLib
 			{
 				// Get the pins
 				inPin  = Pins[i] as BasePin;
-				if(inPin.Direction == BasePin.PinDirection.IN)
+				if(inPin.Direction == BasePin.PinDirection.Input)
 				{
 					// Get the complex data
 					if(inPin.TFarr!=null)

@@ -17,8 +17,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
-using Analog.TFLib;
-using Analog.TFLib.Algorithms;
 using RALDARENCtrls;
 using SharcPubLib;
 
@@ -189,7 +187,7 @@ namespace SharcPubLib {
 
 			// Traverse all pins. For each InPin, ...
 			for(int i = 0; i < PinCount; i++) {
-				if(Pins[i].Direction == BasePin.PinDirection.TARGET) {
+				if(Pins[i].Direction == BasePin.PinDirection.Input) {
 					// Inputs without a response are skipped and use up no multiplier.
 					if(Pins[i].TFarr != null) {
 						// Create the transfer function response.
@@ -245,14 +243,14 @@ namespace SharcPubLib {
 				code.Add(ALGOBLK);
 				code.Add("InPins " + PinCount + ";");
 				for(int i = 0; i < PinCount; i++)
-					if(Pins[i].Direction == BasePin.PinDirection.TARGET) {
+					if(Pins[i].Direction == BasePin.PinDirection.Input) {
 						code.Add(INPIN);
 						code.Add(PINN + i + ";");
 						code.Add(BLOCKSIZE);
 						code.Add("B" + ib++ + ";");
 					}
 				for(int i = 0; i < PinCount; i++)
-					if(Pins[i].Direction == BasePin.PinDirection.SRC) {
+					if(Pins[i].Direction == BasePin.PinDirection.Output) {
 						code.Add(PINN + i + ";");
 						code.Add("O" + ob++ + ";");
 					}

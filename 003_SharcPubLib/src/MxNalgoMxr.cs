@@ -10,7 +10,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Analog.BaseLib.Misc;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
@@ -220,7 +219,7 @@ namespace SharcPubLib
 			// throws.
 			for (int i = 0; i < PinCount; i++)
 			{
-				if (Pins[i].Direction == BasePin.PinDirection.IN)
+				if (Pins[i].Direction == BasePin.PinDirection.Input)
 				{
                     if (Pins[i].TFarr != null)
                     {
@@ -282,7 +281,7 @@ namespace SharcPubLib
 				alist.Add(".VAR/DM/NW/CIRC _MX[" + PinCount + "];");
 				for (int q = 0; q < PinCount; q++)
 				{
-					if ((Pins[q] as BasePin).Direction == BasePin.PinDirection.IN)
+					if ((Pins[q] as BasePin).Direction == BasePin.PinDirection.Input)
 					{
 						alist.Add(".VAR/CIRC/DM/NW _IBuf[M];");
 						alist.Add(".VAR pReg_" + q + ";");
@@ -293,7 +292,7 @@ namespace SharcPubLib
 				}
 				for (int q = 0; q < PinCount; q++)
 				{
-					if ((Pins[q] as BasePin).Direction == BasePin.PinDirection.OUT)
+					if ((Pins[q] as BasePin).Direction == BasePin.PinDirection.Output)
 					{
 						alist.Add(".VAR pReg_" + q + ";");
 						alist.Add(".VAR/CIRC/DM/NW _REGISTEROUTF" + j++ + "[NN];");

@@ -12,7 +12,6 @@ using Analog.Data;
 using Analog.BaseLib.Cell;
 using Analog.Logging;
 using Analog.BaseLib.Algorithm;
-using SharcPubLib.UI;
 using WeldeLin;
 using Cell = Analog.BaseLib.Cell;
 using System.Collections;

@@ -19,7 +19,7 @@ namespace SharcPubLib
 	/// A class that implements a on off switch by the use of block condition execution.
 	/// </summary>
     [Serializable()]
-	[AlgFriendlyNameAttribute("On-Off Switch (Block)")]
+	[AlgFriendlyName("On-Off Switch (Block)")]
 	public class OnOffSwitchAlgoBlk : OnOffSwitchAlgorithm,IBlockAlg
 	{
 		#region costructors

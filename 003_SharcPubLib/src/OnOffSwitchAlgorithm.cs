@@ -23,7 +23,7 @@ namespace SharcPubLib
     /// </summary>
 	[Serializable()]
     [PinsAttribute(0,1),
-    AlgFriendlyNameAttribute("On-Off Switch"),
+    AlgFriendlyName("On-Off Switch"),
     TreeToolBoxAtt("Switch (0,1)"),
     PinNameAtt(new string[]{},new string[]{"On/Off"})]
     public class OnOffSwitchAlgorithm:BaseSharcAlgorithm,RALDARENCtrls.ISwitch,ISharcDSP,ISharc46xDSP,IInput 

@@ -128,7 +128,7 @@ namespace SharcPubLib
         /// </summary>
         /// <param name="a"></param>
         /// <returns></returns>
-        public override Control CreateAlgCtrl(int a)
+        public override System.Windows.Forms.Control CreateAlgCtrl(int a)
         {
             WeldeLin.Compressor.LookUpTableCTRL PolynomialCtrl1 = new WeldeLin.Compressor.LookUpTableCTRL();
             PolynomialCtrl1.SetSpinTextMaximum = 10000;
@@ -273,5 +273,11 @@ namespace SharcPubLib
             }
             base.ChangeValue(e, undo);
         }
+    }
+
+    /// <summary>The algorithms the polynomial cell takes: told when the table length changes.</summary>
+    public interface IPolyAlg
+    {
+        void ModifyNumTablePoints(int NumFromCell);
     }
 }

@@ -11,12 +11,9 @@ using System;
 using RALDARENCtrls;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Util;
 using System.Collections;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Folder;
 using System.Windows.Forms;
-using Analog.BaseLib.Mem;
 
 namespace SharcPubLib
 {
@@ -174,7 +171,7 @@ namespace SharcPubLib
                 {
                     // Output pins add no code; only input pins produce a load, an optional
                     // evaluation call and a store.
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         codearray.Add("r0 = DM(" + (base.Pins[i] as BasePin).Name + ");");
 
@@ -341,7 +338,7 @@ namespace SharcPubLib
                 ParamLocked = false;
                 for (int i = 0; i < base.PinCount; i++)
                 {
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         codearray.Add("r0 = DM(" + (base.Pins[i] as BasePin).Name + ");");
 

@@ -10,8 +10,6 @@ using System.Collections;
 using System.ComponentModel.Design;
 using System.Runtime.Serialization;
 
-using Analog.BaseLib.Plugin;
-using RALDARENCtrls.Counters;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
@@ -26,7 +24,7 @@ namespace SharcPubLib
     [AlgFriendlyName("Pulse Counter")]
     [PinNameAtt(new string[] { "Start/Stop","Reset","Pulse Input" }, new string[] { "Count Result" })]
     [PinsAttribute(3, 1)]
-    public class PulseCountExtResetAlg : BaseSharcAlgorithm, IPulseCount, ISharcDSP, ISharc46xDSP
+    public class PulseCountExtResetAlg : BaseSharcAlgorithm, RALDARENCtrls.IPulseCount, ISharcDSP, ISharc46xDSP
     {
         #region Memory Overhead
         public override long SizeState32Mem
@@ -135,7 +133,7 @@ namespace SharcPubLib
                 flag = true;
                 for (i = 0; i < this.PinCount; i++)
                 {
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.INPUT)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         if (flag)
                         {

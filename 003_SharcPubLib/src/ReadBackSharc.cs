@@ -14,9 +14,7 @@ using System.Runtime.Serialization;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.DataObject;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.C;
 
 using FixIntLib;
 
@@ -128,7 +126,7 @@ namespace SharcPubLib
 				// result is three lines, and the first of them embeds that pin's name.
 				for(int n=0; n<PinCount; n++)
 				{ 
-					if ( ((BasePin)Pins[n]).Direction == BasePin.PinDirection.IN )
+					if ( ((BasePin)Pins[n]).Direction == BasePin.PinDirection.Input )
 					{
 						//	Add to the array the symbol to name this pin
 						array.Add(SharcPubLibLoc.GetString(52914) + ((BasePin)Pins[n]).Name + SharcPubLibLoc.GetString(30));					

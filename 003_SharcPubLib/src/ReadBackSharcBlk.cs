@@ -37,7 +37,7 @@ namespace SharcPubLib
 				// only on BlockSize and the block's Text.
 				for(int n=0; n<PinCount; n++)
 				{ 
-					if ( ((BasePin)Pins[n]).Direction == BasePin.PinDirection.IN )
+					if ( ((BasePin)Pins[n]).Direction == BasePin.PinDirection.Input )
 					{
 						//	Add to the array the symbol to name this pin
 						array.Add(SharcPubLibLoc.GetString(4012));					

@@ -20,21 +20,15 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 
-using Analog.ConfigFile;
 using Analog.Data;
-using Analog.ProductAccess;
-using Analog.FormLib;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
-using Analog.CortexComLib;
-using Analog.BaseLib.LPE;
 
 using RALDARENCtrls;
 using SharcPubLib;
 using WeldeLin;
-using CustomControls;
 
 #endregion
 
@@ -47,7 +41,7 @@ namespace SharcPubLib
     /// </summary>
     [Serializable]
     [System.Drawing.ToolboxBitmap(typeof(RALDARENCtrls.Surround), "Icons.ReadBack.ico")]
-    [UIableAttribute]
+    [UIable]
     [CellFriendlyName("Generic ReadBack")]
     [StackingAttribute(StackingAttribute.StackDir.StackDev)]
     [RequiredAlgIntfAttribute(new Type[] { typeof(IReadBackWithParam) })]
@@ -488,5 +482,13 @@ namespace SharcPubLib
                 }
             }
         }
+    }
+
+    /// <summary>The algorithms the read-back cell with a parameter takes: block size and the reservation for a selected sample.</summary>
+    public interface IReadBackWithParam
+    {
+        int GetBlockSize();
+
+        bool ReserveResources(int a);
     }
 }

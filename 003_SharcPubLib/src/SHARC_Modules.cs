@@ -11,14 +11,11 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using SharcPubLib.CustomConverter;
 using RALDARENCtrls;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.ComplexN;
-using Analog.BaseLib.FixedPoint;
-using Analog.XAML.Shell;
 
 namespace SharcPubLib
 {
@@ -238,7 +235,7 @@ namespace SharcPubLib
                 int i = 0;
                 while (i < PinCount)
                 {
-                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.In)
+                    if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
 
                         // Each Pins[i++] uses the current pin and then advances, so these eight
@@ -430,7 +427,7 @@ namespace SharcPubLib
                 int n = 1;
                 while (n < PinCount)
                 {
-                    if ((Pins[n] as BasePin).Direction == BasePin.PinDirection.In)
+                    if ((Pins[n] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         sl.Add(4012.Dgt());
                         sl.Add(11564.Dgt() + n.ToString() + 11614.Dgt());
@@ -572,7 +569,7 @@ namespace SharcPubLib
                 int n = 1;
                 while (n < PinCount)
                 {
-                    if ((Pins[n] as BasePin).Direction == BasePin.PinDirection.Out)
+                    if ((Pins[n] as BasePin).Direction == BasePin.PinDirection.Output)
                     {
 
                         sl.Add(4012.Dgt());

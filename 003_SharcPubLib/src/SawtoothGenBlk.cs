@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using SharcPubLib;
 
 namespace SharcPubLib
@@ -23,6 +24,19 @@ namespace SharcPubLib
 	[Serializable ()]
 	public class SawtoothGenBlk : SawtoothGen , IBlockAlg
 	{
+        // Symbol and segment names of this instance in the generated code, each made from Text.
+        string memName { get { return Text + "_mem"; } }
+        string strName { get { return Text + "_str"; } }
+        string rndName { get { return Text + "_rnd"; } }
+        string inName { get { return Text + "_in"; } }
+        string outName { get { return Text + "_out"; } }
+        string fxShiftName { get { return Text + "_fxshift"; } }
+        string fractBlockName { get { return Text + "_fract"; } }
+        string segName { get { return "seg_" + Text; } }
+        string rndSegName { get { return "seg_rnd_" + Text; } }
+        string inSegName { get { return "seg_in_" + Text; } }
+        string outSegName { get { return "seg_out_" + Text; } }
+
         /// <summary>
         /// Default constructor.
         /// </summary>
@@ -60,7 +74,7 @@ namespace SharcPubLib
                 ArrayList theCode = new ArrayList();
                 // When inactive, the method skips straight to the segment declarations and exports
                 // no symbols.
-                if(IsActive)
+                if(Enabled)
                 {
                     theCode.Add( ".GLOBAL " + memName + ", " + strName + ";" );
                     theCode.Add( ".GLOBAL " + rndName + ";" );

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.ComplexN.Manage;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using RALDARENCtrls;
@@ -184,7 +183,7 @@ namespace SharcPubLib
                     for (int i = 0; i < PinCount; i++)
                     {
 						// Output pins are skipped, so only inputs emit lines, in pin order.
-						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Inport)
+						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Input)
 						{
 							if(first)
 							{
@@ -211,7 +210,7 @@ namespace SharcPubLib
 					// by an empty line.
 					for (int i = 0; i < PinCount; i++)
 					{
-						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Inport)
+						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Input)
 						{
 							if(first)
 							{

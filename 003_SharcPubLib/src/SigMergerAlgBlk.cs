@@ -11,14 +11,11 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Analog.Interface;
-using Analog.Utility;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
 
-using FixInt;
 using SharcPubLib;
 using RALDARENCtrls;
 

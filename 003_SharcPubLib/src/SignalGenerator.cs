@@ -24,6 +24,13 @@ namespace SharcPubLib
     [AlgFriendlyName("Triangle - Wave")]
     public class TriWavGen : BaseSharcAlgorithm, ITriLook, ISharcDSP, ISharc46xDSP, IInput
     {
+        // Labels of this instance in the block form's code: parameters, delay line, entry point and
+        // state, each named after Text.
+        protected string label_param { get { return Text + "_param"; } }
+        protected string label_delay { get { return Text + "_delay"; } }
+        protected string label_start { get { return Text + "_start"; } }
+        protected string label_state { get { return Text + "_state"; } }
+
         // Two fixed-point packages for the cosine/sine pair, recreated on every ReceiveData, so no
         // values carry over between calls.
         private FixInt32Package[] packarr;

@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.ComplexN.Manage;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using RALDARENCtrls;
@@ -140,7 +139,7 @@ namespace SharcPubLib
 				// The gain goes to coefficient word 0, the only one SizeParamMem provides.
 				pack=new FloatPackage(this,Dsp,Text+"_scale",-1,"_scale");
 				pack.DoubleValue = scale;
-				pack.mode=(int)Package.WriteMode.DOUBLE;
+				pack.mode=1;
 				pack.address=0;
 				// Only repcount 0 writes to the DSP; other repetitions just update scale and the
 				// response.
@@ -217,7 +216,7 @@ namespace SharcPubLib
 					for (int i = 0; i < PinCount; i++)
 					{
 						// Output pins are skipped, so the lines follow input pin order.
-						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Inport)
+						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Input)
 						{
 							if(first)
 							{
@@ -238,7 +237,7 @@ namespace SharcPubLib
 				{
 					for (int i = 0; i < PinCount; i++)
 					{
-						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Inport)
+						if((Pins[i] as BasePin).Direction==BasePin.PinDirection.Input)
 						{
 							if(first)
 							{

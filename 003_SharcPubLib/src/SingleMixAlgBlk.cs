@@ -10,13 +10,10 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Analog.Interface;
-using Analog.Utility;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.GObjects;
 
 
 using SharcPubLib;

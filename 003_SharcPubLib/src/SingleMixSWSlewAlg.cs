@@ -11,13 +11,10 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 
-using Analog.Interface;
-using Analog.Utility;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.GObjects;
 
 using RALDARENCtrls;
 
@@ -177,7 +174,7 @@ namespace SharcPubLib
                 {
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             if (first)
                             {
@@ -204,7 +201,7 @@ namespace SharcPubLib
                 {
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             if (first)
                             {

@@ -11,14 +11,11 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Analog.Interface;
-using Analog.Utility;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
 
-using FixInt;
 using SharcPubLib;
 using RALDARENCtrls;
 
@@ -147,7 +144,7 @@ namespace SharcPubLib
                 // two outputs give three setup lines followed by two empty lines.
                 for (i = 0; i < PinCount; i++)
                 {
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.IN)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
                         // The input pin's name is used without the underscore prefix that the
                         // mixer adds.
@@ -155,7 +152,7 @@ namespace SharcPubLib
                         l.Add(" I2 = dm_buffer;");
                         l.Add(" CNTR=M_Repcount;");
                     }
-                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.OUT)
+                    if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
                     {
                         l.Add("");
                     }

@@ -12,13 +12,9 @@ namespace SharcPubLib
 	using System.Collections;	
 	using System.Windows.Forms;
 	using System.Runtime.Serialization;
-	using Analog.BaseLib.Prog;
 	using Analog.BaseLib.Pin;
-	using Analog.BaseLib.Window;
-	using Analog.BaseLib.Topology;
-	using Analog.BaseLib.Variable;
 	using Analog.BaseLib.Algorithm;
-	using Analog.Device.Property;
+	using Analog.BaseLib.IC;
 	using EvviNex;
 				
     [Serializable()]

@@ -10,15 +10,9 @@ using System.Collections;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Analog.Interface;
 using Analog.BaseLib;
-using Analog.BaseLib.Exception;
-using Analog.BaseLib.System;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Properties;
-using Analog.Blocks.Lib.BlockLib;
-using Analog.Console;
 
 
 

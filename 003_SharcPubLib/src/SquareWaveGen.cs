@@ -19,6 +19,16 @@ namespace SharcPubLib
 
     public class SquareWaveGen : BaseSharcAlgorithm, IInput, ISquarelook
     {
+        // Labels of this instance in the block form's code: parameters, delay line, entry point and
+        // state, each named after Text.
+        protected string label_param { get { return Text + "_param"; } }
+        protected string label_delay { get { return Text + "_delay"; } }
+        protected string label_start { get { return Text + "_start"; } }
+        protected string label_state { get { return Text + "_state"; } }
+
+        // The oscillator is of second order: two state words (SizeState32Mem).
+        protected int Order { get { return 2; } }
+
         FixInt32Package[] packarr;
         FloatPackage pack;
 

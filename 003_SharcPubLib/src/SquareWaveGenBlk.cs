@@ -13,18 +13,7 @@ using System.Runtime.Serialization;
 using System.Collections;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Algorithm.Common.Fractional;
-using Analog.DataLib.Fractional;
-using Analog.BaseLib.Algorithm.Common.Logic;
-using Analog.CustomControls;
-using Analog.CustomControls.Visual;
-using Analog.RALDARENExec;
-using Analog.BaseLib.Algorithm.Common.Clocking.DD;
-using Analog.BaseLib.UI;
-using Analog.BaseLib.Generic;
-using Analog.BaseLib.Algorithm.Common;
-using Analog.Tools;
-using Analog.Tools.Serialization;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {
@@ -34,7 +23,7 @@ namespace SharcPubLib
 	/// with the rest of the design.
 	/// </summary>
 	[Serializable]
-    [AlgFriendlyNameAttribute("Square Wave Generator (Block)")]
+    [AlgFriendlyName("Square Wave Generator (Block)")]
 	public class SquareWaveGenBlk : SquareWaveGen, IBlockAlg
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)] 

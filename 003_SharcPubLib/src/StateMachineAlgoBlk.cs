@@ -10,6 +10,7 @@ using System.Runtime.Serialization;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using System.Runtime.CompilerServices;
 
 namespace SharcPubLib

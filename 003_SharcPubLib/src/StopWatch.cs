@@ -16,19 +16,35 @@ using System.Drawing;
 using Microsoft.Win32;
 using Microsoft.VisualBasic;
 
-using Analog.BaseLib.Attr;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Project;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Sheet;
-using Analog.BaseLib.Mod;
-using Analog.BaseLib.Graph;
-using Analog.BaseLib.Cust;
-using Analog.BaseLib.Debugging;
-using Analog.BaseLib.UI;
+using static SharcPubLib.Notebook;
 
 namespace SharcPubLib
 {
+    /// <summary>
+    /// Names in the C code of the stop watch and timer blocks: identifiers made from the blocks'
+    /// names, and the C types of the counters, the input pulse and the state word.
+    /// </summary>
+    public static class Notebook
+    {
+        public const string ClockCyclesULongPrecisionSname = "unsigned long";
+        public const string ClockPrecisionULongPrecisionSname = "unsigned long";
+        public const string InputPulsePrecisionType = "float";
+        public const string ReadStatePrecisionType = "int";
+
+        /// <summary>A C identifier from a name: characters other than letters, digits and _ become _.</summary>
+        public static string Functionalize(string name)
+        {
+            char[] c = (name ?? "").ToCharArray();
+            for (int i = 0; i < c.Length; i++)
+                if (!char.IsLetterOrDigit(c[i]) || c[i] > 127)
+                    c[i] = '_';
+            string id = new string(c);
+            return id.Length > 0 && char.IsDigit(id[0]) ? "_" + id : id;
+        }
+    }
+
     /// <summary>
     /// Stopwatch that restarts from the configured precision on each rising edge and, when the
     /// block's reset setting is 1, also zeroes the output at that edge.

@@ -8,6 +8,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using RALDARENCtrls;
 using Analog.BaseLib.Pin;
 

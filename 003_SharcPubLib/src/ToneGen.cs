@@ -17,6 +17,11 @@ namespace SharcPubLib
 
     public class ToneGen : BaseSharcAlgorithm, IInput, Isin_lookupAlg
     {
+        // How the block form builds its code (its own block template, not the math template), and
+        // the register its state label is numbered with.
+        protected ALG_TYPE alg_type = ALG_TYPE.BLOCK_ALGORITHM;
+        protected int Bitreg;
+
         FixInt32Package[] packarr;
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,6 +11,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Collections;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib {
 

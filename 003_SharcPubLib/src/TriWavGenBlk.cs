@@ -12,18 +12,7 @@ using System.Runtime.Serialization;
 using System.Collections;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Algorithm.Common.Fractional;
-using Analog.DataLib.Fractional;
-using Analog.BaseLib.Algorithm.Common.Logic;
-using Analog.CustomControls;
-using Analog.CustomControls.Visual;
-using Analog.RALDARENExec;
-using Analog.BaseLib.Algorithm.Common.Clocking.DD;
-using Analog.BaseLib.UI;
-using Analog.BaseLib.Generic;
-using Analog.BaseLib.Algorithm.Common;
-using Analog.Tools;
-using Analog.Tools.Serialization;
+using Analog.BaseLib.IC;
 using System.Windows.Forms;
 
 namespace SharcPubLib
@@ -34,7 +23,7 @@ namespace SharcPubLib
 	/// restored with the rest of the design.
 	/// </summary>
 	[Serializable]
-    [AlgFriendlyNameAttribute("Triangle - Wave(Block)")]
+    [AlgFriendlyName("Triangle - Wave(Block)")]
 	public class TriWavGenBlk : TriWavGen, IBlockAlg
 	{
 		/// <summary>

@@ -7,13 +7,11 @@
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
-using Analog.FixLib;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Analog.BaseLib.IC;
-using Analog.TFLib.Algorithms;
 
 namespace SharcPubLib {
 	[Serializable, AlgFriendlyName("2 Channel Mixer (Block)")]

@@ -9,9 +9,7 @@
 using System;
 using System.Collections;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Layout;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Stream;
 using Analog.BaseLib.IC;
 using System.Runtime.Serialization;
 
@@ -26,6 +24,11 @@ namespace SharcPubLib
     TreeToolBoxAtt("Voltage Controlled"), Pins(1, 1)]
     public class VCO : BaseSharcAlgorithm, IVCO, ISharcDSP, ISharc46xDSP
     {
+        // How the block form builds its code (its own block template, not the math template), and
+        // the register its state label is numbered with.
+        protected ALG_TYPE alg_type = ALG_TYPE.BLOCK_ALGORITHM;
+        protected int Bitreg;
+
         #region SystemFunctions
         /// <summary>
         /// Called after receiving the data to the algorithm from the dsp after dsp-inilization.
@@ -123,7 +126,7 @@ namespace SharcPubLib
                     // results.
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Out)
+                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
                         {
                             // The output pin's Name prefixes the first emitted variable, and later
                             // lines splice in Text (cnt_, _cnt, freq_, _twopie, _one), so the

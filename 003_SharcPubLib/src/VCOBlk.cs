@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Collections;
 using Analog.BaseLib.Pin;
-using Analog.DataAccessLib.DataSheet;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib 
 {

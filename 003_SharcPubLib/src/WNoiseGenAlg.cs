@@ -8,9 +8,7 @@
 using System;
 using System.Collections;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Layout;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Stream;
 using Analog.BaseLib.IC;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
@@ -27,6 +25,11 @@ namespace SharcPubLib
     TreeToolBoxAtt("White Noise"), Pins(0, 1), PinNameAtt(new string[] { }, new string[] { "White Noise" })]
     public class WNoiseGenAlg : BaseSharcAlgorithm, IWhiteNNew, ISharcDSP, ISharc46xDSP, IInput
     {
+        // How the block form builds its code (its own block template, not the math template), and
+        // the register its state label is numbered with.
+        protected ALG_TYPE alg_type = ALG_TYPE.BLOCK_ALGORITHM;
+        protected int Bitreg;
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]		public WNoiseGenAlg() : base()
 		{
 		}

@@ -14,16 +14,9 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Windows.Forms;
 using RALDARENCtrls;
-using Analog.BaseLib.GraphCore;
-using Analog.BaseLib.GraphCore.GoObjects;
-using Analog.FixIntLib;
-using Analog.BaseLib.Serialization;
-using Analog.BaseLib.Dialogs;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Project;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Usage;
-using Analog.BaseLib.Annotations;
 namespace SharcPubLib
 {
 	/// <summary>

@@ -57,6 +57,8 @@ namespace Analog.BaseLib.Algorithm
         public System.Drawing.Color Color = System.Drawing.SystemColors.Control;
         /// <summary>The memory the algorithm reports using (words).</summary>
         public AlgMemoryInfo MemoryInfo = new AlgMemoryInfo();
+        /// <summary>False while the host has the block switched off: it writes no values and gives no code.</summary>
+        public bool Enabled = true;
         public StringBuilder MessageStr = new StringBuilder();
 
         protected BaseAlgorithm()
@@ -102,11 +104,17 @@ namespace Analog.BaseLib.Algorithm
             set => dsp = value;
         }
 
+        /// <summary>The name the algorithm's module (function) has in generated code.</summary>
+        public string ModuleText => _text;
+
         public string DspName
         {
             get => dspName;
             set => dspName = value;
         }
+
+        /// <summary>True while the algorithm's cell is shown in a designer rather than on a schematic.</summary>
+        public bool DesignMode => _cell != null && _cell.DesignMode;
 
         public string FriendlyName => AlgFriendlyName.GetAttr(GetType())?.Name ?? GetType().Name;
 
@@ -123,6 +131,17 @@ namespace Analog.BaseLib.Algorithm
         public virtual long InputPinCount => PinsAttribute.GetAttr(GetType())?.Inputs ?? 0;
 
         public virtual long OutputPinCount => PinsAttribute.GetAttr(GetType())?.Outputs ?? 0;
+
+        public int GetCurrentInputPins
+        {
+            get
+            {
+                int n = 0;
+                foreach (BasePin p in _pins)
+                    if (p.Direction == BasePin.PinDirection.Input) n++;
+                return n;
+            }
+        }
 
         public int GetCurrentOutputPins
         {
@@ -240,6 +259,11 @@ namespace Analog.BaseLib.Algorithm
 
         /// <summary>Values from the cell's controls for repeat number repcount.</summary>
         public virtual void ReceiveData(ArrayList arr, int repcount)
+        {
+        }
+
+        /// <summary>A read the algorithm asked of its IC (Dsp.Read) comes back here.</summary>
+        public virtual void ReadCallBack(PackageReturn packs)
         {
         }
 

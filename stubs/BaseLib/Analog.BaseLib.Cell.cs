@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib;
 using Analog.Data;
@@ -180,16 +181,23 @@ namespace Analog.BaseLib.Cell
         {
             controlRep[control] = rep;
             UIData ui = new UIData { Data = value };
-            UIs.GetUIRep(rep)[eventName] = ui;
+            UIs.Add(rep, eventName, ui);
             EventHandler bind = ui.Bind(control, property);
             return (s, e) => { bind(s, e); PackData(s, e); };
         }
 
+        /// <summary>Keeps a value as UI data of a repeat, with no control bound to it.</summary>
         public IUIData DefineUInoBinding(int rep, string name, object value)
         {
             UIData ui = new UIData { Data = value };
-            UIs.GetUIRep(rep)[name] = ui;
+            UIs.Add(rep, name, ui);
             return ui;
+        }
+
+        /// <summary>Keeps a value as UI data of a repeat; index tells apart the values of one repeat.</summary>
+        public IUIData DefineUInoBinding(int rep, int index, string name, object value)
+        {
+            return DefineUInoBinding(rep, name, value);
         }
 
         /// <summary>Calls the handler now and whenever one of the UI data changes.</summary>
@@ -199,6 +207,47 @@ namespace Analog.BaseLib.Cell
                 if (ui != null) ui.DataChanged += handler;
             handler(uis, EventArgs.Empty);
         }
+
+        /// <summary>Calls the handler whenever one of the cell's UI data changes.</summary>
+        public void UIsAddDataChanged(EventHandler handler)
+        {
+            foreach (IUIData ui in UIs.GetFlatList())
+                ui.DataChanged += handler;
+        }
+
+        /// <summary>The UI data of the repeat a control belongs to.</summary>
+        public IUIGroup UIsGetRep(object control)
+        {
+            return UIs.GroupOf(control != null && controlRep.TryGetValue(control, out int r) ? r : 0);
+        }
+
+        /// <summary>True when the cell may make its controls' windows (it is on a schematic).</summary>
+        protected bool IsAlgCtrlCreationOK() => !DesignMode;
+
+        /// <summary>True when control changes may go to the algorithms (not while the cell is being set up).</summary>
+        protected bool IsAlgCtrlDataTransferOK() => !Initializing && ControlEnable;
+
+        /// <summary>True when the cell's inputs and outputs may change (the IC's program is not frozen).</summary>
+        protected bool IsOKtoChangeIOconfig() => !(Algorithm?.Dsp?._is_frozen ?? false);
+
+        /// <summary>Makes the window the panel's window owns, so it follows the schematic's window.</summary>
+        protected void SetChildFormOwner(Form child)
+        {
+            child.Owner = AlgorithmPanelControl.FindForm();
+        }
+
+        /// <summary>A copy of the cell's values kept while it is pasted.</summary>
+        public object TempSnapShot;
+
+        /// <summary>Ends a paste or load: FinishDeserialize, then the pins are laid out again.</summary>
+        public void FinishDeserializeAndUpdateImage()
+        {
+            FinishDeserialize();
+            LayoutPins(LayoutPinEnumType.Standard, 0, 0);
+        }
+
+        /// <summary>The UI data of one repeat that are in use; the others are kept but not saved or sent.</summary>
+        protected virtual IUIData[] UIsActive(IUIGroup uisRep) => uisRep.Items;
 
         /// <summary>Called when a bound control changes: the cell gathers its values and calls SendData.</summary>
         public virtual void PackData(object sender, EventArgs evt)
@@ -211,6 +260,11 @@ namespace Analog.BaseLib.Cell
             int rep = sender != null && controlRep.TryGetValue(sender, out int r) ? r : 0;
             foreach (BaseAlgorithm alg in _arAlgStack)
                 alg.ReceiveData(data, rep);
+        }
+
+        /// <summary>Shows a value an algorithm read back from the IC (the algorithm's ReadCallBack hands it on).</summary>
+        public virtual void RenderData(object sender, PackageReturn pack)
+        {
         }
 
         /// <summary>Stops this cell's next writes from reaching the hardware (the host re-enables them).</summary>
@@ -243,7 +297,13 @@ namespace Analog.BaseLib.Cell
         protected virtual bool CreateContextMenu(GoInputEventArgs evt, GoView view)
         {
             cm = new GoContextMenu(view);
+            AlgorithmSpecificMenuItems();
             return true;
+        }
+
+        /// <summary>Adds the cell's own items to the context menu (cm) being built.</summary>
+        protected virtual void AlgorithmSpecificMenuItems()
+        {
         }
 
         /// <summary>
@@ -332,10 +392,13 @@ namespace Analog.BaseLib.Cell
     /// The UI data of a cell: one group per repeat (name -> UIData), the repeats of the stack's
     /// algorithms one after another. A name nobody set reads as null.
     /// </summary>
-    public class CellUIs
+    public class CellUIs : IUIGroup
     {
         private readonly BaseCell cell;
         private readonly List<Hashtable> reps = new List<Hashtable>();
+        /// <summary>Every UI data in the order the cell defined it, with its repeat.</summary>
+        private readonly List<UIData> all = new List<UIData>();
+        private readonly List<int> allReps = new List<int>();
 
         public CellUIs(BaseCell cell)
         {
@@ -351,6 +414,24 @@ namespace Analog.BaseLib.Cell
 
         /// <summary>How many repeats (UI groups) the stack's algorithm alg has.</summary>
         public int RepeatLength(int alg) => alg < cell.AlgStack.Count ? (int)cell.AlgStack[alg].RepCount : 0;
+
+        /// <summary>Keeps a UI data under a repeat and a name.</summary>
+        public void Add(int rep, string name, UIData ui)
+        {
+            ui.Name = name;
+            GetUIRep(rep)[name] = ui;
+            all.Add(ui);
+            allReps.Add(rep);
+        }
+
+        /// <summary>The UI data of one repeat as a group, in the order defined.</summary>
+        public IUIGroup GroupOf(int rep) => new UIGroup(all.FindAll(u => allReps[all.IndexOf(u)] == rep));
+
+        public IUIData[] Items => all.ToArray();
+
+        public IUIData[] GetFlatList() => all.ToArray();
+
+        public IUIData this[string name] => all.Find(u => u.Name == name);
     }
 
     /// <summary>The algorithm interface(s) a cell's algorithms must implement.</summary>
@@ -374,7 +455,7 @@ namespace Analog.BaseLib.Cell
     [AttributeUsage(AttributeTargets.Class)]
     public class StackingAttribute : Attribute
     {
-        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward }
+        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev }
 
         public StackDir Direction;
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Channel;
 using Analog.BaseLib.HWCommsCallback;
 using Northwoods.Go;
@@ -119,6 +120,12 @@ namespace Analog.BaseLib.IC
         /// <summary>The full path of the schematic file the IC is in.</summary>
         public string WorkingSchematicName => (Document as Analog.BaseLib.Document)?.FileName ?? Document?.Name ?? "";
 
+        /// <summary>True while a hardware link is connected, so reads and writes can reach the board.</summary>
+        public bool AllowCommunication => Driver != null;
+
+        /// <summary>The kind of hardware link the IC talks through (the connected driver's type name, or "None").</summary>
+        public string GetInterfaceType() => Driver?.GetType().Name ?? "None";
+
         /// <summary>The host's feature (licence) check: this stand-in grants no feature.</summary>
         public bool IsFeatureAvailable(string feature)
         {
@@ -184,6 +191,8 @@ namespace Analog.BaseLib.IC
                 cb.DataReady(ret);
             if (pack.sender is IReadCallback acb && pack.sender != this)
                 acb.DataReady(ret);
+            if (pack.sender is BaseAlgorithm alg)
+                alg.ReadCallBack(ret);
             return ret != null && ret.ReturnData != null;
         }
 
@@ -311,6 +320,11 @@ namespace Analog.BaseLib.IC
             : base(sender, chip, parameterName)
         {
             values = new byte[4];
+        }
+
+        public FloatPackage(object sender, object chip, string parameterName, int rep)
+            : this(sender, chip, parameterName)
+        {
         }
 
         public FloatPackage(object sender, object chip, string parameterName, int rep, string friendlyName)
@@ -455,7 +469,7 @@ namespace Analog.BaseLib.IC
     {
         public string Name;
         public Array ReturnData;
-        public byte[] ReturnBytes;
+        public Array ReturnBytes;
     }
 
     /// <summary>The part number an IC or driver class stands for.</summary>

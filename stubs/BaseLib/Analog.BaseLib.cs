@@ -96,6 +96,13 @@ namespace Analog.BaseLib
         string GetGlobalName(BaseCell cell);
         object FindObject(string name);
     }
+
+    /// <summary>Names the host gives the cross mixers' gain tables and gain parameters.</summary>
+    public static class Language
+    {
+        public const string gMxGainScratch = "MxGainScratch";
+        public const string gMxParameterName = "_Gain_";
+    }
 }
 
 namespace ExternalModule

@@ -47,9 +47,54 @@ namespace RALDARENCtrls
         }
     }
 
+    /// <summary>The host's filter cell (its toolbox icon is shared by filter cells).</summary>
+    [Serializable]
+    public class Filter : BaseCell
+    {
+    }
+
+    /// <summary>Marks two-dimensional lookup-table algorithms.</summary>
+    public interface I2DLookupTable
+    {
+    }
+
     /// <summary>Marks dynamic bass boost algorithms (the host's bass boost cell).</summary>
     public interface IBassB
     {
+    }
+
+    /// <summary>Marks beep generator algorithms.</summary>
+    public interface IBeep
+    {
+    }
+
+    /// <summary>A chime cell: the number of points of its envelope.</summary>
+    public interface IChimeCell
+    {
+        int NumberOfPoints { get; }
+    }
+
+    /// <summary>A chime cell with a constant gain: the number of points of its envelope.</summary>
+    public interface IChimeCellConstGain
+    {
+        int NumberOfPoints { get; }
+    }
+
+    /// <summary>Marks chime algorithms driven by a voltage-controlled oscillator.</summary>
+    public interface IChimeVCO
+    {
+    }
+
+    /// <summary>Marks chime algorithms with a gain table.</summary>
+    public interface IChimeWGain
+    {
+    }
+
+    /// <summary>A chime cell with a gain table: its frequency and gain point counts.</summary>
+    public interface IChimeWGainGUI
+    {
+        int NumberOfFreqPoints { get; }
+        int NumberOfGainPoints { get; }
     }
 
     /// <summary>The host's audio input cell (its toolbox icon is shared by the input cells).</summary>
@@ -58,8 +103,33 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks two-input condition (A/B) algorithms.</summary>
+    public interface ICond
+    {
+    }
+
+    /// <summary>Marks four-input condition (A/B/C/D) algorithms.</summary>
+    public interface ICond2
+    {
+    }
+
     /// <summary>A hardware controller block (feedback controllers in memory).</summary>
     public interface IController
+    {
+    }
+
+    /// <summary>Marks counter algorithms.</summary>
+    public interface ICounter
+    {
+    }
+
+    /// <summary>Marks cross multiplexer algorithms.</summary>
+    public interface ICrossMux
+    {
+    }
+
+    /// <summary>Marks data-controlled clip algorithms.</summary>
+    public interface IDataClip
     {
     }
 
@@ -68,8 +138,53 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks DC source algorithms.</summary>
+    public interface IDCInput
+    {
+    }
+
+    /// <summary>Marks index-selected demultiplexer algorithms.</summary>
+    public interface IDCinputDEmuxAlg
+    {
+    }
+
+    /// <summary>Marks index-selected multiplexer algorithms.</summary>
+    public interface IDCinputmuxAlg
+    {
+    }
+
+    /// <summary>Marks index-selected multiplexer algorithms with slew.</summary>
+    public interface IDCinputmuxAlgSlew
+    {
+    }
+
+    /// <summary>Marks mono demultiplexer algorithms.</summary>
+    public interface IDeMux
+    {
+    }
+
+    /// <summary>Marks signal divider algorithms.</summary>
+    public interface IDiv
+    {
+    }
+
     /// <summary>Marks algorithms that compute in floating point.</summary>
     public interface IDspFloatingPoint
+    {
+    }
+
+    /// <summary>Marks ICs of the third SigmaDSP generation.</summary>
+    public interface IDspSigma3IC
+    {
+    }
+
+    /// <summary>Marks ICs that run second-generation SigmaDSP code on the third generation.</summary>
+    public interface IDspSigmaCode2ndto3rd
+    {
+    }
+
+    /// <summary>Marks eight-channel mixer algorithms.</summary>
+    public interface IEightChannelXMixerAlg
     {
     }
 
@@ -110,8 +225,23 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks flanger algorithms.</summary>
+    public interface IFlange
+    {
+    }
+
     /// <summary>Marks feedback algorithms of any IC family.</summary>
     public interface IGeneralFeedback
+    {
+    }
+
+    /// <summary>Marks chime algorithms with their own envelope.</summary>
+    public interface IIndividualChime
+    {
+    }
+
+    /// <summary>Marks signal inverter algorithms.</summary>
+    public interface IInverter
     {
     }
 
@@ -125,6 +255,11 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks lookup-table algorithms.</summary>
+    public interface ILookupTable
+    {
+    }
+
     /// <summary>Marks loudness algorithms (low and high bands).</summary>
     public interface ILoudLowHigh
     {
@@ -135,8 +270,77 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks signal multiplier algorithms.</summary>
+    public interface IMult
+    {
+    }
+
     /// <summary>Marks multi-channel second-order filter algorithms.</summary>
     public interface IMultiEQ
+    {
+    }
+
+    /// <summary>Marks delay algorithms with one control per channel.</summary>
+    public interface IMultipleCtrlDelayAlg
+    {
+    }
+
+    /// <summary>Marks mixer algorithms with one gain control per input.</summary>
+    public interface IMultipleCtrlMixerAlg
+    {
+    }
+
+    /// <summary>Marks splitter algorithms with one gain control per output.</summary>
+    public interface IMultipleCtrlSplitter
+    {
+    }
+
+    /// <summary>Marks mono multiplexer (switch) algorithms.</summary>
+    public interface IMux
+    {
+    }
+
+    /// <summary>Marks mixer algorithms with a single gain control.</summary>
+    public interface INEWSingleCntrlMixerAlg
+    {
+    }
+
+    /// <summary>Marks logic gate algorithms.</summary>
+    public interface INuLogic
+    {
+    }
+
+    /// <summary>An N by M cross mixer algorithm (up to 16 channels): its sizes and one gain at a time.</summary>
+    public interface INxMMixer16Alg
+    {
+        int NCount { get; }
+        int MCount { get; }
+
+        void ReceiveSingleChannel(double gain, int n, int m);
+    }
+
+    /// <summary>Marks N by M cross mixer algorithms.</summary>
+    public interface INxMMixerAlg
+    {
+    }
+
+    /// <summary>Marks one-shot algorithms triggered on a falling edge.</summary>
+    public interface IOneShotF
+    {
+    }
+
+    /// <summary>Marks one-shot algorithms triggered on a falling edge, with reset.</summary>
+    public interface IOneShotFR
+    {
+    }
+
+    /// <summary>Marks one-shot algorithms triggered on a rising edge.</summary>
+    public interface IOneShotR
+    {
+    }
+
+    /// <summary>Marks one-shot algorithms triggered on a rising edge, with reset.</summary>
+    public interface IOneShotRR
     {
     }
 
@@ -172,6 +376,81 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks pulse counter algorithms.</summary>
+    public interface IPulseCount
+    {
+    }
+
+    /// <summary>Marks read-back algorithms.</summary>
+    public interface IReadBack
+    {
+    }
+
+    /// <summary>Marks sawtooth generator algorithms.</summary>
+    public interface ISawLook
+    {
+    }
+
+    /// <summary>Marks stereo demultiplexer algorithms.</summary>
+    public interface ISDeMux
+    {
+    }
+
+    /// <summary>Marks sine tone generator algorithms.</summary>
+    public interface Isin_lookupAlg
+    {
+    }
+
+    /// <summary>Marks signal merger algorithms with a single control.</summary>
+    public interface ISingleCntrlMixerAlg
+    {
+    }
+
+    /// <summary>Marks splitter algorithms with a single gain control.</summary>
+    public interface ISingleCtrlSplitter
+    {
+    }
+
+    /// <summary>Marks plain splitter algorithms.</summary>
+    public interface ISingleSplitter
+    {
+    }
+
+    /// <summary>Marks stereo multiplexer (switch) algorithms.</summary>
+    public interface ISMux
+    {
+    }
+
+    /// <summary>Marks six-channel multiplexer algorithms.</summary>
+    public interface ISMux6
+    {
+    }
+
+    /// <summary>Marks eight-channel multiplexer algorithms.</summary>
+    public interface ISMux8
+    {
+    }
+
+    /// <summary>Marks soft clip algorithms.</summary>
+    public interface ISoftClip
+    {
+    }
+
+    /// <summary>Marks square wave generator algorithms.</summary>
+    public interface ISquarelook
+    {
+    }
+
+    /// <summary>Marks square root algorithms.</summary>
+    public interface ISquareRoot
+    {
+    }
+
+    /// <summary>Marks state machine algorithms.</summary>
+    public interface IStateM
+    {
+    }
+
     /// <summary>Marks state variable filter algorithms.</summary>
     public interface IStateVar
     {
@@ -182,8 +461,58 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks stereo mixer algorithms.</summary>
+    public interface IStereoMixerAlg
+    {
+    }
+
+    /// <summary>Marks stop watch algorithms.</summary>
+    public interface IStopWatch
+    {
+    }
+
+    /// <summary>Marks stop watch algorithms with an internal reset.</summary>
+    public interface IStopWatchReset
+    {
+    }
+
+    /// <summary>Marks on/off switch algorithms.</summary>
+    public interface ISwitch
+    {
+    }
+
     /// <summary>Marks algorithms allowed on every IC family.</summary>
     public interface ISystemAllAlg
+    {
+    }
+
+    /// <summary>Marks three-channel mixer algorithms.</summary>
+    public interface IThreeChannelXMixerAlg
+    {
+    }
+
+    /// <summary>Marks timer algorithms.</summary>
+    public interface ITimeExt
+    {
+    }
+
+    /// <summary>Marks triangle wave generator algorithms.</summary>
+    public interface ITriLook
+    {
+    }
+
+    /// <summary>Marks voltage-controlled oscillator algorithms.</summary>
+    public interface IVCO
+    {
+    }
+
+    /// <summary>Marks delay algorithms whose delay follows a control signal.</summary>
+    public interface IVoltageControlledDelayAlg
+    {
+    }
+
+    /// <summary>Marks white noise generator algorithms.</summary>
+    public interface IWhiteNNew
     {
     }
 
@@ -194,10 +523,28 @@ namespace RALDARENCtrls
         int GetNumberOfSteps { get; }
     }
 
+    /// <summary>Marks zero comparator algorithms.</summary>
+    public interface IZeroComparator
+    {
+    }
+
+    /// <summary>The host's mixer cell with one gain control per input (its toolbox icon is shared).</summary>
+    [Serializable]
+    public class MultipleCtrlMixer : BaseCell
+    {
+    }
+
     /// <summary>The host's audio output cell (its toolbox icon is shared by the output cells).</summary>
     [Serializable]
     public class OutputCell : BaseCell
     {
+    }
+
+    /// <summary>The host's polynomial cell: a table of coefficients.</summary>
+    [Serializable]
+    public class Polynomial : BaseCell
+    {
+        public int NumberOfElementsInTable { get; set; }
     }
 
     /// <summary>One hardware channel of an IC: its 1-based number and whether a block holds it.</summary>
@@ -212,5 +559,26 @@ namespace RALDARENCtrls
     public static class Strings
     {
         public const string EqDataOut = "EQ data out of range";
+    }
+
+    /// <summary>The host's surround cell (its toolbox icon is shared).</summary>
+    [Serializable]
+    public class Surround : BaseCell
+    {
+    }
+
+    /// <summary>The host's lookup-table cell: the table the user edits, its length.</summary>
+    [Serializable]
+    public class TableLookupElements : BaseCell
+    {
+        public int NumberOfElementsInTable { get; set; }
+    }
+
+    /// <summary>The host's two-dimensional lookup-table cell: its X by Y table.</summary>
+    [Serializable]
+    public class TableLookupElements2D : BaseCell
+    {
+        public int NumberOfElementsInTableX { get; set; }
+        public int NumberOfElementsInTableY { get; set; }
     }
 }

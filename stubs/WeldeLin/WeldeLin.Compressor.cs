@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace WeldeLin.Compressor
 {
     /// <summary>A button that opens a TableEditorRMS on its values, with a spin box for the point count.</summary>
-    public class LookUpTableCTRL : UserControl
+    public class LookUpTableCTRL : RMSTable
     {
         protected Button Graph = new Button { Text = "Table", Location = new Point(0, 0), Size = new Size(60, 22) };
         protected MySpinText mySpinText1 = new MySpinText { Location = new Point(64, 0), Width = 50, Minimum = 2, Maximum = 1024 };
@@ -16,7 +16,16 @@ namespace WeldeLin.Compressor
         private double[] values;
         protected bool hasDb;
 
+        /// <summary>Raised when the user changes the number of points of the table.</summary>
+        public event EventHandler NumberOfPointsChanged;
+
         public event EventHandler CurveChanged;
+
+        /// <summary>The name of the cell that owns the table (the editor's caption).</summary>
+        public string parent_cellname = "";
+
+        /// <summary>The value new points of the table start with.</summary>
+        public double table_default_val;
 
         public LookUpTableCTRL() : this(33)
         {
@@ -50,10 +59,26 @@ namespace WeldeLin.Compressor
             set
             {
                 if (value == values.Length) return;
+                int was = values.Length;
                 Array.Resize(ref values, value);
+                for (int i = was; i < value; i++)
+                    values[i] = table_default_val;
                 if (mySpinText1.Value != value) mySpinText1.Value = Math.Min(mySpinText1.Maximum, value);
+                NumberOfPointsChanged?.Invoke(this, EventArgs.Empty);
                 OnCurveChanged();
             }
+        }
+
+        /// <summary>The largest number of points the point-count box accepts.</summary>
+        public int SetSpinTextMaximum
+        {
+            set => mySpinText1.Maximum = value;
+        }
+
+        /// <summary>Closes the table's editor window, if open.</summary>
+        public override void CloseEditor()
+        {
+            editor?.Close();
         }
 
         protected virtual void OnCurveChanged()
@@ -75,6 +100,15 @@ namespace WeldeLin.Compressor
                 editor.SaveValues();
                 editor.Close();
             }
+        }
+    }
+
+    /// <summary>A table control with an editor window (the base of the host's table controls).</summary>
+    public class RMSTable : UserControl
+    {
+        /// <summary>Closes the table's editor window, if open.</summary>
+        public virtual void CloseEditor()
+        {
         }
     }
 

@@ -14,6 +14,21 @@ namespace WeldeLin
     {
     }
 
+    /// <summary>The delay cell's control: the longest delay (samples) to choose in ComboB.</summary>
+    public class Delay : UserControl
+    {
+        public ComboBox ComboB = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 80 };
+
+        public Delay()
+        {
+            for (int n = 16; n <= 16384; n *= 2)
+                ComboB.Items.Add(n);
+            ComboB.SelectedItem = 1024;
+            Controls.Add(ComboB);
+            Size = new Size(84, 24);
+        }
+    }
+
     /// <summary>
     /// Turns a formula over named values into a C# expression. Each name found in the list becomes
     /// variables[k] (see ArrayName), k its position in the list; a mathematical function name (sin, sqrt, pow, ...)
@@ -311,6 +326,11 @@ namespace WeldeLin
     /// <summary>The kind of a first-order section.</summary>
     public enum FirstOrderType { LowPass, HighPass, Allpass }
 
+    /// <summary>The flanger cell's control: the longest delay (samples) of the sweep to choose in ComboB.</summary>
+    public class FlangeCtrl : Delay
+    {
+    }
+
     /// <summary>A channel tick box of an input cell (its text is the channel number).</summary>
     public class InputCtrl : CheckBox
     {
@@ -327,6 +347,58 @@ namespace WeldeLin
         {
             get => (double)Maximum;
             set => Maximum = (decimal)value;
+        }
+    }
+
+    /// <summary>The NxM mixer cell's control: a picture to click for the settings window.</summary>
+    public class NxMCellCtrl : UserControl
+    {
+        public BitmapBox bitmapBox1 = new BitmapBox { Size = new Size(40, 40), BorderStyle = BorderStyle.FixedSingle };
+
+        public NxMCellCtrl()
+        {
+            Controls.Add(bitmapBox1);
+            Size = new Size(44, 44);
+        }
+    }
+
+    /// <summary>
+    /// One input-to-output gain of a cross mixer: Value is the gain in dB (also shown as TextValue),
+    /// Gain the linear factor, Muted_Gain_Minimum the dB level taken as muted.
+    /// </summary>
+    public class OneChanXMixerCtrl : UserControl
+    {
+        private readonly NumericUpDown box = new NumericUpDown { Minimum = -100, Maximum = 24, DecimalPlaces = 1, Width = 54 };
+        private bool suspended;
+
+        public event EventHandler ValueChanged;
+
+        public OneChanXMixerCtrl()
+        {
+            box.ValueChanged += (s, e) => { if (!suspended) ValueChanged?.Invoke(this, e); };
+            Controls.Add(box);
+        }
+
+        public double Value
+        {
+            get => (double)box.Value;
+            set => box.Value = (decimal)Math.Max(-100, Math.Min(24, value));
+        }
+
+        public double TextValue
+        {
+            get => Value;
+            set => Value = value;
+        }
+
+        public double Gain => Math.Pow(10.0, Value / 20.0);
+
+        public double Muted_Gain_Minimum { get; set; } = -100;
+
+        /// <summary>While true, changes raise no ValueChanged.</summary>
+        public void SuspendUpdate(bool suspend)
+        {
+            suspended = suspend;
         }
     }
 
@@ -369,5 +441,10 @@ namespace WeldeLin
                 double.TryParse(Convert.ToString(grid.Rows[r].Cells[0].Value, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out values[r]);
             TableChanged?.Invoke(this, values);
         }
+    }
+
+    /// <summary>The voltage-controlled delay cell's control: the longest delay (samples) to choose in ComboB.</summary>
+    public class VoltageDelay : Delay
+    {
     }
 }

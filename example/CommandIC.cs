@@ -66,10 +66,16 @@ namespace SharcHostExample
             return (doc, ic);
         }
 
-        /// <summary>Puts an algorithm in a new cell on the IC, as the host does when a block is dropped.</summary>
+        /// <summary>
+        /// Puts an algorithm in a new cell on the IC, as the host does when a block is dropped: the
+        /// host's cell that requires one of the algorithm's interfaces (RequiredAlgIntf), else the generic one.
+        /// </summary>
         public static BaseAlgorithm Place(Document doc, BaseIC ic, Type algType, string name)
         {
-            HostCell cell = new HostCell { Text = name };
+            Type cellType = typeof(HostCell).Assembly.GetTypes().FirstOrDefault(c => typeof(HostCell).IsAssignableFrom(c)
+                && c.GetCustomAttribute<RequiredAlgIntfAttribute>()?.Interfaces.Any(x => x.IsAssignableFrom(algType)) == true) ?? typeof(HostCell);
+            HostCell cell = (HostCell)Activator.CreateInstance(cellType);
+            cell.Text = name;
             doc.Add(cell);
             BaseAlgorithm alg = cell.AddAlgorithm(algType, ic.Name);
             alg.Text = name;
@@ -90,9 +96,20 @@ namespace SharcHostExample
             }
         }
 
-        /// <summary>A command-line value as the cell would hand it: a number when it parses, text otherwise.</summary>
+        /// <summary>A command-line value as the cell would hand it: true/false a bool, 3i an int, a number a double, text otherwise.</summary>
         static object Value(string s) =>
-            double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : s;
+            bool.TryParse(s, out bool b) ? b
+            : s.EndsWith("i") && int.TryParse(s.TrimEnd('i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) ? n
+            : double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : s;
+
+        /// <summary>The values as an array of the given element type (double[] for a double[] parameter).</summary>
+        static Array TypedArray(Type element, List<string> vals)
+        {
+            Array a = Array.CreateInstance(element, vals.Count);
+            for (int k = 0; k < vals.Count; k++)
+                a.SetValue(Convert.ChangeType(Value(vals[k]), element, CultureInfo.InvariantCulture), k);
+            return a;
+        }
 
         public static void PrintPackages(IEnumerable<Package> packs)
         {
@@ -480,10 +497,16 @@ namespace SharcHostExample
             BaseAlgorithm alg = Place(doc, ic, t, args[0] + "1");
             Console.WriteLine("{0} on {1} ({2}): {3} pins, resources reserved on placing", t.Name, ic.Name, ic.GetType().Name, alg.PinCount);
 
-            // values for ReceiveData, then "+Method values" groups
+            // values for ReceiveData (Setting=value sets a setting of the host's cell), then "+Method values" groups
             int i = 1;
             ArrayList data = new ArrayList();
-            while (i < args.Length && !args[i].StartsWith("+")) data.Add(Value(args[i++]));
+            for (; i < args.Length && !args[i].StartsWith("+"); i++)
+            {
+                string[] kv = args[i].Split('=');
+                PropertyInfo setting = kv.Length == 2 ? alg.Cell.GetType().GetProperty(kv[0]) : null;
+                if (setting != null) setting.SetValue(alg.Cell, Convert.ChangeType(Value(kv[1]), setting.PropertyType, CultureInfo.InvariantCulture));
+                else data.Add(Value(args[i]));
+            }
             if (data.Count > 0)
             {
                 Console.WriteLine("ReceiveData({0}):", string.Join(", ", data.ToArray()));
@@ -499,8 +522,10 @@ namespace SharcHostExample
                 MethodInfo m = t.GetMethods().First(x => x.Name == method);
                 ParameterInfo[] ps = m.GetParameters();
                 object[] call = ps.Length == 1 && ps[0].ParameterType.IsArray
-                    ? new object[] { Array.ConvertAll(vals.ToArray(), v => Convert.ChangeType(Value(v), ps[0].ParameterType.GetElementType(), CultureInfo.InvariantCulture)) }
-                    : ps.Length == 1 && ps[0].ParameterType == typeof(ArrayList) ? new object[] { new ArrayList(vals.Select(Value).ToArray()) }
+                    ? new object[] { TypedArray(ps[0].ParameterType.GetElementType(), vals) }
+                    : ps.Length > 0 && ps[0].ParameterType == typeof(ArrayList) // the list, then the last values for the other parameters
+                        ? new object[] { new ArrayList(vals.Take(vals.Count - ps.Length + 1).Select(Value).ToArray()) }.Concat(ps.Skip(1).Select((p, k) =>
+                            Convert.ChangeType(Value(vals[vals.Count - ps.Length + 1 + k]), p.ParameterType, CultureInfo.InvariantCulture))).ToArray()
                     : ps.Select((p, k) => p.ParameterType == typeof(bool) ? (object)(Convert.ToDouble(Value(vals[k])) != 0)
                         : Convert.ChangeType(Value(vals[k]), p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
                 Console.WriteLine("{0}({1}):", method, string.Join(", ", vals));
@@ -519,7 +544,7 @@ namespace SharcHostExample
             {
                 double[] w = TFFreqs.Select(f => 2 * Math.PI * f / alg.FS).ToArray();
                 foreach (BasePin p in alg.Pins)
-                    if (p.Direction == BasePin.PinDirection.Input) p.TFarr = new ComplexArr(w);
+                    if (p.Direction == BasePin.PinDirection.Input) p.TFarr = new ComplexArr(w, 0);
                 Step("CalculateTF", alg.CalculateTF);
                 foreach (BasePin p in alg.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Output && p.TFarr != null))
                     Console.WriteLine("|H| at {0} Hz on {1}: {2}", string.Join("/", TFFreqs), p.Name,

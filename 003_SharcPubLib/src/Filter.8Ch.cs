@@ -167,8 +167,8 @@ namespace SharcPubLib
                     for (int i = 0; i < uic; i++)
                         cou += _cell.UIs.RepeatLength(i);
                 }
-                if (_cell.UIs.GetUIRep(cou + repcount)["KillOutput"] is UIData)
-                    kill = (bool)((_cell.UIs.GetUIRep(cou + repcount)["KillOutput"] as UIData).Data);
+                if (_cell.UIs.GetUIRep(cou + repcount)["Invert"] is UIData)
+                    kill = (bool)((_cell.UIs.GetUIRep(cou + repcount)["Invert"] as UIData).Data);
                 if (_cell.UIs.GetUIRep(cou + repcount)["NewSign"] is UIData)
                     newSign = (bool)((_cell.UIs.GetUIRep(cou + repcount)["NewSign"] as UIData).Data);
                 // Muting negates only the numerator, which flips the output's sign and leaves the

@@ -176,8 +176,8 @@ namespace SharcPubLib
 
                 // The sign flag is read only when the entry holds UIData; otherwise gainNegation
                 // stays false.
-                if (_cell.UIs.GetUIRep(sliderIdx + repcount)["Data"] is Analog.Data.UIData)
-                    gainNegation = (bool)((Analog.Data.UIData)_cell.UIs.GetUIRep(sliderIdx + repcount)["Data"]).Data;
+                if (_cell.UIs.GetUIRep(sliderIdx + repcount)["Invert"] is Analog.Data.UIData)
+                    gainNegation = (bool)((Analog.Data.UIData)_cell.UIs.GetUIRep(sliderIdx + repcount)["Invert"]).Data;
 
 
                 #endregion

@@ -204,7 +204,7 @@ namespace SharcPubLib{
 
                 // Each flag is read only when the UI entry holds UIData; otherwise its default
                 // stays.
-                if (_cell.UIs.GetUIRep(add + repcount)["Notch"] is UIData) Notch = (bool)(_cell.UIs.GetUIRep(add + repcount)["Notch"] as UIData).Data;
+                if (_cell.UIs.GetUIRep(add + repcount)["Invert"] is UIData) Notch = (bool)(_cell.UIs.GetUIRep(add + repcount)["Invert"] as UIData).Data;
                 if (_cell.UIs.GetUIRep(add + repcount)["Invert"] is UIData) Invert = (bool)(_cell.UIs.GetUIRep(add + repcount)["Invert"] as UIData).Data;
 
                 // Negating only the numerator flips the notch's output polarity without moving its

@@ -131,8 +131,8 @@ namespace SharcPubLib
                 }
                 // Both settings are optional, and a missing entry keeps the defaults set above
                 // (invertCoeff false, nzn true).
-                if(_cell.UIs.GetUIRep(sum+repcount)["Invert coeff"] is Analog.Data.UIData)
-                    invertCoeff=(bool)((_cell.UIs.GetUIRep(sum+repcount)["Invert coeff"]) as Analog.Data.UIData).Data;
+                if(_cell.UIs.GetUIRep(sum+repcount)["Invert"] is Analog.Data.UIData)
+                    invertCoeff=(bool)((_cell.UIs.GetUIRep(sum+repcount)["Invert"]) as Analog.Data.UIData).Data;
                 if(_cell.UIs.GetUIRep(sum+repcount)["Nzn"] is Analog.Data.UIData)
                     nzn=(bool)((_cell.UIs.GetUIRep(sum+repcount)["Nzn"]) as Analog.Data.UIData).Data;
  

@@ -156,9 +156,9 @@ namespace SharcPubLib
 
                 // Entries that are missing or not UIData keep the defaults: crossover off and
                 // phase true.
-                if (_cell.UIs.GetUIRep(j + repcount)["XOverOnOff"] is Analog.Data.UIData)
+                if (_cell.UIs.GetUIRep(j + repcount)["Invert"] is Analog.Data.UIData)
                 {
-                    bXOverOnOff = (bool)(_cell.UIs.GetUIRep(j + repcount)["XOverOnOff"] as Analog.Data.UIData).Data;
+                    bXOverOnOff = (bool)(_cell.UIs.GetUIRep(j + repcount)["Invert"] as Analog.Data.UIData).Data;
                 }
 
                 if (_cell.UIs.GetUIRep(j + repcount)["Phase"] is Analog.Data.UIData)

@@ -161,9 +161,9 @@ namespace  SharcPubLib
 
 					// The type checks keep the defaults when a setting is absent: no inversion,
 					// and reverse phase on.
-					if (_cell.UIs.GetUIRep(pastReps + repcount)["Coefficient Inversion"] is UIData)
+					if (_cell.UIs.GetUIRep(pastReps + repcount)["Invert"] is UIData)
 					{
-						coefinv = (bool)(((UIData)(_cell.UIs.GetUIRep(pastReps + repcount)["Coefficient Inversion"])).Data);
+						coefinv = (bool)(((UIData)(_cell.UIs.GetUIRep(pastReps + repcount)["Invert"])).Data);
 					}
 
 					if (_cell.UIs.GetUIRep(pastReps + repcount)["Reverse Phase"] is UIData)

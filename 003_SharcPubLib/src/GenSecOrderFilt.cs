@@ -200,11 +200,11 @@ namespace SharcPubLib
                     for (int i = 0; i < cellidx; i++)
                         repcountparam += _cell.UIs.RepeatLength(i);
 
-                // If a flag's UI entry is missing, its default stays: PlotResponse false,
+                // If a flag's UI entry is missing, its default stays: Invert false,
                 // InvertForDSIT true.
-                if ((_cell.UIs.GetUIRep(repcountparam + repcount)["PlotResponse"] as UIData) != null)
+                if ((_cell.UIs.GetUIRep(repcountparam + repcount)["Invert"] as UIData) != null)
                 {
-                    plus = (bool)(_cell.UIs.GetUIRep(repcountparam + repcount)["PlotResponse"] as UIData).Data;
+                    plus = (bool)(_cell.UIs.GetUIRep(repcountparam + repcount)["Invert"] as UIData).Data;
                 }
 
                 if ((_cell.UIs.GetUIRep(repcountparam + repcount)["InvertForDSIT"] as UIData) != null)
@@ -212,7 +212,7 @@ namespace SharcPubLib
                     minus = (bool)(_cell.UIs.GetUIRep(repcountparam + repcount)["InvertForDSIT"] as UIData).Data;
                 }
 
-                // The numerator is negated only when both flags are true; a missing PlotResponse
+                // The numerator is negated only when both flags are true; a missing Invert
                 // flag therefore means no inversion.
                 if (plus == true)
                 {

@@ -107,8 +107,8 @@ namespace SharcPubLib
 				{	for (int i=0; i<idx; i++)
 					{	tmpstride += _cell.UIs.RepeatLength(i);	}
 				}
-				if (_cell.UIs.GetUIRep(tmpstride + repcount)["33"] is Analog.Data.UIData)
-					invert = (bool)((Analog.Data.UIData)_cell.UIs.GetUIRep(tmpstride + repcount)["33"]).Data;
+				if (_cell.UIs.GetUIRep(tmpstride + repcount)["Invert"] is Analog.Data.UIData)
+					invert = (bool)((Analog.Data.UIData)_cell.UIs.GetUIRep(tmpstride + repcount)["Invert"]).Data;
 				if (_cell.UIs.GetUIRep(tmpstride + repcount)["34"] is Analog.Data.UIData)
 					flip = (bool)((Analog.Data.UIData)_cell.UIs.GetUIRep(tmpstride + repcount)["34"]).Data;
 				// Negating B0, B1 and B2 happens only when invert is true and flip has not been

@@ -112,8 +112,8 @@ namespace SharcPubLib
 
 				// Each option is read only when present as UIData; otherwise the defaults stay,
 				// which are no inversion and in front.
-				if (_cell.UIs.GetUIRep(uiidx+repcount)["Inv Output"] is UIData)
-					invoutput = (bool)(_cell.UIs.GetUIRep(uiidx+repcount)["Inv Output"] as UIData).Data;
+				if (_cell.UIs.GetUIRep(uiidx+repcount)["Invert"] is UIData)
+					invoutput = (bool)(_cell.UIs.GetUIRep(uiidx+repcount)["Invert"] as UIData).Data;
 				if (_cell.UIs.GetUIRep(uiidx+repcount)["Infront"] is UIData)
 					infront = (bool)(_cell.UIs.GetUIRep(uiidx+repcount)["Infront"] as UIData).Data;
 

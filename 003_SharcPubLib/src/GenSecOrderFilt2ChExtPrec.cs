@@ -188,7 +188,7 @@ namespace SharcPubLib
             AlgDataStructure ds = (AlgDataStructure)gendataarr[repcount];
 
             FilterCoefficients fCoef = EQAlg.GetCoef(rarr, FS);
-            // With these defaults, a UI entry that sets InvertTxfrFunc but has no Flip entry still
+            // With these defaults, a UI entry that sets Invert but has no Flip entry still
             // negates the numerator.
             bool profInv = false;
             bool profInvFlip = true;
@@ -211,8 +211,8 @@ namespace SharcPubLib
                 }
                 // The keys are used with their trailing space; a value that is not UIData leaves
                 // the default in place.
-                if (_cell.UIs.GetUIRep(addupRepLength + repcount)["InvertTxfrFunc "] is UIData)
-                    profInv = (bool)((UIData)_cell.UIs.GetUIRep(addupRepLength + repcount)["InvertTxfrFunc "]).Data;
+                if (_cell.UIs.GetUIRep(addupRepLength + repcount)["Invert"] is UIData)
+                    profInv = (bool)((UIData)_cell.UIs.GetUIRep(addupRepLength + repcount)["Invert"]).Data;
                 if (_cell.UIs.GetUIRep(addupRepLength + repcount)["Flip "] is UIData)
                     profInvFlip = (bool)((UIData)_cell.UIs.GetUIRep(addupRepLength + repcount)["Flip "]).Data;
 

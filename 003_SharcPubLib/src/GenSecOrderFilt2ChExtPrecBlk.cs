@@ -149,8 +149,8 @@ namespace SharcPubLib
 
                 // The flag is read only when the entry is UIData; otherwise retFlag stays false
                 // and no negation happens.
-                if ((_cell.UIs.GetUIRep(_uiIdx + repcount)["Sign"]) is UIData)
-                    retFlag = (bool)((UIData)(_cell.UIs.GetUIRep(_uiIdx + repcount)["Sign"])).Data;
+                if ((_cell.UIs.GetUIRep(_uiIdx + repcount)["Invert"]) is UIData)
+                    retFlag = (bool)((UIData)(_cell.UIs.GetUIRep(_uiIdx + repcount)["Invert"])).Data;
 
 
                 // Defaults to true, so a missing entry leaves the Sign flag in control.

@@ -108,7 +108,7 @@ namespace SharcPubLib
 				}
 				gain=1.0;
 				// Inversion needs both checkboxes set, because SignInv defaults to true but
-				// IsContrChk defaults to false.
+				// Invert defaults to false.
 				if(UIContrState==true)
 				{
 					if(SignInvState==true)

@@ -169,8 +169,8 @@ namespace SharcPubLib
 			// Coefficients come from the UI data and the current sample rate.
 			WeldeLin.FilterCoefficients coeff = RALDARENCtrls.EQAlg.GetCoef(rarr, base.FS);
 			
-			// ELIMINATE defaults to false and REVERSE to true, so the numerator is negated only
-			// when ELIMINATE is set and REVERSE is set or absent.
+			// Invert defaults to false and REVERSE to true, so the numerator is negated only
+			// when Invert is set and REVERSE is set or absent.
 			bool gt = false;
 			bool gf = true;
 
@@ -192,9 +192,9 @@ namespace SharcPubLib
 					}
 				}
 				// A missing key, or one whose value is not UIData, keeps the default.
-				if ((_cell.UIs.GetUIRep(cells + repcount)["ELIMINATE"] as Analog.Data.UIData) != null)
+				if ((_cell.UIs.GetUIRep(cells + repcount)["Invert"] as Analog.Data.UIData) != null)
 				{
-					gt = (bool)(_cell.UIs.GetUIRep(cells + repcount)["ELIMINATE"] as Analog.Data.UIData).Data;
+					gt = (bool)(_cell.UIs.GetUIRep(cells + repcount)["Invert"] as Analog.Data.UIData).Data;
 				}
 				if ((_cell.UIs.GetUIRep(cells + repcount)["REVERSE"] as Analog.Data.UIData) != null)
 				{

@@ -163,7 +163,7 @@ namespace SharcPubLib
 
 			FilterCoefficients coefarr = EQAlg.GetCoef(rarr, FS);
 
-			// Defaults used when the UI entry lacks a setting: if only PhaseInvert is present and
+			// Defaults used when the UI entry lacks a setting: if only Invert is present and
 			// true, the numerator is still negated because invertOutput stays true.
 			bool phaseInvert = false;
 			bool invertOutput = true;
@@ -187,8 +187,8 @@ namespace SharcPubLib
 					}
 				}
 
-				if(_cell.UIs.GetUIRep(loc+repcount)["PhaseInvert"] is UIData)
-					phaseInvert = (bool)((_cell.UIs.GetUIRep(loc+repcount)["PhaseInvert"]as UIData).Data);
+				if(_cell.UIs.GetUIRep(loc+repcount)["Invert"] is UIData)
+					phaseInvert = (bool)((_cell.UIs.GetUIRep(loc+repcount)["Invert"]as UIData).Data);
 
 				if(_cell.UIs.GetUIRep(loc+repcount)["InvertOutput"] is UIData)
 					invertOutput = (bool)((_cell.UIs.GetUIRep(loc+repcount)["InvertOutput"]as UIData).Data);

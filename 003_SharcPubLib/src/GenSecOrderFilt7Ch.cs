@@ -231,8 +231,8 @@ namespace SharcPubLib
 				for(int i=0; i<lvel ; i++) 
 					rvel += base._cell.UIs.RepeatLength(i);
 									
-				if(this._cell.UIs.GetUIRep(rvel + repcount)["Arithmatic Mode"] 	is UIData ) 
-					pos = (bool) ( ( (UIData) (this._cell.UIs.GetUIRep(rvel + repcount)["Arithmatic Mode"])).Data) ;
+				if(this._cell.UIs.GetUIRep(rvel + repcount)["Invert"] 	is UIData ) 
+					pos = (bool) ( ( (UIData) (this._cell.UIs.GetUIRep(rvel + repcount)["Invert"])).Data) ;
 				if(this._cell.UIs.GetUIRep(rvel + repcount)["Constant Coefficient(s) Signs"] 	is UIData ) 
 					neg = (bool)( ( (UIData) (this._cell.UIs.GetUIRep(rvel + repcount)["Constant Coefficient(s) Signs"]) ).Data) ;
 					

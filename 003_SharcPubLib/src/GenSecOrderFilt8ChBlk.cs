@@ -104,7 +104,7 @@ namespace SharcPubLib
 
             bool FlipAllCh = false;         // Flip All channels
 
-            // Defaults to true, but no flip happens unless FlipAll is also found and set, because
+            // Defaults to true, but no flip happens unless Invert is also found and set, because
             // FlipAllCh starts false.
             bool FlipFilterPol = true;      // Flip filter polarity
 
@@ -128,9 +128,9 @@ namespace SharcPubLib
 
                 // The type check keeps a missing or differently typed entry from being cast, so
                 // the default value stays in effect.
-                if (_cell.UIs.GetUIRep(FilterIdx + repcount)["FlipAll" ] is Analog.Data.UIData)
+                if (_cell.UIs.GetUIRep(FilterIdx + repcount)["Invert"] is Analog.Data.UIData)
                 {
-                    FlipAllCh   = (bool)(((Analog.Data.UIData)_cell.UIs.GetUIRep(FilterIdx + repcount)["FlipAll" ]).Data);
+                    FlipAllCh   = (bool)(((Analog.Data.UIData)_cell.UIs.GetUIRep(FilterIdx + repcount)["Invert"]).Data);
                 }
                 if (_cell.UIs.GetUIRep(FilterIdx + repcount)["FlipFiltPol"] is Analog.Data.UIData)
                 {

@@ -81,8 +81,8 @@ namespace SharcPubLib
                         ib += _cell.UIs.RepeatLength(i);
                 }
 
-                if (_cell.UIs.GetUIRep(ib + repcount)["GenerateZeroPhase"] is UIData)
-                    isUnityPh = (bool)(_cell.UIs.GetUIRep(ib + repcount)["GenerateZeroPhase"] as UIData).Data;
+                if (_cell.UIs.GetUIRep(ib + repcount)["Invert"] is UIData)
+                    isUnityPh = (bool)(_cell.UIs.GetUIRep(ib + repcount)["Invert"] as UIData).Data;
                 if (_cell.UIs.GetUIRep(ib + repcount)["InvertFir"] is UIData)
                     isInverted = (bool)(_cell.UIs.GetUIRep(ib + repcount)["InvertFir"] as UIData).Data;
 

@@ -108,16 +108,16 @@ namespace SharcPubLib
                 }
                 // Each setting is read only when its entry is UIData; otherwise Phase stays false
                 // and Pole stays true.
-                if (_cell.UIs.GetUIRep(cellCount + repcount)["Invert Phase"] is Analog.Data.UIData)
+                if (_cell.UIs.GetUIRep(cellCount + repcount)["Invert"] is Analog.Data.UIData)
                 {
-                    Phase = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(cellCount + repcount)["Invert Phase"])).Data;
+                    Phase = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(cellCount + repcount)["Invert"])).Data;
                 }
                 if (_cell.UIs.GetUIRep(cellCount + repcount)["Invert Pole"] is Analog.Data.UIData)
                 {
                     Pole = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(cellCount + repcount)["Invert Pole"])).Data;
                 }
                 // The numerator is negated only when both flags are true; because Pole defaults to
-                // true, Invert Phase alone is enough unless an Invert Pole entry is false.
+                // true, Invert alone is enough unless an Invert Pole entry is false.
                 // Negating b0, b1 and b2 flips the output sign and leaves the magnitude response
                 // unchanged.
                 if (Phase)

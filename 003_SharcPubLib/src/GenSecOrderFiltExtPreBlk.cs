@@ -88,11 +88,11 @@ namespace SharcPubLib
 					}
 				}
 
-				// Slot 8 holds the phase toggle and slot 13 the filter-type toggle. A slot that is
+				// Invert holds the phase toggle and slot 13 the filter-type toggle. A slot that is
 				// not UIData leaves the default.
-				if (_cell.UIs.GetUIRep(j + repcount)[8] is Analog.Data.UIData)
+				if (_cell.UIs.GetUIRep(j + repcount)["Invert"] is Analog.Data.UIData)
 				{
-					uiphase = _cell.UIs.GetUIRep(j + repcount)[8] as Analog.Data.UIData;
+					uiphase = _cell.UIs.GetUIRep(j + repcount)["Invert"] as Analog.Data.UIData;
 					isPhase[1] = (bool)uiphase.Data; //位相反転ボタンUIデータを取得
 				}
 				if (_cell.UIs.GetUIRep(j + repcount)[13] is Analog.Data.UIData)

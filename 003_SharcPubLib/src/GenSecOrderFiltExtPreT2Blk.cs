@@ -157,9 +157,9 @@ namespace SharcPubLib
                 }
 
                 // If an entry is not UIData, the defaults hold: bypass off and inversion on.
-                if (_cell.UIs.GetUIRep(sum + repcount)["Filter Bypass"] is UIData)
+                if (_cell.UIs.GetUIRep(sum + repcount)["Invert"] is UIData)
                 {
-                    filtbypass = (bool)((_cell.UIs.GetUIRep(sum + repcount)["Filter Bypass"]) as UIData).Data;
+                    filtbypass = (bool)((_cell.UIs.GetUIRep(sum + repcount)["Invert"]) as UIData).Data;
                 }
 
                 if (_cell.UIs.GetUIRep(sum + repcount)["Inv. Filt. Gain"] is UIData)

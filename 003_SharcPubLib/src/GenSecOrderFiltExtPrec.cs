@@ -157,8 +157,8 @@ namespace SharcPubLib
 						}
 					}
 
-					if(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["reverseBank"] is UIData)
-						reverse = (bool)(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["reverseBank"] as UIData).Data;
+					if(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["Invert"] is UIData)
+						reverse = (bool)(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["Invert"] as UIData).Data;
 
 					if(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["Band filter"] is UIData)
 						bandFlt = (bool)(this._cell.UIs.GetUIRep(ui_rpt_cnt+repcount)["Band filter"] as UIData).Data;

@@ -96,11 +96,11 @@ namespace SharcPubLib
 					}
 				}
 				// Locate the 2 toggles
-				if (_cell.UIs.GetUIRep(csecidx + repcount)["chkInv"]
+				if (_cell.UIs.GetUIRep(csecidx + repcount)["Invert"]
 					is UIData)
 				{
 					enabled = (bool) 
-						(_cell.UIs.GetUIRep(csecidx + repcount)["chkInv"]
+						(_cell.UIs.GetUIRep(csecidx + repcount)["Invert"]
 						as UIData).Data;
 
 				}

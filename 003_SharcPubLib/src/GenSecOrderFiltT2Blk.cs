@@ -1,7 +1,7 @@
 /*
  * Sizes the memory for a one-channel chain of second-order sections and, each time one
  * repetition's settings change, turns those settings into coefficients and writes them to
- * parameter memory. The boost and "+ve Gain" options can negate the numerator, and the resulting
+ * parameter memory. The Invert and "+ve Gain" options can negate the numerator, and the resulting
  * b0 is saved per repetition. The gain word is the product of all saved b0 values, so one
  * repetition's call rewrites that shared word and only its own four coefficients. CalculateTF runs
  * only after a successful write.
@@ -88,17 +88,17 @@ namespace SharcPubLib
                         length += _cell.UIs.RepeatLength(i);
                     }
                 }
-                // When an entry is not UIData, the defaults of no boost and positive sign stay.
-                if ((_cell.UIs.GetUIRep(length + repcount)["boost"]) is UIData)
+                // When an entry is not UIData, the defaults of no Invert and positive sign stay.
+                if ((_cell.UIs.GetUIRep(length + repcount)["Invert"]) is UIData)
                 {
-                    boost = (bool)(_cell.UIs.GetUIRep(length + repcount)["boost"] as UIData).Data;
+                    boost = (bool)(_cell.UIs.GetUIRep(length + repcount)["Invert"] as UIData).Data;
                 }
                 if ((_cell.UIs.GetUIRep(length + repcount)["+ve Gain"]) is UIData)
                 {
                     sign = (bool)(_cell.UIs.GetUIRep(length + repcount)["+ve Gain"] as UIData).Data;
                 }
                 gain = 1;
-                // The numerator is negated only when boost and "+ve Gain" are both true.
+                // The numerator is negated only when Invert and "+ve Gain" are both true.
                 if (boost)
                     if (sign)
                     {

@@ -322,9 +322,9 @@ namespace SharcPubLib
 				// values match the current cascade sizes.
 				SendLoops(_numloops);
 				UpdateLoopCount();
-				// Lines are emitted only when the first pin is an input that carries FLOAT2FIX
+				// Lines are emitted only when the first pin is an input that carries Control
 				// data; in every other case the list comes back empty.
-				if(((BasePin)Pins[0]).Direction == BasePin.PinDirection.Input && ((BasePin)Pins[0]).Data == Analog.BaseLib.Pin.BasePin.PinData.FLOAT2FIX)
+				if(((BasePin)Pins[0]).Direction == BasePin.PinDirection.Input && ((BasePin)Pins[0]).Data == Analog.BaseLib.Pin.BasePin.PinData.Control)
 				{	
 					c.Add("#define NUMCHAN1CHSOFTPROG 1");
 					c.Add("#define DATUM_WIDTH 4");

@@ -381,12 +381,12 @@ namespace SharcPubLib
 				// update the UI
 				UpdateLoopCount();
 
-				// Source lines are produced only when pin 0 is an input carrying FLOAT data; any
+				// Source lines are produced only when pin 0 is an input carrying Float data; any
 				// other setting returns the empty list.
 				if (	(Pins[0] as BasePin).Direction != BasePin.PinDirection.Input || 
-						(Pins[0] as BasePin).Data != BasePin.PinData.FLOAT )
+						(Pins[0] as BasePin).Data != BasePin.PinData.Float )
 				{
-					// no code is generated until the input pin is set to FLOAT
+					// no code is generated until the input pin is set to Float
 					return(code);
 				}
 				else

@@ -621,7 +621,7 @@ namespace SharcPubLib
                 if (this.RepCount < 3)
                 {
                     // First pass: emits the set-up section for the Fixed index input and one
-                    // section for each Circular signal input.
+                    // section for each Float signal input.
                     for (int r = 0; r < this.PinCount; r++)
                     {
                         // find the input and output pin with a PinData of long i.e. 32-bit data
@@ -664,11 +664,11 @@ namespace SharcPubLib
                         }
 
                         // find the input and output pin with a PinData of long i.e. 32-bit data
-                        if ((this.Pins[r] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[r] as BasePin).Data == BasePin.PinData.Circular)
+                        if ((this.Pins[r] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[r] as BasePin).Data == BasePin.PinData.Float)
                         {
                             ret.Add(ProtectedStrings.Table.Get(89188) + (this.Pins[r] as BasePin).Name+ProtectedStrings.Table.Get(1668));
                             
-                            // With more than one repetition, each Circular input also gets a line
+                            // With more than one repetition, each Float input also gets a line
                             // numbered by a counter that rises by one per input: 0, then 1.
                             if (this.RepCount > 1)
                             {
@@ -773,11 +773,11 @@ namespace SharcPubLib
                         }
 
                         // find the input and output pin with a PinData of long i.e. 32-bit data
-                        if ((this.Pins[r] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[r] as BasePin).Data == BasePin.PinData.Circular)
+                        if ((this.Pins[r] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[r] as BasePin).Data == BasePin.PinData.Float)
                         {
                             ret.Add(ProtectedStrings.Table.Get(89188) + (this.Pins[r] as BasePin).Name + ProtectedStrings.Table.Get(1668));
 
-                            // Here the counter rises by two for each Circular input (0, 2, 4),
+                            // Here the counter rises by two for each Float input (0, 2, 4),
                             // unlike the step of one in the smaller layout.
                             if (this.RepCount > 1)
                             {

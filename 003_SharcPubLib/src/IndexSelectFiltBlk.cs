@@ -455,7 +455,7 @@ namespace SharcPubLib
 						// Each audio input pin gets two half-block ping-pong buffers in scratch
 						// and in PM. The _3 alias, one full block in, is added only when RepCount
 						// is not 1.
-						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (Pins[i] as BasePin).Data == BasePin.PinData.AUDIO)
+						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (Pins[i] as BasePin).Data == BasePin.PinData.Float)
 						{
 							bwarr.Add(".var");
 							bwarr.Add(".align 2");
@@ -474,7 +474,7 @@ namespace SharcPubLib
 							bwarr.Add("DM(" + Text + "_" + i.ToString() + "_input)=scr_audin" + (i + 1) + ";");
 							bwarr.Add("DM(" + Text + "_" + i.ToString() + "_output)=PM_audin" + (i + 1) + ";");
 						}
-						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output && (Pins[i] as BasePin).Data == BasePin.PinData.GENERAL)
+						if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output && (Pins[i] as BasePin).Data == BasePin.PinData.Float)
 						{
 							// Sized from NumFilters - 1, e.g. NumFilters 4 gives 18 words.
 							bwarr.Add(".var scr_param[" + (3 + 5 * (NumFilters - 1)) + "];"); //3 = NumFliters, BQLoopCount1, BQLoopCount2; 5 = 5 parameters per filter
@@ -612,7 +612,7 @@ namespace SharcPubLib
 				else
 				{
 					// The condition reduces to pin 0 carrying audio, whichever its direction.
-					if (((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Input) || ((Pins[0] as BasePin).Data == BasePin.PinData.AUDIO && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Output))
+					if (((Pins[0] as BasePin).Data == BasePin.PinData.Float && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Input) || ((Pins[0] as BasePin).Data == BasePin.PinData.Float && (Pins[0] as BasePin).Direction == BasePin.PinDirection.Output))
 					{
 						bwarr = new ArrayList();
 						bwarr.Add(".ALIGN 2;");

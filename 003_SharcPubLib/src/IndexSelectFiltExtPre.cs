@@ -581,9 +581,9 @@ namespace SharcPubLib
                                    outp.Add(" 0,");
                                    outp.Add(" 0};\n" + " #pragma section (\"\")");
                               }
-                              // Throughput inputs only open a float array declaration named after
+                              // Float inputs only open a float array declaration named after
                               // the pin.
-                              if( ((Pins[pin] as BasePin).Direction == BasePin.PinDirection.Input)  &&  ((Pins[pin] as BasePin).Data == BasePin.PinData.Throughput) )
+                              if( ((Pins[pin] as BasePin).Direction == BasePin.PinDirection.Input)  &&  ((Pins[pin] as BasePin).Data == BasePin.PinData.Float) )
                               {
                                    outp.Add(" float " + (Pins[pin] as BasePin).Name + "[] = {");
                                    // With more than one repetition, each throughput input adds its

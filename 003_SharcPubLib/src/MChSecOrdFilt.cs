@@ -145,7 +145,7 @@ namespace SharcPubLib
 			try
 			{
 				InitializePack(repcount);
-				if(this._cell.UIs.GetUIRep(repcount)["SpectralInversion"] is Analog.Data.UIData) spectinv = (bool)(this._cell.UIs.GetUIRep(repcount)["SpectralInversion"] as Analog.Data.UIData).Data;
+				if(this._cell.UIs.GetUIRep(repcount)["Invert"] is Analog.Data.UIData) spectinv = (bool)(this._cell.UIs.GetUIRep(repcount)["Invert"] as Analog.Data.UIData).Data;
 				if(this._cell.UIs.GetUIRep(repcount)["NegativeB0B1B2"] is Analog.Data.UIData) negB0NegB1NegB2 = (bool)(this._cell.UIs.GetUIRep(repcount)["NegativeB0B1B2"] as Analog.Data.UIData).Data;
 				// The numerator is negated only when both flags are set; the denominator is never
 				// changed here.

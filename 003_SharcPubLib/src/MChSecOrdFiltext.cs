@@ -260,7 +260,7 @@ namespace SharcPubLib
 			WeldeLin.FilterCoefficients coef = RALDARENCtrls.EQAlg.GetCoef(rarr, FS);
 
 			// Inversion needs both flags. negativeframe defaults to true, so when the
-			// negativebutton entry is missing or not UIData, a set redzerobutton alone negates b0,
+			// negativebutton entry is missing or not UIData, a set Invert alone negates b0,
 			// b1 and b2.
 			bool zeroredframe = false;
 			bool negativeframe = true;
@@ -270,9 +270,9 @@ namespace SharcPubLib
 
 				// Each UI entry is read only when it is UIData; otherwise the default above stays
 				// in place.
-				if(_cell.UIs.GetUIRep(repcount)["redzerobutton"] is UIData)
+				if(_cell.UIs.GetUIRep(repcount)["Invert"] is UIData)
 				{
-					zeroredframe = (bool)(_cell.UIs.GetUIRep(repcount)["redzerobutton"] as UIData).Data;
+					zeroredframe = (bool)(_cell.UIs.GetUIRep(repcount)["Invert"] as UIData).Data;
 				}
 
 				if(_cell.UIs.GetUIRep(repcount)["negativebutton"] is UIData)

@@ -354,7 +354,7 @@ namespace SharcPubLib
                             als.Add(SharcModuleResources.GetString("ParamTone.s1034"));
                         }
 
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Data)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Float)
                         {
                             als.Add(SharcModuleResources.GetString("ParamTone.s1042") + (this.Pins[i] as BasePin).Name + SharcModuleResources.GetString("ParamTone.s1091"));
                             if (this.RepCount > 1)
@@ -470,7 +470,7 @@ namespace SharcPubLib
                             als.Add(SharcModuleResources.GetString("ParamTone.s1075") + (5*((IXOverLkUpSlwCell)this.Cell).GetNumberOfSteps) + SharcModuleResources.GetString("ParamTone.s1073"));
                         }
 
-                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Data)
+                        if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (this.Pins[i] as BasePin).Data == BasePin.PinData.Float)
                         {
                             als.Add(SharcModuleResources.GetString("ParamTone.s1042") + (this.Pins[i] as BasePin).Name + SharcModuleResources.GetString("ParamTone.s1091"));
                             if (this.RepCount > 1)

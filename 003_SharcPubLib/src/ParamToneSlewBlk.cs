@@ -195,7 +195,7 @@ namespace SharcPubLib {
 
 		/// <summary>
 		/// Returns the assembly lines as strings. A block is appended for each pin that is an
-		/// output carrying FP data, so with no such pin the list is empty and with two such pins
+		/// output carrying Float data, so with no such pin the list is empty and with two such pins
 		/// the block appears twice.
 		/// </summary>
 		public override ArrayList Code {
@@ -203,7 +203,7 @@ namespace SharcPubLib {
 				ArrayList asm = new ArrayList();
 				for (int i = 0; i < PinCount; i++) {
 					if ((((Pins[i]) as BasePin).Direction == BasePin.PinDirection.Output) &&
-						(((Pins[i]) as BasePin).Data == BasePin.PinData.FP))  {
+						(((Pins[i]) as BasePin).Data == BasePin.PinData.Float))  {
 						//Set up base MEM/PM Parameters...general to all block algorithm...
 						asm.Add("DM(i4, m5) = m4 ;");
 						asm.Add("CALL ReZeroPtr ( DB );");

@@ -123,7 +123,7 @@ namespace SharcPubLib
 							new Double[]{0.99886,0.99332,0.0555179,0.0750759,0.969,0.8665,0.153852,0.3104856,0.55,-0.7616,0.5329522,-0.016898,0.115926,0.5362}
 							);
 						packinitarr.mode = 1;
-						packinitarr.address = 0;
+						packinitarr.address = 1; // words 1 to 14, between the input gain (0) and the output gain (15)
 						Dsp.Write(packinitarr);
 						PackAllParams = false;
 					}

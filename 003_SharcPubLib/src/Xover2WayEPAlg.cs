@@ -193,7 +193,7 @@ namespace SharcPubLib
         // friendly name.
         [MethodImpl(MethodImplOptions.NoInlining)]protected void InitializePack(int nOrder)
         {
-            if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01132))
+            if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01132))
             {
                 if (nOrder == 1)
                 {
@@ -510,7 +510,7 @@ namespace SharcPubLib
         // counters are filled so that the memory sizes are right before any setter runs.
         [MethodImpl(MethodImplOptions.NoInlining)]private void InitializeFiltBands()
         {
-            if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01144))
+            if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01144))
             {
                 var lowbrfc = GetCoeffs(1, 250, 0, FS);
                 nLoFiltCount = 0;
@@ -603,10 +603,10 @@ namespace SharcPubLib
         }
 
         // values hold the high band's selector, offset by 10 here, then its frequency and gain.
-        // Everything runs only when the leading check returns true.
+        // Everything runs unless the leading check returns true.
         [MethodImpl(MethodImplOptions.NoInlining)]public virtual void ReceiveHiBand(params double[] values)
         {
-            if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01148))
+            if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01148))
             {
                 try
                 {
@@ -668,7 +668,7 @@ namespace SharcPubLib
         // short, is rethrown as ArgumentOutOfRangeException.
         [MethodImpl(MethodImplOptions.NoInlining)]public override void ReceiveData(ArrayList rarr, int repcount)
         {
-            if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01152))
+            if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01152))
             {
                 try
                 {
@@ -717,7 +717,7 @@ namespace SharcPubLib
         // pin. Nothing happens while the input has no response.
         [MethodImpl(MethodImplOptions.NoInlining)]public override void CalculateTF()
         {
-            if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01156))
+            if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(01156))
             {
                 dataLow = ((BasePin)Pins[0]).TFarr;
                 dataHigh = ((BasePin)Pins[0]).TFarr;

@@ -191,7 +191,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ReceiveLowBand(params double[] values)
     {
-        if (eMkRAGiwWjoDYbbEc1.eU2BCsX08(1220))
+        if (!eMkRAGiwWjoDYbbEc1.eU2BCsX08(1220))
         {
             try
             {
@@ -227,7 +227,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ReceiveHiBand(params double[] values)
     {
-        if (eMkRAGiwWjoDYbbEc1.eU2BCsX08(1224))
+        if (!eMkRAGiwWjoDYbbEc1.eU2BCsX08(1224))
         {
             try
             {
@@ -276,7 +276,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ReceiveData(ArrayList rarr, int repcount)
     {
-        if (eMkRAGiwWjoDYbbEc1.eU2BCsX08(1228))
+        if (!eMkRAGiwWjoDYbbEc1.eU2BCsX08(1228))
         {
             try
             {

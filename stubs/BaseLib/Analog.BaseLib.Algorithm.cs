@@ -209,10 +209,14 @@ namespace Analog.BaseLib.Algorithm
             _algCellIdx = iAlgCellIdx;
             if (_pins.Count == 0)
             {
+                // the block's own pins come before any repeat: the repeat count reads 0 meanwhile
+                long repeats = RepCount;
+                RepCount = 0;
                 for (long i = 0; i < InputPinCount; i++)
                     AddPin(MakePin(BasePin.PinDirection.Input, BasePin.PinSignal.Audio, BasePin.PinData.Float));
                 for (long i = 0; i < OutputPinCount; i++)
                     AddPin(MakePin(BasePin.PinDirection.Output, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+                RepCount = repeats;
             }
             _rep.Initialize(cell, this);
             for (int i = 0; i < _pins.Count; i++)

@@ -16,12 +16,15 @@ namespace Analog.ComplexN
         {
         }
 
-        /// <summary>1 at every frequency of the grid.</summary>
-        public ComplexArr(double[] w) : this(w, 0)
+        /// <summary>0 at every frequency of the grid (an empty sum to add responses to).</summary>
+        public ComplexArr(double[] w)
         {
+            WArr = (double[])w.Clone();
+            Re = new double[w.Length];
+            Im = new double[w.Length];
         }
 
-        /// <summary>z^power = e^(j*w*power) at every frequency of the grid (power -1 is one sample of delay).</summary>
+        /// <summary>z^power = e^(j*w*power) at every frequency of the grid (power -1 is one sample of delay, 0 gives 1).</summary>
         public ComplexArr(double[] w, double power)
         {
             WArr = (double[])w.Clone();

@@ -455,7 +455,7 @@ namespace Analog.BaseLib.Cell
     [AttributeUsage(AttributeTargets.Class)]
     public class StackingAttribute : Attribute
     {
-        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev }
+        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev, Both }
 
         public StackDir Direction;
 

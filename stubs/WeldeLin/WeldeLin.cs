@@ -340,6 +340,16 @@ namespace WeldeLin
         }
     }
 
+    /// <summary>A numeric spin box whose value can also be read and set as a double.</summary>
+    public class MyNumericUpDown : NumericUpDown
+    {
+        public double ValueDouble
+        {
+            get => (double)Value;
+            set => Value = (decimal)value;
+        }
+    }
+
     /// <summary>A numeric spin box with a settable upper limit.</summary>
     public class MySpinText : NumericUpDown
     {

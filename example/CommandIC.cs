@@ -42,11 +42,13 @@ namespace SharcHostExample
     static class CommandIC
     {
         public static readonly Assembly Plugin = typeof(SharcPubLib.BaseSharcAlgorithm).Assembly;
+        /// <summary>The classes of the plug-ins the host loads: SharcPubLib and SharcExtCtrls.</summary>
+        public static Type[] PluginTypes() => Plugin.GetTypes().Concat(CommandExtCells.Plugin.GetTypes()).ToArray();
         static readonly double[] TFFreqs = { 20, 100, 250, 1000, 3000, 10000, 20000 };
 
         /// <summary>Finds a class of the plug-in by its name.</summary>
         public static Type PluginType(string name) =>
-            Plugin.GetTypes().FirstOrDefault(t => t.Name == name) ?? throw new ArgumentException("no class " + name);
+            PluginTypes().FirstOrDefault(t => t.Name == name) ?? throw new ArgumentException("no class " + name);
 
         /// <summary>A document in a fresh folder with an IC of the given family on it (213xx or 214xx).</summary>
         public static (Document doc, BaseIC ic) NewDesign(string family, string folder = null)
@@ -332,13 +334,15 @@ namespace SharcHostExample
         public static Type[] AlgorithmsFor(Type cellType)
         {
             RequiredAlgIntfAttribute req = cellType.GetCustomAttribute<RequiredAlgIntfAttribute>();
-            return Plugin.GetTypes().Where(t => !t.IsAbstract && typeof(BaseAlgorithm).IsAssignableFrom(t)
+            return PluginTypes().Where(t => !t.IsAbstract && typeof(BaseAlgorithm).IsAssignableFrom(t)
                 && AlgFriendlyName.GetAttr(t) != null && req != null && req.Interfaces.All(i => i.IsAssignableFrom(t))).ToArray();
         }
 
-        [Command("cell", "<Cell> [Algorithm] [214xx]  a cell's panel in a window; each control change prints the packages (Xvfb)")]
+        [Command("cell", "<Cell> [Algorithm] [214xx] [Control=value...]  a cell's panel in a window; each control change prints the packages (Xvfb)")]
         static int Cell(string[] args)
         {
+            string[] settings = args.Where(a => a.Contains("=")).ToArray();     // controls the user sets, by name
+            args = args.Except(settings).ToArray();
             var (doc, ic) = NewDesign(args.Contains("214xx") ? "214xx" : "213xx");
             CaptureDriver capture = new CaptureDriver();
             ic.Driver = capture;
@@ -364,8 +368,15 @@ namespace SharcHostExample
             System.Windows.Forms.Application.DoEvents();
             Console.WriteLine("panel:");
             PrintControls(cell.AlgorithmPanelControl, "  ");
+            foreach (string s in settings)
+            {
+                Step("set " + s, () => CommandExtCells.Set(cell.AlgorithmPanelControl, s.Split('=')[0], s.Split('=')[1]));
+                Console.WriteLine("after setting {0}:", s);
+                PrintPackages(capture.Written);
+                capture.Written.Clear();
+            }
             // change each control once, as a user would, and print what the algorithm writes
-            foreach (System.Windows.Forms.Control c in cell.controlarr.Cast<System.Windows.Forms.Control>().Take(3))
+            foreach (System.Windows.Forms.Control c in cell.controlarr.Cast<System.Windows.Forms.Control>().Take(settings.Length > 0 ? 0 : 3))
             {
                 Step("change " + c.GetType().Name, () => ChangeControl(c));
                 System.Windows.Forms.Application.DoEvents();
@@ -421,6 +432,9 @@ namespace SharcHostExample
             else if (c is System.Windows.Forms.ComboBox combo && combo.Items.Count > 0) combo.SelectedIndex = (combo.SelectedIndex + 1) % combo.Items.Count;
             else if (inner is System.Windows.Forms.ComboBox ic && ic.Items.Count > 0) ic.SelectedIndex = (ic.SelectedIndex + 1) % ic.Items.Count;
             else if (c.GetType().GetProperty("Checked") is PropertyInfo p) p.SetValue(c, !(bool)p.GetValue(c));
+            else if (c is System.Windows.Forms.NumericUpDown n) n.Value = Math.Min(n.Maximum, n.Value + n.Increment);
+            else if (c is WeldeLin.MyTableCtrl t) CommandExtCells.EditTable(t, t.Values.Select((v, i) => i == 1 ? 0.5 : v).ToArray());
+            else foreach (System.Windows.Forms.Control part in c.Controls) ChangeControl(part);   // a panel: each of its controls
         }
 
         [Command("dlm", "<image.doj>  a dynamic module image through DLMManager on the libdynsharc stand-in")]
@@ -472,7 +486,7 @@ namespace SharcHostExample
         [Command("list", "                  algorithms, cells and ICs the host's toolbox would offer")]
         static int List(string[] args)
         {
-            foreach (Type t in Plugin.GetTypes().Where(t => !t.IsAbstract).OrderBy(t => t.Name))
+            foreach (Type t in PluginTypes().Where(t => !t.IsAbstract).OrderBy(t => t.Name))
             {
                 if (typeof(BaseAlgorithm).IsAssignableFrom(t) && AlgFriendlyName.GetAttr(t) != null)
                     Console.WriteLine("algorithm {0,-32} {1,-40} {2}", t.Name, AlgFriendlyName.GetAttr(t).Name, TreeToolBoxAtt.GetAttr(t)?.Path);

@@ -74,9 +74,9 @@ namespace SharcHostExample
         /// </summary>
         public static BaseAlgorithm Place(Document doc, BaseIC ic, Type algType, string name)
         {
-            Type cellType = typeof(HostCell).Assembly.GetTypes().FirstOrDefault(c => typeof(HostCell).IsAssignableFrom(c)
+            Type cellType = typeof(HostCell).Assembly.GetTypes().FirstOrDefault(c => typeof(BaseCell).IsAssignableFrom(c)
                 && c.GetCustomAttribute<RequiredAlgIntfAttribute>()?.Interfaces.Any(x => x.IsAssignableFrom(algType)) == true) ?? typeof(HostCell);
-            HostCell cell = (HostCell)Activator.CreateInstance(cellType);
+            BaseCell cell = (BaseCell)Activator.CreateInstance(cellType);
             cell.Text = name;
             doc.Add(cell);
             BaseAlgorithm alg = cell.AddAlgorithm(algType, ic.Name);

@@ -122,10 +122,10 @@ namespace Analog.BaseLib.Cell
 
         /// <summary>Makes an algorithm of the given type, initializes it on this cell and stacks it.</summary>
         /// <summary>
-        /// Makes an algorithm of the given type, initializes it on this cell, reserves its resources
-        /// on its IC and stacks it; it starts with the least repeat count its RepAttr allows (pins grow with each repeat), and
-        /// each repeat gets its controls from CreateAlgCtrl, kept in controlarr and the
-        /// algorithm's algcontrols and shown one under the other on the panel.
+        /// Makes an algorithm of the given type, initializes it on this cell and stacks it; it starts
+        /// with the least repeat count its RepAttr allows (pins grow with each repeat), each repeat
+        /// gets its controls from CreateAlgCtrl, kept in controlarr and the algorithm's algcontrols
+        /// and shown one under the other on the panel, and then it reserves its resources on its IC.
         /// </summary>
         public virtual BaseAlgorithm AddAlgorithm(Type tAlg, string sDspName)
         {
@@ -133,8 +133,6 @@ namespace Analog.BaseLib.Cell
             alg.Text = Text + (_arAlgStack.Count > 0 ? "_" + _arAlgStack.Count : "");
             alg.Initialize(this, sDspName, _arAlgStack.Count);
             _arAlgStack.Add(alg);
-            if (alg.Dsp != null && !alg.ReserveResources(0))
-                Analog.Logging.SigmaMessageBox.Show("Not enough resources on " + sDspName + " for " + alg.Text, "Resources");
             alg.GrowRepeats(Math.Max(1, alg.RepAttr.Min));
             for (int r = 0; r < alg.RepCount; r++)
             {
@@ -146,6 +144,10 @@ namespace Analog.BaseLib.Cell
                 c.Top = shown.Count == 0 ? 0 : shown[shown.Count - 1].Bottom + 2;
                 shown.Add(c);
             }
+            // the controls stand before the algorithm reserves its memory: delays and the flanger
+            // size their buffers by the longest delay their control holds
+            if (alg.Dsp != null && !alg.ReserveResources(0))
+                Analog.Logging.SigmaMessageBox.Show("Not enough resources on " + sDspName + " for " + alg.Text, "Resources");
             return alg;
         }
 

@@ -154,6 +154,7 @@ namespace SharcHostExample
                     Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
                 algs.Add(alg);
             }
+            DspSystem.DesignMode = 0;   // the host leaves design mode to link and compile
             ((IBlockIC)ic).ReceiveOrderedBlockAlgorithms(new ArrayList(algs.Where(x => x is IBlockAlg).ToArray()));
             bool failed = ((IProgramableIC)ic).Compile(new ArrayList(algs.Where(x => !(x is IBlockAlg)).ToArray()));
             return (doc, ic, algs, failed);
@@ -424,7 +425,7 @@ namespace SharcHostExample
             timer.Start();
         }
 
-        /// <summary>One user change of a control: toggles a tick box, picks the next list entry, or steps a number.</summary>
+        /// <summary>One user change of a control: toggles a tick box, picks the next list entry, or steps a number box or slider.</summary>
         static void ChangeControl(System.Windows.Forms.Control c)
         {
             System.Windows.Forms.Control inner = c.Controls.Cast<System.Windows.Forms.Control>().FirstOrDefault(x => x is System.Windows.Forms.ComboBox);
@@ -434,6 +435,7 @@ namespace SharcHostExample
             else if (c.GetType().GetProperty("Checked") is PropertyInfo p) p.SetValue(c, !(bool)p.GetValue(c));
             else if (c is System.Windows.Forms.NumericUpDown n) n.Value = Math.Min(n.Maximum, n.Value + n.Increment);
             else if (c is WeldeLin.MyTableCtrl t) CommandExtCells.EditTable(t, t.Values.Select((v, i) => i == 1 ? 0.5 : v).ToArray());
+            else if (c is System.Windows.Forms.TrackBar bar) bar.Value = bar.Value - bar.LargeChange >= bar.Minimum ? bar.Value - bar.LargeChange : bar.Value + bar.LargeChange;
             else foreach (System.Windows.Forms.Control part in c.Controls) ChangeControl(part);   // a panel: each of its controls
         }
 
@@ -549,7 +551,9 @@ namespace SharcHostExample
             }
 
             Console.WriteLine("code:");
+            DspSystem.DesignMode = 0;   // the host leaves design mode while it takes the code
             Step("Code", () => { foreach (object line in alg.Code) Console.WriteLine("  " + line); });
+            DspSystem.DesignMode = 1;
             Console.WriteLine("sizes:");
             foreach (PropertyInfo p in t.GetProperties().Where(p => p.Name.StartsWith("Size") && p.PropertyType == typeof(long)).OrderBy(p => p.Name))
                 Step(p.Name, () => Console.WriteLine("  {0} = {1}", p.Name, p.GetValue(alg)));

@@ -1037,6 +1037,9 @@ namespace SharcPubLib
          }
       }
 
+      /// <summary>True when the block is placed on a SHARC 2146x IC.</summary>
+      public bool IsSharc46x => Dsp is ISharc46xDSP;
+
 
       /// <summary>
       /// Adds a separator and the resize item only for algorithms with bitstream output, except
@@ -1260,6 +1263,22 @@ namespace SharcPubLib
          get { return Codes != null; }
       }
 
+      /// <summary>Opens the code section of a block's assembly listing.</summary>
+      protected const string _ASM = ".SECTION/PM seg_pmco;";
+
+      // The lines of the peak detector's channel setup: code1 and code2 take the input and output
+      // pin names (each closed by comm), code4 is the pipeline wait the 2146x needs again.
+      public const string code1 = "   i0 = ";
+      public const string code2 = "   i1 = ";
+      public const string comm = ";";
+      public const string code3 = "   m0 = 1;";
+      public const string code4 = "   nop;";
+      public const string code5 = "   l0 = 0;";
+      public const string code6 = "   l1 = 0;";
+      public const string code7 = "   m1 = 1;";
+      public const string code8 = "   r3 = 0;";
+      public const string code9 = "   i8 = dm(dsEasyDSPInit);";
+      public const string code10 = "   m8 = 1;";
    }
 
 

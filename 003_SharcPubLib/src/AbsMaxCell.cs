@@ -31,7 +31,7 @@ namespace SharcPubLib
 		DisplayName("AbsMax with Reset"),
         ToolboxBitmap(typeof(AbsMaxCell), "Icons.absgrt.ico"),
 		CellFriendlyName("AbsMax"),
-		RequiredAlgIntfAttribute(typeof(IAbsMax)), 
+		RequiredAlgIntfAttribute(typeof(RALDARENCtrls.IAbsMax)), 
         UIable(),
         UISerializable()
     ]
@@ -61,7 +61,7 @@ namespace SharcPubLib
         /// Creates the control associated with this cell.
         /// </summary>
         /// <param name="iDeviceNum"></param>
-        public override Control CreateAlgCtrl (int iDeviceNum)
+        public override System.Windows.Forms.Control CreateAlgCtrl (int iDeviceNum)
         {
             // The resource is looked up by its full manifest name. GetManifestResourceStream
             // returns null when no resource matches, and the Bitmap constructor then throws.

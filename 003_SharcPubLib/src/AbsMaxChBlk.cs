@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Drawing.Design;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

@@ -8,11 +8,10 @@ namespace SharcPubLib
    using System;
    using System.Collections;
    using System.Windows;
-   using Analog.Sharc.CodeGenerator;
    using Analog.BaseLib.Pin;
    using Analog.BaseLib.Algorithm;
+   using Analog.BaseLib.IC;
    using Analog.ComplexN;
-   using Analog.Floats;
 
    using Northwoods.Go;
 

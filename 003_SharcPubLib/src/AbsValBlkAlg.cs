@@ -9,16 +9,12 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Runtime.Serialization;
 using RALDARENCtrls;
-using DataLib;
 using Microsoft.VisualBasic;
 
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Attributes;
-using Analog.BaseLib.Comm;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.DspToolset;
 
 namespace SharcPubLib
 {

@@ -14,7 +14,6 @@ using RALDARENCtrls;
 using Analog.BaseLib;  /* Any new sub-namespaces need to be added */
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Dsp;
 using Analog.BaseLib.Pin;
 
 namespace SharcPubLib

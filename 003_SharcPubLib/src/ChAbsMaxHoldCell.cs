@@ -60,7 +60,7 @@ namespace SharcPubLib
         /// Creates the control associated with this cell.
         /// </summary>
         /// <param name="iDeviceNum"></param>
-        public override Control CreateAlgCtrl (int iDeviceNum)
+        public override System.Windows.Forms.Control CreateAlgCtrl (int iDeviceNum)
         {
             // This only hands BasicDSP the manifest resource name of the image as a string, so the
             // image is loaded inside BasicDSP rather than here.
@@ -82,5 +82,10 @@ namespace SharcPubLib
             ArrayList icnt = new ArrayList();
             SendData ( sender, icnt);
         }
+    }
+
+    /// <summary>The contract ChAbsMaxHoldCell asks of its algorithms (per-channel absolute maximum hold).</summary>
+    public interface IChAbsMaxHold
+    {
     }
 }

@@ -11,12 +11,9 @@ using System.Drawing;
 using System.Runtime.Serialization;
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 using WeldeLin ;
 
 namespace SharcPubLib
@@ -49,7 +46,7 @@ namespace SharcPubLib
 
 
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 			BasicDSP button = new BasicDSP();
 			button.Size = new System.Drawing.Size(24,24);
@@ -65,5 +62,10 @@ namespace SharcPubLib
 			SendData(sender,parray);
 		}
 
+	}
+
+	/// <summary>The contract ChMaxHoldCell asks of its algorithms (per-channel maximum hold).</summary>
+	public interface IChMaxHold
+	{
 	}
 }

@@ -14,7 +14,6 @@ using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 
 using RALDARENCtrls;
-using DataLib;
 using FixIntLib;
 namespace SharcPubLib
 {

@@ -19,7 +19,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
 using RALDARENCtrls;
-using DataLib;
 using FixIntLib;
 namespace SharcPubLib
 {

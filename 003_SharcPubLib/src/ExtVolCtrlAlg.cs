@@ -119,7 +119,7 @@ namespace SharcPubLib
 				// is written on its own and no response is recalculated afterwards.
 				pack = new FloatPackage(this, Dsp, Text + "_InvScale", -1, "_InvScale");
 				pack.DoubleValue = act_dB;
-                pack.mode = Package.Mode.Sync;
+                pack.mode = 1;
                 pack.address = 0;
                 
 				Dsp.Write(pack);

@@ -14,7 +14,6 @@ using Analog.ComplexN;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using SharcPubLib;
-using Analog.BaseLib.FactoryClasses;
 using Analog;
 
 

@@ -16,7 +16,6 @@ using Analog.ComplexN;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using SharcPubLib;
-using Analog.BaseLib.FactoryClasses;
 using Analog;
 using RALDARENCtrls;
 using RALDARENCtrls.Volume_Controls;

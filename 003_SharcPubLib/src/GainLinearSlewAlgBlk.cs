@@ -205,9 +205,9 @@ namespace SharcPubLib
 		/// <param name="repcount">(coordinate among multiple instances of this algorithm)</param>
 		public override void ReceiveData(ArrayList dataarr, int repcount)
 		{
-            // The whole receive path, including the transfer-function update, runs only when STUB
-            // is set.
-            if (STUB)
+            // The whole receive path, including the transfer-function update, is skipped for a STUB
+            // instance, as CalculateTF and Code are.
+            if (!STUB)
             {
                 try
                 {

@@ -18,20 +18,10 @@ using System.Runtime.Serialization.Formatters;
 using SymC = SharcPubLib.Constants;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.Evaluation;
-using Analog.BaseLib.Dialog;
-using Analog.BaseLib.Circuit;
-using Analog.BaseLib.Block;
-using Analog.BaseLib.Graph;
-using Analog.BaseLib.Network;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.IC;
-using Analog.ADDSP21161;
-using Analog.EvalDSP21161;
 
 using Analog.ComplexN;
-using DataLib;
 
 namespace SharcPubLib
 {

@@ -14,7 +14,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.Filters;
 
 namespace SharcPubLib
 {
@@ -121,12 +120,12 @@ namespace SharcPubLib
 				// written.
 				double invscale = Math.Pow(2,-((double)dataarr[1]));
 				packarr[0].DoubleValue = invscale;
-				packarr[0].mode = Package.Mode.Sync;
+				packarr[0].mode = 1;
 				packarr[0].parameterName = Text + "_InvScale";
 				packarr[0].address = 0;
 
 				packarr[1].DoubleValue = (double)dataarr[0];
-				packarr[1].mode = Package.Mode.Sync;
+				packarr[1].mode = 1;
 				packarr[1].parameterName = Text + "_Gain";
 				packarr[1].address = 1;
 				// Set before CalculateTF below, which reads it; both values go to the chip in the

@@ -14,8 +14,6 @@ using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.BaseForms;
-using Sharc46xLib;
 using SharcPubLib;
 using System.Xml.Serialization;
 using RALDARENCtrls;
@@ -178,7 +176,7 @@ namespace SharcPubLib
 
 				bool first = true;
 				for (int i = 0;i<this.PinCount;i++) {
-					if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.INPUT) { // if input pin
+					if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input) { // if input pin
 						if (first) {
 							// The i++ makes this fragment and the next one use consecutive pins,
 							// and the loop then skips that second pin.

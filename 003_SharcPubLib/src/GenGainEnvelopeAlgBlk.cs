@@ -99,7 +99,7 @@ namespace SharcPubLib
                 pack = new FixInt32Package(this, Dsp, Text + "_NumberOfGainPoints", 32, 0, -1, "NumberOfGainPoints");
                 // Stores N-1, the number of copied points, rather than N itself; N=5 sends 4.
                 pack.DoubleValue = (NumberOfGainPoints - 1);
-                pack.mode = Package.Mode.Core;
+                pack.mode = 1;
                 pack.address = 0;
                 if (repcount == 0)
                 {
@@ -108,7 +108,7 @@ namespace SharcPubLib
 
                 Startgain = new FloatPackage(this, Dsp, Text + "_Startgain", -1, "Startgain");
                 Startgain.DoubleValue = (Double)rarr[2];
-                Startgain.mode = Package.Mode.Core;
+                Startgain.mode = 1;
                 Startgain.address = 1;
                 if (repcount == 0)
                 {
@@ -122,7 +122,7 @@ namespace SharcPubLib
                 gainpacksamples = new FixInt32ArrayPackage(this, Dsp, Text + "_gainpacksamples", 32, 0, NumberOfGainPoints - 1);
                 gainpacksamples.FriendlyName = "Gain point position";
                 gainpacksamples.DoubleValues = gv;
-                gainpacksamples.mode = Package.Mode.Core;
+                gainpacksamples.mode = 1;
                 // Positions start at address 2, directly after the count and the start gain.
                 gainpacksamples.address = 2;
                 if (repcount == 0)
@@ -135,7 +135,7 @@ namespace SharcPubLib
                 packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", NumberOfGainPoints - 1);
                 packgain.FriendlyName = "Array of gain values";
                 packgain.DoubleValues = pgain;
-                packgain.mode = Package.Mode.Core;
+                packgain.mode = 1;
                 // Gains follow the N-1 positions, at address N+1; N=5 places them at 6, which
                 // agrees with SizeParamMem.
                 packgain.address = (uint)(NumberOfGainPoints - 1 + 2);
@@ -167,7 +167,7 @@ namespace SharcPubLib
                 {
                     Startgain = new FloatPackage(this, Dsp, Text + "_Startgain", -1, "Startgain");
                     Startgain.DoubleValue = (Double)arr[1];
-                    Startgain.mode = Package.Mode.Core;
+                    Startgain.mode = 1;
                     Startgain.address = 1;
                     Dsp.Write(Startgain);
                     Double[] pgain = new Double[NumberOfGainPoints - 1];
@@ -175,7 +175,7 @@ namespace SharcPubLib
                     packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", NumberOfGainPoints - 1);
                     packgain.FriendlyName = "Array of gain values";
                     packgain.DoubleValues = pgain;
-                    packgain.mode = Package.Mode.Core;
+                    packgain.mode = 1;
                     packgain.address = (uint)(NumberOfGainPoints - 1 + 2);
                     Dsp.Write(packgain);
                 }
@@ -189,7 +189,7 @@ namespace SharcPubLib
                     gainpacksamples = new FixInt32ArrayPackage(this, Dsp, Text + "_gainpacksamples", 32, 0, NumberOfGainPoints - 1);
                     gainpacksamples.FriendlyName = "Gain point position";
                     gainpacksamples.DoubleValues = gv;
-                    gainpacksamples.mode = Package.Mode.Core;
+                    gainpacksamples.mode = 1;
                     gainpacksamples.address = 2;
                     Dsp.Write(gainpacksamples);
                 }

@@ -96,7 +96,7 @@ namespace SharcPubLib
 				// Stores the number of envelope segments, one less than the points; 5 points store
 				// 4 at address 0.
 				pack.DoubleValue = NumberOfGainPoints - 1;
-				pack.mode = Package.DataMode.ProgramMemory;
+				pack.mode = 1;
 				pack.address = 0;
 				// The package is built and assigned on every call; only the write is skipped when
 				// repcount is nonzero.
@@ -104,7 +104,7 @@ namespace SharcPubLib
 
 				Startgain = new FloatPackage(this, Dsp, Text + "_startgain", -1, "Initial gain");
 				Startgain.DoubleValue = (double)rarr[2];
-				Startgain.mode = Package.DataMode.ProgramMemory;
+				Startgain.mode = 1;
 				Startgain.address = 1;
 				if (repcount==0) Dsp.Write(Startgain);
 
@@ -116,7 +116,7 @@ namespace SharcPubLib
 				gainpacksamples = new FixInt32ArrayPackage(this, Dsp, Text + "_gainpacksamples", 32, 0, NumberOfGainPoints - 1);
 				gainpacksamples.FriendlyName = "Gain envelope sample array";
 				gainpacksamples.DoubleValues = setsamples;
-				gainpacksamples.mode = Package.DataMode.ProgramMemory;
+				gainpacksamples.mode = 1;
 				gainpacksamples.address = 2;
 				if (repcount==0) Dsp.Write(gainpacksamples);
 
@@ -126,7 +126,7 @@ namespace SharcPubLib
 				packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", (int)(NumberOfGainPoints - 1));
 				packgain.FriendlyName = "Gain envelope gain array";
 				packgain.DoubleValues = setgains;
-				packgain.mode = Package.DataMode.ProgramMemory;
+				packgain.mode = 1;
 				// Gains start right after the timings at 2+(N-1); with N=5 the timings fill 2 to 5
 				// and the gains fill 6 to 9.
 				packgain.address = (uint)(NumberOfGainPoints - 1 + 2);
@@ -152,7 +152,7 @@ namespace SharcPubLib
             {
                 Startgain = new FloatPackage(this, Dsp, Text + "_startgain", -1, "Initial gain");
                 Startgain.DoubleValue = (double)arr[1];
-                Startgain.mode = Package.DataMode.ProgramMemory;
+                Startgain.mode = 1;
                 Startgain.address = 1;
                 Dsp.Write(Startgain);
 
@@ -164,7 +164,7 @@ namespace SharcPubLib
                 packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", (int)(NumberOfGainPoints - 1));
                 packgain.FriendlyName = "Gain envelope gain array";
                 packgain.DoubleValues = setgains;
-                packgain.mode = Package.DataMode.ProgramMemory;
+                packgain.mode = 1;
                 packgain.address = (uint)(NumberOfGainPoints - 1 + 2);
                 Dsp.Write(packgain);
             }
@@ -177,7 +177,7 @@ namespace SharcPubLib
                 gainpacksamples = new FixInt32ArrayPackage(this, Dsp, Text + "_gainpacksamples", 32, 0, NumberOfGainPoints - 1);
                 gainpacksamples.FriendlyName = "Gain envelope sample array";
                 gainpacksamples.DoubleValues = setsamples;
-                gainpacksamples.mode = Package.DataMode.ProgramMemory;
+                gainpacksamples.mode = 1;
                 gainpacksamples.address = 2;
                 Dsp.Write(gainpacksamples);
             }

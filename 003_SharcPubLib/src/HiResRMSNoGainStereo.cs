@@ -177,7 +177,7 @@ namespace SharcPubLib
                 // outputs, the block is therefore written once, for pins 2 and 3.
                 for (int i = 0; i < this.PinCount; i++)
                 {
-                    if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.OUT)
+                    if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.Output)
                         continue;
 
                     arrayList.Add("/* @pi:" + (this.Pins[i++] as BasePin).Name + "; */\n");

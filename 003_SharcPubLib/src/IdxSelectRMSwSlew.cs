@@ -17,10 +17,7 @@ using Northwoods.Go;
 using RALDARENCtrls;
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Design;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Forms;
-using Analog.BaseLib.Design.Serialize;
 using Analog.BaseLib.Algorithm;
 
 namespace SharcPubLib
@@ -115,7 +112,7 @@ namespace SharcPubLib
 			// Slot 33 would hold record entry 34, which is also the normalisation input read
 			// below; it is zeroed in the curve.
 			pkggraph.DoubleValues[33] = 0;
-			pkggraph.mode = Package.parammode;
+			pkggraph.mode = 1;
 			// The curve goes after the log table and three RepCount-long scalar sections; for
 			// example, RepCount 4 and index 1 give 5 + 12 + 34 = 51.
 			pkggraph.address = (uint)(logcoeffs.Length + 3 * RepCount  + (int)(TableSize * index));
@@ -128,7 +125,7 @@ namespace SharcPubLib
 			double norm_dB = 1 - Math.Pow(10, (double)arr[34] / (10 * (FS + 1E-06)));//norm factor - inverse
 			norm_dB = Math.Abs(norm_dB);//needs to be abs because the slew limit must be positive
 			pkgn[0] = new FloatPackage(this, Dsp, Text + index.ToString() + "UN", -1, "arBuildDate");
-			pkgn[0].mode = Package.parammode;
+			pkgn[0].mode = 1;
 			// Normalisation factors occupy the first RepCount words, one per index.
 			pkgn[0].address = (uint)index;
 			pkgn[0].protocol = 0;
@@ -138,7 +135,7 @@ namespace SharcPubLib
 			// 48000 Hz gives 480.
 			double tc = (int)(FS * (double)arr[35] / 1000.0);//milliseconds
 			pkgtc[0] = new FixInt32Package(this, Dsp, Text + index.ToString() + "C", 32, 0, -1, "culvstring");//standard time constnt
-			pkgtc[0].mode = Package.parammode;
+			pkgtc[0].mode = 1;
 			// Time constants start just past the normalisation factors and the log table.
 			pkgtc[0].address = (uint)(RepCount + logcoeffs.Length + index);
 			pkgtc[0].protocol = 0;
@@ -149,7 +146,7 @@ namespace SharcPubLib
 			double slew = (double)arr[36] / (FS + 1E-06);//divide by 0 protection.
 
             pkgn[1] = new FloatPackage(this, Dsp, Text + index.ToString() + "F", -1, "factor");// norm factor slew upper limit (decay.)
-			pkgn[1].mode = Package.parammode;
+			pkgn[1].mode = 1;
 			pkgn[1].address = (uint)(2 * RepCount + logcoeffs.Length + index);
 			pkgn[1].protocol = 0;
 			pkgn[1].DoubleValue = slew;
@@ -181,7 +178,7 @@ namespace SharcPubLib
 				// Placed at address n, directly after the n normalisation factors.
 				logpack = new FloatArrayPackage(this, Dsp, Text +  "__Logftable", logcoeffs.Length);
 				logpack.FriendlyName = "Log Factor Table Values";
-				logpack.mode = Package.parammode;
+				logpack.mode = 1;
 				logpack.address = (uint)(number_of_indices);
 				logpack.DoubleValues = logcoeffs;
                 Dsp.Write(logpack);
@@ -198,7 +195,7 @@ namespace SharcPubLib
                 pkggraph[i] = new FloatArrayPackage(this, Dsp, Text + i.ToString() + "_xfer", tablelength);
                 pkggraph[i].DoubleValues = (double[])currentarray.GetRange(1, 34).ToArray(typeof(double));
                 pkggraph[i].DoubleValues[33] = 0;
-                pkggraph[i].mode = Package.parammode;
+                pkggraph[i].mode = 1;
                 // For example, with 2 indices the curves start at 5 + 6 = 11, so index 1 sits at
                 // 45.
                 pkggraph[i].address = (uint)((int)logcoeffs.Length + 3 * number_of_indices) + (uint)i * TableSize;
@@ -209,7 +206,7 @@ namespace SharcPubLib
 				double norm_dB = 1 - Math.Pow(10, (double)currentarray[34] / (10 * (FS + 1E-06)));//norm factor - inverse
 				norm_dB = Math.Abs(norm_dB);//needs to be abs because the slew limit must be positive
 				pkgn[k] = new FloatPackage (this, Dsp, Text + i.ToString() + "UN", -1, "arBuildDate");
-				pkgn[k].mode = Package.parammode;
+				pkgn[k].mode = 1;
 				pkgn[k].address = (uint)i;
 				pkgn[k].protocol = 0;
 				pkgn[k].DoubleValue = norm_dB;
@@ -220,7 +217,7 @@ namespace SharcPubLib
 				// Unlike the single-index path, this package gets null in place of Dsp and 28
 				// instead of 32, and no protocol is set on it.
 				pkgtc[i] = new FixInt32Package(this, null, Text + i.ToString() + "C", 28, 0);//standard time constnt
-                pkgtc[i].mode = Package.parammode;
+                pkgtc[i].mode = 1;
                 pkgtc[i].address = (uint)(number_of_indices + logcoeffs.Length + i);
 				pkgtc[i].DoubleValue = tc;
 				
@@ -228,7 +225,7 @@ namespace SharcPubLib
 				// Same derivation as in ReceiveSingleBiQuad, using this record's entry 36.
 				double slew = (double)currentarray[36] / (FS + 1E-06);//divide by 0 protection.
 				pkgn[k] = new FloatPackage(this, Dsp, Text + i.ToString() + "F", -1, "factor");// norm factor slew upper limit (decay.)
-				pkgn[k].mode = Package.parammode;
+				pkgn[k].mode = 1;
 				pkgn[k].address = (uint)(2 * number_of_indices + logcoeffs.Length + i);
 				pkgn[k].protocol = 0;
 				pkgn[k].DoubleValue = slew;

@@ -12,6 +12,7 @@ using System.Runtime.Serialization;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib;
 using RALDARENCtrls;
 

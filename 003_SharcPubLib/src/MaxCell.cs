@@ -13,12 +13,9 @@ using System.Reflection;
 
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 
 namespace SharcPubLib
 {
@@ -32,7 +29,7 @@ namespace SharcPubLib
 	[ToolboxBitmap(typeof(MaxCell),"Icons.grt.ico")]
 	[Serializable()]
 	[Category("Basic DSP")]
-	[RequiredAlgIntf(typeof(IMax))]
+	[RequiredAlgIntf(typeof(RALDARENCtrls.IMax))]
 	public class MaxCell : BaseCell
 	{
 		public MaxCell() : base()
@@ -48,7 +45,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 
 			Assembly myAssembly = Assembly.GetExecutingAssembly();

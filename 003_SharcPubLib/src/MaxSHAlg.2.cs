@@ -11,9 +11,7 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 
-using Analog.BaseLib.Block;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Tag;
 using Analog.BaseLib.Algorithm;
 
 namespace SharcPubLib

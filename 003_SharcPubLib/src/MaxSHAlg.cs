@@ -13,9 +13,9 @@ using System.Runtime.Serialization;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib;
 
-using DataLib;
 
 namespace SharcPubLib
 {

@@ -13,12 +13,9 @@ using System.Reflection;
 
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 
 namespace SharcPubLib
 {
@@ -48,7 +45,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 
 			Assembly myAssembly = Assembly.GetExecutingAssembly();
@@ -73,5 +70,10 @@ namespace SharcPubLib
 		}
 
 
+	}
+
+	/// <summary>The contract MinCell asks of its algorithms (minimum with reset).</summary>
+	public interface IMin
+	{
 	}
 }

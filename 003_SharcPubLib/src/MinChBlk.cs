@@ -13,6 +13,7 @@ using System.Xml.XPath;
 using System.Collections;
 using RALDARENCtrls;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using SharcPubLib;
 using System.Runtime.Serialization;
 

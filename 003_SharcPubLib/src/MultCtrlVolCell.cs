@@ -14,12 +14,9 @@ using System.Runtime.Serialization;
 using System.Collections;
 // RALDAREN namespaces
 using Analog.Data;
-using Analog.ObjModel;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.Algorithm;
 
-using Ctrls = Analog.Controls;
-using RALDARENCtrls = Analog.Controls.Ctrls;
 using WeldeLin;
 
 namespace SharcPubLib
@@ -56,7 +53,7 @@ namespace SharcPubLib
 		{
 		}
 
-		public override Control CreateAlgCtrl(int algId)
+		public override System.Windows.Forms.Control CreateAlgCtrl(int algId)
 		{
 			WeldeLin.MySliderSimple volumeControl = null;
 			volumeControl = new WeldeLin.MySliderSimple();
@@ -137,5 +134,10 @@ namespace SharcPubLib
 
 			return true;
 		}
+	}
+
+	/// <summary>The contract MultCtrlVolCell asks of its algorithms (one slewed gain a slider).</summary>
+	public interface IMultCtrlVol
+	{
 	}
 }

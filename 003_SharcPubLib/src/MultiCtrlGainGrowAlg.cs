@@ -15,7 +15,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
-using Analog.Filters;
 
 namespace SharcPubLib
 {
@@ -154,14 +153,14 @@ namespace SharcPubLib
 
 				double act_dB = Math.Pow(2,-RCMuteStepFactor);
 				packarr[0].DoubleValue = act_dB;
-				packarr[0].mode = Package.Mode.Sync;
+				packarr[0].mode = 1;
 				// Names get the repetition number appended, giving _InvScale2 and _Gain2 after
 				// Text for repetition 2.
 				packarr[0].parameterName = Text + "_InvScale" + repcount.ToString();
 				packarr[0].address = (uint)(2 * repcount);
 
 				packarr[1].DoubleValue = (double)dataarr[0];
-				packarr[1].mode = Package.Mode.Sync;
+				packarr[1].mode = 1;
 				packarr[1].parameterName = Text + "_Gain" + repcount.ToString();
 				packarr[1].address = (uint)(2 * repcount + 1);
 				// Stored before CalculateTF runs, so the response it sends uses the new gain.

@@ -7,6 +7,7 @@ using Analog.BaseLib.Algorithm;
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

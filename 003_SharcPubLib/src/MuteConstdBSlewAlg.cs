@@ -6,18 +6,14 @@
  */
 using System;
 using System.Runtime.Serialization;
-using Analog.SharcDSP.DFG;
 using System.Windows.Forms;
 using RALDARENCtrls;
-using Analog.SharcDSP.IC;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.GUI;
 using Analog.BaseLib.Pin;
 using Analog.ComplexN;
 using Northwoods.Go;
 using System.Collections;
-using Analog.Transforms;
 
 
 namespace SharcPubLib
@@ -153,7 +149,7 @@ namespace SharcPubLib
 				{
 					for(int i=0; i<PinCount; i++)
 					{
-						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.input)
+						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						{
 							a.Add(" ."+(Pins[i] as BasePin).Name+";");
 							a.Add("          CALL RALDAREN_SINGLE_SAMPLE_MUTE_SW_SLEW (COUNT);");					
@@ -166,7 +162,7 @@ namespace SharcPubLib
 				{
 					for(int i=0; i<PinCount; i++)
 					{
-						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.input)
+						if((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
 						{
 							a.Add(" ."+(Pins[i] as BasePin).Name+";");
 							if(SingleAssignment)

@@ -19,20 +19,10 @@ using System.Runtime.Serialization.Formatters;
 using SymC = SharcPubLib.Constants;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
-using Analog.Evaluation;
-using Analog.BaseLib.Dialog;
-using Analog.BaseLib.Circuit;
-using Analog.BaseLib.Block;
-using Analog.BaseLib.Graph;
-using Analog.BaseLib.Network;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.IC;
-using Analog.ADDSP21161;
-using Analog.EvalDSP21161;
 
 using Analog.ComplexN;
-using DataLib;
 
 using RALDARENCtrls;
 
@@ -203,7 +193,7 @@ namespace SharcPubLib
                     // New to SymC.ramp32Loc.
                     double RampCoeff = Math.Pow(2, -RCMuteStepFactor);
                     packarr[0].DoubleValue = RampCoeff;
-                    packarr[0].mode = FloatPackage.SharcWriteMode.New;
+                    packarr[0].mode = 1;
                     packarr[0].parameterName = Text + SymC.rampParam32;
                     packarr[0].address = SymC.ramp32Loc;
 
@@ -212,7 +202,7 @@ namespace SharcPubLib
                     Mute = (double)dataarr[0];
 
                     packarr[1].DoubleValue = Mute;
-                    packarr[1].mode = FloatPackage.SharcWriteMode.New;
+                    packarr[1].mode = 1;
                     packarr[1].parameterName = Text + SymC.stateVar;
                     packarr[1].address = SymC.state32Loc;
 
@@ -291,7 +281,7 @@ namespace SharcPubLib
 
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Sink)
+                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             codearr.Add(Constants.t + (Pins[i] as BasePin).Name + ":");
                             codearr.Add(SymC.C_RALDARENUtils.SAMFRAME(1));
@@ -300,9 +290,9 @@ namespace SharcPubLib
 
                             // The register index comes from block, and the stride in the
                             // m[->i12,...] access is RepCount, which is always 1 in this branch.
-                            codearr.Add(SymC.C_pm0 + "=i" + block + ";");
+                            codearr.Add(SymC.C_pm0 + "=i" + blockSize + ";");
                             codearr.Add(SymC.C_m4 + "=r9;");
-                            codearr.Add(SymC.C_ssadd + "i" + block + ",m[->i12," + RepCount.ToString() + "];");
+                            codearr.Add(SymC.C_ssadd + "i" + blockSize + ",m[->i12," + RepCount.ToString() + "];");
                             codearr.Add(SymC.C_symout);
                         }
                     }
@@ -315,7 +305,7 @@ namespace SharcPubLib
                     bool frst = true;
                     for (int i = 0; i < PinCount; i++)
                     {
-                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Sink)
+                        if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                         {
                             codearr.Add(Constants.t + (Pins[i] as BasePin).Name + ":");
                             if (frst)

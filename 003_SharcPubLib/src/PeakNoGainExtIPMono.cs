@@ -15,7 +15,6 @@ namespace SharcPubLib {
     using System.Windows.Forms;
     using Analog.BaseLib;
     using Analog.BaseLib.Algorithm;
-    using Analog.BaseLib.EditBox;
     using Analog.BaseLib.IC;
     using Analog.BaseLib.Pin;
     using FixIntLib;

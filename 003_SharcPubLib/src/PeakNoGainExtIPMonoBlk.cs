@@ -33,6 +33,16 @@ namespace SharcPubLib {
 		private FixInt32Package pack;
 		private FloatArrayPackage tabpack;
 		private FloatArrayPackage logpack;
+		// The fixed pieces of the code: the IPCORE conditionals and the entry, static-init, modify
+		// and memory-map lines, and the text of the error ReceiveData throws.
+		const string ifdefIPCORE = "#ifdef IPCORE";
+		const string ifdefNOIPCORE = "#ifndef IPCORE";
+		const string codeEnd = "#endif";
+		const string codeENTRY = "nop;";
+		const string codeSTATICINIT = "r0 = 0;";
+		const string codeMODIFY = "modify(i4, m4);";
+		const string codeMMAP = "m4 = 1;";
+		const string IntroText = "Parameter value out of range";
 		
 		// Only 39 entries come from the input list, because ReceiveData always forces the last
 		// entry to zero.

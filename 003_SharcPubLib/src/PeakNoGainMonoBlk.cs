@@ -65,7 +65,7 @@ namespace SharcPubLib {
 				if (PackAllParams) {
 					logpack = new FloatArrayPackage(this, Dsp, Text + "_logcoeff", logcoeffs.Length);
 					logpack.FriendlyName = "LOG_COEFF";
-					logpack.mode = BasePackage.IoMode.WRITE_ONLY;
+					logpack.mode = 1;
 					logpack.address = 0;
 
 					logpack.DoubleValues = logcoeffs;
@@ -86,7 +86,7 @@ namespace SharcPubLib {
 
 				tabpack = new FloatArrayPackage(this, Dsp, Text + "_valueTable", (int)TableSize);
 				tabpack.FriendlyName = "VALUE_TABLE";
-				tabpack.mode = BasePackage.IoMode.WRITE_ONLY;
+				tabpack.mode = 1;
 				tabpack.address = (uint)logcoeffs.Length + 2;
 				tabpack.DoubleValues = vtab;
 				// The table, attack and window packages are rebuilt on every call but written only
@@ -100,7 +100,7 @@ namespace SharcPubLib {
 				double attacktc = attacktc_ms / (FS + 0.000001);
 
 				packarr = new FloatPackage(this, Dsp, Text + "_attackRelTC", -1, "_attackRelTC");
-				packarr.mode = BasePackage.IoMode.WRITE_ONLY;
+				packarr.mode = 1;
 				packarr.address = (uint)logcoeffs.Length + 0;
 				packarr.DoubleValue = attacktc;
 				if (repcount == 0)
@@ -110,7 +110,7 @@ namespace SharcPubLib {
 				// 2 * 48000 / 1000 = 96.
 				double detectorwin_us = (int)((double)rarr[46]*FS/1000.0d);
 				pack = new FixInt32Package(this, Dsp, Text + "_detWinWrite", 32, 0, -1, "_detWinWrite");
-				pack.mode = BasePackage.IoMode.WRITE_ONLY;
+				pack.mode = 1;
 				pack.address = (uint)logcoeffs.Length + 1;
 				pack.DoubleValue = detectorwin_us;
 				if (repcount == 0)
@@ -132,7 +132,7 @@ namespace SharcPubLib {
 				// One code group is emitted per audio input pin. With a single declared input, i
 				// is 0.
 				for (int i=0; i< PinCount; i++) {
-					if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.INPUT && (Pins[i] as BasePin).Data == BasePin.PinData.AUDIO) {
+					if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Input && (Pins[i] as BasePin).Data == BasePin.PinData.AUDIO) {
 
 						alcode.Add("");
 						alcode.Add("// Algorithm " + i + ": reserve input buffer(s)");

@@ -14,7 +14,6 @@ using Analog.BaseLib;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
-using Analog.ControlCenter.StateBuilder.Interfaces;
 namespace SharcPubLib
 {
 	/// <summary>
@@ -31,6 +30,9 @@ namespace SharcPubLib
         // Armed by SetParamFlags and cleared once the log coefficients are written, so that array
         // goes out once per arming while the table, rate and count go out on every ReceiveData.
         private bool PackAllParams = false;
+        // The two control-word writes of the channel setup.
+        const string force1 = "   dm(dsEasyDSPInit + 6) = r2;";
+        const string force2 = "   dm(dsEasyDSPInit + 5) = r1;";
         // The same five constants are set in both constructors, so a deserialized block has them
         // too. Their count fixes the parameter offsets used below: the attack rate at 5, the
         // sample count at 6 and the table from 7.
@@ -87,7 +89,7 @@ namespace SharcPubLib
                 {
                     logpack = new FloatArrayPackage( (object)this, (object)base.Dsp, base.Text + "l", logcoeffs.Length );
                     logpack.FriendlyName = "Log coeffs";
-                    logpack.mode = IOMode.WRITE;
+                    logpack.mode = 1;
                     // The coefficient array starts at offset 1 of this block's parameter memory.
                     logpack.address = 1;
                     logpack.DoubleValues = logcoeffs;
@@ -110,7 +112,7 @@ namespace SharcPubLib
                 // names, so a rename must be made in both places.
                 tabpack = new FloatArrayPackage( (object)this, (object)base.Dsp, base.Text + "t5", (int)TableSize );
                 tabpack.FriendlyName = "Log Table";
-                tabpack.mode = IOMode.WRITE;
+                tabpack.mode = 1;
                 tabpack.address = (uint)(logcoeffs.Length + 2);
                 tabpack.DoubleValues = tab;
                 base.Dsp.Write( tabpack );
@@ -120,7 +122,7 @@ namespace SharcPubLib
                 // 0.001.
                 double attrate = (double)rarr[40] / ( base.FS + 1e-6 );
                 packarr = new FloatPackage( (object)this, (object)base.Dsp, base.Text + "r", -1, "peakerattrate" );
-                packarr.mode = IOMode.WRITE;
+                packarr.mode = 1;
                 packarr.address = (uint)logcoeffs.Length;
                 packarr.DoubleValue = attrate;
                 base.Dsp.Write( packarr );
@@ -128,7 +130,7 @@ namespace SharcPubLib
                 // FS 48000, 10 ms gives 480; at 44100, 10.5 ms gives 463.05, written as 463.
                 int rtc = (int)(base.FS * (double)rarr[39] / 1000 );
                 pack = new FixInt32Package( (object)this, (object)base.Dsp, base.Text + "m", 32, 0, -1, "peakerrtc" );
-                pack.mode = IOMode.WRITE;
+                pack.mode = 1;
                 pack.address = (uint)(logcoeffs.Length + 1);
                 pack.DoubleValue = rtc;
                 base.Dsp.Write( pack );

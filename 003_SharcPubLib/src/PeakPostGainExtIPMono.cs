@@ -14,12 +14,8 @@ using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.FileIO;
-using Analog.BaseLib.Chains;
-using Analog.BaseLib.Style;
 
 using SharcPubLib;
-using Analog.BaseLib.Dsp;
 
 namespace SharcPubLib
 {

@@ -12,7 +12,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 using RALDARENCtrls;
-using DataLib;
 using FixIntLib;
 using SharcPubLib;
 
@@ -152,7 +151,7 @@ namespace SharcPubLib
 				{
 					this.logpack = new FloatArrayPackage(this, base.Dsp, base.Text + "logcoeffs", this.logcoeffs.Length);
 					this.logpack.FriendlyName = "Log coeffs";
-					this.logpack.mode = FixIntPackage.PackMode.RealValue;
+					this.logpack.mode = 1;
 					this.logpack.address = 1u;
 					this.logpack.DoubleValues = this.logcoeffs;
 					base.Dsp.Write(this.logpack);
@@ -169,7 +168,7 @@ namespace SharcPubLib
 				array[(int)(this.TableSize - 1u)] = 0.0;
 				this.tabpack = new FloatArrayPackage(this, base.Dsp, base.Text + "LogTable", (int)this.TableSize);
 				this.tabpack.FriendlyName = "Log Table";
-				this.tabpack.mode = FixIntPackage.PackMode.RealValue;
+				this.tabpack.mode = 1;
 				// The table starts at address 8, after the decay (5), hold (6) and threshold (7)
 				// words.
 				this.tabpack.address = (uint)(this.logcoeffs.Length + 3);
@@ -180,14 +179,14 @@ namespace SharcPubLib
 				// 0.1.
 				double doubleValue = Math.Pow(10.0, (double)rarr[33] / 20.0);
 				this.packarr[0] = new FloatPackage(this, base.Dsp, base.Text + "extDectAMP", -1, "AMP");
-				this.packarr[0].mode = FixIntPackage.PackMode.RealValue;
+				this.packarr[0].mode = 1;
 				this.packarr[0].address = (uint)(this.logcoeffs.Length + 2);
 				this.packarr[0].DoubleValue = doubleValue;
 				// The decay setting is divided by the sample rate to give a per-sample value, and
 				// the small offset keeps a zero rate from dividing by zero.
 				double num2 = (double)rarr[35] / (base.FS + 1E-06);
 				this.packarr[1] = new FloatPackage(this, base.Dsp, base.Text + "Decay", -1, "Decay");
-				this.packarr[1].mode = FixIntPackage.PackMode.RealValue;
+				this.packarr[1].mode = 1;
 				this.packarr[1].address = (uint)this.logcoeffs.Length;
 				this.packarr[1].DoubleValue = num2;
 				base.Dsp.Write(this.packarr);
@@ -195,7 +194,7 @@ namespace SharcPubLib
 				// gives 480. The fraction is cut off, not rounded.
 				double num3 = (double)((int)((double)rarr[34] * base.FS / 1000.0));
 				this.pack = new FixInt32Package(this, base.Dsp, base.Text + "tableSize", 32, 0, -1, "tableSize");
-				this.pack.mode = FixIntPackage.PackMode.RealValue;
+				this.pack.mode = 1;
 				this.pack.address = (uint)(this.logcoeffs.Length + 1);
 				this.pack.DoubleValue = num3;
 				base.Dsp.Write(this.pack);

@@ -214,13 +214,13 @@ namespace SharcPubLib
                 {
                     // Each input pin of DATA_SIGMA type gets only an MT_ define and none of the
                     // detector declarations.
-                    if (((BasePin) base.Pins[i]).Direction == BasePin.PinDirection.DIR_IN && ((BasePin) base.Pins[i]).Data == BasePin.PinData.DATA_SIGMA)
+                    if (((BasePin) base.Pins[i]).Direction == BasePin.PinDirection.Input && ((BasePin) base.Pins[i]).Data == BasePin.PinData.DATA_SIGMA)
                     {
                         list.Add("#define MT_" + ((BasePin) base.Pins[i]).Name + " \r\n");
                     }
                     // The full declaration block is emitted once for each DATA_NEWSEL input, so
                     // with no such pin the output holds only MT_ defines.
-                    if (((BasePin) base.Pins[i]).Direction != BasePin.PinDirection.DIR_IN || ((BasePin) base.Pins[i]).Data != BasePin.PinData.DATA_NEWSEL)
+                    if (((BasePin) base.Pins[i]).Direction != BasePin.PinDirection.Input || ((BasePin) base.Pins[i]).Data != BasePin.PinData.DATA_NEWSEL)
                     {
                         continue;
                     }

@@ -266,7 +266,9 @@ namespace SharcPubLib {
 		public override ArrayList Code {
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get {
-				// No code at all is produced when repcount is 1.
+				// No code at all is produced when repcount is 1; Code is asked for the block as a
+				// whole, its first repeat.
+				int repcount = 0;
 				if (repcount == 1)
 					return null;
 				ArrayList a = new ArrayList();
@@ -274,7 +276,7 @@ namespace SharcPubLib {
 				// With no such pin, the list holds only the signal lines added below; with two
 				// such pins, it holds the block twice.
 				for(int i = 0; i< this.PinCount; i++) {
-					if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.In ||
+					if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.Input ||
 						 (this.Pins[i] as BasePin).Data != BasePin.PinData.Const)
 						continue;
 					// The Const pin's name is bound to .filter1.ch1. The rest of the block is
@@ -346,7 +348,7 @@ namespace SharcPubLib {
 				// to .RMSStereo.in and point both channel packages at that same input. Two signal
 				// inputs therefore give six lines, and the second rebinds .in.
 				for (int i = 0; i < this.PinCount; i++) { 
-					if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.In &&
+					if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input &&
 					    (this.Pins[i] as BasePin).Data == SignalPinData) {
 						a.Add(".RMSStereo.in	= " + (base.Pins[i] as BasePin).Name + ";");
 						a.Add(".RMSStereo.ch1.pkg	= .RMSStereo.in;");

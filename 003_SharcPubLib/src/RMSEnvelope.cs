@@ -15,7 +15,6 @@ using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Analog.Utility;
 using SharcPubLib;
 
 
@@ -78,7 +77,7 @@ namespace SharcPubLib
 				double a = 1-(Math.Pow(10,(double)rarr[0]/(10*(this.FS+0.000001))));
 				a = Math.Abs(a);
 				packarr[0] = new FloatPackage(this, Dsp, Text + ".alpha",-1,"a");
-				packarr[0].mode = (mode)PackageMode.MemMap;
+				packarr[0].mode = 1;
 				packarr[0].address=0;
 				packarr[0].DoubleValue=a;
 
@@ -88,7 +87,7 @@ namespace SharcPubLib
 				// gives exactly 1.
 				double b = 1/(Math.Pow(10,(double)rarr[2]*2/(10*(this.FS+0.000001))));
 				packarr[1] = new FloatPackage(this, Dsp, Text + ".beta",-1,"-70");
-				packarr[1].mode = (mode)PackageMode.MemMap;
+				packarr[1].mode = 1;
 				packarr[1].address=1;
 				packarr[1].DoubleValue=b;
 
@@ -99,7 +98,7 @@ namespace SharcPubLib
 				// zero: 10 ms at 48000 gives 480.
 				double holdtime = (int)((this.FS)*(double)rarr[1]/1000);
 				pack = new FixInt32Package(this, Dsp, Text + ".holdtime",32,0,-1,"-10");
-				pack.mode = (mode)PackageMode.MemMap;
+				pack.mode = 1;
 				pack.address=2;
 				pack.DoubleValue=holdtime;
 				Dsp.Write(pack);

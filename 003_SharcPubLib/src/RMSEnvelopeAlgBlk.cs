@@ -13,7 +13,6 @@ using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 
-using DataLib;
 using FixIntLib;
 namespace SharcPubLib
 {

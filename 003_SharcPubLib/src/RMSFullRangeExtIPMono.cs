@@ -11,15 +11,10 @@ using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 
 using Analog.BaseLib;
-using Analog.BaseLib.Tests;
-using Analog.BaseLib.Dac;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.AlgCtrl;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.UI;
 using RALDARENCtrls;
-using BaseLib;
 
 namespace SharcPubLib
 {

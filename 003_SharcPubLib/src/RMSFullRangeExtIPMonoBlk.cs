@@ -12,9 +12,8 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
 using Analog.BaseLib.Algorithm;
-using Analog.Helper;
+using Analog.BaseLib.IC;
 
-using Analog.FixIntLib;
 
 namespace SharcPubLib{
 	[Serializable()]

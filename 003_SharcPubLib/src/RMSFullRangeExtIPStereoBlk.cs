@@ -9,6 +9,7 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

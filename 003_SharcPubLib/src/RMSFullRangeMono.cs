@@ -149,7 +149,7 @@ namespace SharcPubLib
 					//Since these won't be changed by the user, they will just get loaded when the component is built
 					logpack = new FloatArrayPackage(this, Dsp, Text + ":LogCoeffs", logcoeffs.Length);
 					logpack.FriendlyName = "Log() Coefficients";
-					logpack.mode = Package.Struct;
+					logpack.mode = 1;
 					logpack.address = 1; //address of the address pointer
 					logpack.DoubleValues = logcoeffs;
 					Dsp.Write(logpack);
@@ -170,7 +170,7 @@ namespace SharcPubLib
 
 				tabpack = new FloatArrayPackage(this, Dsp, Text + ":rmsvals", (int)TableSize);
 				tabpack.FriendlyName = "RMS Levels";
-				tabpack.mode = Package.Struct;
+				tabpack.mode = 1;
 				tabpack.address = (uint)logcoeffs.Length + 2 + 1;//address of the address
 				tabpack.DoubleValues = linearvals;
 				Dsp.Write(tabpack);			
@@ -186,14 +186,14 @@ namespace SharcPubLib
 				mixout = Math.Abs(mixout);
 
 				packarr[0] = new FloatPackage(this, Dsp, Text + ":mixout", -1, "Mixer Level");
-				packarr[0].mode = Package.Struct;
+				packarr[0].mode = 1;
 				packarr[0].address = 0;
 				packarr[0].DoubleValue = mixout;
 
 				//alpha
 				double alpha = (double)rarr[(int)TableSize+2]/(double)FS;
 				packarr[1] = new FloatPackage(this, Dsp, Text + ":alpha", -1, ":alpha");
-				packarr[1].mode = Package.Struct;
+				packarr[1].mode = 1;
 				packarr[1].address = (uint)logcoeffs.Length + 1;
 				packarr[1].DoubleValue = alpha;
 
@@ -204,7 +204,7 @@ namespace SharcPubLib
 				int holdsamples = (int)(((double)FS * (double)rarr[(int)TableSize+1])/1000.0);
 
 				pack = new FixInt32Package(this, Dsp, Text + ":holdsamp", 32, 0, -1, ":holdsamp");
-				pack.mode = Package.Struct;
+				pack.mode = 1;
 				pack.address = (uint)logcoeffs.Length + 2;
 				pack.DoubleValue = (double)holdsamples;
 
@@ -226,7 +226,7 @@ namespace SharcPubLib
 				// yields it once.
 				for (int k = 0; k < PinCount; k++)
 				{
-					if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.In)
+					if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.Input)
 					{
 						values.Add("static float " + (Pins[k] as BasePin).Name + ";");
 						values.Add("");

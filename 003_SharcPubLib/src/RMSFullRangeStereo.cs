@@ -188,7 +188,7 @@ namespace SharcPubLib
 					// Only input pins start a channel. The i++ below takes the pin right after an
 					// input as its output, so the loop never visits that pin, and pins must run
 					// input then output.
-					if ((Pins[i] as BasePin).Direction!=BasePin.PinDirection.In)
+					if ((Pins[i] as BasePin).Direction!=BasePin.PinDirection.Input)
 					{
 						continue;
 					}

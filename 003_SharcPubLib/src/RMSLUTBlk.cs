@@ -8,6 +8,7 @@
 using System;
 using System.Collections;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

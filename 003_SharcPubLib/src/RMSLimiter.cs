@@ -130,7 +130,7 @@ namespace SharcPubLib
                 // so the three outputs declared in Pins(1, 3) yield three copies.
                 for (int i = 0; i < this.PinCount; i++)
                 {
-                    if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.OUT)
+                    if ((this.Pins[i] as BasePin).Direction != BasePin.PinDirection.Output)
                         continue;
 
                     arrayList.Add("/* @pi:" + (this.Pins[i] as BasePin).Name + "; */\n");

@@ -9,6 +9,7 @@
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

@@ -50,7 +50,7 @@ namespace SharcPubLib
         public override void FinishDeserialize()
         {
         }
-        public override Control CreateAlgCtrl(int a)
+        public override System.Windows.Forms.Control CreateAlgCtrl(int a)
         {
 
             WeldeLin.RMSMaxCtrl myctrl = new WeldeLin.RMSMaxCtrl();
@@ -64,7 +64,7 @@ namespace SharcPubLib
         public override void PackData(object sender, EventArgs evt)
         {
             ArrayList RMSArray = new ArrayList();
-            Control myctrl1 = sender as Control;
+            System.Windows.Forms.Control myctrl1 = sender as System.Windows.Forms.Control;
             // Climbs the Parent chain so the handler finds the owning RMSMaxCtrl whichever child
             // control raised the event.
             while (!(myctrl1 is WeldeLin.RMSMaxCtrl))
@@ -80,7 +80,7 @@ namespace SharcPubLib
         public virtual void PackData_tcval(object sender, EventArgs evt)
         {
             ArrayList TCArray = new ArrayList();
-            Control myctrl1 = sender as Control;
+            System.Windows.Forms.Control myctrl1 = sender as System.Windows.Forms.Control;
 
             while (!(myctrl1 is WeldeLin.RMSMaxCtrl))
             {
@@ -95,5 +95,11 @@ namespace SharcPubLib
             IRMSMax comp1 = (IRMSMax)AlgStack[i];
             comp1.ReceiveData_tcval(TCArray, 0);
         }
+    }
+
+    /// <summary>The contract the RMSMax cell asks of its algorithms: its time constant control's values.</summary>
+    public interface IRMSMax
+    {
+        void ReceiveData_tcval(ArrayList dataarr, int repcount);
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Sends a multiplier derived from a release time, plus a fixed five-value coefficient table, to
  * processor parameter memory, and emits code lines for a two-input block whose first pin is an
- * integer. When ClassicDebug is clear, ReceiveData writes both. When it is set, ReceiveData
+ * integer. When the IC is not a 2146x (IsSharc46x clear), ReceiveData writes both. When it is set, ReceiveData
  * returns at once and ReceiveData_tcval writes the multiplier alone, so the table is written only
  * with the flag clear.
  */
@@ -69,7 +69,7 @@ namespace SharcPubLib
 
         public override void ReceiveData(ArrayList dataarr, int repcount)
         {
-            if (ClassicDebug)
+            if (IsSharc46x)
                 return;
             double releaseTime = (double)dataarr[0];
             // Worked example: if releaseTime/(10*FS) is 0.001, then 10^0.001 is about 1.0023. So
@@ -102,9 +102,9 @@ namespace SharcPubLib
         /// </summary>
         public void ReceiveData_tcval(ArrayList dataarr, int repcount) 
         {
-            // Same computation as ReceiveData with the condition reversed, so under ClassicDebug
+            // Same computation as ReceiveData with the condition reversed, so on a 2146x
             // only the multiplier at address 0 is refreshed.
-            if (ClassicDebug)
+            if (IsSharc46x)
             {
                 double releaseTime = (double)dataarr[0];
                 double multiplicationFactor = 1.0 - Math.Pow(10, releaseTime / (10 * FS));

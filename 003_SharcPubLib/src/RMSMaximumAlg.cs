@@ -15,7 +15,6 @@ using SharcPubLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
 using Analog.BaseLib;
-using Analog.BaseLib.Target;
 using RALDARENCtrls;
 
 

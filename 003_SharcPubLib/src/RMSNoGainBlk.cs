@@ -12,11 +12,9 @@ using System.Diagnostics.CodeAnalysis;
 using Analog.BaseLib.Algorithm;
 using System.Drawing.Design;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Misc;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
-using EvviNex;
 
 namespace SharcPubLib
 {
@@ -148,7 +146,7 @@ namespace SharcPubLib
                     // Written straight away whatever repcount is, unlike the packages below.
                     logpack = new FloatArrayPackage(this, Dsp, Text + " - log5thordercoeffs", logcoeffs.Length);
                     logpack.FriendlyName = "log5thordercoeffs";
-                    logpack.mode = PackageMode.ALWAYS;
+                    logpack.mode = 1;
                     logpack.address = 1;
                     logpack.DoubleValues = logcoeffs;
                     Dsp.Write(logpack);
@@ -164,7 +162,7 @@ namespace SharcPubLib
                 double alpha1 = 1.0 - Math.Pow(10, (double)rarr[34] / (10.0 * (FS + 1e-6)));
                 alpha1 = Math.Abs(alpha1); //small numerical inaccuracy may cause this to slightly exceed 1, abs used to correct that
                 packarr[0] = new FloatPackage(this, Dsp, Text + " - DetectorAlpha", -1, "Detector Attack Rate");
-                packarr[0].mode = PackageMode.ALWAYS;
+                packarr[0].mode = 1;
                 packarr[0].address = 0;
                 packarr[0].DoubleValue = alpha1;
 
@@ -172,7 +170,7 @@ namespace SharcPubLib
                 // 0.01, placed just after the coefficients at address 6.
                 double alpha2 = (double)rarr[36] / (FS + 1e-6);
                 packarr[1] = new FloatPackage(this, Dsp, Text + " - PostGain", -1, " - PostGain");
-                packarr[1].mode = PackageMode.ALWAYS;
+                packarr[1].mode = 1;
                 packarr[1].address = (uint)(logcoeffs.Length + 1);
                 packarr[1].DoubleValue = alpha2;
 
@@ -184,7 +182,7 @@ namespace SharcPubLib
                 // 1000 = 463.05 becomes 463.
                 double RMSSamps = (int)(FS * (double)rarr[35] / 1e3);
                 pack = new FixInt32Package(this, Dsp, Text + " - RMS Samples", 32, 0, -1, " - RMS Samples");
-                pack.mode = PackageMode.ALWAYS;
+                pack.mode = 1;
                 pack.address = (uint)(logcoeffs.Length + 2);
                 pack.DoubleValue = RMSSamps;
                 if (repcount == 0)
@@ -192,7 +190,7 @@ namespace SharcPubLib
 
                 tabpack = new FloatArrayPackage(this, Dsp, Text + " - Conv Table", (int)TableSize);
                 tabpack.FriendlyName = "Conv Table";
-                tabpack.mode = PackageMode.ALWAYS;
+                tabpack.mode = 1;
                 tabpack.address = (uint)(logcoeffs.Length + 3);
                 // Copies list entries 1 through 34; ToArray(typeof(double)) throws if any entry is
                 // not a boxed double, which the catch turns into the parameter error.

@@ -269,4 +269,9 @@ namespace SharcPubLib
 			}
 		}
 	}
+
+	/// <summary>Marks N-channel RMS compressors without gain (RMSNoGainExtIP and RMSNoGainBlk).</summary>
+	public interface INChannelCompressorAlgNoGain
+	{
+	}
 }

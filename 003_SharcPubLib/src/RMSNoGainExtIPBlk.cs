@@ -10,6 +10,7 @@ using System;
 using Analog.BaseLib.Algorithm;
 using System.Collections;
 using System.Runtime.Serialization;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {

@@ -35,6 +35,10 @@ namespace SharcPubLib
 		// those five values go to the chip once per SetParamFlags call rather than on every
 		// ReceiveData.
 		private bool PackAllParams = false;
+		// The suffixes of the table and block-size packages ReceiveData writes, by which the code
+		// names them.
+		string NameTableInCode => "TablePackager";
+		string NameBlockSizeInCode => "BLCKpackager";
 
 		// The following log-transfer function coefficients are used for computing a windowed estimate
 		// of the logarithm-domain RMS detector power and as such act as the RMS time constants.

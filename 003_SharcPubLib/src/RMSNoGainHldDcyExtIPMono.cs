@@ -251,10 +251,10 @@ namespace SharcPubLib
                 for (int k = 0; k < PinCount; k++)
                 {
                     // A DATA input adds one register load line.
-                    if  ( ((Pins[k] as BasePin).Direction == BasePin.PinDirection.INPUT) && ((Pins[k] as BasePin).Data == BasePin.PinData.DATA) )
+                    if  ( ((Pins[k] as BasePin).Direction == BasePin.PinDirection.Input) && ((Pins[k] as BasePin).Data == BasePin.PinData.DATA) )
                         arr.Add("@ADAU145X_DM_TOREG(" + (Pins[k] as BasePin).Name + ");  //Input pin");
 
-                    if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.INPUT && (Pins[k] as BasePin).Data == BasePin.PinData.PARAMETER)
+                    if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.Input && (Pins[k] as BasePin).Data == BasePin.PinData.PARAMETER)
                     {
                         // A PARAMETER input first adds a line that moves its pin value, then ten
                         // WRITESPT lines. Those lines take indices 0 to 9 and target the labels

@@ -34,6 +34,8 @@ namespace SharcPubLib
 		// Set by SetParamFlags and cleared after the log coefficients are written, so they are
 		// sent once per SetParamFlags call.
 		private bool PackAllParams = false;
+		// The suffix of the table package ReceiveData writes, by which the code names it.
+		string NameTableInCode => "TablePackager";
 
 		// The following log-transfer function coefficients are used for computing a windowed estimate
 		// of the logarithm-domain RMS detector power and as such act as the RMS time constants.

@@ -12,14 +12,9 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.IO;
-using SharcPubLib.Templates;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Resource;
-using Analog.BaseLib.DSP;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Pin.Param;
-using NWHandler=Northwoods.Go.GoInputEvent;
 using EventHandler = System.EventHandler;
 using EventArgs = System.EventArgs;
 using EventDelegate = System.MulticastDelegate;
@@ -33,7 +28,7 @@ namespace SharcPubLib
 	Pins(2, 2),
 	PinNameAtt(new string[] {"Ch1 Input", "Ch2 Input"}, new string[] {"Ch1 Output", "Ch2 Output"}),
 	AlgFriendlyName("RMS Stereo (No Post Gain)") ]
-	public class RMSNoGainStereo : SharcPubLib.BaseSharcAlgorithm, RALDARENCtrls.ICompressorAlgNoGain, SharcPubLib.ISharcDSP, SharcPubLib.ISharc46xDSP
+	public class RMSNoGainStereo : SharcPubLib.BaseSharcAlgorithm, RALDARENCtrls.ICompressorAlgNoGain, ISharcDSP, ISharc46xDSP
 	{
 		#region Declarations  /////////////////////////////////////////////////
 
@@ -158,7 +153,7 @@ namespace SharcPubLib
 				{
 					logpack = new FloatArrayPackage(this, Dsp, Text + "_log", logcoeffs.Length);
 					logpack.FriendlyName = "Sigmastudio dB to Linear lookup table";
-					logpack.mode = SafeLoadSizeModes.SingleTargetAddress;
+					logpack.mode = 1;
 					logpack.address = (uint)1;
 					logpack.DoubleValues = logcoeffs;
 					Dsp.Write(logpack);
@@ -173,7 +168,7 @@ namespace SharcPubLib
 				// that seems a bit overkill
 				tabpack = new FloatArrayPackage(this, Dsp, Text + "_rms", (int)TableSize);
 				tabpack.FriendlyName = "RMS Table";
-				tabpack.mode = SafeLoadSizeModes.SingleTargetAddress;
+				tabpack.mode = 1;
 				// Starts after the coefficients and the three scalar words: 5 + 3 = 8.
 				tabpack.address = (uint)logcoeffs.Length+3;
 				// Copies received items 1 through 34; each must be a boxed double or the array
@@ -190,7 +185,7 @@ namespace SharcPubLib
 				// Makes the coefficient non-negative whatever the sign of the entered rate.
 				tc = Math.Abs(tc);
 				packarr[0] = new FloatPackage(this, Dsp, Text + "_coeff", -1, "dB/s");
-				packarr[0].mode = SafeLoadSizeModes.SingleTargetAddress;
+				packarr[0].mode = 1;
 				packarr[0].address = 0;
 				packarr[0].DoubleValue = tc;
 
@@ -198,7 +193,7 @@ namespace SharcPubLib
 				// 0.01.
 				double atk = ((double)(rarr[42]) / (base.FS + 0.000001));
 				packarr[1] = new FloatPackage(this, Dsp, Text + "_atk", -1, "dB");
-				packarr[1].mode = SafeLoadSizeModes.SingleTargetAddress;
+				packarr[1].mode = 1;
 				// Lands at word 6, just past the five log coefficients at words 1–5.
 				packarr[1].address = (uint)(logcoeffs.Length+1);
 				packarr[1].DoubleValue = atk;
@@ -209,7 +204,7 @@ namespace SharcPubLib
 				double dtcf = (int)(base.FS * (double)rarr[41] / 1000d);
 
 				pack = new FixInt32Package(this, Dsp, Text + "_dtc", 32, 0, -1, "Samples");
-				pack.mode = SafeLoadSizeModes.SingleTargetAddress;
+				pack.mode = 1;
 				pack.address = (uint)(logcoeffs.Length+2);
 				pack.DoubleValue = dtcf;
 				Dsp.Write(pack);

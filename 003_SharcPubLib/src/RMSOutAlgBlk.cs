@@ -1,5 +1,5 @@
 /*
- * Generates SHARC assembly that writes the RMS level of each real, bidirectional pin's frame,
+ * Generates SHARC assembly that writes the RMS level of each float input pin's frame,
  * building on the RMS Output algorithm's base. The Code getter walks the pins in order and emits
  * one block of code for each matching pin. Loop labels join the block's Text, a tag and the pin
  * index, so they differ per pin and, as long as each block's Text differs, per instance. Loop
@@ -12,13 +12,9 @@ namespace SharcPubLib
 	using System.Collections;	
 	using System.Windows.Forms;
 	using System.Runtime.Serialization;
-	using Analog.BaseLib.Prog;
 	using Analog.BaseLib.Pin;
-	using Analog.BaseLib.Window;
-	using Analog.BaseLib.Topology;
-	using Analog.BaseLib.Variable;
 	using Analog.BaseLib.Algorithm;
-	using Analog.Device.Property;
+	using Analog.BaseLib.IC;
 	
 	[Serializable()]
 	[AlgFriendlyName(@"RMS Output (Block)")]
@@ -51,11 +47,11 @@ namespace SharcPubLib
 				ArrayList code = new ArrayList();
 				for(int index = 0; index < PinCount; index++)
 				{					
-					// A pin gets code only if it is both input and output and carries real data.
+					// A pin gets code only if it is an input and carries float data.
 					// Any other pin emits nothing.
 					if(((BasePin)Pins[index]).Direction 
-						== BasePin.PinDirection.Both && ((BasePin)Pins[index]).Data 
-						== BasePin.PinData.Real)
+						== BasePin.PinDirection.Input && ((BasePin)Pins[index]).Data 
+						== BasePin.PinData.Float)
 					{
 						code.Add(@"//SQRT");
 						// The pin's own buffer address goes to i0 and the next pin's (_s of index

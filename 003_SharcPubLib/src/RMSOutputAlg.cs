@@ -12,10 +12,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Attributes;
-using Analog.BaseLib.Comm;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.DspToolset;
 
 
 namespace SharcPubLib

@@ -15,7 +15,6 @@ namespace SharcPubLib
 	using Analog.BaseLib.IC;
 	using Analog.BaseLib.Pin;
 	using Analog.BaseLib.Algorithm;
-	using RALDARENCtrls.RALDARENForm;
 	using RALDARENCtrls;
 
 	[Serializable()]
@@ -181,11 +180,11 @@ namespace SharcPubLib
                 for (int i = 0; i < base.PinCount; i++)
                 {
                     BasePin pin = (BasePin)Pins[i];
-                    if (pin.Direction == BasePin.PinDirection.IN && pin.Data == BasePin.PinData.DATA) 
+                    if (pin.Direction == BasePin.PinDirection.Input && pin.Data == BasePin.PinData.DATA) 
                     { 
                         code.Add("INPUT " + pin.Name + " DATA;"); 
                     }
-                    if (pin.Direction != BasePin.PinDirection.IN || pin.Data != BasePin.PinData.EXTDATA)
+                    if (pin.Direction != BasePin.PinDirection.Input || pin.Data != BasePin.PinData.EXTDATA)
                     {
                         continue; 
                     }

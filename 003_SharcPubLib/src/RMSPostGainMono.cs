@@ -23,7 +23,7 @@ namespace SharcPubLib
 		"Output"})]
 	[BaseLib.Algorithm.TreeToolBoxAtt(@"RMS.Standard Resolution.Lower Range (-90 to +6 dB).Post Gain.Mono.No Ext Detector Input")]
 	[BaseLib.Algorithm.AlgFriendlyName("RMS Mono (Post Gain)")]
-	public class RMSPostGainMono :  BaseSharcAlgorithm, EvviNex.ICompressorAlg, ISharcDSP, ISharc46xDSP
+	public class RMSPostGainMono :  BaseSharcAlgorithm, RALDARENCtrls.ICompressorAlg, ICLib.ISharcDSP, ICLib.ISharc46xDSP
 	{
 	
 		#region Parameter Code
@@ -31,6 +31,11 @@ namespace SharcPubLib
 		// Starts false, so the coefficients are not written until SetParamFlags has run;
 		// ReceiveData clears it after one write.
 		bool PackAllParams;
+		// The starting state: nothing armed for writing until SetParamFlags.
+		void SetDefaults()
+		{
+			PackAllParams = false;
+		}
 		// The table length sets both the slice taken from the received list and the size of the
 		// declared buffer.
 		uint TableSize{
@@ -176,7 +181,7 @@ namespace SharcPubLib
 			// names.
 			for (int i = 0; i < this.PinCount; i++)
 			{
-			    if ((this.Pins[i] as BaseLib.Pin.BasePin).Direction == BaseLib.Pin.BasePin.PinDirection.INPUT_PIN) 
+			    if ((this.Pins[i] as BaseLib.Pin.BasePin).Direction == BaseLib.Pin.BasePin.PinDirection.Input) 
 				{
 					al.Add("float * " + (Pins[i] as BaseLib.Pin.BasePin).Name + ";"); 
 					al.Add("#pragma section(\"data1\", ReadOnly)");

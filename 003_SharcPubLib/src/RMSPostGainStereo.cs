@@ -9,7 +9,6 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 using Analog.BaseLib.Algorithm;
-using Analog.BaseLib.Net;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using RALDARENCtrls;

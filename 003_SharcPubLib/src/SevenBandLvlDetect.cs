@@ -12,14 +12,11 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using Analog;
-using Analog.Compress.IC.Sigma23;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.Collections;
 using Analog.BaseLib.IC;
 using System.Media;
-using ApplServ;
 using RALDARENCtrls;
 namespace SharcPubLib
 {
@@ -186,7 +183,7 @@ namespace SharcPubLib
             if (packs.Name == "Hold Timer") packs.ReturnData = null;
             // Hands the scaled values, or null when the package is named Hold Timer, to the cell
             // for display.
-            _cell.RenderData(this, packs.ReturnData);
+            _cell.RenderData(this, packs);
         }
 
         // Arms the next SendInitData call to rebuild and write every parameter.
@@ -219,7 +216,7 @@ namespace SharcPubLib
                     for (uint i = nFirst; i < (7 * 5) + nFirst; i++)
                     {
                         packarr[i] = new FloatPackage(this, Dsp, Text);
-                        packarr[i].mode = Package.MODEMEM;
+                        packarr[i].mode = 1;
                         packarr[i].DoubleValue = 0.0;
                         packarr[i].address = a++;
 
@@ -309,7 +306,7 @@ namespace SharcPubLib
                     // The hold fill amount takes address 35, directly after the coefficients, and
                     // a then moves on to 36.
                     packarr[0] = new FloatPackage(this, Dsp, Text + "HoldFillAmt", -1, "HoldFillAmt");
-                    packarr[0].mode = Package.MODEMEM;
+                    packarr[0].mode = 1;
                     packarr[0].DoubleValue = thold;
                     packarr[0].address = a++;
 
@@ -317,7 +314,7 @@ namespace SharcPubLib
                     // ahead of packarr.
                     FloatArrayPackage apak = new FloatArrayPackage(this, Dsp, Text + "ThreshCoefsDB", logcoeffs.Length);
                     apak.FriendlyName = "TC";
-                    apak.mode = Package.MODEMEM;
+                    apak.mode = 1;
                     apak.address = a;
                     apak.DoubleValues = logcoeffs;
                     Dsp.Write(apak);
@@ -325,7 +322,7 @@ namespace SharcPubLib
                     double HoldFilter = 96 / FS;
 
                     packarr[1] = new FloatPackage(this, Dsp, Text + "LFO.HoldTimer", -1, "LFO.HoldTimer");
-                    packarr[1].mode = Package.MODEMEM;
+                    packarr[1].mode = 1;
                     // The hold timer sits just past the table, at 5 + 36 = 41.
                     packarr[1].address = (uint)logcoeffs.Length + a;
                     packarr[1].DoubleValue = HoldFilter;
@@ -335,7 +332,7 @@ namespace SharcPubLib
                     int Length = (int)(FS * 0.01);
 
                     pack = new FixInt32Package(this, Dsp, Text + "LFO.holdtimer", 32, 0, -1, "length.of.hold.timer");
-                    pack.mode = Package.MODEMEM;
+                    pack.mode = 1;
                     pack.DoubleValue = Length;
                     pack.address = (uint)logcoeffs.Length + a + 1;
                     Dsp.Write(pack);
@@ -345,7 +342,7 @@ namespace SharcPubLib
 
                     FloatArrayPackage bpack = new FloatArrayPackage(this, Dsp, Text + "comp.coefs", 7);
                     bpack.FriendlyName = "comp.coefs";
-                    bpack.mode = Package.MODEMEM;
+                    bpack.mode = 1;
                     // Seven-word block at (5 + 3) + 35 = 43; ReceiveData reads back from this same
                     // address.
                     bpack.address = (uint)(logcoeffs.Length + 3) + nFilCoefLength;
@@ -371,7 +368,7 @@ namespace SharcPubLib
                 {
                     Package pak = new Package(this, null, "hold.timer.count");
                     pak.FriendlyName = "Hold Timer";
-                    pak.mode = Package.MODEMEM | Package.MODEDMA;
+                    pak.mode = 1;
                     pak.values = new byte[4];
                     pak.data = 7;
                     // ReadBackAddress is 5 + 2 + 35 = 42, one below the read address of 43.

@@ -14,7 +14,6 @@ namespace SharcPubLib {
     using System.Runtime.Serialization;
     using System.Runtime.CompilerServices;
     using Analog.BaseLib.Algorithm;
-    using Analog.BaseLib.System;
     using Analog.BaseLib.IC;
     
     /// <summary>

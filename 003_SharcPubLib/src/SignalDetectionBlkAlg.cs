@@ -13,11 +13,9 @@ using System.Windows.Forms;
  
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
-using Analog.Utility;
 
 using Analog.BaseLib;
 using Analog.BaseLib.Pin;
-using Analog.BaseLib.ExceptionHandle;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
  
@@ -88,9 +86,9 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)] 
         public override void ReceiveData(ArrayList arr, int repcount)
         {
-			// Coefficients are written only when ManageExceptionThrow returns true; otherwise the
-			// call does nothing.
-			if(LogMessageController.ManageExceptionThrow())
+			// Coefficients are written unless ManageExceptionThrow returns true, as Code gives its
+			// script unless it does.
+			if(!LogMessageController.ManageExceptionThrow())
 			{
 				packarr=new FloatPackage[3];
 	            
@@ -101,7 +99,7 @@ namespace SharcPubLib
 				// formula, so both coefficients derive from it.
 				double integrate=0.0001;
 
-				packarr[0].mode=(int)Package.WriteMode.DOUBLE;
+				packarr[0].mode=1;
 				// Unboxing cast: arr[0] must hold a boxed double, since a boxed int here throws
 				// InvalidCastException.
 				double timeconst=(double)arr[0];
@@ -112,12 +110,12 @@ namespace SharcPubLib
 				packarr[0].parameterName=Text+"_oAlph";
 				packarr[0].address=(uint) 1;
 	            
-				packarr[1].mode=(int)Package.WriteMode.DOUBLE;
+				packarr[1].mode=1;
 				packarr[1].DoubleValue=(double)integrate;
 				packarr[1].parameterName=Text+"_oBeta";
 				packarr[1].address=(uint) 2;
 	           
-				packarr[2].mode=(int)Package.WriteMode.DOUBLE;
+				packarr[2].mode=1;
 	            packarr[2].DoubleValue = (double)arr[1];
 				packarr[2].parameterName=Text+"_threshold";
 				// The threshold goes to the first parameter word, ahead of the two smoothing

@@ -14,7 +14,6 @@ using System.Runtime.Serialization;
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.GUIInterface;
 using RALDARENCtrls;
 
 namespace SharcPubLib
@@ -128,7 +127,7 @@ namespace SharcPubLib
 						
 			// Reached even when the data was cleared or was not a double array, so outside
 			// streaming mode the cell always gets a render call.
-			_cell.RenderData(this, packs.ReturnData);
+			_cell.RenderData(this, packs);
 		}
 
 
@@ -149,7 +148,7 @@ namespace SharcPubLib
 				{
 					FloatArrayPackage initCoeffs = new FloatArrayPackage(this, Dsp, Text + ".LvlDetCoeff", logcoeffs.Length);
 					initCoeffs.FriendlyName = "Initial Peak Detector Coefficient";
-					initCoeffs.mode = PType.USR;
+					initCoeffs.mode = 1;
 					// The coefficients start at address 1 because address 0 holds LvlDetA.
 					initCoeffs.address = 1;				
 					initCoeffs.DoubleValues = logcoeffs;
@@ -164,13 +163,13 @@ namespace SharcPubLib
 					LvlDetA = Math.Abs(LvlDetA);
 					
 					packarr[0] = new FloatPackage(this, Dsp, Text + ".LvlDetA", -1, "LvlDetA"); 
-					packarr[0].mode = PType.USR;
+					packarr[0].mode = 1;
 					packarr[0].DoubleValue = LvlDetA;
 					packarr[0].address = 0;
 					
 					double LvlDetB = 96/FS;
 					packarr[1] = new FloatPackage(this, Dsp, Text + ".LvlDetB", -1, ".LvlDetB"); 
-					packarr[1].mode = PType.USR;
+					packarr[1].mode = 1;
 					packarr[1].address = (uint)logcoeffs.Length + 1;
 					packarr[1].DoubleValue = LvlDetB;
 					Dsp.Write(packarr);
@@ -179,13 +178,13 @@ namespace SharcPubLib
 					// FS = 48000 gives 480.
 					double LvlDetOffset = (int)(FS*.01);
 					pack = new FixInt32Package(this, Dsp, Text + ".LvlDetOffset", 32,0,-1, "LvlDetOffset"); 
-					pack.mode = PType.USR;
+					pack.mode = 1;
 					pack.DoubleValue = LvlDetOffset;
 					pack.address = (uint)logcoeffs.Length + 2;
 					Dsp.Write(pack);
 					
 					FloatPackage LvlDetOutput = new FloatPackage(this, Dsp, Text + ".LvlDetOutput", -1, ".LvlDetOutput"); 
-					LvlDetOutput.mode = PType.USR;
+					LvlDetOutput.mode = 1;
 					LvlDetOutput.DoubleValue = 0.0;
 					// Starts at zero, in the same slot that ReceiveData's reset read targets.
 					LvlDetOutput.address = (uint)logcoeffs.Length + 3;
@@ -217,7 +216,7 @@ namespace SharcPubLib
 						Package readpack = new Package(this, null, ".SEND_RESET_LD");
 						readpack.FriendlyName = "Reset OutPut LD";
 						readpack.data = 1;
-						readpack.mode = PType.EXT_EXTRA_1;
+						readpack.mode = 1;
 						readpack.parameterName = Text + ".RESET";
 						readpack.address = (uint)(logcoeffs.Length + 3);
 						readpack.capture = false;
@@ -240,7 +239,7 @@ namespace SharcPubLib
 				// term.
 				for (int k=0; k<PinCount; k++)
 				{
-					if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.OUTPUT)
+					if ((Pins[k] as BasePin).Direction == BasePin.PinDirection.Output)
 					{
 						// The assignment head and the LvlDetState term with the coefficient
 						// reference are emitted only outside streaming mode. The parameter terms

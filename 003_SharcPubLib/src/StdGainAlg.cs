@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 using Analog.BaseLib;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
+using Pin = Analog.BaseLib.Pin;
 using Analog.BaseLib.Algorithm;
 using Analog.ComplexN;
 

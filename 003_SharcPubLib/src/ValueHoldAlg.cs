@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using SharcPubLib;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
 namespace SharcPubLib

@@ -59,6 +59,12 @@ namespace Analog.BaseLib.Algorithm
         public AlgMemoryInfo MemoryInfo = new AlgMemoryInfo();
         /// <summary>False while the host has the block switched off: it writes no values and gives no code.</summary>
         public bool Enabled = true;
+        /// <summary>True once the host has asked a running download to stop.</summary>
+        public bool Request_To_Break;
+        /// <summary>True for the placeholder the host makes for a block whose plug-in it cannot load: it gives no code.</summary>
+        public bool STUB;
+        /// <summary>The host and protocol versions the block was written for.</summary>
+        public string VersionSynergy = "", VersionProtocol = "";
         public StringBuilder MessageStr = new StringBuilder();
 
         protected BaseAlgorithm()
@@ -247,6 +253,11 @@ namespace Analog.BaseLib.Algorithm
                 if (string.IsNullOrEmpty(((BasePin)_pins[i]).Name))
                     ((BasePin)_pins[i]).Name = (_text ?? GetType().Name) + "_" + i;
             SetToolTipPinName();
+        }
+
+        /// <summary>Tells the host that the block's memory sizes follow its repeat count (it asks the sizes again after each growth).</summary>
+        protected void SetDynMemoryConfig()
+        {
         }
 
         public virtual void SetToolTipPinName()

@@ -191,7 +191,7 @@ namespace Analog.BaseLib.IC
                 cb.DataReady(ret);
             if (pack.sender is IReadCallback acb && pack.sender != this)
                 acb.DataReady(ret);
-            if (pack.sender is BaseAlgorithm alg)
+            if (pack.sender is BaseAlgorithm alg && ret != null)
                 alg.ReadCallBack(ret);
             return ret != null && ret.ReturnData != null;
         }
@@ -251,6 +251,11 @@ namespace Analog.BaseLib.IC
     {
         protected int intbits, fracbits;
         private double doubleValue;
+
+        public FixInt32Package(object sender, object chip, string parameterName, int intWidth, int fracWidth)
+            : this(sender, chip, parameterName, intWidth, fracWidth, -1, "")
+        {
+        }
 
         public FixInt32Package(object sender, object chip, string parameterName, int intWidth, int fracWidth, int rep, string friendlyName)
             : base(sender, chip, parameterName)
@@ -429,6 +434,8 @@ namespace Analog.BaseLib.IC
         public bool capture = true;
         public bool export;
         public int RegisterByteLength = 4;
+        /// <summary>Where a read's reply goes in the requester's parameter memory.</summary>
+        public int ReadBackAddress;
         public int protocol;
         public ComStatus status;
 

@@ -73,6 +73,16 @@ namespace Analog.BaseLib
         }
     }
 
+    /// <summary>
+    /// The host's system state. DesignMode is 1 while the user edits the schematic (control
+    /// values reach the blocks, responses are drawn) and 0 while the host links and compiles it
+    /// (blocks hand out their code).
+    /// </summary>
+    public static class DspSystem
+    {
+        public static int DesignMode = 1;
+    }
+
     /// <summary>Marks an IC whose properties the host's editor shows through a type descriptor.</summary>
     public interface IAddressAbstractMetaData
     {
@@ -102,6 +112,23 @@ namespace Analog.BaseLib
     {
         public const string gMxGainScratch = "MxGainScratch";
         public const string gMxParameterName = "_Gain_";
+    }
+
+    /// <summary>The tokens of the host's block-code syntax that algorithms join their code from.</summary>
+    public static class Syntax
+    {
+        public const string ABS = "ABS";
+        public const string BEOL = "\r\n\t";
+        public const string MATH_ADD = " + ";
+        public const string MATH_MUL = " * ";
+        public const string MATH_SUB = " - ";
+        public const string MUX_END = ")";
+        public const string MUX_SEP = ", ";
+        public const string MUX_START = "MUX(";
+        public const string PARENTH_LEFT = "(";
+        public const string PARENTH_RIGHT = ")";
+        public const string REG_ASSIGN = "REG ";
+        public const string SEP = ", ";
     }
 }
 

@@ -6,6 +6,20 @@ using Analog.BaseLib.Cell;
 
 namespace RALDARENCtrls
 {
+    /// <summary>The host's compressor cell without hold, decay or post gain (its toolbox icon is shared by the RMS cells).</summary>
+    [Serializable]
+    public class CompNoHoldNoDecayNoPost : BaseCell
+    {
+    }
+
+    /// <summary>The names the host's cells give the time values of their packages.</summary>
+    public static class Definitions
+    {
+        public const string TAU = "Tau";
+        public const string TIME = "Time";
+        public const string TimeConstant = "Time Constant";
+    }
+
     /// <summary>
     /// The host's EQ cell maths: turns one filter record of the EQ cell into a second-order
     /// section. A record is the filter type, for types 1 to 5 a low (0) or high (1) choice, then
@@ -58,6 +72,16 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks absolute-value algorithms.</summary>
+    public interface IAbs
+    {
+    }
+
+    /// <summary>Marks absolute-maximum algorithms.</summary>
+    public interface IAbsMax
+    {
+    }
+
     /// <summary>Marks dynamic bass boost algorithms (the host's bass boost cell).</summary>
     public interface IBassB
     {
@@ -65,6 +89,11 @@ namespace RALDARENCtrls
 
     /// <summary>Marks beep generator algorithms.</summary>
     public interface IBeep
+    {
+    }
+
+    /// <summary>Marks buffer/gate algorithms.</summary>
+    public interface IBuff
     {
     }
 
@@ -100,6 +129,26 @@ namespace RALDARENCtrls
     /// <summary>The host's audio input cell (its toolbox icon is shared by the input cells).</summary>
     [Serializable]
     public class ICInput : BaseCell
+    {
+    }
+
+    /// <summary>Marks combined peak and RMS detectors without gain.</summary>
+    public interface IComboAlgNoGain
+    {
+    }
+
+    /// <summary>Marks RMS compressors with post gain.</summary>
+    public interface ICompressorAlg
+    {
+    }
+
+    /// <summary>Marks RMS compressors without gain.</summary>
+    public interface ICompressorAlgNoGain
+    {
+    }
+
+    /// <summary>Marks RMS compressors with hold and decay, without post gain.</summary>
+    public interface ICompressorNoHoldNoDecayNoPost
     {
     }
 
@@ -198,8 +247,28 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks RMS envelope algorithms.</summary>
+    public interface IEnvelopeAlg
+    {
+    }
+
+    /// <summary>Marks peak envelope algorithms.</summary>
+    public interface IEnvelopePeakAlg
+    {
+    }
+
+    /// <summary>Marks peak envelope algorithms with an external decay input.</summary>
+    public interface IEnvelopePeakAlgExtDecay
+    {
+    }
+
     /// <summary>Marks second-order filter algorithms driven by the host's EQ cell (its values go to EQAlg.GetCoef).</summary>
     public interface IEQ
+    {
+    }
+
+    /// <summary>Marks gains controlled from an external input with software slew.</summary>
+    public interface IExtSWGain
     {
     }
 
@@ -230,14 +299,41 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks single-control gain algorithms.</summary>
+    public interface IGain
+    {
+    }
+
     /// <summary>Marks feedback algorithms of any IC family.</summary>
     public interface IGeneralFeedback
+    {
+    }
+
+    /// <summary>Marks gain envelope generators.</summary>
+    public interface IGenGainEnvelope
+    {
+    }
+
+    /// <summary>Marks gain algorithms that grow with the repeat count.</summary>
+    public interface IGrowGain
+    {
+    }
+
+    /// <summary>Marks high-resolution RMS compressors.</summary>
+    public interface IHiResCompressorAlg
+    {
+    }
+
+    /// <summary>Marks index-selected RMS dynamics processors.</summary>
+    public interface IIndexSRMSDynamicsP
     {
     }
 
     /// <summary>Marks chime algorithms with their own envelope.</summary>
     public interface IIndividualChime
     {
+        /// <summary>Writes one chime's values; the command says which.</summary>
+        void ReceiveSingleChime(ArrayList arr, string command);
     }
 
     /// <summary>Marks signal inverter algorithms.</summary>
@@ -255,6 +351,11 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks RMS limiters.</summary>
+    public interface IlimiterAlg
+    {
+    }
+
     /// <summary>Marks lookup-table algorithms.</summary>
     public interface ILookupTable
     {
@@ -268,6 +369,17 @@ namespace RALDARENCtrls
     /// <summary>Marks extended-precision loudness algorithms.</summary>
     public interface ILoudLowHighExt
     {
+    }
+
+    /// <summary>Marks maximum algorithms.</summary>
+    public interface IMax
+    {
+    }
+
+    /// <summary>A host cell that limits an algorithm's length (N) to a value it sets.</summary>
+    public interface IMaxN
+    {
+        int GetMaxNValue();
     }
 
     /// <summary>Marks signal multiplier algorithms.</summary>
@@ -292,6 +404,11 @@ namespace RALDARENCtrls
 
     /// <summary>Marks splitter algorithms with one gain control per output.</summary>
     public interface IMultipleCtrlSplitter
+    {
+    }
+
+    /// <summary>Marks mute algorithms.</summary>
+    public interface IMute
     {
     }
 
@@ -366,6 +483,21 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks peak compressors with post gain.</summary>
+    public interface IPeakingComp
+    {
+    }
+
+    /// <summary>Marks stereo peak compressors without gain.</summary>
+    public interface IPeakingCompNG
+    {
+    }
+
+    /// <summary>Marks mono peak compressors without gain.</summary>
+    public interface IPeakingCompNGMono
+    {
+    }
+
     /// <summary>Marks stereo spatialiser algorithms.</summary>
     public interface IPhatStereoAlg
     {
@@ -386,6 +518,21 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks RMS detectors with a lookup table.</summary>
+    public interface IRMSTable
+    {
+    }
+
+    /// <summary>Marks RMS detectors with a time constant.</summary>
+    public interface IRMSWithTC
+    {
+    }
+
+    /// <summary>Marks running-average algorithms.</summary>
+    public interface IRunningAvg
+    {
+    }
+
     /// <summary>Marks sawtooth generator algorithms.</summary>
     public interface ISawLook
     {
@@ -396,8 +543,23 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks seven-band level detectors.</summary>
+    public interface ISevenBandDetector
+    {
+    }
+
+    /// <summary>Marks signal detectors.</summary>
+    public interface ISignalDetect
+    {
+    }
+
     /// <summary>Marks sine tone generator algorithms.</summary>
     public interface Isin_lookupAlg
+    {
+    }
+
+    /// <summary>Marks single-band level detectors.</summary>
+    public interface ISingleBandDetector
     {
     }
 
@@ -476,6 +638,11 @@ namespace RALDARENCtrls
     {
     }
 
+    /// <summary>Marks gains with software slew.</summary>
+    public interface ISWGain
+    {
+    }
+
     /// <summary>Marks on/off switch algorithms.</summary>
     public interface ISwitch
     {
@@ -498,6 +665,11 @@ namespace RALDARENCtrls
 
     /// <summary>Marks triangle wave generator algorithms.</summary>
     public interface ITriLook
+    {
+    }
+
+    /// <summary>Marks value-hold algorithms.</summary>
+    public interface IValueHold
     {
     }
 
@@ -545,6 +717,12 @@ namespace RALDARENCtrls
     public class Polynomial : BaseCell
     {
         public int NumberOfElementsInTable { get; set; }
+    }
+
+    /// <summary>The host's single slider gain cell (its toolbox icon is shared by the volume cells).</summary>
+    [Serializable]
+    public class SingleSWSlider : BaseCell
+    {
     }
 
     /// <summary>One hardware channel of an IC: its 1-based number and whether a block holds it.</summary>

@@ -9,6 +9,28 @@ using System.Windows.Forms;
 
 namespace WeldeLin
 {
+    /// <summary>
+    /// A small picture button of the basic DSP cells: it shows the picture named BitmapName, a
+    /// manifest resource of the assembly that names it (the cell's), or a blank face when there is
+    /// no picture of that name.
+    /// </summary>
+    public class BasicDSP : Button
+    {
+        private string bitmapName = "";
+
+        public string BitmapName
+        {
+            get => bitmapName;
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                bitmapName = value ?? "";
+                System.IO.Stream s = System.Reflection.Assembly.GetCallingAssembly().GetManifestResourceStream(bitmapName);
+                Image = s != null ? new Bitmap(s) : null;
+            }
+        }
+    }
+
     /// <summary>A box that shows a picture.</summary>
     public class BitmapBox : PictureBox
     {
@@ -350,9 +372,106 @@ namespace WeldeLin
         }
     }
 
+    /// <summary>
+    /// The volume slider: a track bar from MinimumY to MaximumY dB in Resolution steps a dB, and a
+    /// Linear box. Value is the setting in dB, or as a linear gain while LinearSelected.
+    /// </summary>
+    public class MySliderSimple : UserControl
+    {
+        private readonly TrackBar bar = new TrackBar { Orientation = Orientation.Vertical, Height = 120, TickStyle = TickStyle.BottomRight };
+        private readonly CheckBox linear = new CheckBox { Text = "Linear", AutoSize = true, Visible = false };
+        private readonly Label label = new Label { AutoSize = true };
+        private double min = -80, max = 0;
+        private int resolution = 1;
+
+        public event EventHandler YValueChanged, MaxChanged, MinChanged, ResolutionChanged, LinearSelectChanged;
+
+        public bool MajorTicks, MinorTicks, ShowLabels;
+
+        public MySliderSimple()
+        {
+            label.Top = bar.Bottom;
+            linear.Top = label.Bottom + 4;
+            Controls.Add(bar);
+            Controls.Add(label);
+            Controls.Add(linear);
+            Size = new Size(70, linear.Bottom + 4);
+            SetRange();
+            bar.ValueChanged += (s, e) => { ShowValue(); YValueChanged?.Invoke(this, EventArgs.Empty); };
+            linear.CheckedChanged += (s, e) => { ShowValue(); LinearSelectChanged?.Invoke(this, EventArgs.Empty); };
+        }
+
+        public bool LinearEnabled
+        {
+            get => linear.Visible;
+            set => linear.Visible = value;
+        }
+
+        public bool LinearSelected
+        {
+            get => linear.Checked;
+            set => linear.Checked = value;
+        }
+
+        public double MaximumY
+        {
+            get => max;
+            set { max = value; SetRange(); MaxChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public double MinimumY
+        {
+            get => min;
+            set { min = value; SetRange(); MinChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        /// <summary>Steps a dB.</summary>
+        public int Resolution
+        {
+            get => resolution;
+            set { resolution = Math.Max(1, value); SetRange(); ResolutionChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public double Value
+        {
+            get
+            {
+                double db = (double)bar.Value / resolution;
+                return LinearSelected ? Math.Pow(10, db / 20) : db;
+            }
+            set
+            {
+                double db = LinearSelected ? 20 * Math.Log10(value) : value;
+                bar.Value = (int)Math.Round(Math.Max(min, Math.Min(max, db)) * resolution);
+            }
+        }
+
+        private void SetRange()
+        {
+            bar.Minimum = (int)Math.Round(Math.Min(min, max) * resolution);
+            bar.Maximum = (int)Math.Round(Math.Max(min, max) * resolution);
+            bar.TickFrequency = resolution * 10;
+            bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, bar.Value));
+            ShowValue();
+        }
+
+        private void ShowValue()
+        {
+            label.Text = LinearSelected ? Value.ToString("0.000", CultureInfo.InvariantCulture)
+                : Value.ToString("0.0", CultureInfo.InvariantCulture) + " dB";
+        }
+    }
+
     /// <summary>A numeric spin box with a settable upper limit.</summary>
     public class MySpinText : NumericUpDown
     {
+        /// <summary>The number shown, as a double.</summary>
+        public double CurrentValue
+        {
+            get => (double)Value;
+            set => Value = (decimal)value;
+        }
+
         public double SetMax
         {
             get => (double)Maximum;
@@ -409,6 +528,18 @@ namespace WeldeLin
         public void SuspendUpdate(bool suspend)
         {
             suspended = suspend;
+        }
+    }
+
+    /// <summary>The RMS cell's control: one spin box for the time constant (dB per second).</summary>
+    public class RMSMaxCtrl : UserControl
+    {
+        public MySpinText mySpinText1 = new MySpinText { Minimum = -1000, Maximum = 1000, DecimalPlaces = 2, Width = 70 };
+
+        public RMSMaxCtrl()
+        {
+            Controls.Add(mySpinText1);
+            Size = new System.Drawing.Size(mySpinText1.Width, mySpinText1.Height);
         }
     }
 

@@ -148,17 +148,17 @@ namespace SharcPubLib
                             // The current placement addresses are passed as entryPoints so that
                             // DLMManager can place the module image at them.
                             entryPoints = new Hashtable();
-                            entryPoints.Add("nAddrCodeA", (int)oRelInfo.nAddrCodeA);
-                            entryPoints.Add("nAddrCodeB", (int)oRelInfo.nAddrCodeB);
-                            entryPoints.Add("nAddrParam", (int)oRelInfo.nAddrParam);
+                            entryPoints.Add("Code_A", (int)oRelInfo.nAddrCodeA);
+                            entryPoints.Add("Code_B", (int)oRelInfo.nAddrCodeB);
+                            entryPoints.Add("Param", (int)oRelInfo.nAddrParam);
 
                             string entryPoint = string.Empty;
                             // The key of entryPoints that matches the requested block tells
                             // DLMManager which section to return.
                             if (nIdx == 0)
-                                entryPoint = "nAddrCodeA";
+                                entryPoint = "Code_A";
                             else
-                                entryPoint = "nAddrCodeB";
+                                entryPoint = "Code_B";
 
                             byte[] dlm_section_bytes = dLMManager.GetCodeSectionData(ProcessedByteCode, entryPoints, _visaEnabled, entryPoint);
                             if (dlm_section_bytes != null)
@@ -248,9 +248,9 @@ namespace SharcPubLib
                         if (ProcessedByteCode != null)
                         {
                             entryPoints = new Hashtable();
-                            entryPoints.Add("nAddrCodeA", (int)oRelInfo.nAddrCodeA);
-                            entryPoints.Add("nAddrCodeB", (int)oRelInfo.nAddrCodeB);
-                            entryPoints.Add("nAddrParam", (int)oRelInfo.nAddrParam);
+                            entryPoints.Add("Code_A", (int)oRelInfo.nAddrCodeA);
+                            entryPoints.Add("Code_B", (int)oRelInfo.nAddrCodeB);
+                            entryPoints.Add("Param", (int)oRelInfo.nAddrParam);
 
                             // GetGlobalEntryPoints resolves each exported symbol of the DLM
                             // against the current placement addresses.

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Analog.BaseLib;
+using Analog.BaseLib.Cell;
+using Analog.Logging;
 using SharcPubLib;
 using SharcToolchain;
 using Xunit;
@@ -118,6 +120,39 @@ namespace SharcTests.SharcPubLib
             byte[] code = ic.FormExternalModuleCode(new ArrayList { new ExtDlm() }, 0x1000, 0x2000, 0x3000, 0);
 
             Assert.Equal(new ELFObjFileManager().RearrangeData(new byte[] { 0, 0, 0, 0, 0, 0, 0x06, 0, 0, 0, 0x20, 0 }), code);
+        }
+
+        [Serializable]
+        class HostCell : BaseCell
+        {
+        }
+
+        [Fact]
+        public void Plugin_audit_runs_in_debug_mode_only_and_lists_a_module_without_dlm_image_as_not_supported()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var (doc, ic) = Design();
+            var cell = new HostCell();
+            doc.Add(cell);
+            var alg = (ExtA)cell.AddAlgorithm(typeof(ExtA), ic.Name);
+
+            ic.CheckPlugInCompatibility(new List<string>());
+            Assert.False(alg.bCorruptSerInfo);      // a reported module is marked; DEBUG is off
+            // the dialog's summary comes as a message box, which prints with dialogs suppressed
+            TextWriter console = Console.Out;
+            var shown = new StringWriter();
+            Console.SetOut(shown);
+            try
+            {
+                ic.DEBUG = true;
+                ic.CheckPlugInCompatibility(new List<string>());
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            // module (the cell's description: none), plug-in file, saved and loaded version
+            Assert.Contains("  SharcTests.dll  n/a  Not supported", shown.ToString());
         }
     }
 }

@@ -514,7 +514,7 @@ namespace SharcHostExample
             Console.WriteLine("{0} on {1} ({2}): {3} pins, resources reserved on placing", t.Name, ic.Name, ic.GetType().Name, alg.PinCount);
 
             // values for ReceiveData (Setting=value sets a setting of the host's cell), then "+Method values" groups
-            int i = 1;
+            int i = args.Length > 1 && args[1] == "214xx" ? 2 : 1;
             ArrayList data = new ArrayList();
             for (; i < args.Length && !args[i].StartsWith("+"); i++)
             {

@@ -478,8 +478,9 @@ namespace SharcDesigner
 		}
 
 		/// <summary>
-		/// Prepares all needed service. Some services are disabled because of being unable to work
-		/// without VisualStudio.NET .
+		/// Prepares all needed services: the undo engine records changes through the component
+		/// serialization service, and the clipboard commands go through the designer serialization
+		/// service.
 		/// </summary>
 		private void InitServices()
 		{
@@ -532,11 +533,6 @@ namespace SharcDesigner
 			// The menu command service gets this surface and the assignment manager.
 			_designerMenuService = new MenuCommandServiceImpl(this, _assignmentMgr);
 			ServiceContainer.AddService(typeof(IMenuCommandService), _designerMenuService);
-
-			// Some services needed only in VisualStudio
-			ServiceContainer.RemoveService(typeof(IDesignerSerializationService), false);
-			ServiceContainer.RemoveService(typeof(ComponentSerializationService), false);
-			ServiceContainer.RemoveService(typeof(INameCreationService), false);
 		}
 
 

@@ -327,6 +327,18 @@ namespace Analog.BaseLib.Algorithm
         }
     }
 
+    /// <summary>Marks an algorithm class as a debug-only block (shown by the host in debug mode).</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DebugAttr : Attribute
+    {
+        public bool Debug;
+
+        public DebugAttr(bool debug)
+        {
+            Debug = debug;
+        }
+    }
+
     /// <summary>Marks an algorithm that processes blocks of samples.</summary>
     public interface IBlockAlg
     {

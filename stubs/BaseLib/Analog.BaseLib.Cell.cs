@@ -296,6 +296,14 @@ namespace Analog.BaseLib.Cell
         {
         }
 
+        /// <summary>
+        /// The host adds to cm one item per other IC of the document that the cell's algorithms
+        /// could move to; the stand-in host's documents hold no other IC, so none is added.
+        /// </summary>
+        protected void AddSwitchingAlgorithmICMenuItems()
+        {
+        }
+
         protected virtual bool CreateContextMenu(GoInputEventArgs evt, GoView view)
         {
             cm = new GoContextMenu(view);
@@ -457,7 +465,7 @@ namespace Analog.BaseLib.Cell
     [AttributeUsage(AttributeTargets.Class)]
     public class StackingAttribute : Attribute
     {
-        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev, Both }
+        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev, Both, RightLeft }
 
         public StackDir Direction;
 

@@ -232,6 +232,9 @@ namespace Analog.BaseLib.IC
             values = new byte[4 * numWord];
         }
 
+        /// <summary>The fixed-point format of the words.</summary>
+        public FixIntFormat FixIntArray => new FixIntFormat(intbits, fracbits);
+
         public double[] DoubleValues
         {
             get => (double[])doubles.Clone();
@@ -266,6 +269,9 @@ namespace Analog.BaseLib.IC
             values = new byte[4];
         }
 
+        /// <summary>The fixed-point format of the word.</summary>
+        public FixIntFormat FixInt => new FixIntFormat(intbits, fracbits);
+
         /// <summary>Scales by 2^fracWidth and saturates to 32 bits.</summary>
         public static uint ToFixed(double v, int frac)
         {
@@ -287,6 +293,24 @@ namespace Analog.BaseLib.IC
 
         /// <summary>The value as the IC will hold it after fixed-point rounding.</summary>
         public double TruncatedValue => (int)ToFixed(doubleValue, fracbits) / Math.Pow(2, fracbits);
+    }
+
+    /// <summary>A fixed-point format: its Size gives the integer and fraction bits.</summary>
+    public class FixIntFormat
+    {
+        public FixIntFormat(int integer, int fraction)
+        {
+            Size = new FixIntSize { Integer = integer, Fraction = fraction };
+        }
+
+        public FixIntSize Size { get; }
+    }
+
+    /// <summary>The integer and fraction bits of a fixed-point format.</summary>
+    public struct FixIntSize
+    {
+        public int Integer;
+        public int Fraction;
     }
 
     /// <summary>A package of 32-bit floating-point words.</summary>
@@ -422,6 +446,8 @@ namespace Analog.BaseLib.IC
         public object sender;
         public object chip;
         public uint address;
+        /// <summary>The safe-load group a parameter package belongs to (0: none).</summary>
+        public int deviceAddress;
         public int algbaseaddress;
         public int algbaseaddressoffset;
         public bool isstatic;

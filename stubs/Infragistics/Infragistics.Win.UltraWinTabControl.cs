@@ -1,6 +1,7 @@
 // Stand-in for Infragistics.Win.UltraWinTabControl (not served by any registry): the designers'
 // tabbed design area as a plain Windows Forms TabControl. Tab pages are UltraTabPageControls; the
 // shared-controls page is kept aside and never shown as a tab.
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -61,6 +62,20 @@ namespace Infragistics.Win.UltraWinTabControl
             {
                 if (value is TabPage)
                     base.Add(value);
+            }
+
+            /// <summary>Removing the shown tab shows the tab that takes its place.</summary>
+            public override void Remove(Control value)
+            {
+                var owner = (TabControl)Owner;
+                int index = owner.SelectedIndex;
+                base.Remove(value);
+                if (owner.TabCount > 0)
+                {
+                    owner.SelectedIndex = -1;
+                    owner.SelectedIndex = Math.Max(0, Math.Min(index, owner.TabCount - 1));
+                    owner.SelectedTab.Show();
+                }
             }
         }
     }

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using Analog.BaseLib.IC;
+using Analog.Logging;
+using global::SharcDesigner;
+using Xunit;
+
+namespace SharcTests.SharcDesigner
+{
+    [Collection(DesignerProject.Collection)]
+    public class BatchBuildTests
+    {
+        /// <summary>
+        /// SD1: SharcDesigner.exe project.sgui out.dll nodsp. The compile itself stops at the
+        /// hidden compiler references; everything it is handed is checked here.
+        /// </summary>
+        [Fact]
+        public void Batch_build_hands_the_builder_module_code_parameters_and_panel()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                var main = new SharcDesignerMain(Path.Combine(dir, "Gain.sgui"), Path.Combine(dir, "GainCell.dll"), false);
+                var info = DesignerProject.Field<DLLBuilderInfo>(main, "buildInfo");
+
+                Assert.Equal("GainCell", info.cellName);
+                Assert.Equal("GainPanel", info.ctrlName);
+                Assert.Equal(4, info.aCode.Count);
+                Assert.Equal(new object[] { "Left", "Out" }, info.aPinLabel.ToArray());
+                Assert.Equal(6.0, info.rtParameters["Gain"]);
+                Assert.Equal(new[] { "gain" }, info.rtParamDependencies["Gain"]);
+                var gain = Assert.IsType<FixInt32Package>(Assert.Single(info.aParamPacks));
+                Assert.Equal(Math.Pow(10, 6.0 / 20), gain.DoubleValue, 9);
+                Assert.Equal(31, gain.FixInt.Size.Fraction);
+                Assert.Equal("2", info.stateMem);
+                var assigned = info.algControlEvents.Find(e => e._rtControlName == "Gain");
+                Assert.Equal("numericUpDown1", assigned._controlName);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+    }
+}

@@ -381,8 +381,8 @@ namespace SharcPubLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ReceiveSingleChime(ArrayList arr, string command)
 		{
-			// Nothing is written unless this check is true.
-			if (eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(152))
+			// Nothing is written when this check is true.
+			if (!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(152))
 			{
 			    int num;
 			    double num0;

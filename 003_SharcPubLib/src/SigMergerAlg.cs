@@ -126,8 +126,8 @@ namespace SharcPubLib
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)] public override void CalculateTF()
         {
-            // The response is recomputed only when ManageExceptionThrow returns true.
-            if(LogMessageController.ManageExceptionThrow()) 
+            // The response is recomputed only when ManageExceptionThrow returns false.
+            if(!LogMessageController.ManageExceptionThrow()) 
             {           
                 // Cleared so that the first connected input decides the frequency points that
                 // result is built on.

@@ -159,7 +159,7 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CalculateTF()
         {
-            // Unlike SigMergerAlg, this recomputes only when ManageExceptionThrow returns false.
+            // Like SigMergerAlg, this recomputes only when ManageExceptionThrow returns false.
             if(!LogMessageController.ManageExceptionThrow())
             {
 

@@ -365,9 +365,12 @@ namespace Analog.BaseLib.Algorithm
     [Serializable]
     public class MultiRepeater : BaseRepeater
     {
+        /// <summary>Repeater 0 counts N (from 1); repeater 1 counts the M repeats beyond the first (from 0: M is its count + 1).</summary>
         public MultiRepeater(int index)
         {
             this.index = index;
+            if (index == 1)
+                RepeatCount = 0;
         }
     }
 

@@ -12,6 +12,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
 
 

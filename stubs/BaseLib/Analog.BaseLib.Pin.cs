@@ -35,7 +35,7 @@ namespace Analog.BaseLib.Pin
         public enum PinSignal { Audio, Control, ANALOG, Analog, Bitstream, ByRef, CHARACTER, DIGITAL, Digital, IQ, None, POS, Tempo_Int, generic, sTypeAnalog }
 
         public enum PinData { Float, Fixed, Control, Audio, AUDIO, Audio32_PCMx, BOTH, BitStream, Byte, COMPLEX, Chained, Circular, Complex, Cont, DATA_FLOAT, Data, FLOAT, FixedIntegerData, Float32, Int, Int32, Int32_Digital, PCM, PCM48, Parameter, REAL, Short, Simd, Single, Type1Fixed, _16Bit, dTypeAudio, u4_Digital,
-            CONSTANT, CarryCellSize, Const, DATA, DATA_NEWSEL, DATA_SIGMA, DTData, EXTDATA, Ext_Aud, FLOAT64, Fix32, Fixed32, FixedType, INT, Init, IntVar, Linear, PARAMETER, PAccumulate, PAnalog, PM_static, Param, Pick, PinData40, Real, Sample, Stereo, Uint32, UserPin, VALUE, Value, float_data, int_data, Address, Array, BLOCK, Bit32, DSPFIX32, Data32N, Disale, FIX32COEFF, Fix, FixInt, NIL, STATE, Standard, Variable, fix, ulong_precision }
+            CONSTANT, CarryCellSize, Const, DATA, DATA_NEWSEL, DATA_SIGMA, DTData, EXTDATA, Ext_Aud, FLOAT64, Fix32, Fixed32, FixedType, INT, Init, IntVar, Linear, PARAMETER, PAccumulate, PAnalog, PM_static, Param, Pick, PinData40, Real, Sample, Stereo, Uint32, UserPin, VALUE, Value, float_data, int_data, Address, Array, BLOCK, Bit32, DSPFIX32, Data32N, Disale, FIX32COEFF, Fix, FixInt, NIL, STATE, Standard, State, Variable, Wave, fix, ulong_precision }
 
         protected PinDirection _direction;
         protected PinSignal _signal;

@@ -1,0 +1,53 @@
+using System.Drawing.Design;
+using System.Windows.Forms;
+using Analog.Logging;
+using global::SharcDesigner;
+using Xunit;
+
+namespace SharcTests.SharcDesigner
+{
+    [Collection(DesignerProject.Collection)]
+    public class DesignSurfaceTests
+    {
+        /// <summary>SD6: controls put on the panel from the toolbox are undone by the Undo key.</summary>
+        [Fact]
+        public void Toolbox_controls_are_placed_on_the_panel_and_undone()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var main = new SharcDesignerMain();
+            var surface = DesignerProject.Field<DesignSurfaceExt>(main, "surface");
+            var toolbox = DesignerProject.Field<Toolbox>(main, "toolbox1");
+            var panel = (Control)surface.GetIDesignerHost().RootComponent;
+
+            toolbox.AddToPanel(new ToolboxItem(typeof(Button)));
+            toolbox.AddToPanel(new ToolboxItem(typeof(TextBox)));
+            Assert.Equal(2, panel.Controls.Count);
+            Assert.True(surface.IsModified);
+
+            DesignerProject.Call(main, "ProcessShortcuts", "Undo");
+
+            Assert.Equal(new[] { "Button1" }, new[] { panel.Controls[0].Site.Name });
+            Assert.Single(panel.Controls);
+        }
+
+        /// <summary>SD4: the toolbar's Select All and Delete reach the focused box of the library properties pane.</summary>
+        [Fact]
+        public void Edit_keys_reach_the_focused_box_of_the_properties_pane()
+        {
+            var form = new Form();
+            var pane = new CellBuilderDlg { Dock = DockStyle.Fill };
+            form.Controls.Add(pane);
+            form.Show();
+            var box = DesignerProject.Field<TextBox>(pane, "tbName");
+            box.Text = "Gain";
+            box.Focus();
+            Application.DoEvents();
+
+            pane.PerformAction("Select All");
+            pane.PerformAction("Delete");
+
+            Assert.Equal("", box.Text);
+            form.Close();
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System.Collections;
+using System.Collections.Generic;
+using Analog.Logging;
+using global::SharcDesigner;
+using Xunit;
+
+namespace SharcTests.SharcDesigner
+{
+    [Collection(DesignerProject.Collection)]
+    public class ParameterPaneTests
+    {
+        static ParamCtl Pane(params string[] formulas)
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var pane = new ParamCtl();
+            pane.AddRunTimeParameter("Gain", -20, 20, 1, 6);
+            var infos = new ArrayList();
+            for (int i = 0; i < formulas.Length; i++)
+                infos.Add(new ParamInfo("p" + i, 1, 1, 31, 0));
+            pane.RefreshParameterList(infos);
+            for (int i = 0; i < formulas.Length; i++)
+                ((NewParameterGridItem)pane.Grid.Items[i]).Function = formulas[i];
+            return pane;
+        }
+
+        /// <summary>SD5: verified formulas evaluate at the run-time parameters' values, row by row.</summary>
+        [Fact]
+        public void Verified_formulas_evaluate_row_by_row()
+        {
+            ParamCtl pane = Pane("Gain*2", "pow(10, Gain/20)");
+
+            Assert.True(pane.VerifyAllEquations());
+
+            var values = new double[] { 6, 1, 1, 1, 1 };
+            Assert.Equal(12.0, pane.Grid.Evaluate(values, 0));
+            Assert.Equal(System.Math.Pow(10, 0.3), pane.Grid.Evaluate(values, 1), 9);
+        }
+
+        /// <summary>A formula that does not compile marks its own row, not its neighbour.</summary>
+        [Fact]
+        public void A_wrong_formula_marks_its_own_row()
+        {
+            ParamCtl pane = Pane("Gain", "Gain +", "1");
+
+            Assert.False(pane.VerifyAllEquations());
+
+            var status = new List<int>();
+            foreach (NewParameterGridItem row in new ArrayList(pane.Grid.Items).GetRange(0, 3))
+                status.Add(row.Status);
+            Assert.Equal(new[] { 1, 2, 1 }, status);
+        }
+
+        /// <summary>Tables of values added to the pane do not stop the other formulas from compiling.</summary>
+        [Fact]
+        public void Tables_of_values_verify_with_the_formulas()
+        {
+            ParamCtl pane = Pane("Gain");
+            pane.AddTable("Curve", "float", new double[] { 1, 2 });
+            pane.AddTable("Curve2", "float", new double[] { 3 });
+
+            Assert.True(pane.VerifyAllEquations());
+        }
+    }
+}

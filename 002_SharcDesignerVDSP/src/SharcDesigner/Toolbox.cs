@@ -56,12 +56,9 @@ namespace SharcDesigner
             using (DesignerTransaction transaction = DesignerHost.CreateTransaction("Add " + item.DisplayName))
             {
                 IComponent[] created = item.CreateComponents(DesignerHost);
-                var changes = (IComponentChangeService)DesignerHost.GetService(typeof(IComponentChangeService));
-                PropertyDescriptor controls = TypeDescriptor.GetProperties(root)["Controls"];
                 int y = 8;
                 foreach (Control c in root.Controls)
                     y = Math.Max(y, c.Bottom + 8);
-                changes?.OnComponentChanging(root, controls);
                 foreach (IComponent component in created)
                     if (component is Control control && control.Parent == null)
                     {
@@ -69,7 +66,6 @@ namespace SharcDesigner
                         root.Controls.Add(control);
                         y = control.Bottom + 8;
                     }
-                changes?.OnComponentChanged(root, controls, null, null);
                 transaction.Commit();
                 ((ISelectionService)DesignerHost.GetService(typeof(ISelectionService)))?.SetSelectedComponents(created);
                 return created;

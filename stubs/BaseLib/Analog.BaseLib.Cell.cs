@@ -176,16 +176,16 @@ namespace Analog.BaseLib.Cell
         public CellUIs UIs => uis ?? (uis = new CellUIs(this));
 
         /// <summary>
-        /// Binds a control's event to PackData and remembers which repeat the control belongs to;
-        /// the control's property is kept as UI data under the given name for that repeat.
+        /// Remembers which repeat the control belongs to and keeps the control's property as UI
+        /// data under the given name for that repeat; the handler returned copies the property
+        /// into it. The cells wire their own packing handler beside it.
         /// </summary>
         public EventHandler DefineUI(int rep, string eventName, object control, string property, object value)
         {
             controlRep[control] = rep;
             UIData ui = new UIData { Data = value };
             UIs.Add(rep, eventName, ui);
-            EventHandler bind = ui.Bind(control, property);
-            return (s, e) => { bind(s, e); PackData(s, e); };
+            return ui.Bind(control, property);
         }
 
         /// <summary>Keeps a value as UI data of a repeat, with no control bound to it.</summary>
@@ -226,8 +226,8 @@ namespace Analog.BaseLib.Cell
         /// <summary>True when the cell may make its controls' windows (it is on a schematic).</summary>
         protected bool IsAlgCtrlCreationOK() => !DesignMode;
 
-        /// <summary>True when control changes may go to the algorithms (not while the cell is being set up).</summary>
-        protected bool IsAlgCtrlDataTransferOK() => !Initializing && ControlEnable;
+        /// <summary>True when control changes may go to the algorithms: not while the cell is being set up or its algorithms' controls are being made.</summary>
+        protected bool IsAlgCtrlDataTransferOK() => !Initializing && ControlEnable && controlarr.Count >= AlgStack.Count;
 
         /// <summary>True when the cell's inputs and outputs may change (the IC's program is not frozen).</summary>
         protected bool IsOKtoChangeIOconfig() => !(Algorithm?.Dsp?._is_frozen ?? false);

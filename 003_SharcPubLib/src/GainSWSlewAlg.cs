@@ -105,9 +105,9 @@ namespace SharcPubLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ReceiveData(System.Collections.ArrayList dataarr, int repcount)
 		{
-			// When eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2596) returns false, nothing is
+			// When eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2596) returns true, nothing is
 			// written and Scale keeps its old value.
-			if(!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2596))
+			if(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2596))
 				return;
 
 			try
@@ -145,8 +145,7 @@ namespace SharcPubLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void CalculateTF()
 		{
-			// This check works the other way round from the one in ReceiveData: a true result
-			// skips the update.
+			// As in ReceiveData, a true result skips the update.
 			if(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2600))
 				return;
 

@@ -178,9 +178,9 @@ namespace SharcPubLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void CalculateTF()
 		{
-			// The update runs only when this check returns true; otherwise no output response is
-			// sent.
-			if(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2616))
+			// The update runs unless this check returns true, as ReceiveData and Code do their work
+			// unless theirs does.
+			if(!eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.eU2BCsX08(2616))
 			{
 				for(int i = 0; i < RepCount; i++)
 				{

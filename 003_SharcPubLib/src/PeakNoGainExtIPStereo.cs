@@ -165,7 +165,7 @@ namespace SharcPubLib
 					logpack = new FloatArrayPackage(this, base.Dsp, base.Text + "_logcoeff", logcoeffs.Length);
 					logpack.FriendlyName = "Coefficients of the Logarithm Approx function";
 					logpack.mode = 1;
-					logpack.address = 1u;
+					logpack.address = 0u;
 					logpack.DoubleValues = logcoeffs;
 					base.Dsp.Write(logpack);
 					PackAllParams = false;

@@ -90,8 +90,8 @@ namespace SharcPubLib
                     logpack = new FloatArrayPackage( (object)this, (object)base.Dsp, base.Text + "l", logcoeffs.Length );
                     logpack.FriendlyName = "Log coeffs";
                     logpack.mode = 1;
-                    // The coefficient array starts at offset 1 of this block's parameter memory.
-                    logpack.address = 1;
+                    // The coefficient array starts at offset 0 of this block's parameter memory.
+                    logpack.address = 0;
                     logpack.DoubleValues = logcoeffs;
                     base.Dsp.Write( logpack );
 

@@ -96,7 +96,7 @@ namespace SharcPubLib
 					logpack = new FloatArrayPackage(this, Dsp, Text + eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(2038), logcoeffs.Length);
 					logpack.FriendlyName = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(2048);
 					logpack.mode = 1;
-					logpack.address = 1;
+					logpack.address = 0;
 					logpack.DoubleValues = logcoeffs;
 					Dsp.Write(logpack);
 					PackAllParams = false;

@@ -152,7 +152,7 @@ namespace SharcPubLib
 					this.logpack = new FloatArrayPackage(this, base.Dsp, base.Text + "logcoeffs", this.logcoeffs.Length);
 					this.logpack.FriendlyName = "Log coeffs";
 					this.logpack.mode = 1;
-					this.logpack.address = 1u;
+					this.logpack.address = 0u;
 					this.logpack.DoubleValues = this.logcoeffs;
 					base.Dsp.Write(this.logpack);
 					this.PackAllParams = false;

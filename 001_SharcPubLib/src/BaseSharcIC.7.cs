@@ -258,6 +258,8 @@ namespace SharcPubLib
                         functions.Add("_" + algo.AlgorithmType.Replace('.', '_') + "_" + rep + ":");
                         foreach (object line in algo.Code)
                             functions.Add(line.ToString());
+                        // a block's code may leave its last statement open or another section current
+                        functions.AddRange(new[] { ";", ".section/pm .text;" });
                         functions.Add("rts;");
                     }
                 }
@@ -265,6 +267,7 @@ namespace SharcPubLib
                 {
                     foreach (object line in algo.Code)
                         lines.Add(line.ToString());
+                    lines.AddRange(new[] { ";", ".section/pm .text;" });
                 }
                 if (algo is Analog.BaseLib.Algorithm.IBlockAlg && algo is ISharcExt && algo.ExtModuleInitOffset > 0)
                 {

@@ -254,7 +254,7 @@ namespace SharcPubLib
 							code.Add(Analog.BaseLib.Syntax.MUX_SEP);
 					
 							code.Add(Analog.BaseLib.Syntax.PARENTH_LEFT);
-							code.Add(logcoeffs.Length);
+							code.Add(logcoeffs.Length.ToString());
 							code.Add(Analog.BaseLib.Syntax.SEP);
 							code.Add(Text + ".LvlDetCoeff");
 							code.Add(Analog.BaseLib.Syntax.PARENTH_RIGHT);

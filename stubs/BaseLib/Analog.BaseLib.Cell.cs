@@ -465,7 +465,7 @@ namespace Analog.BaseLib.Cell
     [AttributeUsage(AttributeTargets.Class)]
     public class StackingAttribute : Attribute
     {
-        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev, Both, RightLeft }
+        public enum StackDir { Vertical, VS, Horizontal, eStackHorizontal, LEVEL2TO1, LEVELNTON, Forward, Down, Horz, Right, TopBttmBidirectional, Vert, VertAndHoriz, StackDev, Both, RightLeft }
 
         public StackDir Direction;
 

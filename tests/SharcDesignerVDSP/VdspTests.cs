@@ -1,0 +1,133 @@
+extern alias vdsp;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Analog.BaseLib.IC;
+using vdsp::SharcDesigner;
+using vdsp::SharcDesignerVDSP;
+using Xunit;
+
+namespace SharcTests.SharcDesignerVDSP
+{
+    public class VdspTests : IDisposable
+    {
+        // Opening a project moves the current directory to it, as the program does.
+        readonly string startDir = Directory.GetCurrentDirectory();
+
+        static VdspTests()
+        {
+            Analog.Logging.SigmaMessageBox.SuppressDialogs = true;
+        }
+
+        public void Dispose()
+        {
+            Directory.SetCurrentDirectory(startDir);
+        }
+
+        static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static XmlTextReader ReaderAt(string xml, string element)
+        {
+            XmlTextReader reader = new XmlTextReader(new StringReader(xml));
+            while (reader.Read() && reader.Name != element)
+            {
+            }
+            return reader;
+        }
+
+        /// <summary>The library pane restores the module of a saved project from its .dlb.</summary>
+        static DlbCtrl LoadLibrary(string dir)
+        {
+            VdspFiles.MakeLibraries(dir);
+            string stu = File.ReadAllText(VdspFiles.MakeProject(dir, "MyGain"));
+            Directory.SetCurrentDirectory(dir);
+            DlbCtrl dlb = new DlbCtrl();
+            Assert.True(dlb.LoadData(ReaderAt(stu, "ADIBRIDGE"), false));
+            return dlb;
+        }
+
+        [Fact]
+        public void SV3_a_saved_module_is_read_back_from_its_library()
+        {
+            DlbCtrl dlb = LoadLibrary(NewFolder());
+
+            Assert.True(dlb.ModuleSelected);
+            Assert.True(dlb.bSelectionLocked);
+            Assert.Equal("Gain", dlb.ModuleProperties.ModuleName);
+            Assert.Equal(1, dlb.ModuleProperties.Input);
+            Assert.Equal(1, dlb.ModuleProperties.Output);
+            Assert.Equal(new[] { "In", "Out" }, dlb.ModuleProperties.PinLabel.Cast<InOutPin>().Select(p => p.Label));
+            Assert.Equal(new[] { "gain", "level" }, dlb.ParameterInfo.Cast<ParamInfo>().Select(p => p.Name));
+            Assert.Equal(new[] { "16", "0", "0", "0", "0", "8" }, dlb.MemSizeInfo.Cast<ParamInfo>().Select(p => p.Formula));
+        }
+
+        [Fact]
+        public void SV3_the_build_takes_the_module_code_with_the_shared_library()
+        {
+            DlbCtrl dlb = LoadLibrary(NewFolder());
+            vdsp::SharcDesignerVDSP.DLLBuilderInfo info = new vdsp::SharcDesignerVDSP.DLLBuilderInfo();
+
+            dlb.GetAssemblyInfo(ref info, new Hashtable());
+
+            // Three words of the module and the one of _mul that its call brings in.
+            Assert.Equal(4, info.aCode.Count);
+            Assert.Equal(1, info.ins_and_outs["[pin]0[in]"]);
+            Assert.Equal(new List<string> { "21262" }, info.aDPSs);
+        }
+
+        [Fact]
+        public void SV5_formulas_are_checked_and_evaluated_with_the_variables()
+        {
+            DlbCtrl dlb = LoadLibrary(NewFolder());
+            ParamCtl pane = new ParamCtl();
+            pane.RefreshParameterList(dlb.ParameterInfo, dlb.MemSizeInfo);
+            string data = "<ParameterData><Variable name=\"vol\" value=\"0.5\" /><Row name=\"gain\" function=\"vol*\" format=\"float\" safeload=\"False\" leader=\"False\" /></ParameterData>";
+
+            pane.LoadData(ReaderAt(data, "ParameterData"));
+            Assert.False(pane.VerifyAllEquations());
+
+            pane.LoadData(ReaderAt(data.Replace("vol*", "vol*3"), "ParameterData"));
+            Assert.True(pane.VerifyAllEquations());
+            List<Package> packs = pane.GetAllParameterPackages(false);
+            Assert.Equal(1.5, ((FloatPackage)packs[0]).DoubleValue);
+            Assert.Equal(1u, packs[1].address);
+            Assert.Equal(new List<string> { "gain" }, pane.GetVariableDependencies()["vol"]);
+            Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
+        }
+
+        [Fact]
+        public void SV2_SV8_a_saved_project_loads_back_with_its_section_map()
+        {
+            string dir = NewFolder();
+            VdspFiles.MakeLibraries(dir);
+            string stu = VdspFiles.MakeProject(dir, "MyGain");
+            string first = Path.Combine(dir, "first.stu");
+            File.Copy(stu, first);
+
+            SharcDesignerMain window = new SharcDesignerMain();
+            window.Open(first, false);
+            window.Save(false);
+            string saved = File.ReadAllText(first);
+            SharcDesignerMain again = new SharcDesignerMain();
+            again.Open(first, false);
+            again.Save(false);
+
+            Assert.Equal(saved, File.ReadAllText(first));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(saved);
+            Assert.Equal("Gain", doc.SelectSingleNode("//ADIBRIDGE/algorithm").InnerText);
+            Assert.Equal("shared", doc.SelectSingleNode("//ADIBRIDGE/sharedlibfile").InnerText);
+            Assert.Equal("MyGain", doc.SelectSingleNode("//CellInfo/name").InnerText);
+            Assert.Equal("vol*2", doc.SelectSingleNode("//ParameterData/Row[@name='gain']/@function").Value);
+            Assert.Equal("1", doc.SelectSingleNode("//CodeSectionInfo/SectionPosition").InnerText);
+        }
+    }
+}

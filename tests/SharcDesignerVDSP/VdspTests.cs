@@ -29,6 +29,10 @@ namespace SharcTests.SharcDesignerVDSP
 
         static string NewFolder()
         {
+            // The program writes Windows paths; on Mono they resolve only with MONO_IOMAP=all (set
+            // by .ci/run), and without it the library pane would ask for the missing .dlb.
+            if (Path.DirectorySeparatorChar == '/')
+                Assert.Equal("all", Environment.GetEnvironmentVariable("MONO_IOMAP"));
             string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             return dir;

@@ -217,11 +217,6 @@ namespace RALDARENCtrls
     {
     }
 
-    /// <summary>Marks algorithms that compute in floating point.</summary>
-    public interface IDspFloatingPoint
-    {
-    }
-
     /// <summary>Marks ICs of the third SigmaDSP generation.</summary>
     public interface IDspSigma3IC
     {

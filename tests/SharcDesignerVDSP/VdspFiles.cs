@@ -74,10 +74,10 @@ namespace SharcTests.SharcDesignerVDSP
 
         /// <summary>
         /// Writes a project for the Gain module of gain.dlb (in the same folder) with shared.dlb,
-        /// a cell named cellName, a run-time parameter "vol" = 0.5, the formula vol*2 for "gain"
-        /// and code section seg_pmco on core 1.
+        /// a cell named cellName, a run-time parameter "vol" = 0.5 and the formula vol*2 for
+        /// "gain" (or no run-time parameter and the formula 2), and code section seg_pmco on core 1.
         /// </summary>
-        public static string MakeProject(string dir, string cellName)
+        public static string MakeProject(string dir, string cellName, bool runTimeParameter = true)
         {
             char[] ts = new global::SharcPubLib.ELFObjFileManager().ReadArchieveTS(Path.Combine(dir, "gain.dlb"));
             string stu = Path.Combine(dir, cellName + ".stu");
@@ -111,8 +111,8 @@ namespace SharcTests.SharcDesignerVDSP
     <Count>0</Count>
   </AssignmentList>
   <ParameterData>
-    <Variable name=""vol"" value=""0.5"" />
-    <Row name=""gain"" function=""vol*2"" format=""float"" safeload=""False"" leader=""False"" />
+" + (runTimeParameter ? @"    <Variable name=""vol"" value=""0.5"" />
+    <Row name=""gain"" function=""vol*2""" : @"    <Row name=""gain"" function=""2""") + @" format=""float"" safeload=""False"" leader=""False"" />
     <Row name=""level"" function=""0.25"" format=""5.27"" safeload=""False"" leader=""False"" />
     <Row name=""Internal State Memory"" function=""16"" />
     <Row name=""Scratch DM Memory"" function=""8"" />

@@ -2,16 +2,29 @@ extern alias vdsp;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using Analog.BaseLib.IC;
+using SharcPubLib;
 using vdsp::SharcDesigner;
 using vdsp::SharcDesignerVDSP;
 using Xunit;
 
 namespace SharcTests.SharcDesignerVDSP
 {
+    /// <summary>
+    /// The designer sets the formula parser's array name for the whole process (its formulas use
+    /// i[n], SharcDesigner's variables[n]), so these tests run on their own, after the others.
+    /// </summary>
+    [CollectionDefinition("VDSP designer", DisableParallelization = true)]
+    public class VdspCollection
+    {
+    }
+
+    [Collection("VDSP designer")]
     public class VdspTests : IDisposable
     {
         // Opening a project moves the current directory to it, as the program does.
@@ -25,6 +38,7 @@ namespace SharcTests.SharcDesignerVDSP
         public void Dispose()
         {
             Directory.SetCurrentDirectory(startDir);
+            WeldeLin.DumbFunctionParser.ArrayName = "variables";
         }
 
         static string NewFolder()
@@ -56,6 +70,32 @@ namespace SharcTests.SharcDesignerVDSP
             DlbCtrl dlb = new DlbCtrl();
             Assert.True(dlb.LoadData(ReaderAt(stu, "ADIBRIDGE"), false));
             return dlb;
+        }
+
+        [Fact]
+        public void SV1_the_batch_build_writes_a_library_that_loads()
+        {
+            string dir = NewFolder();
+            VdspFiles.MakeLibraries(dir);
+            string stu = VdspFiles.MakeProject(dir, "MyGain", false);
+            string dll = Path.Combine(dir, "out", "MyGain.dll");
+            Directory.CreateDirectory(Path.GetDirectoryName(dll));
+
+            // The program's start, in its own process (with this one's display and MONO_IOMAP).
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(SharcDesignerMain).Assembly.CodeBase).LocalPath
+                + "\" \"" + stu + "\" \"" + dll + "\" false") { UseShellExecute = false };
+            using (Process batch = Process.Start(start))
+                Assert.True(batch.WaitForExit(120000));
+
+            Assembly lib = Assembly.LoadFrom(dll);
+            Assert.Equal(typeof(GenericLib.DLL), lib.GetType("Instantiators.MyGain").BaseType);
+            Assert.Equal(new[] { "UserControl1.ctrl" }, lib.GetManifestResourceNames());
+            Assert.False(File.Exists(Path.Combine(dir, "UserControl1.ctrl")));
+            BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Activator.CreateInstance(lib.GetType("Instantiators.MyGainAlg"));
+            Assert.Equal(16, alg.SizeState32Mem);
+            Assert.Equal(8, alg.SizeScratchMem);
+            Assert.Equal(2, alg.SizeParamMem);
+            Assert.Equal(4, alg.ExtModuleCode.Count);
         }
 
         [Fact]

@@ -46,8 +46,9 @@ namespace SharcDesignerVDSP
 			c.CustomAttributes.Add(new CodeAttributeDeclaration("InfoText", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.description))));
 			c.CustomAttributes.Add(new CodeAttributeDeclaration("ToolTip", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.tooltip))));
 			// A CodeSnippetExpression is copied verbatim into the output, so this argument is
-			// emitted as code, not as a quoted string.
-			c.CustomAttributes.Add(new CodeAttributeDeclaration("Bitmap", new CodeAttributeArgument(new CodeSnippetExpression("CA.LoadFromStream(typeof(dllcellicon),\"CA\")"))));
+			// emitted as code, not as a quoted string; an attribute argument must be constant, so
+			// it names the picture (type and resource) rather than loading it.
+			c.CustomAttributes.Add(new CodeAttributeDeclaration("Bitmap", new CodeAttributeArgument(new CodeSnippetExpression("typeof(dllcellicon),\"CA\""))));
 			c.CustomAttributes.Add(new CodeAttributeDeclaration("FriendlyName", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.cellfriendlyName))));
 			c.CustomAttributes.Add(new CodeAttributeDeclaration("CompiledAttribute", new CodeAttributeArgument(new CodePrimitiveExpression(false))));
 			c.CustomAttributes.Add(new CodeAttributeDeclaration("Serialization.DataContract"));
@@ -262,10 +263,10 @@ namespace SharcDesignerVDSP
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.AppendLine(@"			//get the control object of the cell");
 			sb.AppendLine();
-			// Binds a local named value to the identifier held in m_dllInfo.ctrlName; the
-			// RTRadioButton and RTCheckBox lines emitted below read their controls through this
-			// local.
-			sb.AppendLine(@"			var value = " + m_dllInfo.ctrlName + @";");
+			// Binds a local named value to the cell's control object (of the type named in
+			// m_dllInfo.ctrlName); the RTRadioButton and RTCheckBox lines emitted below read their
+			// controls through this local.
+			sb.AppendLine(@"			var value = (" + m_dllInfo.ctrlName + @")FixedControls;");
 			sb.AppendLine();
 				
 			// Each entry becomes one assignment to a like-named m_proxy member. A parameter "gain"
@@ -401,7 +402,7 @@ namespace SharcDesignerVDSP
 			System.Text.StringBuilder sb2 = new System.Text.StringBuilder();
 			sb2.AppendLine(@"			//get the control object of the cell");
 			sb2.AppendLine();
-			sb2.AppendLine(@"			var value = " + m_dllInfo.ctrlName + @";");
+			sb2.AppendLine(@"			var value = (" + m_dllInfo.ctrlName + @")FixedControls;");
 			sb2.AppendLine();
 
 			Dictionary<string, double>.Enumerator rParmm = m_dllInfo.rtParameters.GetEnumerator();

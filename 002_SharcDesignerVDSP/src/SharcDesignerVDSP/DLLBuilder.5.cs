@@ -39,7 +39,7 @@ namespace SharcDesignerVDSP
             CodeTypeDeclaration a = new CodeTypeDeclaration(m_cellName + "Alg");
             a.IsClass = true;
             a.TypeAttributes = TypeAttributes.Public;
-            a.BaseTypes.Add("Analog.BaseLib.Algorithm.BaseSharcAlgorithm");
+            a.BaseTypes.Add("SharcPubLib.BaseSharcAlgorithm");
             a.BaseTypes.Add(m_cellTypeName);
             if (m_dllInfo.aDPSs != null && m_dllInfo.aDPSs.Count > 0)
                 a.BaseTypes.Add("Analog.BaseLib.IC.ISharcDSP");
@@ -100,13 +100,17 @@ namespace SharcDesignerVDSP
             sb.AppendLine("\t\tpublic static readonly byte[] TableBytes = new byte[] { " + (table == null ? "" : string.Join(", ", Array.ConvertAll(table, b => b.ToString()))) + " };");
 
             // Each parameter package is written at its own offset in parameter memory, with the
-            // words its float or fixed-point format gave it.
+            // words its float or fixed-point format gave it. The IC is reached by reflection: its
+            // type derives from a diagram type outside the assemblies the library is built with.
             sb.AppendLine("\t\tpublic override void ReceiveData(ArrayList arr, int repcount)");
             sb.AppendLine("\t\t{");
+            sb.AppendLine("\t\t\tobject dsp = GetType().GetProperty(\"Dsp\").GetValue(this, null);");
+            sb.AppendLine("\t\t\tif (dsp == null) return;");
+            sb.AppendLine("\t\t\tMethodInfo write = dsp.GetType().GetMethod(\"Write\", new Type[] { typeof(Analog.BaseLib.IC.Package) });");
             foreach (Package pack in m_dllInfo.aParamPacks)
             {
-                sb.AppendLine("\t\t\t{ Analog.BaseLib.IC.Package pkg = new Analog.BaseLib.IC.Package(this, Dsp, Text + \"_" + pack.parameterName + "\", " + pack.values.Length + ");");
-                sb.AppendLine("\t\t\t  pkg.address = " + pack.address + "; pkg.values = new byte[] { " + string.Join(", ", Array.ConvertAll(pack.values, b => b.ToString())) + " }; Dsp.Write(pkg); }");
+                sb.AppendLine("\t\t\t{ Analog.BaseLib.IC.Package pkg = new Analog.BaseLib.IC.Package(this, dsp, Text + \"_" + pack.parameterName + "\", " + pack.values.Length + ");");
+                sb.AppendLine("\t\t\t  pkg.address = " + pack.address + "; pkg.values = new byte[] { " + string.Join(", ", Array.ConvertAll(pack.values, b => b.ToString())) + " }; write.Invoke(dsp, new object[] { pkg }); }");
             }
             sb.AppendLine("\t\t}");
 

@@ -1393,6 +1393,12 @@ namespace SharcDesignerVDSP
 				// with its root control name and event mapping.
 				buildInfo.ctrlCompileUnit = GetCodeCompileUnit(); 
 				buildInfo.ctrlName = GetControlName();	
+				// The control's definition goes to <ctrlName>.ctrl in the current directory, which
+				// the builder embeds in the library and then deletes; the project stays unsaved.
+				BasicHostLoader loader = (BasicHostLoader)((IDesignSurfaceExt)surface).Loader;
+				bool modified = loader.IsModified;
+				File.WriteAllText(buildInfo.ctrlName + ".ctrl", loader.Save());
+				loader.IsModified = modified;
 
                 buildInfo.algControlEvents = GetControlMapping();
 			}

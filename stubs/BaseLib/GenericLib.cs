@@ -113,6 +113,29 @@ namespace GenericLib
         public static explicit operator Control(FixedControlsInfo info) => info.Control;
     }
 
+    /// <summary>A run-time buffer of a cell: fixed-point words, all zero after Reset.</summary>
+    [Serializable]
+    public class FixIntBuffer
+    {
+        public int[] Words;
+
+        public FixIntBuffer(int size)
+        {
+            Words = new int[size];
+        }
+
+        /// <summary>A buffer of one word (the least a cell's buffer holds).</summary>
+        public static FixIntBuffer NewFixIntBuffer()
+        {
+            return new FixIntBuffer(1);
+        }
+
+        public void Reset()
+        {
+            Array.Clear(Words, 0, Words.Length);
+        }
+    }
+
     [AttributeUsage(AttributeTargets.Class)]
     public class FriendlyNameAttribute : Attribute
     {

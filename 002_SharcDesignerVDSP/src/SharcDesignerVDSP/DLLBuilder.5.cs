@@ -1,10 +1,10 @@
 /*
  * The builder's constructor and FormatTheAlgorithm, which CreateDLL calls after FormatTheCell and
  * FormatTheInterface. FormatTheAlgorithm declares the algorithm class of the generated cell: a
- * BaseSharcAlgorithm that implements the cell-type interface (one field and one set_ method per
- * run-time parameter and buffer), reports the memory sizes of the parameter pane, returns the
- * module's code, relocation and buffer lists taken from the library, and writes the parameter
- * packages to the IC in ReceiveData. The result is left in ctdAlgs.
+ * BaseSharcAlgorithm with one field and one set_ method per run-time parameter and buffer, that
+ * reports the memory sizes of the parameter pane, returns the module's code, relocation and buffer
+ * lists taken from the library, and writes the parameter packages to the IC in ReceiveData. The
+ * result is left in ctdAlgs. FormatTheProxy then gives the cell its m_proxy.
  */
 using System;
 using System.Collections;
@@ -40,7 +40,6 @@ namespace SharcDesignerVDSP
             a.IsClass = true;
             a.TypeAttributes = TypeAttributes.Public;
             a.BaseTypes.Add("SharcPubLib.BaseSharcAlgorithm");
-            a.BaseTypes.Add(m_cellTypeName);
             if (m_dllInfo.aDPSs != null && m_dllInfo.aDPSs.Count > 0)
                 a.BaseTypes.Add("Analog.BaseLib.IC.ISharcDSP");
             if (m_dllInfo.IsBlockProcessing)
@@ -116,6 +115,37 @@ namespace SharcDesignerVDSP
 
             a.Members.Add(new CodeSnippetTypeMember(sb.ToString()));
             ctdAlgs = a;
+            FormatTheProxy();
+        }
+
+        /// <summary>
+        /// The cell's m_proxy, which its control handlers set and update: a Proxy (nested in the
+        /// cell) with one field per run-time parameter and buffer, whose Update hands the values
+        /// to the cell's algorithms. The cell implements its cell-type interface (the handlers
+        /// cast it to raise OnValueChanged, which DLL holds) by setting the proxy.
+        /// </summary>
+        private void FormatTheProxy()
+        {
+            string alg = m_cellName + "Alg";
+            StringBuilder fields = new StringBuilder(), update = new StringBuilder(), sets = new StringBuilder();
+            foreach (KeyValuePair<string, double> kvp in m_dllInfo.rtParameters)
+            {
+                fields.AppendLine("\t\t\tpublic double " + kvp.Key + " = " + kvp.Value.ToString("R", CultureInfo.InvariantCulture) + ";");
+                update.AppendLine("\t\t\t\t\talgorithm.set_" + kvp.Key + "(" + kvp.Key + ");");
+                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = value; }");
+            }
+            foreach (KeyValuePair<string, double> kvp in m_dllInfo.rtBuffers)
+            {
+                fields.AppendLine("\t\t\tpublic FixIntBuffer " + kvp.Key + " = new FixIntBuffer(" + Math.Max((int)kvp.Value, 1) + ");");
+                update.AppendLine("\t\t\t\t\talgorithm.set_" + kvp.Key + "(" + kvp.Key + ".Words.Length);");
+                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = new FixIntBuffer(Math.Max((int)value, 1)); }");
+            }
+            ctdi.Members.Add(new CodeSnippetTypeMember("\t\tvoid OnValueChanged(string name);"));
+            ctdCell.BaseTypes.Add(m_cellTypeName);
+            ctdCell.Members.Add(new CodeSnippetTypeMember("\t\t[Serializable]\n\t\tpublic class Proxy\n\t\t{\n" + fields
+                + "\t\t\tpublic System.Collections.Generic.List<" + alg + "> Algorithms = new System.Collections.Generic.List<" + alg + ">();\n"
+                + "\t\t\tpublic void Update()\n\t\t\t{\n\t\t\t\tforeach (" + alg + " algorithm in Algorithms)\n\t\t\t\t{\n" + update
+                + "\t\t\t\t}\n\t\t\t}\n\t\t}\n\t\tpublic Proxy m_proxy = new Proxy();\n" + sets));
         }
 
         /// <summary>

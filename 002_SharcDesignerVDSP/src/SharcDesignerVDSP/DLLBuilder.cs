@@ -86,6 +86,8 @@ namespace SharcDesignerVDSP
             cpParms.ReferencedAssemblies.Add("CustomControls.dll");
             cpParms.ReferencedAssemblies.Add("System.Drawing.dll");
             cpParms.ReferencedAssemblies.Add("CommLib.dll");
+            // The panel's own controls (MyHSlider, ...) are the designer's; its .ctrl names them there.
+            cpParms.ReferencedAssemblies.Add("SharcDesignerVDSP.exe");
                                                                       
 
 

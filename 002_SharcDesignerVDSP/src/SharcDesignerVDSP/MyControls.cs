@@ -1,7 +1,9 @@
 /*
  * The designer's own controls for the control panel: the control assignment manager binds
  * run-time parameters only to these types (by full name) and looks for bindable controls inside
- * the grouping ones. The designer's toolbox offers them besides the standard controls.
+ * the grouping ones. The designer's toolbox offers them besides the standard controls. A built
+ * cell binds an assigned control (its event and property "All") by adding its listener to All,
+ * which the control raises on each change.
  */
 using System;
 using System.Drawing.Design;
@@ -11,6 +13,13 @@ namespace SharcDesignerVDSP
 {
     public class MyButton : Button
     {
+        public GenericLib.RegulatorListener All;
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            All?.Invoke(this, e);
+        }
     }
 
     public class MyGroupBox : GroupBox
@@ -19,10 +28,24 @@ namespace SharcDesignerVDSP
 
     public class MyHSlider : HScrollBar
     {
+        public GenericLib.RegulatorListener All;
+
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            All?.Invoke(this, e);
+        }
     }
 
     public class MyLabel : Label
     {
+        public GenericLib.RegulatorListener All;
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            All?.Invoke(this, e);
+        }
     }
 
     public class MyPanel : Panel
@@ -31,6 +54,13 @@ namespace SharcDesignerVDSP
 
     public class MyVSlider : VScrollBar
     {
+        public GenericLib.RegulatorListener All;
+
+        protected override void OnValueChanged(EventArgs e)
+        {
+            base.OnValueChanged(e);
+            All?.Invoke(this, e);
+        }
     }
 
     /// <summary>

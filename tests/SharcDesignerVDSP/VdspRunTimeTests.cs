@@ -1,0 +1,93 @@
+extern alias vdsp;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using GenericLib;
+using SharcPubLib;
+using vdsp::SharcDesignerVDSP;
+using Xunit;
+
+namespace SharcTests.SharcDesignerVDSP
+{
+    [Collection("VDSP designer")]
+    public class VdspRunTimeTests
+    {
+        /// <summary>
+        /// The project of VdspFiles (run-time parameter vol in the gain formula) with a run-time
+        /// buffer buf of 4 words and a designer slider on the panel assigned to vol.
+        /// </summary>
+        static string MakeRunTimeProject(string dir, string cellName)
+        {
+            VdspFiles.MakeLibraries(dir);
+            string stu = VdspFiles.MakeProject(dir, cellName);
+            XmlDocument doc = new XmlDocument { PreserveWhitespace = true };
+            doc.Load(stu);
+            XmlNode data = doc.SelectSingleNode("//ParameterData");
+            data.InnerXml = data.InnerXml.Replace("<Row name=\"gain\"", "<Buffer name=\"buf\" value=\"4\" />\n    <Row name=\"gain\"");
+            XmlNode panel = doc.SelectSingleNode("//Configuration/Object");
+            panel.InnerXml += "<Object type=\"SharcDesignerVDSP.MyHSlider, SharcDesignerVDSP\" name=\"myHSlider1\"><Property name=\"Maximum\">10</Property></Object>";
+            doc.SelectSingleNode("//AssignmentList").InnerXml = @"
+    <Count>1</Count>
+    <myHSlider1>
+      <Count>1</Count>
+      <AlgControlEventData>
+        <ParameterName>myHSlider1</ParameterName>
+        <ControlType>SharcDesignerVDSP.MyHSlider</ControlType>
+        <EventName>All</EventName>
+        <PropertyName>All</PropertyName>
+        <RtControl>vol</RtControl>
+        <UIData>myHSlider1AllUpdate</UIData>
+      </AlgControlEventData>
+    </myHSlider1>
+  ";
+            doc.Save(stu);
+            return stu;
+        }
+
+        [Fact]
+        public void SV1_a_cell_with_run_time_parameters_a_buffer_and_an_assigned_slider_builds_and_works()
+        {
+            Assert.Equal("all", Environment.GetEnvironmentVariable("MONO_IOMAP"));
+            string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string dll = Path.Combine(dir, "RtGain.dll");
+
+            // The batch build, from the program's start (its compiler takes the .cs files under
+            // the program's folder, so it does not run inside the test runner).
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(SharcDesignerMain).Assembly.CodeBase).LocalPath
+                + "\" \"" + MakeRunTimeProject(dir, "RtGain") + "\" \"" + dll + "\" false") { UseShellExecute = false };
+            using (Process batch = Process.Start(start))
+                Assert.True(batch.WaitForExit(120000));
+            Assembly lib = Assembly.LoadFrom(dll);
+
+            // The panel comes back from the embedded .ctrl, with the designer's slider.
+            DesignSurface surface = new DesignSurface();
+            surface.BeginLoad(new vdsp::SharcDesigner.BasicHostLoader(new StreamReader(lib.GetManifestResourceStream("UserControl1.ctrl")).ReadToEnd()));
+            Assert.IsType<MyHSlider>(surface.ComponentContainer.Components["myHSlider1"]);
+
+            // The host makes the cell's panel, hands its proxy the algorithm and calls the handler
+            // of the run-time control; the slider's changes go to the host's UI data.
+            DLL cell = (DLL)Activator.CreateInstance(lib.GetType("Instantiators.RtGain"));
+            List<string> changes = new List<string>();
+            cell.ValueChanged += changes.Add;
+            cell.FixedControls = cell.iCellFixedConfigure(new FixedArgument());
+            ((MyHSlider)((Control)cell.FixedControls).Controls[0]).Value = 3;
+            BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Activator.CreateInstance(lib.GetType("Instantiators.RtGainAlg"));
+            object proxy = cell.GetType().GetField("m_proxy").GetValue(cell);
+            ((IList)proxy.GetType().GetField("Algorithms").GetValue(proxy)).Add(alg);
+            cell.iCellGetRequestedCCVersion(null);
+            cell.GetType().GetMethod("ControlValueChanged_vol").Invoke(cell, new object[] { null });
+
+            Assert.Equal(new[] { "myHSlider1AllUpdate", "vol" }, changes);
+            // The handler leaves the parameter at 0 and a new one-word buffer, and updates the algorithm.
+            Assert.Equal(0.0, alg.GetType().GetField("vol").GetValue(alg));
+            Assert.Equal(1.0, alg.GetType().GetField("buf").GetValue(alg));
+        }
+    }
+}

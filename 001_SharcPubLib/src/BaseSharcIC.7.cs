@@ -305,23 +305,11 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList PrepareAlgorithmSize(ArrayList input)
         {
-            // A SortedList keyed by offset yields the offsets in ascending order, whatever order
-            // the object file listed them in.
-            SortedList tmpList = new SortedList();
-            ArrayList tmpValues = new ArrayList();
+            // Sorting yields the offsets in ascending order, whatever order the object file listed
+            // them in; labels at one offset (an algorithm without code) each keep their entry.
+            ArrayList tmpValues = new ArrayList(input);
             ArrayList outputlist = new ArrayList();
-            //removing double entry for label and adding the offset in sorted manner
-            foreach (uint tmp in input)
-            {
-                tmpList.Add(tmp, "done");
-            }
-
-            //adding remaining labels in to the arraylist so that can be used for 
-            //retrive the size
-            foreach (uint tmp in tmpList.Keys)
-            {
-                tmpValues.Add(tmp);
-            }
+            tmpValues.Sort();
 
             //gettin the size of each function by subtracting its address from the next one and adding the
             //result to the output List

@@ -70,11 +70,12 @@ namespace SharcHostExample
 
         /// <summary>
         /// Puts an algorithm in a new cell on the IC, as the host does when a block is dropped: the
-        /// host's cell that requires one of the algorithm's interfaces (RequiredAlgIntf), else the generic one.
+        /// host's cell, else the plug-in's own cell, that requires one of the algorithm's interfaces
+        /// (RequiredAlgIntf), else the generic one.
         /// </summary>
         public static BaseAlgorithm Place(Document doc, BaseIC ic, Type algType, string name)
         {
-            Type cellType = typeof(HostCell).Assembly.GetTypes().FirstOrDefault(c => typeof(BaseCell).IsAssignableFrom(c)
+            Type cellType = typeof(HostCell).Assembly.GetTypes().Concat(PluginTypes()).FirstOrDefault(c => typeof(BaseCell).IsAssignableFrom(c)
                 && c.GetCustomAttribute<RequiredAlgIntfAttribute>()?.Interfaces.Any(x => x.IsAssignableFrom(algType)) == true) ?? typeof(HostCell);
             BaseCell cell = (BaseCell)Activator.CreateInstance(cellType);
             cell.Text = name;

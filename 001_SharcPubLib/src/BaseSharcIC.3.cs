@@ -219,7 +219,7 @@ namespace SharcPubLib
             {
                 // CreateDirectory does nothing when the folder already exists, so repeated calls
                 // are harmless.
-                Directory.CreateDirectory((this.Name + "\\" + FullDocument));
+                Directory.CreateDirectory(Path.Combine(this.Name, FullDocument));
                 FileObject = new FileStream((this.Name + "\\" + FullDocument + "\\_LastCompile.txt"),
                     FileMode.Create, FileAccess.Write);
                 SWObject = new StreamWriter(FileObject);

@@ -77,7 +77,7 @@ namespace SharcPubLib
                 // workDir itself.
                 if (workDir != (Directory.GetParent(workDir).FullName + @"\" + base.Name + @"\" + docName))
                 {
-                    Directory.CreateDirectory(base.Name + @"\" + docName);
+                    Directory.CreateDirectory(Path.Combine(base.Name, docName));
                     stream = new FileStream(base.Name + @"\" + docName + @"\SPORTIO.dcf", FileMode.Create, FileAccess.Write);
                     writer = new StreamWriter(stream);
                 }

@@ -140,15 +140,15 @@ namespace SharcPubLib
             {
                 // Removing the previous object file first keeps a stale .o from an earlier run
                 // from being read as this run's output.
-                File.Delete(Name + ".gen\\" + filename + ".o");
+                File.Delete(Path.Combine(Name + ".gen", filename + ".o"));
                 // The tool path is joined without adding a separator, so SHARCToolPath must
                 // already end with one.
                 // The assembler reads the processing module from <IC>.gen\<doc>.asm and writes
                 // <IC>.gen\<doc>.o beside it.
                 Directory.CreateDirectory(Name + ".gen");
-                WriteProcessModule(Name + ".gen\\" + filename + ".asm", sampleBlockList);
+                WriteProcessModule(Path.Combine(Name + ".gen", filename + ".asm"), sampleBlockList);
                 process.StartInfo.FileName = ((IDesignDoc)_doc).SHARCToolPath + "easm21k";
-                process.StartInfo.Arguments = "\"" + arguments + "\" -o \"" + Name + ".gen\\" + filename + ".o\" \"" + Name + ".gen\\" + filename + ".asm\"";
+                process.StartInfo.Arguments = "\"" + arguments + "\" -o \"" + Path.Combine(Name + ".gen", filename + ".o") + "\" \"" + Path.Combine(Name + ".gen", filename + ".asm") + "\"";
                 process.StartInfo.RedirectStandardOutput = true;
                 process.StartInfo.RedirectStandardError = true;
                 // Redirecting the output and error streams requires UseShellExecute to be false.
@@ -173,7 +173,7 @@ namespace SharcPubLib
             finally
             {
                 if (delgenfile)
-                    File.Delete(Name + ".gen\\" + filename + ".asm");
+                    File.Delete(Path.Combine(Name + ".gen", filename + ".asm"));
                 // Runs on both the success path and the failed-start path, so compileroutput
                 // always begins with this run's tool header and messages.
                 compileroutput.Insert(0, compilererror);
@@ -197,12 +197,12 @@ namespace SharcPubLib
             ELFObjFileManager elfma = new ELFObjFileManager();
             // Pulls the .text section out of the object file, guided by the external module
             // offsets, the external call list and _codeAddress, and keeps only the data bytes.
-            byte[] asmbuffer = elfma.ExtractFunction(Name + ".gen\\" + filename + ".o", ".text", offsetlist, modoffsetlist, extcalllist, _codeAddress).data;
+            byte[] asmbuffer = elfma.ExtractFunction(Path.Combine(Name + ".gen", filename + ".o"), ".text", offsetlist, modoffsetlist, extcalllist, _codeAddress).data;
             // Each label list holds offsets inside .text. The Count checks below keep the size
             // helpers from running on empty lists.
-            this.AlgoOffset = elfma.GetLabelOffset(Name + ".gen\\" + filename + ".o", ".text", "_alg");
-            this.FuncOffset = elfma.GetLabelOffset(Name + ".gen\\" + filename + ".o", ".text", "_fun");
-            this.InitOffset = elfma.GetLabelOffset(Name + ".gen\\" + filename + ".o", ".text", "_init");
+            this.AlgoOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_alg");
+            this.FuncOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_fun");
+            this.InitOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_init");
             if (this.AlgoOffset.Count > 0)
             {
                 this.AlgoOffset = this.PrepareAlgorithmSize(this.AlgoOffset);
@@ -220,7 +220,7 @@ namespace SharcPubLib
             // When delgenfile is set, the object file is removed only on this path, after all
             // label offsets have been read from it.
             if (delgenfile)
-                File.Delete(Name + ".gen\\" + filename + ".o");
+                File.Delete(Path.Combine(Name + ".gen", filename + ".o"));
             return asmbuffer;
         }
 

@@ -14,7 +14,8 @@ using Xunit;
 namespace SharcTests.SharcPubLib
 {
     // Faults the compile of every algorithm class ran into: the assembler's forms the generated
-    // code uses, a block without code, and the IC's Windows paths under MONO_IOMAP.
+    // code uses, a block without code, and the IC's Windows paths under MONO_IOMAP (which maps
+    // them in FileStream but not in Directory.CreateDirectory or File.Delete).
     public class CompileSweepTests
     {
         [Serializable]
@@ -69,6 +70,7 @@ namespace SharcTests.SharcPubLib
                     p.WaitForExit();
                     Assert.True(p.ExitCode == 0, job + ": " + output);
                     Assert.DoesNotContain("Exception", output);
+                    Assert.DoesNotContain(".gen", output);   // the IC removed its generated .asm and .o
                 }
             }
         }

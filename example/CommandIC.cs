@@ -144,6 +144,7 @@ namespace SharcHostExample
             foreach (string a in args.Where(a => a != "213xx" && a != "214xx"))
             {
                 string[] parts = a.Split('=');
+                if (PickMenu(ic, parts[0], parts.Length > 1 ? parts[1] : "")) continue;
                 BaseAlgorithm alg = Place(doc, ic, PluginType(parts[0]), parts[0] + (algs.Count + 1));
                 if (algs.Count > 0)
                 {
@@ -161,7 +162,35 @@ namespace SharcHostExample
             return (doc, ic, algs, failed);
         }
 
-        [Command("compile", "[213xx|214xx] <Class[=values]>...  chain algorithms on an IC and compile (easm21k stand-in)")]
+        /// <summary>
+        /// Plays the user at the IC's context menu: picks the item of that text, if there is one,
+        /// and types the answer into the prompt it opens (Xvfb).
+        /// </summary>
+        static bool PickMenu(BaseIC ic, string item, string answer)
+        {
+            Northwoods.Go.GoView view = new Northwoods.Go.GoView();
+            Northwoods.Go.GoContextMenu menu = null;
+            view.MenuShowing += (m, pt) => menu = m;
+            ic.OnContextClick(new Northwoods.Go.GoInputEventArgs(), view);
+            System.Windows.Forms.MenuItem pick = menu?.MenuItems.Cast<System.Windows.Forms.MenuItem>().FirstOrDefault(m => m.Text == item);
+            if (pick == null) return false;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    Console.WriteLine("prompt \"{0}\": {1}", f.Text, answer);
+                    f.Controls.OfType<System.Windows.Forms.TextBox>().First().Text = answer;
+                    f.AcceptButton.PerformClick();
+                }
+            };
+            timer.Start();
+            pick.PerformClick();
+            timer.Stop();
+            return true;
+        }
+
+        [Command("compile", "[213xx|214xx] [\"IC menu item=answer\"] <Class[=values]>...  chain algorithms on an IC and compile (easm21k stand-in)")]
         static int Compile(string[] args)
         {
             var (doc, ic, algs, failed) = CompileDesign(args);

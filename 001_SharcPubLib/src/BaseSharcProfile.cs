@@ -48,7 +48,7 @@ namespace SharcPubLib
         /// <summary>
         /// Takes one module record per algorithm (name, repeat count as growth, estimated cycles
         /// and memory sizes) and opens the three report files, named after the IC and the
-        /// schematic, in the current folder.
+        /// schematic's file name without folder and extension, in the current folder.
         /// </summary>
         public BaseSharcProfile(System.Collections.ArrayList algos, string icname, string schematicname, long sf, long blocksize)
         {
@@ -80,7 +80,7 @@ namespace SharcPubLib
                 mem.scratchMem = alg.SizeScratchMem + alg.SizeScratchExtPreMem + alg.SizeScratchMemPM;
                 modulegthlistFull.Add(new moduleInfo(alg.FriendlyName, alg.RepCount, cycles, mem));
             }
-            string prefix = icname + "_" + schematicname + "_";
+            string prefix = icname + "_" + Path.GetFileNameWithoutExtension(schematicname) + "_";
             swAddr1 = new StreamWriter(prefix + "ProfileGrowth.csv");
             swAddr2 = new StreamWriter(prefix + "ProfileCycles.csv");
             swAddr3 = new StreamWriter(prefix + "MemoryDetails.csv");

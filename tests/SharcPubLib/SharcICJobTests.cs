@@ -227,18 +227,32 @@ namespace SharcTests.SharcPubLib
         [Fact]
         public void Profile_reports_cycles_growth_and_memory_per_module()
         {
-            var (doc, ic) = Design();
+            var (doc, ic) = Design(true);
             BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
-            Directory.SetCurrentDirectory(Path.GetDirectoryName(doc.FileName));
+            var view = new GoView();
+            GoContextMenu menu = null;
+            view.MenuShowing += (m, p) => menu = m;
+            ic.OnContextClick(new GoInputEventArgs(), view);
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                {
+                    f.Controls.OfType<System.Windows.Forms.TextBox>().First().Text = "1";   // schematic profiling
+                    f.AcceptButton.PerformClick();
+                }
+            };
+            timer.Start();
+            menu.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single(m => m.Text == "Debug Via Serial").PerformClick();
+            timer.Stop();
 
-            var profile = new BaseSharcProfile(new ArrayList { alg }, "IC1", "Demo", 48000, 64);
-            profile.GenerateProfileCycles();
-            profile.GenerateProfileGrowth();
-            profile.GenerateMemoryDetails();
-            string memory = File.ReadAllText("IC1_Demo_MemoryDetails.csv");
+            Assert.False(Compile(ic, alg));
+            string folder = Path.GetDirectoryName(doc.FileName);
+            string memory = File.ReadAllText(Path.Combine(folder, "IC1_Demo_MemoryDetails.csv"));
             Assert.Contains("\"Signal Feedback\":1,1", memory);
             Assert.Contains("TOTAL," + alg.SizeCirc32Mem + ",", memory);
-            Assert.Contains("\"CYCLES\":", File.ReadAllText("IC1_Demo_ProfileCycles.csv"));
+            Assert.Contains("\"CYCLES\":", File.ReadAllText(Path.Combine(folder, "IC1_Demo_ProfileCycles.csv")));
+            Assert.Contains("\"GrowthTotal\":1", File.ReadAllText(Path.Combine(folder, "IC1_Demo_ProfileGrowth.csv")));
         }
 
         [Theory]

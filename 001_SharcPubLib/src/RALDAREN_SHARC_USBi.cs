@@ -499,7 +499,7 @@ namespace SharcPubLib
                 // 1032 bytes and that group starts the next chunk.
                 while ((byteIterator + totalBytes) < pack.values.Length
                     && ((byteIterator < blockSizeHalf)
-                    || ((byteIterator <= blockSize)
+                    || ((byteIterator < blockSize)
                     && ((pack.values[totalBytes + byteIterator] & 0x01) != 0 || byteIterator % 4 != 0))))
                 {
                     packetBytes[byteIterator] = pack.values[totalBytes + byteIterator];

@@ -82,9 +82,10 @@ namespace Analog.BaseLib.Channel
     /// <summary>
     /// Stand-in for the SHARC board behind the USBi adapter. It takes the SPI frames written to it
     /// (begin word, command, length, data words, checksum, address, end word; all words of a
-    /// frame add up to zero), keeps parameter and program words in a memory, and answers read-back
-    /// requests with a framed reply: a begin word carrying the size (3 per payload word) in bits
-    /// 8-15, payload words holding 16 data bits in their top half and their index in the low
+    /// frame add up to zero), keeps parameter and program words in a memory (a block after a
+    /// partial end frame continues where the previous one ended), and answers read-back requests
+    /// with a framed reply: a begin word carrying the size (3 per payload word) in bits 8-15,
+    /// payload words holding 16 data bits in their top half and their index in the low
     /// nibble (the first one also the reply type in bits 4-7: 10 values, 8 version, 2 status),
     /// and an end word carrying the checksum in bits 8-15. Boot bytes written through the adapter's boot path are kept as they come.
     /// </summary>
@@ -112,6 +113,8 @@ namespace Analog.BaseLib.Channel
         public uint Version = 0x0101;
         public uint ErrorCode;
         private uint[] pending;
+        /// <summary>Where the next continuous block goes after a partial end frame.</summary>
+        private uint? next;
 
         /// <summary>Prints every frame as it comes when set.</summary>
         public System.IO.TextWriter Log;
@@ -136,9 +139,11 @@ namespace Analog.BaseLib.Channel
             Array.Copy(w, 3, d, 0, d.Length);
             switch (w[1])
             {
-                case PARAM_NO_SAFE: // continuous words from the frame address
+                case PARAM_NO_SAFE: // continuous words from the frame address, after a partial end frame where the previous block ended
+                    if (next.HasValue) addr = next.Value;
                     for (int i = 0; i < d.Length; i++) Memory[addr + (uint)i] = d[i];
                     LoadedWords += d.Length;
+                    next = w[n - 1] == PARTIAL_END ? addr + (uint)d.Length : (uint?)null;
                     break;
                 case PARAM_SAFE: // data/address pairs
                     for (int i = 0; i + 1 < d.Length; i += 2) Memory[d[i + 1]] = d[i];

@@ -40,6 +40,13 @@ namespace SharcTests.SharcPubLib
             public override ArrayList GlobalDataRelInfo2 => new ArrayList { 1, 2 };
         }
 
+        // An algorithm with 1200 parameter words, so the parameter download runs over 1000 words.
+        [Serializable]
+        class LongParameters : FeedBkAlgo
+        {
+            public override long SizeParamMem => 1200;
+        }
+
         static (Document doc, BaseSharcIC ic) Design(bool sharc46x = false)
         {
             SigmaMessageBox.SuppressDialogs = true;
@@ -113,6 +120,20 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void A_download_over_1000_words_lands_word_for_word()
+        {
+            var (doc, ic) = Design();
+            BaseAlgorithm alg = Place(doc, ic, typeof(LongParameters), "Long1");
+            Assert.False(Compile(ic, alg));
+            ic.Paramdata.values = Enumerable.Range(0, 2048).SelectMany(k => new byte[] { 0, 1, (byte)(k >> 8), (byte)k }).ToArray();
+            USBiBoard board = Connect(ic);
+
+            Assert.True(ic.DownLoad());
+            Assert.True(ic.ParamBufferSize > 1200);
+            Assert.All(Enumerable.Range(0, (int)ic.ParamBufferSize), k => Assert.Equal(0x10000u + (uint)k, board.Memory[(uint)k]));
+        }
+
+        [Fact]
         public void Boot_sends_the_patched_loader_bit_reversed_through_the_kernel_path()
         {
             var (doc, ic) = Design();
@@ -129,6 +150,19 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(ldr.Length, sent.Length);
             Assert.Equal(0xC0, sent[1552]);                          // 3 (0x03) bit-reversed, in place of the marker
             Assert.Equal(new byte[] { 0, 0, 0 }, sent.Skip(1553).Take(3));
+        }
+
+        [Fact]
+        public void A_boot_image_with_a_long_run_of_high_bytes_boots_whole()
+        {
+            var (doc, ic) = Design();
+            USBiBoard board = Connect(ic);
+            byte[] ldr = Enumerable.Repeat((byte)0xFF, 6000).Concat(new byte[] { 1, 2, 3 }).ToArray();
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, ldr);
+
+            Assert.True(ic.BootTargetIC(path, new ArrayList { 0 }));
+            Assert.Equal(ldr.Take(6000).Concat(new byte[] { 0x80, 0x40, 0xC0 }), board.BootBytes);   // bit-reversed
         }
 
         [Fact]

@@ -133,6 +133,7 @@ namespace SharcHostExample
         /// Chains the algorithms (Class or Class=v1,v2 to hand values to ReceiveData) on one IC,
         /// each output pin linked to the next algorithm's input, reserves their resources and
         /// compiles: block algorithms go to ReceiveOrderedBlockAlgorithms, the others to Compile.
+        /// Once compiled, the values are handed again, so they land at the linked addresses.
         /// </summary>
         public static (Document doc, BaseIC ic, List<BaseAlgorithm> algs, bool failed) CompileDesign(string[] args)
         {
@@ -141,10 +142,11 @@ namespace SharcHostExample
             doc.SHARCToolPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
             doc.DYNDLLPath = AppDomain.CurrentDomain.BaseDirectory;
             List<BaseAlgorithm> algs = new List<BaseAlgorithm>();
+            Action received = null;
             foreach (string a in args.Where(a => a != "213xx" && a != "214xx"))
             {
                 string[] parts = a.Split('=');
-                if (PickMenu(ic, parts[0], parts.Length > 1 ? parts[1] : "")) continue;
+                if (!PluginTypes().Any(t => t.Name == parts[0]) && PickMenu(ic, parts[0], parts.Length > 1 ? parts[1] : "")) continue;
                 BaseAlgorithm alg = Place(doc, ic, PluginType(parts[0]), parts[0] + (algs.Count + 1));
                 if (algs.Count > 0)
                 {
@@ -152,13 +154,14 @@ namespace SharcHostExample
                     BasePin to = alg.Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Input);
                     if (from != null && to != null) doc.Add(new BaseLink(from, to));
                 }
-                if (parts.Length > 1)
-                    Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
+                Action receive = () => Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
+                if (parts.Length > 1) { receive(); received += receive; }
                 algs.Add(alg);
             }
             DspSystem.DesignMode = 0;   // the host leaves design mode to link and compile
             ((IBlockIC)ic).ReceiveOrderedBlockAlgorithms(new ArrayList(algs.Where(x => x is IBlockAlg).ToArray()));
             bool failed = ((IProgramableIC)ic).Compile(new ArrayList(algs.Where(x => !(x is IBlockAlg)).ToArray()));
+            if (!failed) received?.Invoke();   // the host hands each cell's values again, now to the linked addresses
             return (doc, ic, algs, failed);
         }
 

@@ -525,8 +525,8 @@ namespace SharcHostExample
             {
                 if (typeof(BaseAlgorithm).IsAssignableFrom(t) && AlgFriendlyName.GetAttr(t) != null)
                     Console.WriteLine("algorithm {0,-32} {1,-40} {2}", t.Name, AlgFriendlyName.GetAttr(t).Name, TreeToolBoxAtt.GetAttr(t)?.Path);
-                else if (typeof(BaseCell).IsAssignableFrom(t) && t.GetCustomAttribute<CellFriendlyName>() != null)
-                    Console.WriteLine("cell      {0,-32} {1}", t.Name, t.GetCustomAttribute<CellFriendlyName>().Name);
+                else if (typeof(BaseCell).IsAssignableFrom(t) && t.GetCustomAttribute<CellFriendlyNameAttribute>() != null)
+                    Console.WriteLine("cell      {0,-32} {1}", t.Name, t.GetCustomAttribute<CellFriendlyNameAttribute>().Name);
                 else if (typeof(BaseIC).IsAssignableFrom(t))
                     Console.WriteLine("ic        {0,-32} {1}", t.Name, t.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()?.Description);
                 else continue;

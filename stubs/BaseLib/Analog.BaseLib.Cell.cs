@@ -388,11 +388,11 @@ namespace Analog.BaseLib.Cell
 
     /// <summary>The name the host's toolbox shows for a cell class.</summary>
     [AttributeUsage(AttributeTargets.Class)]
-    public class CellFriendlyName : Attribute
+    public class CellFriendlyNameAttribute : Attribute
     {
         public string Name;
 
-        public CellFriendlyName(string name)
+        public CellFriendlyNameAttribute(string name)
         {
             Name = name;
         }

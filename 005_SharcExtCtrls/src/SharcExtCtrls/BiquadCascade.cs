@@ -31,7 +31,7 @@ namespace SharcExtCtrls
 	[UIable()]
 	[ToolboxItemAttribute(false)]
 	[CategoryAttribute("SHARC Audio Toolbox")]
-	[CellFriendlyName("BiquadCascade")]
+	[CellFriendlyNameAttribute("BiquadCascade")]
 	[ToolboxBitmap(typeof(ExtModCell), "Icons.ext.ico")]
 	[DescriptionAttribute("ZaltaNix")]
 	[DisplayNameAttribute("Apply cascaded biquad filter")]

@@ -3,7 +3,7 @@
  * declarations and data-memory segments. ReserveResources must run before Code is read, because it
  * copies the processor's global block size, and BlockSize sets the length of the memory array.
  * Every label and segment name is built from the instance's Text, so two beep blocks in one design
- * get distinct symbols. Only the global declarations depend on IsActive, and the five segments are
+ * get distinct symbols. Only the global declarations depend on Enabled, and the five segments are
  * always emitted.
  */
 using System;

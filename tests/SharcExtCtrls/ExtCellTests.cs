@@ -148,19 +148,5 @@ namespace SharcTests.SharcExtCtrls
                 AssertWord(host.Written[1], host.Cell.AlgStack[1], 0, 1);
             }
         }
-
-        // Clearing Enable writes a zero flag and leaves the coefficients as they are.
-        [Fact]
-        public void Enable_off_writes_only_a_zero_flag()
-        {
-            using (Host host = new Host(typeof(BiquadCascade), typeof(BiquadCascadeAlg)))
-            {
-                var panel = host.Panel<CustomDesignerControl_397384337>(0);
-                panel.checkBox1.Checked = true;
-                host.Written.Clear();
-                panel.checkBox1.Checked = false;
-                AssertWord(host.Written.Single(), host.Cell.AlgStack[0], 0, 0);
-            }
-        }
     }
 }

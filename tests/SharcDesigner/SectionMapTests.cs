@@ -35,5 +35,34 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(1, reopened.CodeSectionMapping["seg_ext"]);
             Assert.Equal(0, reopened.CodeSectionMapping["seg_pmco"]);
         }
+
+        /// <summary>SD8: a section mapped to core 1 in the window is saved with the project and reopens as 1.</summary>
+        [Fact]
+        public void A_section_mapping_is_kept_in_the_project()
+        {
+            Analog.Logging.SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                var main = new SharcDesignerMain();
+                main.Open(Path.Combine(dir, "Gain.sgui"), false);
+                var dlg = DesignerProject.Field<SectionMapDlg>(main, "dlg");
+                DesignerProject.Call(main, "FillSectionMap");
+                dlg.Show();
+                DesignerProject.Field<System.Windows.Forms.ListView>(dlg, "lvCodeSection").Items[0].Selected = true;
+                DesignerProject.Call(dlg, "button1_Click", null, null);
+                dlg.Hide();
+                main.Save(false);
+
+                var reopened = new SharcDesignerMain();
+                reopened.Open(Path.Combine(dir, "Gain.sgui"), false);
+                Assert.Equal(1, DesignerProject.Field<SectionMapDlg>(reopened, "dlg").CodeSectionMapping["seg_pmco"]);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
     }
 }

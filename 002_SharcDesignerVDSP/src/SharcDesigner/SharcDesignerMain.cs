@@ -1795,7 +1795,7 @@ namespace SharcDesigner {
                         else if (textReader.Name == "ParameterControl" && textReader.NodeType == XmlNodeType.Element) {
                             frmParamCtrl.LoadData(textReader);
                         }
-                        else if (textReader.Name == "SectionMapping" && textReader.NodeType == XmlNodeType.Element) {
+                        else if (textReader.Name == eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(20830) && textReader.NodeType == XmlNodeType.Element) {
                             dlg.OpenSectionInfo(textReader);
                         }
                     }

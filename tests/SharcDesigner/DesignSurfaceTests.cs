@@ -30,6 +30,29 @@ namespace SharcTests.SharcDesigner
             Assert.Single(panel.Controls);
         }
 
+        /// <summary>SD6: a copied control is pasted as a second one, and Redo puts an undone toolbox drop back on the panel.</summary>
+        [Fact]
+        public void Copied_controls_are_pasted_and_undone_drops_redone()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var main = new SharcDesignerMain();
+            var surface = DesignerProject.Field<DesignSurfaceExt>(main, "surface");
+            var toolbox = DesignerProject.Field<Toolbox>(main, "toolbox1");
+            var panel = (Control)surface.GetIDesignerHost().RootComponent;
+
+            toolbox.AddToPanel(new ToolboxItem(typeof(Button)));
+            DesignerProject.Call(main, "PerformAction", "Copy");
+            DesignerProject.Call(main, "PerformAction", "Paste");
+            Assert.Equal(2, panel.Controls.Count);
+
+            toolbox.AddToPanel(new ToolboxItem(typeof(TextBox)));
+            DesignerProject.Call(main, "ProcessShortcuts", "Undo");
+            Assert.Equal(2, panel.Controls.Count);
+            DesignerProject.Call(main, "ProcessShortcuts", "Redo");
+            Assert.IsType<TextBox>(panel.Controls[2]);
+            Assert.Same(panel, panel.Controls[2].Parent);
+        }
+
         /// <summary>SD4: the toolbar's Select All and Delete reach the focused box of the library properties pane.</summary>
         [Fact]
         public void Edit_keys_reach_the_focused_box_of_the_properties_pane()

@@ -510,6 +510,10 @@ namespace SharcDesigner
 				ServiceContainer.AddService(typeof(IDesignerSerializationService), _designerSerializationService);
 			}
 
+			// The serializers resolve the type names they read back through this service.
+			ServiceContainer.RemoveService(typeof(ITypeResolutionService), false);
+			ServiceContainer.AddService(typeof(ITypeResolutionService), new TypeResolutionService());
+
 			// The resource service needs the designer host, so it is looked up here rather than
 			// passed in.
 			IDesignerHost designerHost = GetService(typeof(IDesignerHost)) as IDesignerHost;

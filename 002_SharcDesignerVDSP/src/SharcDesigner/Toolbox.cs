@@ -62,8 +62,8 @@ namespace SharcDesigner
                 foreach (IComponent component in created)
                     if (component is Control control && control.Parent == null)
                     {
-                        control.Location = new Point(8, y);
-                        root.Controls.Add(control);
+                        TypeDescriptor.GetProperties(control)["Location"].SetValue(control, new Point(8, y));
+                        TypeDescriptor.GetProperties(control)["Parent"].SetValue(control, root);
                         y = control.Bottom + 8;
                     }
                 transaction.Commit();

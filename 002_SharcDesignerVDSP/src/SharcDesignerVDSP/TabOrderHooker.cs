@@ -34,7 +34,7 @@ namespace SharcDesignerVDSP
 
 			try 
 			{
-				Assembly asm = Assembly.Load("System.Windows.Forms.Design");
+				Assembly asm = typeof(System.Windows.Forms.Design.ControlDesigner).Assembly;
 				Type tabOrderType = asm.GetType("System.Windows.Forms.Design.TabOrder");
 
 				if (_tabOrder == null)
@@ -58,7 +58,7 @@ namespace SharcDesignerVDSP
 
 			try 
 			{
-				Assembly asm = Assembly.Load("System.Windows.Forms.Design");
+				Assembly asm = typeof(System.Windows.Forms.Design.ControlDesigner).Assembly;
 				Type tabOrderType = asm.GetType("System.Windows.Forms.Design.TabOrder");
 
 				// Dispose(true) is invoked through reflection with public and non-public instance

@@ -73,11 +73,11 @@ namespace SharcDesigner
 				else
 					return;
 				// The menu appears only when the screen point, converted to the root control's
-				// client coordinates, falls inside that control's bounds; any exception in this
+				// client coordinates, falls inside its client area; any exception in this
 				// block also leaves it unshown.
 				Control ctrl_ = host.RootComponent as Control;
 				Point pt = ctrl_.PointToClient(new Point(x,y));
-				if(ctrl_.Bounds.Contains(pt))
+				if(ctrl_.ClientRectangle.Contains(pt))
 					menu.Show(ctrl_, pt);
 			}
 			catch

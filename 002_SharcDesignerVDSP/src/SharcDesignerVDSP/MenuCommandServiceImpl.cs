@@ -93,9 +93,9 @@ namespace SharcDesignerVDSP {
 				
 				
 				// The screen point from x and y is converted relative to the root control, and the
-				// menu appears only when that point lies within its bounds.
+				// menu appears only when that point lies within its client area.
 				Point pt = container.PointToClient(new Point(x,y));
-				if(!container.Bounds.Contains(pt))
+				if(!container.ClientRectangle.Contains(pt))
 					return;
 				
 				

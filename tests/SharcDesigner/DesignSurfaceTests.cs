@@ -30,7 +30,7 @@ namespace SharcTests.SharcDesigner
             Assert.Single(panel.Controls);
         }
 
-        /// <summary>SD6: a copied control is pasted as a second one, and Redo puts an undone toolbox drop back on the panel.</summary>
+        /// <summary>SD6: a copied control is pasted as a second one, Redo puts an undone toolbox drop back on the panel, and drops work beside a NumericUpDown.</summary>
         [Fact]
         public void Copied_controls_are_pasted_and_undone_drops_redone()
         {
@@ -51,6 +51,10 @@ namespace SharcTests.SharcDesigner
             DesignerProject.Call(main, "ProcessShortcuts", "Redo");
             Assert.IsType<TextBox>(panel.Controls[2]);
             Assert.Same(panel, panel.Controls[2].Parent);
+
+            toolbox.AddToPanel(new ToolboxItem(typeof(NumericUpDown)));
+            toolbox.AddToPanel(new ToolboxItem(typeof(Label)));
+            Assert.Equal(5, panel.Controls.Count);
         }
 
         /// <summary>SD4: the toolbar's Select All and Delete reach the focused box of the library properties pane.</summary>

@@ -9,6 +9,7 @@
  * through it.
  */
 using System;
+using System.CodeDom;
 using System.Design;
 using System.ComponentModel;
 using System.ComponentModel.Design;
@@ -74,6 +75,21 @@ namespace SharcDesigner
             IDesignerHost designerHost = GetService(typeof(IDesignerHost)) as IDesignerHost;
             _assignmentMgr = new ControlAssignmentManager(designerHost);
             InitServices();
+        }
+
+        /// <summary>
+        /// Mono's serializer writes a decimal (a NumericUpDown's values) through an InstanceDescriptor
+        /// over an int[], which it cannot write, and the undo engine writes the whole panel when a
+        /// dropped control's Parent is set; so decimals are written as literals.
+        /// </summary>
+        static DesignSurfaceExt()
+        {
+            TypeDescriptor.AddAttributes(typeof(decimal), new DesignerSerializerAttribute(typeof(DecimalSerializer), typeof(CodeDomSerializer)));
+        }
+
+        private class DecimalSerializer : CodeDomSerializer
+        {
+            public override object Serialize(IDesignerSerializationManager manager, object value) => new CodePrimitiveExpression(value);
         }
 
         #region Properties

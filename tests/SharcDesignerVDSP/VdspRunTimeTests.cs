@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using Analog.BaseLib.IC;
 using GenericLib;
 using SharcPubLib;
 using vdsp::SharcDesignerVDSP;
@@ -88,6 +89,42 @@ namespace SharcTests.SharcDesignerVDSP
             // The handler leaves the parameter at 0 and a new one-word buffer, and updates the algorithm.
             Assert.Equal(0.0, alg.GetType().GetField("vol").GetValue(alg));
             Assert.Equal(1.0, alg.GetType().GetField("buf").GetValue(alg));
+        }
+
+        class Capture : Analog.BaseLib.Channel.HWDriver
+        {
+            public readonly List<Package> Written = new List<Package>();
+            public override bool Write(Package pack) { Written.Add(pack); return true; }
+            public override PackageReturn Read(Package pack) => null;
+        }
+
+        [Fact]
+        public void SV1_a_variable_changed_through_the_cell_rewrites_the_parameters_its_formula_gives()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string stu = MakeRunTimeProject(dir, "RtMix"), dll = Path.Combine(dir, "RtMix.dll");
+            File.WriteAllText(stu, File.ReadAllText(stu).Replace("<Variable name=\"vol\" value=\"0.5\" />", "<Variable name=\"vol\" value=\"0.5\" /><Variable name=\"trim\" value=\"2\" />")
+                .Replace("function=\"vol*2\"", "function=\"pow(2,-3)\"").Replace("function=\"0.25\"", "function=\"vol*2 + trim/4\""));
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(SharcDesignerMain).Assembly.CodeBase).LocalPath
+                + "\" \"" + stu + "\" \"" + dll + "\" false") { UseShellExecute = false };
+            using (Process batch = Process.Start(start))
+                Assert.True(batch.WaitForExit(120000));
+            Assembly lib = Assembly.LoadFrom(dll);
+
+            // The host puts the algorithm on an IC and hands it to the cell's proxy.
+            DLL cell = (DLL)Activator.CreateInstance(lib.GetType("Instantiators.RtMix"));
+            BaseSharcAlgorithm alg = (BaseSharcAlgorithm)Activator.CreateInstance(lib.GetType("Instantiators.RtMixAlg"));
+            Capture capture = new Capture();
+            alg.Dsp = new SharcDSP { Driver = capture };
+            object proxy = cell.GetType().GetField("m_proxy").GetValue(cell);
+            ((IList)proxy.GetType().GetField("Algorithms").GetValue(proxy)).Add(alg);
+
+            // level (fixed 5.27) is rewritten from vol*2 + trim/4; gain, with no variable, is not.
+            cell.GetType().GetInterface("IRtMix").GetMethod("set_vol").Invoke(cell, new object[] { 0.25 });
+            FixInt32Package level = (FixInt32Package)Assert.Single(capture.Written);
+            Assert.Equal(new[] { 1, 27 }, new[] { (int)level.address, level.FixInt.Size.Fraction });
+            Assert.Equal(1.0, level.DoubleValue);
         }
     }
 }

@@ -3,7 +3,9 @@
  * FormatTheInterface. FormatTheAlgorithm declares the algorithm class of the generated cell: a
  * BaseSharcAlgorithm with one field and one set_ method per run-time parameter and buffer, that
  * reports the memory sizes of the parameter pane, returns the module's code, relocation and buffer
- * lists taken from the library, and writes the parameter packages to the IC in ReceiveData. The
+ * lists taken from the library, and writes the parameter packages to the IC in ReceiveData. A
+ * parameter whose formula uses a run-time parameter or buffer is written from that formula over
+ * the current values, again whenever one of them changes; the others keep their built value. The
  * result is left in ctdAlgs. FormatTheProxy then gives the cell its m_proxy.
  */
 using System;
@@ -52,14 +54,54 @@ namespace SharcDesignerVDSP
             sb.AppendLine("\t\tpublic " + a.Name + "(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }");
 
             // Run-time parameters and buffers: the interface setters store the value that the
-            // memory size formulas read.
-            foreach (Dictionary<string, double> values in new Dictionary<string, double>[] { m_dllInfo.rtParameters, m_dllInfo.rtBuffers })
+            // memory size and parameter formulas read; a changed value rewrites, once the
+            // algorithm sits on an IC, the packages whose formulas use it.
+            List<string> dependent = new List<string>();
+            Dictionary<string, List<string>>[] dependencies = { m_dllInfo.rtParamDependencies, m_dllInfo.rtBufferDependencies };
+            Dictionary<string, double>[] runTime = { m_dllInfo.rtParameters, m_dllInfo.rtBuffers };
+            for (int k = 0; k < runTime.Length; k++)
             {
-                foreach (KeyValuePair<string, double> kvp in values)
+                foreach (KeyValuePair<string, double> kvp in runTime[k])
                 {
+                    dependent.AddRange(dependencies[k][kvp.Key]);
+                    string load = LoadPackages(dependencies[k][kvp.Key]);
                     sb.AppendLine("\t\tpublic double " + kvp.Key + " = " + kvp.Value.ToString("R", CultureInfo.InvariantCulture) + ";");
-                    sb.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { " + kvp.Key + " = value; }");
+                    sb.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value)\n\t\t{");
+                    if (load.Length > 0)
+                        sb.AppendLine("\t\t\tif (" + kvp.Key + " == value) return;");
+                    sb.AppendLine("\t\t\t" + kvp.Key + " = value;");
+                    if (load.Length > 0)
+                        sb.Append(GetDsp + load);
+                    sb.AppendLine("\t\t}");
                 }
+            }
+
+            // A dependent parameter's package comes from its formula (C# over i[n], as the
+            // parameter pane compiles it): i holds the run-time parameters, U, V and W and the
+            // buffer sizes, or for a table the buffer sizes alone, in the pane's order.
+            List<string> names = new List<string>(m_dllInfo.rtParameters.Keys);
+            foreach (string growth in new string[] { "U", "V", "W" })
+            {
+                if (!names.Contains(growth))
+                    names.Add(growth);
+            }
+            names.AddRange(m_dllInfo.rtBuffers.Keys);
+            foreach (Package pack in m_dllInfo.aParamPacks)
+            {
+                if (!dependent.Contains(pack.parameterName))
+                    continue;
+                bool array = pack is FloatArrayPackage || pack is FixInt32ArrayPackage;
+                string value = "(double)(" + pack.data + ")", words = (pack.values.Length / 4).ToString();
+                string create = pack.GetType().Name + "(this, dsp, Text + \"_" + pack.parameterName + "\"";
+                if (pack is FixInt32Package)
+                    create += ", " + ((FixInt32Package)pack).FixInt.Size.Integer + ", " + ((FixInt32Package)pack).FixInt.Size.Fraction;
+                if (pack is FixInt32ArrayPackage)
+                    create += ", " + ((FixInt32ArrayPackage)pack).FixIntArray.Size.Integer + ", " + ((FixInt32ArrayPackage)pack).FixIntArray.Size.Fraction;
+                create += array ? ", " + words + ") { DoubleValues = Array.ConvertAll(new double[" + words + "], w => " + value + ")" : ") { DoubleValue = " + value;
+                sb.AppendLine("\t\tprivate Analog.BaseLib.IC.Package Pack_" + pack.parameterName + "(object dsp)\n\t\t{");
+                sb.AppendLine("\t\t\tdouble[] i = new double[] { " + string.Join(", ", (array ? new List<string>(m_dllInfo.rtBuffers.Keys) : names).ToArray()) + " };");
+                sb.AppendLine("\t\t\treturn new Analog.BaseLib.IC." + create + ", address = " + pack.address + " };");
+                sb.AppendLine("\t\t}");
             }
 
             // U, V and W, the growth variables every formula may use, count one growth step.
@@ -99,30 +141,68 @@ namespace SharcDesignerVDSP
             sb.AppendLine("\t\tpublic static readonly byte[] TableBytes = new byte[] { " + (table == null ? "" : string.Join(", ", Array.ConvertAll(table, b => b.ToString()))) + " };");
 
             // Each parameter package is written at its own offset in parameter memory, with the
-            // words its float or fixed-point format gave it. The IC is reached by reflection: its
-            // type derives from a diagram type outside the assemblies the library is built with.
+            // words its float or fixed-point format gave it, or, for a dependent one, from its
+            // formula. The IC is reached by reflection: its type derives from a diagram type
+            // outside the assemblies the library is built with.
             sb.AppendLine("\t\tpublic override void ReceiveData(ArrayList arr, int repcount)");
             sb.AppendLine("\t\t{");
-            sb.AppendLine("\t\t\tobject dsp = GetType().GetProperty(\"Dsp\").GetValue(this, null);");
-            sb.AppendLine("\t\t\tif (dsp == null) return;");
-            sb.AppendLine("\t\t\tMethodInfo write = dsp.GetType().GetMethod(\"Write\", new Type[] { typeof(Analog.BaseLib.IC.Package) });");
+            sb.Append(GetDsp);
             foreach (Package pack in m_dllInfo.aParamPacks)
             {
+                if (dependent.Contains(pack.parameterName))
+                    continue;
                 sb.AppendLine("\t\t\t{ Analog.BaseLib.IC.Package pkg = new Analog.BaseLib.IC.Package(this, dsp, Text + \"_" + pack.parameterName + "\", " + pack.values.Length + ");");
-                sb.AppendLine("\t\t\t  pkg.address = " + pack.address + "; pkg.values = new byte[] { " + string.Join(", ", Array.ConvertAll(pack.values, b => b.ToString())) + " }; write.Invoke(dsp, new object[] { pkg }); }");
+                sb.AppendLine("\t\t\t  pkg.address = " + pack.address + "; pkg.values = new byte[] { " + string.Join(", ", Array.ConvertAll(pack.values, b => b.ToString())) + " }; WriteToIC(dsp, pkg); }");
             }
+            sb.Append(LoadPackages(dependent));
             sb.AppendLine("\t\t}");
+            if (m_dllInfo.aParamPacks.Count > 0)
+                sb.AppendLine("\t\tprivate static void WriteToIC(object dsp, object packs)\n\t\t{\n\t\t\tdsp.GetType().GetMethod(\"Write\", new Type[] { packs.GetType() }).Invoke(dsp, new object[] { packs });\n\t\t}");
 
             a.Members.Add(new CodeSnippetTypeMember(sb.ToString()));
             ctdAlgs = a;
             FormatTheProxy();
         }
 
+        private const string GetDsp = "\t\t\tobject dsp = GetType().GetProperty(\"Dsp\").GetValue(this, null);\n\t\t\tif (dsp == null) return;\n";
+
+        /// <summary>
+        /// Statements writing the packages named in deps from their formulas, in package order (as
+        /// SharcDesigner's loaders): a package of no safe-load group alone, the dependent members
+        /// of one group together in one array.
+        /// </summary>
+        private string LoadPackages(List<string> deps)
+        {
+            StringBuilder sb = new StringBuilder();
+            int group = -1, members = 0, level = 0;
+            foreach (Package pack in m_dllInfo.aParamPacks)
+            {
+                if (!deps.Contains(pack.parameterName))
+                    continue;
+                if (pack.deviceAddress < 0)
+                {
+                    sb.AppendLine("\t\t\tWriteToIC(dsp, Pack_" + pack.parameterName + "(dsp));");
+                    continue;
+                }
+                if (pack.deviceAddress != group)
+                {
+                    group = pack.deviceAddress;
+                    members = GetNumberOfGroupMembers(group, deps);
+                    level = 0;
+                    sb.Append("\t\t\tWriteToIC(dsp, new Analog.BaseLib.IC.Package[] {");
+                }
+                sb.Append(" Pack_" + pack.parameterName + "(dsp),");
+                if (++level == members)
+                    sb.AppendLine(" });");
+            }
+            return sb.ToString();
+        }
+
         /// <summary>
         /// The cell's m_proxy, which its control handlers set and update: a Proxy (nested in the
         /// cell) with one field per run-time parameter and buffer, whose Update hands the values
         /// to the cell's algorithms. The cell implements its cell-type interface (the handlers
-        /// cast it to raise OnValueChanged, which DLL holds) by setting the proxy.
+        /// cast it to raise OnValueChanged, which DLL holds) by setting and updating the proxy.
         /// </summary>
         private void FormatTheProxy()
         {
@@ -132,13 +212,13 @@ namespace SharcDesignerVDSP
             {
                 fields.AppendLine("\t\t\tpublic double " + kvp.Key + " = " + kvp.Value.ToString("R", CultureInfo.InvariantCulture) + ";");
                 update.AppendLine("\t\t\t\t\talgorithm.set_" + kvp.Key + "(" + kvp.Key + ");");
-                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = value; }");
+                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = value; m_proxy.Update(); }");
             }
             foreach (KeyValuePair<string, double> kvp in m_dllInfo.rtBuffers)
             {
                 fields.AppendLine("\t\t\tpublic FixIntBuffer " + kvp.Key + " = new FixIntBuffer(" + Math.Max((int)kvp.Value, 1) + ");");
                 update.AppendLine("\t\t\t\t\talgorithm.set_" + kvp.Key + "(" + kvp.Key + ".Words.Length);");
-                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = new FixIntBuffer(Math.Max((int)value, 1)); }");
+                sets.AppendLine("\t\tpublic void set_" + kvp.Key + "(Double value) { m_proxy." + kvp.Key + " = new FixIntBuffer(Math.Max((int)value, 1)); m_proxy.Update(); }");
             }
             ctdi.Members.Add(new CodeSnippetTypeMember("\t\tvoid OnValueChanged(string name);"));
             ctdCell.BaseTypes.Add(m_cellTypeName);

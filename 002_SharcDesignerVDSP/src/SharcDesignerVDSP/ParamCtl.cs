@@ -285,7 +285,8 @@ namespace SharcDesignerVDSP
         /// Evaluates every parameter formula with the variables at their values, U, V and W at 1
         /// (one growth step) and each buffer at its size, and makes one package per row at the
         /// parameter's offset: a float or fixed-point package, an array package for a table. A
-        /// row of a safe-load group carries the group leader's row number as device address.
+        /// row of a safe-load group carries the group leader's row number as device address. Each
+        /// package's data is its formula as the grid compiles it (C# over i[n]).
         /// Returns null when a formula cannot be evaluated.
         /// </summary>
         public List<Package> GetAllParameterPackages(bool displayErrors)
@@ -318,6 +319,7 @@ namespace SharcDesignerVDSP
                             p = new FixInt32Package(null, null, g.ParameterName, g.FormatInt, g.FormatFractional, 1, g.ParameterName) { DoubleValue = v };
                         p.address = (uint)g.ParamOffset;
                         p.deviceAddress = group;
+                        p.data = WeldeLin.DumbFunctionParser.ParseEquation(g.Function, g.Variables);
                         packs.Add(p);
                     }
                     else if (paramGrid.Items[i] is NewTableParameterGridItem)
@@ -333,6 +335,7 @@ namespace SharcDesignerVDSP
                             p = new FixInt32ArrayPackage(null, null, t.ParameterName, t.FormatInt, t.FormatFractional, table.Length) { DoubleValues = table };
                         p.address = (uint)t.ParamOffset;
                         p.deviceAddress = -1;
+                        p.data = WeldeLin.DumbFunctionParser.ParseEquation(t.Function, t.Variables);
                         packs.Add(p);
                     }
                 }

@@ -1,8 +1,8 @@
 // Stand-in for the host's GenericLib namespace: the cell model of the DLL-defined cells that the
 // VDSP designer generates (base class DLL, its cluster, configuration and control types, the
 // real-time control types, and the attributes the host's toolbox reads). Plain types
-// that let the generated cells compile and load; the host's own run-time behind them is not
-// rebuilt.
+// that let the generated cells compile and load; of the host's run-time behind them only the
+// binding of a control to a cell's run-time variable (SetRegulatedElement) is done.
 using System;
 using System.Windows.Forms;
 
@@ -86,10 +86,22 @@ namespace GenericLib
             ValueChanged?.Invoke(name);
         }
 
-        /// <summary>Binds a control property to a UI data name of the host; returns the listener's target.</summary>
+        /// <summary>
+        /// The host's binding of a control property to a data name of the cell; returns the
+        /// listener the control's event calls. On each change the host hands the property's value
+        /// (for "All", the whole control: its Value) to the cell's run-time variable of that name
+        /// (its set_&lt;name&gt;) where the cell has one, then reports the change.
+        /// </summary>
         public EventHandler SetRegulatedElement(FixedArgument FA, string uiDataName, object control, string propertyName, object value)
         {
-            return (s, e) => OnValueChanged(uiDataName);
+            System.Reflection.MethodInfo set = GetType().GetMethod("set_" + uiDataName, new[] { typeof(double) });
+            System.Reflection.PropertyInfo property = control.GetType().GetProperty(propertyName == "All" ? "Value" : propertyName);
+            return (s, e) =>
+            {
+                if (set != null && property != null)
+                    set.Invoke(this, new object[] { Convert.ToDouble(property.GetValue(control)) });
+                OnValueChanged(uiDataName);
+            };
         }
     }
 

@@ -73,7 +73,7 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.IsType<MyHSlider>(surface.ComponentContainer.Components["myHSlider1"]);
 
             // The host makes the cell's panel, hands its proxy the algorithm and calls the handler
-            // of the run-time control; the slider's changes go to the host's UI data.
+            // of the run-time control; the slider's changes go to the host's UI data and to vol.
             DLL cell = (DLL)Activator.CreateInstance(lib.GetType("Instantiators.RtGain"));
             List<string> changes = new List<string>();
             cell.ValueChanged += changes.Add;
@@ -85,7 +85,7 @@ namespace SharcTests.SharcDesignerVDSP
             cell.iCellGetRequestedCCVersion(null);
             cell.GetType().GetMethod("ControlValueChanged_vol").Invoke(cell, new object[] { null });
 
-            Assert.Equal(new[] { "myHSlider1AllUpdate", "vol" }, changes);
+            Assert.Equal(new[] { "myHSlider1AllUpdate", "vol", "vol" }, changes);
             // The handler leaves the parameter at 0 and a new one-word buffer, and updates the algorithm.
             Assert.Equal(0.0, alg.GetType().GetField("vol").GetValue(alg));
             Assert.Equal(1.0, alg.GetType().GetField("buf").GetValue(alg));
@@ -99,7 +99,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV1_a_variable_changed_through_the_cell_rewrites_the_parameters_its_formula_gives()
+        public void SV1_the_slider_assigned_to_a_variable_rewrites_the_parameters_its_formula_gives()
         {
             string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
@@ -120,11 +120,13 @@ namespace SharcTests.SharcDesignerVDSP
             object proxy = cell.GetType().GetField("m_proxy").GetValue(cell);
             ((IList)proxy.GetType().GetField("Algorithms").GetValue(proxy)).Add(alg);
 
-            // level (fixed 5.27) is rewritten from vol*2 + trim/4; gain, with no variable, is not.
-            cell.GetType().GetInterface("IRtMix").GetMethod("set_vol").Invoke(cell, new object[] { 0.25 });
+            // Moving the panel's slider (assigned to vol) rewrites level (fixed 5.27) from
+            // vol*2 + trim/4; gain, with no variable, is not.
+            cell.FixedControls = cell.iCellFixedConfigure(new FixedArgument());
+            ((MyHSlider)((Control)cell.FixedControls).Controls[0]).Value = 3;
             FixInt32Package level = (FixInt32Package)Assert.Single(capture.Written);
             Assert.Equal(new[] { 1, 27 }, new[] { (int)level.address, level.FixInt.Size.Fraction });
-            Assert.Equal(1.0, level.DoubleValue);
+            Assert.Equal(6.5, level.DoubleValue);
         }
     }
 }

@@ -236,6 +236,10 @@ namespace SharcDesignerVDSP
 					if (ced._rtControlName != null && ced._rtControlName != "" && ced._propertyName != null)
 					{
 						rtControlAssignments.Add(ced);
+						// The control also regulates its run-time variable by that name, so the
+						// host hands it the control's value on each change.
+						FixedConfigure.Statements.Add(new CodeSnippetStatement(string.Format("\t\t\tControlObj.{0}.{1} += new RegulatorListener(this.SetRegulatedElement(FA, \"{2}\", ControlObj.{0}, \"{3}\", ControlObj.{0}.{3}));",
+							ced._controlName, ced._eventName, ced._rtControlName, ced._propertyName)));
 					}
 				}
 			}

@@ -4,7 +4,8 @@
  * parameter buffer. Link buffers get places in block memory, and then per-module state and
  * parameter addresses are fixed. GenerateProcessCode runs these stages in a fixed order because
  * each one advances the running ParamBufferSize and StateBuffer sizes that the next stage uses as
- * its base address. Link and pin macros go straight to SPORTIO.dcf as they are computed. Loop,
+ * its base address. Link and pin macros go straight to SPORTIO.dcf as they are computed, and are
+ * kept in ModuleMacros for the processing module the assembler reads (WriteProcessModule). Loop,
  * init and post code are collected in lists and written after the register-setup macro lists, and
  * memory_variables.h then records each module's state and parameter addresses.
  */
@@ -24,6 +25,16 @@ namespace SharcPubLib
 
     public abstract partial class BaseSharcIC : BaseIC, IAddressAbstractMetaData
     {
+        /// <summary>The pin and link macros of the last GenerateProcessCode, in the order written.</summary>
+        private ArrayList ModuleMacros = new ArrayList();
+
+        /// <summary>Keeps a pin or link macro for the processing module and hands it on to SPORTIO.dcf.</summary>
+        string ModuleMacro(string line)
+        {
+            this.ModuleMacros.Add(line);
+            return line;
+        }
+
         /// <summary>
         /// Returns false, with a message in compileroutput or a message box, when the working
         /// folder is a drive root, the output file cannot be created, or the schematic fails a
@@ -70,6 +81,7 @@ namespace SharcPubLib
             StreamWriter writer = null;
             this.MemOffsets = new ArrayList();
             this.BlockProperties = new ArrayList();
+            this.ModuleMacros = new ArrayList();
             try
             {
                 // If workDir is not already parent\<IC name>\<docName>, that subfolder is created
@@ -289,7 +301,7 @@ namespace SharcPubLib
                 {
                     if ((((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Direction == BasePin.PinDirection.Output) && ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link != null)
                     {
-                        writer.WriteLine("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name + " " + this.ParamBufferSize.ToString());
+                        writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name + " " + this.ParamBufferSize.ToString()));
                         this.ParamBufferSize++;
                     }
                 }
@@ -797,11 +809,11 @@ namespace SharcPubLib
                     // it.
                     if (((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link != null)
                     {
-                        writer.WriteLine("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " _" + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name);
+                        writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " _" + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name));
                     }
                     else
                     {
-                        writer.WriteLine("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " " + nullLinkAddress.ToString());
+                        writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " " + nullLinkAddress.ToString()));
                     }
                     // Each active linked output's buffer address is the block area base plus its
                     // slot times BlockSize; a base of 500, slot 2 and BlockSize 64 give 628.
@@ -964,13 +976,13 @@ namespace SharcPubLib
                 {
                     if (((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link != null)
                     {
-                        writer.WriteLine("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " _" + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name);
+                        writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " _" + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name));
                     }
                     if ((((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Direction == BasePin.PinDirection.Output) && (((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link != null))
                     {
                         // The link is defined to the word's address before the size increments; at
                         // a size of 100 the link is 100 and the size becomes 101.
-                        writer.WriteLine("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name + " " + this.StateBuffer32Size.ToString());
+                        writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link.Name + " " + this.StateBuffer32Size.ToString()));
                     }
                     if ((((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Direction == BasePin.PinDirection.Output) && ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Active)
                     {

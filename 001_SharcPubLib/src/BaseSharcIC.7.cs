@@ -226,7 +226,8 @@ namespace SharcPubLib
 
         /// <summary>
         /// Writes the processing module the assembler turns into the .text code read back above:
-        /// each algorithm's code after an _alg label, in list order, with one _alg label after the
+        /// the pin and link macros GenerateProcessCode computed (ModuleMacros) and the link buffers
+        /// they name as external symbols, then each algorithm's code after an _alg label, in list order, with one _alg label after the
         /// last algorithm (before the module's return) and one closing the module; a block algorithm that is not an external
         /// module is a call to its function, whose code follows once per type and repeat count
         /// after a _fun label and ends with a return (one more label closes them); the init code of external block
@@ -242,6 +243,14 @@ namespace SharcPubLib
             List<string> inits = new List<string>();
             List<string> keys = new List<string>();
             int nAlg = 0, nFun = 0, nInit = 0;
+            foreach (string macro in ModuleMacros)
+                lines.Add(macro);
+            // a linked pin's macro names its link's buffer, _ and the link's name: the IC keeps it
+            // outside the module, at the link macro's offset
+            foreach (object o in algos)
+                foreach (Analog.BaseLib.Pin.BasePin pin in ((BaseSharcAlgorithm)o).Pins)
+                    if (pin.Link != null && !lines.Contains(".extern _" + pin.Link.Name + ";"))
+                        lines.Add(".extern _" + pin.Link.Name + ";");
             lines.Add(".section/pm .text;");
             foreach (object o in algos)
             {

@@ -150,9 +150,10 @@ namespace SharcHostExample
                 BaseAlgorithm alg = Place(doc, ic, PluginType(parts[0]), parts[0] + (algs.Count + 1));
                 if (algs.Count > 0)
                 {
-                    BasePin from = algs.Last().Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Output && p.LinksCount == 0);
-                    BasePin to = alg.Pins.Cast<BasePin>().FirstOrDefault(p => p.Direction == BasePin.PinDirection.Input);
-                    if (from != null && to != null) doc.Add(new BaseLink(from, to));
+                    // the user wires the free outputs to the inputs in order, the last output to every input left
+                    List<BasePin> from = algs.Last().Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Output && p.LinksCount == 0).ToList();
+                    List<BasePin> to = alg.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Input).ToList();
+                    for (int i = 0; i < to.Count && from.Count > 0; i++) doc.Add(new BaseLink(from[Math.Min(i, from.Count - 1)], to[i]));
                 }
                 Action receive = () => Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
                 if (parts.Length > 1) { receive(); received += receive; }

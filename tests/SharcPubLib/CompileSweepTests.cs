@@ -7,7 +7,6 @@ using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
 using Analog.BaseLib.IC;
-using Analog.BaseLib.Pin;
 using Analog.Logging;
 using SharcPubLib;
 using Xunit;
@@ -56,39 +55,10 @@ namespace SharcTests.SharcPubLib
         [Fact]
         public void A_block_whose_data_names_its_linked_pins_compiles()
         {
-            // the IC's pin and link macros reach the module: RMSFullRangeStereo's .var values name its pins
-            SigmaMessageBox.SuppressDialogs = true;
-            string folder = Path.Combine(Path.GetTempPath(), "sharc-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var doc = new Document(Path.Combine(folder, "Demo.dsp")) { SHARCToolPath = Bin };
-            var ic = new SharcDSP { Name = "IC1", _doc = doc };
-            doc.Add(ic);
-            ic.Paramdata.values = new byte[4096];
-            Type[] types = { typeof(StdGainAlg), typeof(StdGainAlg), typeof(RMSFullRangeStereo), typeof(StdGainAlg), typeof(StdGainAlg) };
-            var algs = new ArrayList();
-            for (int i = 0; i < types.Length; i++)
-            {
-                var cell = new HostCell { Text = types[i].Name + (i + 1) };
-                doc.Add(cell);
-                algs.Add(cell.AddAlgorithm(types[i], ic.Name));
-            }
-            Func<int, int, BasePin> pin = (a, p) => (BasePin)((BaseAlgorithm)algs[a]).Pins[p];
-            // gains into the two inputs, the two outputs into gains
-            doc.Add(new BaseLink(pin(0, 1), pin(2, 0)));
-            doc.Add(new BaseLink(pin(1, 1), pin(2, 1)));
-            doc.Add(new BaseLink(pin(2, 2), pin(3, 0)));
-            doc.Add(new BaseLink(pin(2, 3), pin(4, 0)));
-
-            ((IBlockIC)ic).ReceiveOrderedBlockAlgorithms(new ArrayList());
-            DspSystem.DesignMode = 0;                   // the host takes the code outside design mode
-            try
-            {
-                Assert.False(((IProgramableIC)ic).Compile(algs), string.Join("\n", doc.CompilerOutput));
-            }
-            finally
-            {
-                DspSystem.DesignMode = 1;
-            }
+            // the IC's pin and link macros reach the module: RMSFullRangeStereo's .var values name
+            // its two inputs, which the example links both from the gain before it
+            var (code, output) = Example("compile StdGainAlg=0.5 RMSFullRangeStereo StdGainAlg=0.5");
+            Assert.True(code == 0, output);
         }
 
         [Fact]
@@ -96,21 +66,27 @@ namespace SharcTests.SharcPubLib
         {
             foreach (string job in new[] { "compile", "download" })
             {
-                var start = new ProcessStartInfo("mono", "\"" + Bin + "SharcHostExample.exe\" " + job + " FeedBkAlgo")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                };
-                start.EnvironmentVariables["MONO_IOMAP"] = "all";
-                using (Process p = Process.Start(start))
-                {
-                    string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-                    p.WaitForExit();
-                    Assert.True(p.ExitCode == 0, job + ": " + output);
-                    Assert.DoesNotContain("Exception", output);
-                    Assert.DoesNotContain(".gen", output);   // the IC removed its generated .asm and .o
-                }
+                var (code, output) = Example(job + " FeedBkAlgo");
+                Assert.True(code == 0, job + ": " + output);
+                Assert.DoesNotContain("Exception", output);
+                Assert.DoesNotContain(".gen", output);   // the IC removed its generated .asm and .o
+            }
+        }
+
+        static (int, string) Example(string args)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Bin + "SharcHostExample.exe\" " + args)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process p = Process.Start(start))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return (p.ExitCode, output);
             }
         }
     }

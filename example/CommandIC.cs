@@ -150,10 +150,11 @@ namespace SharcHostExample
                 BaseAlgorithm alg = Place(doc, ic, PluginType(parts[0]), parts[0] + (algs.Count + 1));
                 if (algs.Count > 0)
                 {
-                    // the user wires the free outputs to the inputs in order, the last output to every input left
+                    // the user wires the free outputs to the inputs in order; a streaming algorithm's inputs
+                    // left get the last output too (in a block design the IC puts open pins on its null link)
                     List<BasePin> from = algs.Last().Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Output && p.LinksCount == 0).ToList();
                     List<BasePin> to = alg.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Input).ToList();
-                    for (int i = 0; i < to.Count && from.Count > 0; i++) doc.Add(new BaseLink(from[Math.Min(i, from.Count - 1)], to[i]));
+                    for (int i = 0; i < to.Count && from.Count > 0 && (i < from.Count || !(alg is IBlockAlg)); i++) doc.Add(new BaseLink(from[Math.Min(i, from.Count - 1)], to[i]));
                 }
                 Action receive = () => Step(parts[0] + ".ReceiveData", () => alg.ReceiveData(new ArrayList(parts[1].Split(',').Select(Value).ToArray()), 0));
                 if (parts.Length > 1) { receive(); received += receive; }

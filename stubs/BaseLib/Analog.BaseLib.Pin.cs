@@ -15,14 +15,13 @@ namespace Analog.BaseLib.Pin
     public class BaseLink : GoLink, IBaseLink
     {
         private static int count;
-        /// <summary>The net's name on the schematic (unique per run per output pin).</summary>
+        /// <summary>The wire's name on the schematic (unique per run).</summary>
         public string Name = "Link" + (++count);
 
         public BaseLink(BasePin from, BasePin to)
         {
             FromPort = from;
             ToPort = to;
-            Name = from.Link.Name;  // the wires from one output are one net, named by its first
         }
 
         public IGoPort GetOtherPort(IGoPort port) => port == FromPort ? ToPort : FromPort;

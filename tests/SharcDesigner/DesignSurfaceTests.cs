@@ -9,28 +9,7 @@ namespace SharcTests.SharcDesigner
     [Collection(DesignerProject.Collection)]
     public class DesignSurfaceTests
     {
-        /// <summary>SD6: controls put on the panel from the toolbox are undone by the Undo key.</summary>
-        [Fact]
-        public void Toolbox_controls_are_placed_on_the_panel_and_undone()
-        {
-            SigmaMessageBox.SuppressDialogs = true;
-            var main = new SharcDesignerMain();
-            var surface = DesignerProject.Field<DesignSurfaceExt>(main, "surface");
-            var toolbox = DesignerProject.Field<Toolbox>(main, "toolbox1");
-            var panel = (Control)surface.GetIDesignerHost().RootComponent;
-
-            toolbox.AddToPanel(new ToolboxItem(typeof(Button)));
-            toolbox.AddToPanel(new ToolboxItem(typeof(TextBox)));
-            Assert.Equal(2, panel.Controls.Count);
-            Assert.True(surface.IsModified);
-
-            DesignerProject.Call(main, "ProcessShortcuts", "Undo");
-
-            Assert.Equal(new[] { "Button1" }, new[] { panel.Controls[0].Site.Name });
-            Assert.Single(panel.Controls);
-        }
-
-        /// <summary>SD6: a copied control is pasted as a second one, Redo puts an undone toolbox drop back on the panel, and drops work beside a NumericUpDown.</summary>
+        /// <summary>SD6: toolbox drops are placed on the panel and undone by the Undo key, a copied control is pasted as a second one, Redo puts an undone toolbox drop back on the panel, and drops work beside a NumericUpDown.</summary>
         [Fact]
         public void Copied_controls_are_pasted_and_undone_drops_redone()
         {
@@ -46,6 +25,7 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(2, panel.Controls.Count);
 
             toolbox.AddToPanel(new ToolboxItem(typeof(TextBox)));
+            Assert.True(surface.IsModified);
             DesignerProject.Call(main, "ProcessShortcuts", "Undo");
             Assert.Equal(2, panel.Controls.Count);
             DesignerProject.Call(main, "ProcessShortcuts", "Redo");

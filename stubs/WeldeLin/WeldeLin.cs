@@ -53,10 +53,12 @@ namespace WeldeLin
 
     /// <summary>
     /// Turns a formula over named values into a C# expression. Each name found in the list becomes
-    /// variables[k] (see ArrayName), k its position in the list; a mathematical function name (sin, sqrt, pow, ...)
-    /// becomes the System.Math member, pi becomes Math.PI; whole numbers become double literals so
-    /// that 1/2 is 0.5; any other text is kept as written. Names may hold letters, digits, '_' and
-    /// '%'. With the list [gain, %B], "gain*sqrt(%B)/2" gives "variables[0]*Math.Sqrt(variables[1])/2.0".
+    /// variables[k] (see ArrayName), k its position in the list; an entry that opens a parenthesis
+    /// ("sizeof(buf") stands for its text up to the closing one ("sizeof(buf)"). A mathematical
+    /// function name (sin, sqrt, pow, ...) becomes the System.Math member, pi becomes Math.PI; whole
+    /// numbers become double literals so that 1/2 is 0.5; any other text is kept as written. Names
+    /// may hold letters, digits, '_' and '%'. With the list [gain, %B, sizeof(buf], "gain*sqrt(%B)/2"
+    /// gives "variables[0]*Math.Sqrt(variables[1])/2.0" and "sizeof(buf)/8" gives "variables[2]/8.0".
     /// </summary>
     public static class DumbFunctionParser
     {
@@ -117,8 +119,14 @@ namespace WeldeLin
                     while (i < text.Length && IsNameChar(text[i]))
                         i++;
                     string name = text.Substring(start, i - start);
-                    int index = variables == null ? -1 : variables.IndexOf(name);
                     bool member = start > 0 && text[start - 1] == '.';
+                    int close = i < text.Length && text[i] == '(' && !member ? text.IndexOf(')', i) : -1;
+                    if (close > i && variables != null && variables.Contains(text.Substring(start, close - start)))
+                    {
+                        name = text.Substring(start, close - start);
+                        i = close + 1;
+                    }
+                    int index = variables == null ? -1 : variables.IndexOf(name);
                     if (index >= 0 && !member)
                         sb.Append(ArrayName + "[" + index.ToString(CultureInfo.InvariantCulture) + "]");
                     else if (equation && !member)

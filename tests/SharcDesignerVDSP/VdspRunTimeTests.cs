@@ -105,7 +105,7 @@ namespace SharcTests.SharcDesignerVDSP
             Directory.CreateDirectory(dir);
             string stu = MakeRunTimeProject(dir, "RtMix"), dll = Path.Combine(dir, "RtMix.dll");
             File.WriteAllText(stu, File.ReadAllText(stu).Replace("<Variable name=\"vol\" value=\"0.5\" />", "<Variable name=\"vol\" value=\"0.5\" /><Variable name=\"trim\" value=\"2\" />")
-                .Replace("function=\"vol*2\"", "function=\"pow(2,-3)\"").Replace("function=\"0.25\"", "function=\"vol*2 + trim/4\""));
+                .Replace("function=\"vol*2\"", "function=\"pow(2,-3)\"").Replace("function=\"0.25\"", "function=\"vol*2 + trim/4 + sizeof(buf)/8\"").Replace("function=\"16\"", "function=\"sizeof(buf)*4\""));
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(SharcDesignerMain).Assembly.CodeBase).LocalPath
                 + "\" \"" + stu + "\" \"" + dll + "\" false") { UseShellExecute = false };
             using (Process batch = Process.Start(start))
@@ -121,12 +121,15 @@ namespace SharcTests.SharcDesignerVDSP
             ((IList)proxy.GetType().GetField("Algorithms").GetValue(proxy)).Add(alg);
 
             // Moving the panel's slider (assigned to vol) rewrites level (fixed 5.27) from
-            // vol*2 + trim/4; gain, with no variable, is not.
+            // vol*2 + trim/4 + sizeof(buf)/8 (buf 4 words); gain, with no variable, is not.
             cell.FixedControls = cell.iCellFixedConfigure(new FixedArgument());
             ((MyHSlider)((Control)cell.FixedControls).Controls[0]).Value = 3;
             FixInt32Package level = (FixInt32Package)Assert.Single(capture.Written);
             Assert.Equal(new[] { 1, 27 }, new[] { (int)level.address, level.FixInt.Size.Fraction });
-            Assert.Equal(6.5, level.DoubleValue);
+            Assert.Equal(7.0, level.DoubleValue);
+            // A buffer of 16 words through the cell rewrites level and grows the state memory.
+            cell.GetType().GetMethod("set_buf").Invoke(cell, new object[] { 16.0 });
+            Assert.Equal(new[] { 8.5, 64 }, new[] { ((FixInt32Package)capture.Written[1]).DoubleValue, alg.SizeState32Mem });
         }
     }
 }

@@ -130,9 +130,10 @@ namespace SharcHostExample
         }
 
         /// <summary>
-        /// Chains the algorithms (Class or Class=v1,v2 to hand values to ReceiveData) on one IC,
-        /// each output pin linked to the next algorithm's input, reserves their resources and
-        /// compiles: block algorithms go to ReceiveOrderedBlockAlgorithms, the others to Compile.
+        /// Chains the algorithms (Class or Class=v1,v2 to hand values to ReceiveData; any other
+        /// name=answer picks that item of the IC's menu) on one IC, each one's free outputs wired
+        /// to the next one's inputs, reserves their resources and compiles: block algorithms go to
+        /// ReceiveOrderedBlockAlgorithms, the others to Compile.
         /// Once compiled, the values are handed again, so they land at the linked addresses.
         /// </summary>
         public static (Document doc, BaseIC ic, List<BaseAlgorithm> algs, bool failed) CompileDesign(string[] args)

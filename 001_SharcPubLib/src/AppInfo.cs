@@ -196,13 +196,13 @@ namespace SharcPubLib
                 if((Dsp as BaseSharcIC)._CodeGenVer > 0x20000000u)
                 {
                     retStr.Add(".SECTION/pm seg_pmco;");
-                    retStr.Add("call TransferOutBuffer_CH" + selectedchannel.ToString() + ";");
+                    retStr.Add("call TransferOutBuffer_CH" + selectedchannel + ";");
                     retStr.Add("jump (pc,0);");
                     retStr.Add("rts;");
                 }
                 else
                 {
-                    retStr.Add("bit set leg "+ selectedchannel.ToString() +"; //Connect to Output Channel with No:");
+                    retStr.Add("bit set leg "+ selectedchannel +"; //Connect to Output Channel with No:");
                 }
                 retStr.Add("bit clr leg "+((this.Pins[0]) as BasePin).Name+";");
                 retStr.Add("rti;");
@@ -425,6 +425,9 @@ namespace SharcPubLib
             (Dsp as IDSPSharcIC).MaxBitsteamChannels = Math.Max((Dsp as IDSPSharcIC).MaxBitsteamChannels, channel);
         }
 
+        // Index of the bitstream this block holds, or -1 when it holds none.
+        private int reservedBitstream = -1;
+
         /// <summary>
         /// Claims the lowest-indexed free bitstream and returns true, or false when all are used.
         /// With count zero, bitstream 0 must be free, otherwise the call fails without taking a
@@ -442,6 +445,7 @@ namespace SharcPubLib
                     continue;
 
                 (Dsp as IDSPSharcIC).Bitstreams()[i].used = true;
+                reservedBitstream = i;
                 return true;
             }
             return false;         
@@ -449,14 +453,14 @@ namespace SharcPubLib
 
         public override void ReturnResources()
         {
-            // Walks down from the last bitstream and frees only the highest-indexed used one, so
-            // with bitstreams 0 and 1 used a call frees 1 and leaves 0, the reverse of the
-            // lowest-first reservation order.
+            // Walks down from the last bitstream and frees only the one this block reserved,
+            // leaving bitstreams held by other blocks marked used.
             for (int i = (Dsp as IDSPSharcIC).Bitstreams().Length; i > 0; i--)
             {
-                if ((Dsp as IDSPSharcIC).Bitstreams()[i-1].used)
+                if (i-1 == reservedBitstream && (Dsp as IDSPSharcIC).Bitstreams()[i-1].used)
                 {
                     (Dsp as IDSPSharcIC).Bitstreams()[i-1].used = false;
+                    reservedBitstream = -1;
                     return;
                 }
             }

@@ -202,7 +202,7 @@ namespace SharcPubLib
                         else
                         {
                             arr.Add("PR_MIN_I" + i.ToString() + " = InputHead(autoBLOCK_SIZE, 2);");
-                            arr.Add("PostFix = PR_MIN_I;");
+                            arr.Add("PostFix = PR_MIN_I" + i.ToString() + ";");
                         }
                     }
                     else

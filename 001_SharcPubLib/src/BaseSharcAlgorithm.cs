@@ -1154,6 +1154,7 @@ namespace SharcPubLib
                SigmaMessageBox.Show("Minimum buffer size is 8 words", "Buffer Size", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
          }
+         myWnd.Dispose();
 
          try
          {

@@ -339,7 +339,6 @@ namespace SharcPubLib
                                                 invalidPlugIn.Add(li);
                                             }
                                         }
-                                        (algo as BaseSharcAlgorithm).bCorruptSerInfo = true;
                                         // Supported algorithms finish their four-entry record with
                                         // the loaded version prefixed by "Compiler Plugins".
                                         // Unsupported ones already added their last two entries.

@@ -248,7 +248,7 @@ namespace SharcPubLib
 			{
 				ArrayList depenceies = new ArrayList();
 
-				depenceies.Add("#ifndef");
+				depenceies.Add("#ifndef OFFSET"+SizeOffsetIO.ToString());
 				// The macro number is SizeOffsetIO, one past the last OFFSETi from
 				// ChannelOffsetMacros. Every "_process" is removed from Text before the suffix is
 				// appended, so SizeOffsetIO = 2 with Text "Gain_process" gives "#define OFFSET2

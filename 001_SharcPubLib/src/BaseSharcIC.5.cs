@@ -72,24 +72,28 @@ namespace SharcPubLib
 
                 CPlusPlusStyleConstructors.Add(this.Text.Replace(" ", "_") + "_CPlusPlusFunctionEnd:");
 
-                // This seg_pmco section gets no .ENDSEG of its own here. The label and the three
-                // scratch lines that follow are written into it.
+                CPlusPlusStyleConstructors.Add(".ENDSEG;");
+
+                // This seg_pmco section is closed after the three scratch lines. The label and the
+                // three scratch lines that follow are written into it.
                 CPlusPlusStyleConstructors.Add(".SECTION/PM seg_pmco;");
 
                 CPlusPlusStyleConstructors.Add(this.Text.Replace(" ", "_") + "_CPlusPlusEndTimedFunctions:");
 
                 CPlusPlusStyleConstructors.Add("NOP;");
 
-                // The number is formatted with plain ToString() and appended after the literal 0x
+                // The number is formatted as hexadecimal and appended after the literal 0x
                 // prefix.
-                CPlusPlusStyleConstructors.Add("_START_USR_SCRATCH:dm(0) = 0x" + nParamBufferOffset.ToString() + ";");
+                CPlusPlusStyleConstructors.Add("_START_USR_SCRATCH:dm(0) = 0x" + nParamBufferOffset.ToString("X") + ";");
                 // The value is 3 plus the number of entries in ConstantMacros plus ScratchMemSize
                 // plus SizeOffsetIO. With 2 macros, a ScratchMemSize of 10 and a SizeOffsetIO of
-                // 4, the line reads "_START_FWK_SCRATCH:dm(m8,i8) = 0x19;".
-                CPlusPlusStyleConstructors.Add("_START_FWK_SCRATCH:dm(m8,i8) = 0x" + (3 + ConstantMacros.Count + ScratchMemSize + SizeOffsetIO).ToString() + ";");
+                // 4, the line reads "_START_FWK_SCRATCH:dm(m8,i8) = 0x13;".
+                CPlusPlusStyleConstructors.Add("_START_FWK_SCRATCH:dm(m8,i8) = 0x" + (3 + ConstantMacros.Count + ScratchMemSize + SizeOffsetIO).ToString("X") + ";");
                 // Unlike the framework scratch line, this one uses ScratchExtPreMemSize alone,
                 // with no constant offset added.
-                CPlusPlusStyleConstructors.Add("_START_EXT_PRE_SCRATCH:dm(m8,i8) = 0x" + ScratchExtPreMemSize.ToString() + ";");
+                CPlusPlusStyleConstructors.Add("_START_EXT_PRE_SCRATCH:dm(m8,i8) = 0x" + ScratchExtPreMemSize.ToString("X") + ";");
+
+                CPlusPlusStyleConstructors.Add(".ENDSEG;");
 
                 return CPlusPlusStyleConstructors;
             }

@@ -107,6 +107,8 @@ namespace SharcPubLib
                 compileroutput.Add("IO ERROR: " + exception.Message);
                 return false;
             }
+            try
+            {
             // Null lists are treated as empty, so the loops below need no null checks.
             if (streamalgo == null)
             {
@@ -816,14 +818,14 @@ namespace SharcPubLib
                         writer.WriteLine(ModuleMacro("#define " + ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Name + " " + nullLinkAddress.ToString()));
                     }
                     // Each active linked output's buffer address is the block area base plus its
-                    // slot times BlockSize; a base of 500, slot 2 and BlockSize 64 give 628.
-                    // slotBlockSize keeps the last such BlockSize and later sizes the slot area.
+                    // slot times GlobalBlockSize; a base of 500, slot 2 and GlobalBlockSize 64 give 628.
+                    // slotBlockSize keeps GlobalBlockSize and later sizes the slot area.
                     if ((((((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Direction == BasePin.PinDirection.Output) && (((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Link != null)) && ((algo as BaseSharcAlgorithm).Pins[i] as BasePin).Active))
                     {
                         int index = (int) linkIndices[((algo as BaseAlgorithm).Pins[i] as BasePin).Link.Name];
                         int slot = linkSlots[index];
-                        this.MemOffsets.Add((uint) (this.StateBuffer32Size + (slot * (algo as BaseAlgorithm).BlockSize)));
-                        slotBlockSize = (algo as BaseAlgorithm).BlockSize;
+                        this.MemOffsets.Add((uint) (this.StateBuffer32Size + (slot * this.GlobalBlockSize)));
+                        slotBlockSize = (int) this.GlobalBlockSize;
                     }
                 }
                 // External modules bring their own loop code, and their init code only when they
@@ -1001,9 +1003,9 @@ namespace SharcPubLib
                     feedbackCount++;
                 }
             }
-            // memory_variables.h is always written under the IC-name\document folder, relative to
+            // memory_variables.h is written in the same folder as SPORTIO.dcf, relative to
             // workDir.
-            FileStream varStream = new FileStream(base.Name + @"\" + docName + @"\memory_variables.h", FileMode.Create, FileAccess.Write);
+            FileStream varStream = new FileStream(((workDir != (Directory.GetParent(workDir).FullName + @"\" + base.Name + @"\" + docName)) ? (base.Name + @"\" + docName + @"\") : "") + @"memory_variables.h", FileMode.Create, FileAccess.Write);
             StreamWriter varWriter = new StreamWriter(varStream);
             // Recorded 32-bit state offsets leave out the 3 words, constant macros and IO offset
             // that come before module state, so stateOffset is added back when they are written
@@ -1445,6 +1447,11 @@ namespace SharcPubLib
             writer.WriteLine("#define SIZE48_LOCSMEM	 // scratch memory");
             writer.Close();
             return true;
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
     }
 }

@@ -222,7 +222,7 @@ namespace SharcPubLib
             }
             // Trailing lines are added, less one: with six lines (0 to 5) in the example,
             // count_start is 2, so cycles = 13 + 2 - 1 = 14, while the return value stays 13.
-            cycles1.cycles = offset + count_start - 1;
+            cycles1.cycles = ss.Count() > 1 ? offset : offset + count_start - 1;
             // Variable-count text is appended rather than replaced, so repeated calls on the same
             // cycleInfo collect it.
             cycles1.varinfo += var;

@@ -311,14 +311,14 @@ namespace SharcPubLib
 					// Only if we really need more, pins...
 					if(algcur.GetCurrentOutputPins != n)
 					{
-						// When the output pin counts differ, n further output pins are created.
+						// When the output pin counts differ, the missing output pins up to n are created.
 						// Each is named outpin_ followed by the part ID, the cell index and the
 						// pin count after adding. Example: with part 5, cell index 0 and one pin
 						// already present, the new pin becomes outpin_5.0.2.
 						BasePin.PinDirection d = BasePin.PinDirection.Output;
 						BasePin p;
 						String s = "outpin_" + cellNew.PartID + "." + algcur.CellIndex.ToString();
-						for (int i=0;i<n;i++)
+						for (int i=algcur.GetCurrentOutputPins;i<n;i++)
 						{
 							p = algcur.MakePin(d,BasePin.PinSignal.ByRef,BasePin.PinData.Single);
 							algcur.AddPin(p);

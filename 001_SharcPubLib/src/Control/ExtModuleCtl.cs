@@ -160,9 +160,10 @@ namespace SharcPubLib.Control
         {
             // Example: shrinking 10 to 6 keeps values 0 to 5; growing 6 to 10 keeps 0 to 5 and
             // leaves 6 to 9 at zero. Equal lengths do nothing and raise no events. NumValues is
-            // not updated here.
+            // updated to the new count.
             if (number != _values.Length)
             {
+                _numValues = number;
                 double[] oldvalues = new double[_values.Length];
                 // save the old values, but make a new value's array 
                 for (int i = 0; i < _values.Length; i++)

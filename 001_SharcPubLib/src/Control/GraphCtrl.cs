@@ -172,6 +172,11 @@ namespace SharcPubLib.Control
 			{
 				components.Dispose();
 			}
+			if( disposing && oGraphics != null )
+			{
+				oGraphics.Dispose();
+				oGraphics = null;
+			}
 			base.Dispose( disposing );
 		}
 
@@ -406,7 +411,7 @@ namespace SharcPubLib.Control
 	
 
 			int scaledValue = (int)(dGraphHorScale * (this.dMaxData - this.dMinData));
-			for(int i=0; i<pbGraph.Width; i++)
+			for(int i=0; i<aGraphData.Length; i++)
 			{
 				aGraphData[i] = scaledValue;
 			}
@@ -425,7 +430,7 @@ namespace SharcPubLib.Control
 			{	
 				if(load > this.dMaxData)
 				{
-					DisplayValue = System.Convert.ToInt32(this.dMaxData);
+					DisplayValue = 0;
 				}
 				else
 				{
@@ -433,20 +438,21 @@ namespace SharcPubLib.Control
 				}
 				int newScaledValue = (int)(dGraphHorScale * DisplayValue);
 
-				for (int i=(1); i<pbGraph.Width; ++i)
+				for (int i=(1); i<aGraphData.Length; ++i)
 				{
 					this.aGraphData[i-1] = aGraphData[i];
 				}
-				aGraphData[pbGraph.Width-1] = newScaledValue;
+				aGraphData[aGraphData.Length-1] = newScaledValue;
 				// Drawing goes straight to the box's surface through the Graphics stored in Init,
 				// joining each column to the one before it.
 				oGraphics.Clear(System.Drawing.Color.Black);
-				for (int i=(1); i<pbGraph.Width; ++i)
+				for (int i=(1); i<aGraphData.Length; ++i)
 				{
 					oGraphics.DrawLine(CPULoad, i, aGraphData [i], i-1, aGraphData[i-1]);
 
 				}
 			}
+			CPULoad.Dispose();
 		}
 
 		private void Init()

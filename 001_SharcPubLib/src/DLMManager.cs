@@ -348,13 +348,20 @@ namespace SharcPubLib
             }
             if (!this.SetSectionAddress(hAddressTable))
             {
+                this.CloseHandle();
                 return false;
             }
             if (!this.SetAddressForDefaultSections())
             {
+                this.CloseHandle();
                 return false;
             }
-            return this.Relocate();
+            if (!this.Relocate())
+            {
+                this.CloseHandle();
+                return false;
+            }
+            return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

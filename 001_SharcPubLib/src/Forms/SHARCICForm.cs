@@ -820,11 +820,11 @@ namespace SharcPubLib.Forms {
 				
 				//	Remove the comment and white spaces.
 				if ( sCopy.StartsWith("On Load MIPS - ") == true )
-					sCopy			= sCopy.Substring(11,sCopy.Length - 11);
+					sCopy			= sCopy.Substring(15,sCopy.Length - 15).Trim();
 				else if ( sCopy.StartsWith("Peak MIPS     - ") == true )
-					sCopy			= sCopy.Substring(12,sCopy.Length - 12);
+					sCopy			= sCopy.Substring(16,sCopy.Length - 16).Trim();
 				else if ( sCopy.StartsWith("Version       - ") == true )
-					sCopy			= sCopy.Substring(10,sCopy.Length - 10);
+					sCopy			= sCopy.Substring(16,sCopy.Length - 16).Trim();
 			
 				//	Copy the String out to the clipboard.
 				Clipboard.SetText(sCopy.ToString());
@@ -891,7 +891,7 @@ namespace SharcPubLib.Forms {
                     if (nTempByte[i] <= 15)
                         this.sRdMemVal += "0";
 
-					this.sRdMemVal		+= nTempByte[i].ToString("00");
+					this.sRdMemVal		+= nTempByte[i].ToString("X");
 				}
 				// The finished row is "0x", the current address box text, five spaces and the
 				// value built above.

@@ -40,7 +40,7 @@ namespace SharcPubLib.Forms
         private void Init()
         {
             //' Prozessorbezeichnung setzen
-            this.Processor = "ADSP-2137x";
+            this.Processor = "ADSP-2146x";
 
             //'VISA-Auswahl freigeben
             this.EnableVISASelection = true;

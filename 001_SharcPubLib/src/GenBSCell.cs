@@ -144,7 +144,7 @@ namespace SharcPubLib
         }
 
         // Refills the drop-down. The current selection goes first, then every reported resource
-        // that is not that same object. With no selection, the first item is chosen.
+        // that is not equal to it. With no selection, the first item is chosen.
         public void UpdateControl(object sender, EventArgs evt)
         {
             if (DesignMode)
@@ -162,15 +162,15 @@ namespace SharcPubLib
                 if (o.ToString().Length > l_longest.Length)
                     l_longest = o.ToString();
 
-                // Both operands are typed object, so this compares references.
-                if (o != cur)
+                // Compares values, so a resource equal to the selection is skipped.
+                if (!Equals(o, cur))
                     ((GenBSIPCtl)controlarr[0]).Items.Add(o);
             }
 
             GenBSIPCtl c = controlarr[0] as GenBSIPCtl;
             if (cur != null)
                 c.SelectedItem = (string)cur;
-            else
+            else if (c.Items.Count > 0)
                 c.SelectedItem = (string)((GenBSIPCtl)controlarr[0]).Items[0];
         }
 

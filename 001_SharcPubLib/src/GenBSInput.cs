@@ -235,11 +235,12 @@ namespace SharcPubLib {
 					(Dsp as IDSPSharcIC).Bitstreams()[i].used = true;
                     // Ignores b and takes the lowest free slot, remembering it so that
                     // ReturnResources frees this slot. When every slot is used, it returns false
-                    // and _selbschannel keeps its old value.
+                    // and _selbschannel is reset to -1.
                     _selbschannel = i;
 					return true;
 				}
 			}
+			_selbschannel = -1;
 			return false;
 		}
 

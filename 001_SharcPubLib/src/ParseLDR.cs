@@ -71,14 +71,14 @@ namespace SharcPubLib
             Int32 x = 0; //header
             Int32 y = 0; //size                                                          
 
-            while(i < bytearray.Length - 1)
+            while(i <= bytearray.Length - 12)
             {
                 x = BitConverter.ToInt32(bytearray, i);     //LDR Block Header
 
                 if (x == FINAL_INIT) { break; }
                 // Returns instead of breaking on an unknown tag, because without its word width
                 // the block's length cannot be worked out.
-                if (x > dataSize.Length - 1) { return; }
+                if (x < 0 || x > dataSize.Length - 1) { return; }
 
                 y = BitConverter.ToInt32(bytearray, i + 4); //LDR block byte count    
                 Int32 dummy = BitConverter.ToInt32(bytearray, i + 8); //LDR block byte address 

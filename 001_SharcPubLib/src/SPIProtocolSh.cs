@@ -295,8 +295,8 @@ namespace SharcPubLib
                 }
 
                 // Each pass packs four bytes with the first as most significant. For 8 bytes the
-                // loop runs at i = 0 and 4, then stops at 8 because 8 is not below 6.
-                for (i = 0; i < (nDataLen - 2); i += 4) /* leaving last 2 bytes */
+                // loop runs at i = 0 and 4, then stops at 8 because 8 + 3 is not below 8.
+                for (i = 0; (i + 3) < nDataLen; i += 4) /* whole four-byte groups only */
                 {
 
                     uint packetValue = (uint)(pack.values[i + 3] + (pack.values[i + 2] << 8) +

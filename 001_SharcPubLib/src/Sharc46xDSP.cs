@@ -707,8 +707,8 @@ namespace SharcPubLib
                 (regwin as Sharc2146xReg).io_value_changed += new EventHandler(regwin_io_value_changed);
             }
 
-            // Expects forms to have been created by GetICForms, since its first slot is read here.
-            if (forms[0] != null)
+            // Forms may not have been created by GetICForms yet, so it is checked before its first slot is read.
+            if (forms != null && forms[0] != null)
             {
                 (forms[0] as Sharc2146xReg).io_value_changed -= new EventHandler(regwin_io_value_changed);
                 (forms[0] as Sharc2146xReg).UpdateEntries(ControlArr, true, 0);
@@ -967,7 +967,7 @@ namespace SharcPubLib
             {
                 compileroutput.Add("\nThe design is associated with Serial Port No " + _SSnID.ToString() + ". Program would work on any part connected to that serial port number");
             }
-            if (ret == true)
+            if (ret == false)
             {
                 compileroutput.Add("\nClick on the \"Program IC\" button to program the target hardware.");
             }

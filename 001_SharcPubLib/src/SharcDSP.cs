@@ -784,9 +784,8 @@ namespace SharcPubLib
                 (regwin as Sharc2136xReg).UpdateEntries(ControlArr, true, 0);
                 (regwin as Sharc2136xReg).io_value_changed += new EventHandler(regwin_io_value_changed);
             }
-            // forms must already exist, created by GetICForms, because forms[0] is read here
-            // without a null check on forms itself.
-            if (forms[0] != null)
+            // forms is created by GetICForms; until then there is no cached form to update.
+            if (forms != null && forms[0] != null)
             {
                 (forms[0] as Sharc2136xReg).io_value_changed -= new EventHandler(regwin_io_value_changed);
                 (forms[0] as Sharc2136xReg).UpdateEntries(ControlArr, true, 0);

@@ -417,6 +417,11 @@ namespace SharcPubLib
                                 // get the 'other' port or this link
                                 // don't have enough info to call SetFS yet
                                 BasePin pinTemp = (BasePin)currlnk.GetOtherPort(pin);
+                                if (pinTemp.Algorithm.FS != this.FS && pinTemp.Algorithm.HasFSBeenSet == true)
+                                {
+                                    bHasAllLinks = false;
+                                    continue;
+                                }
                                 // set "other" algorithm's FS
                                 pinTemp.Algorithm.HasFSBeenSet = true;
                                 // The neighbour is marked as set before the recursive call, so the

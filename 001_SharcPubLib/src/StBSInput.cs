@@ -232,16 +232,17 @@ namespace SharcPubLib
 		public override void ReturnResources()
 		{
 			if (_selbschannel == -1) {return ;}
-			// Walks the table from the last entry to the first and clears the used flag on every
-			// stream marked used.
+			// Walks the table from the last entry to the first and clears the used flag on the
+			// stream this block claimed.
 			int i = (Dsp as IDSPSharcIC).Bitstreams().Length;
 			for (; i > 0; i--)
 			{
-				if ((Dsp as IDSPSharcIC).Bitstreams()[i-1].used)
+				if (i-1 == _selbschannel && (Dsp as IDSPSharcIC).Bitstreams()[i-1].used)
 				{
 					(Dsp as IDSPSharcIC).Bitstreams()[i-1].used = false;
 				}
 			}
+			_selbschannel = -1;
 		}
 		
 		public override void ReceiveData(ArrayList dataarr, int repcount)

@@ -135,7 +135,7 @@ namespace SharcPubLib
                             bc.AddAlgorithm(_tAlg, _sDspName);
                             ((ISplTConnection)bc.AlgStack[Lastindex]).ChangeSelection(_sPinType);
                             ibp1 = new SplTCellP(BasePin.PinDirection.Input, ((ISplTConnection)bc.AlgStack[Lastindex]).PinSignal, ((ISplTConnection)bc.AlgStack[Lastindex]).PinData, 0);
-                            ((SplTConnectionAlg)bc.AlgStack[0]).AddPin((BasePin)ibp1);
+                            ((SplTConnectionAlg)bc.AlgStack[Lastindex]).AddPin((BasePin)ibp1);
                             ibp2 = new SplTP(BasePin.PinDirection.Output, ((ISplTConnection)bc.AlgStack[Lastindex]).PinSignal, ((ISplTConnection)bc.AlgStack[Lastindex]).PinData, 0);
                             ((SplTConnectionAlg)bc.AlgStack[Lastindex]).AddPin((BasePin)ibp2);
                             bc.Location = pt;

@@ -874,6 +874,7 @@ namespace SharcDesigner
                 GrowthMode = reader.ReadElementString("Growth_Mode");
                 // Max is set before Min on purpose: with both at 1 and a file holding max 8, min
                 // 4, setting min first would be clamped back to 1 by RestrictMinGrowthCount.
+                nudMinGthCnt.Value = nudMinGthCnt.Minimum;
                 nudMaxGthCnt.Value = Convert.ToInt32(reader.ReadElementString("Growth_Max_Growth_Count"));
                 nudMinGthCnt.Value = Convert.ToInt32(reader.ReadElementString("Growth_Min_Growth_Count"));
                 // Clamped to _inputPins and _outputPins, so the host must set the pin limits

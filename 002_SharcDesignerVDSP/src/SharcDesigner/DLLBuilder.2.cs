@@ -60,11 +60,11 @@ namespace SharcDesigner
                 // text is written out verbatim.
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.ComponentModel.Designer", new CodeAttributeArgument(new CodeSnippetExpression("typeof(FPGACELLLib.CimCellDesigner), typeof(System.ComponentModel.Design.IDesigner)"))));
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.ComponentModel.DisplayName", new CodeAttributeArgument(new CodePrimitiveExpression(m_dllInfo.cellfriendlyName))));
-                ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Diagnostics.DebuggerNonUserCode", new CodeAttributeArgument(new CodePrimitiveExpression(false))));
+                ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Diagnostics.DebuggerNonUserCode"));
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Diagnostics.DebuggerStepThrough"));
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Serializable"));
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.ComponentModel.DesignerCategory"));
-                ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Xml.Serialization.XmlInclude", new CodeAttributeArgument(new CodeSnippetExpression("typeof(" + m_dllInfo.stackType))));
+                ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Xml.Serialization.XmlInclude", new CodeAttributeArgument(new CodeSnippetExpression("typeof(" + m_dllInfo.stackType + ")"))));
                 // The typeof text is built by concatenation, so m_cellTypeName is inserted
                 // unescaped and must be a valid C# type name.
                 ctdCell.CustomAttributes.Add(new CodeAttributeDeclaration("System.Xml.Serialization.XmlInclude", new CodeAttributeArgument(new CodeSnippetExpression("typeof(" + m_cellTypeName + ")"))));

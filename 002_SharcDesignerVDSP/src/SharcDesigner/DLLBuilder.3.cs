@@ -161,8 +161,8 @@ namespace SharcDesigner
             if (aInputData != null)
             {
                 // The byte array is declared inside the getter under a name built from the
-                // property name: property Dlm gives arrShowDlm.
-                string sLine = "byte[] arrShow" + strPropertyName + " = new byte[] { ";
+                // property name: property Dlm gives arrShowDlmFlat.
+                string sLine = "byte[] arrShow" + strPropertyName + "Flat = new byte[] { ";
                 int split = 0;
                 // arr_len counts the bytes placed on the current source line since the last break.
                 int arr_len = 0;
@@ -197,7 +197,7 @@ namespace SharcDesigner
                 // The flat array is then wrapped as the only row of a jagged byte[][] that is also
                 // named after the property.
                 sbLines.AppendLine("byte[][] arrShow" + strPropertyName + " = new byte[][] { ");
-                sbLines.AppendLine("arrShow" + strPropertyName + " };");
+                sbLines.AppendLine("arrShow" + strPropertyName + "Flat };");
                 // All the lines go in as one snippet, so the declarations end up in the getter
                 // body ahead of the return statement.
                 rProp.GetStatements.Add(new CodeSnippetExpression(sbLines.ToString()));

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
+using System.Globalization;
 
 using System.CodeDom;
 using System.CodeDom.Compiler;
@@ -50,9 +51,9 @@ namespace SharcDesigner
             if (!(pack32.data is string))
             {
                 if (pack32 is FloatPackage) //now supports both float and fix types
-                    sbGob.AppendLine("  INIT_flt_val = " + (pack32 as FloatPackage).DoubleValue+";");
+                    sbGob.AppendLine("  INIT_flt_val = " + (pack32 as FloatPackage).DoubleValue.ToString(CultureInfo.InvariantCulture)+";");
                 else
-                    sbGob.AppendLine("  INIT_flt_val = " + (pack32 as FixInt32Package).DoubleValue+";");
+                    sbGob.AppendLine("  INIT_flt_val = " + (pack32 as FixInt32Package).DoubleValue.ToString(CultureInfo.InvariantCulture)+";");
             }
             else
             {
@@ -131,7 +132,7 @@ namespace SharcDesigner
                 sbGoarr.AppendLine( "  " + sPackName + "fnum=\"" + packarray.parameterName + "\"; /*OML=" + arr.DoubleValues.Length + "*/ " );
                 vstr = "  INIT_VEC[" + arr.DoubleValues.Length + "] = {";
                 foreach (double d in arr.DoubleValues)
-                    vstr += d.ToString() + ",";
+                    vstr += d.ToString(CultureInfo.InvariantCulture) + ",";
             }
             else
             {
@@ -140,13 +141,13 @@ namespace SharcDesigner
                                     + (arrfix.FixIntArray.Size.Fraction) + ",VecLen="+ arrfix.DoubleValues.Length + "*/ " );
                 vstr = "  INIT_" + sPackName + "[" + arrfix.DoubleValues.Length + "] = {";
                 foreach (double d in arrfix.DoubleValues)
-                    vstr += d.ToString() + ",";
+                    vstr += d.ToString(CultureInfo.InvariantCulture) + ",";
             }
 
             vstr = vstr.TrimEnd(new char[] { ',' });
             vstr += "};";
             sbGoarr.AppendLine(vstr);
-            sbGoarr.AppendLine("  " + sPackName + "size= DFVecLen"); 
+            sbGoarr.AppendLine("  " + sPackName + "size= DFVecLen;"); 
             sbGoarr.AppendLine( "  " + sPackName + "= " + packarray.parameterName + ";");
             sbGoarr.AppendLine("  " + sPackName + "var_str=2;");
             if (m_dllInfo.aGrowthInfoA.CtrlGrowable)
@@ -273,7 +274,7 @@ namespace SharcDesigner
         private CodeMemberProperty GenerateRTParamValue(KeyValuePair<string, double> kvp)
         {
             CodeMemberProperty rtProp = new CodeMemberProperty();
-            string strGetBody = String.Format(" return {0};",kvp.Value);
+            string strGetBody = String.Format(CultureInfo.InvariantCulture, " return {0};",kvp.Value);
 
             List<string> sizeParamDependencies = m_dllInfo.rtSizeParamDependencies[kvp.Key];
 
@@ -300,7 +301,7 @@ namespace SharcDesigner
                 }
             }
 
-            rtProp.Name = kvp.Key;
+            rtProp.Name = kvp.Key.Replace(" ", "_");
             rtProp.Attributes = MemberAttributes.Public;
             rtProp.Type = new CodeTypeReference("System.Double");
             rtProp.HasGet = true;
@@ -348,7 +349,7 @@ namespace SharcDesigner
 
 
             CodeMemberMethod rtLengthMethod = new CodeMemberMethod();
-            rtLengthMethod.Name = "Get_RTBuffLength_" + kvp.Key;
+            rtLengthMethod.Name = "Get_RTBuffLength_" + kvp.Key.Replace(" ", "_");
             rtLengthMethod.Attributes = (System.CodeDom.MemberAttributes)(MemberAttributes.Public | MemberAttributes.Final);
             rtLengthMethod.ReturnType = new CodeTypeReference(typeof(void));
             rtLengthMethod.Statements.Add(new CodeSnippetStatement(strGetBody));

@@ -30,14 +30,14 @@ namespace SharcDesigner
 						new CodeParameterDeclarationExpression("int (unsigned)", "externalSize");
 			StringBuilder sb = new StringBuilder();
 
-			sb.AppendLine("\t\t" + "int sumLength;");
+			sb.AppendLine("\t\t" + "int sumLength = 0;");
 			// Both tables are indexed by the key, so the key must be present in each of them.
 			List<string> depGrd =
 				m_dllInfo.rtBufferDependencies[kvp.Key];
 			List<string> depSize =
 				m_dllInfo.rtSizeBufferDependencies[kvp.Key];
 			// The control search runs only when the key has at least one dependency and is none of
-			// the four reserved names; otherwise the body holds just the sumLength declaration.
+			// the four reserved names; otherwise the body holds just the sumLength declaration and return.
 			if ((depSize.Count > 0 || depGrd.Count > 0)
 				&& (!(kvp.Key == "input") && !(kvp.Key == "output")
 				&& !(kvp.Key == "sampling_rate") && !(kvp.Key == "system_period")))
@@ -50,12 +50,14 @@ namespace SharcDesigner
 						rtControlAssignments[j]._controlTypeName == "SR_PIN_CONTROL") &&
 						rtControlAssignments[j]._rtControlName == kvp.Key)
 					{
-						// Replacing the builder drops the earlier declaration line; for control
+						// The builder is rebuilt from the earlier declaration line; for control
 						// "gain", ctrlName "ctl" and property "len" the added line reads
 						// "sumLength += ((int)gain[i].ctl->len);".
-						sb = new StringBuilder();
+						sb = new StringBuilder(sb.ToString());
 						sb.AppendLine("\t\t" + "int i;");
 						sb.AppendLine("\t\t" + "sumLength = 0;");
+						sb.AppendLine("\t\t" + "for (i = 0; i < externalSize; i++)");
+						sb.AppendLine("\t\t" + "{");
 						sb.AppendLine(string.Format("\t\t\t" +
 							"sumLength += ((int){1}[i].{3}->{2});",
 							rtControlAssignments[j]._controlTypeName,
@@ -67,6 +69,7 @@ namespace SharcDesigner
 					}
 				}
 			}
+			sb.AppendLine("\t\t" + "return sumLength;");
 			CodeMemberMethod cmeth = new CodeMemberMethod();
 			// Key "delay" yields a method get_delay taking the single parameter externalSize.
 			cmeth.Name = "get_" + kvp.Key;

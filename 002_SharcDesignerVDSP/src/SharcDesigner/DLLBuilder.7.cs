@@ -359,6 +359,7 @@ namespace SharcDesigner
                     _ctrlAssignments[dsgnrName] = assignDlg.AssignmentMap;
                 }
             }
+            assignDlg.Dispose();
         }
 
         /// <summary>

@@ -708,12 +708,14 @@ namespace SharcDesigner
 				Control ctrl = ie.Current as Control;
 
 				// Hands the selected control to the manager's dialog, where its assignments are
-				// edited. Any exception in this method is swallowed by the empty catch, so a
-				// failed assign leaves no trace.
+				// edited. Any exception in this method is rethrown with the method name, so a
+				// failed assign reaches DoAction with its cause.
 				_assignmentMgr.AssignmentDialog(ctrl);
 			}
-			catch
-			{}
+			catch (Exception excp)
+			{
+				throw new Exception("Exception in method DesignSurfaceExt.DoAssign().", excp);
+			}
 		}
 
 		/// <summary>

@@ -59,7 +59,7 @@ namespace SharcDesigner
 			// Example: with Button3 and Button5 present, the lowest suffix is 3, so Button2 is
 			// returned; with Button1 and Button2, the lowest is 1, so highest plus one gives
 			// Button3.
-			if (usedCount == 0) 
+			if (usedCount == 0 || lowestNum == Int32.MaxValue) 
 			{
 				return type.Name + "1";
 			}

@@ -2,7 +2,7 @@
  * Hands the designer ResX readers and writers per culture, all built over one shared memory stream
  * that is created on the first request. Reading Resources, disposing or finalizing closes and
  * disposes every cached reader and writer and empties both caches. After that, later requests
- * create fresh objects over the same stream.
+ * create fresh objects; a writer request replaces the closed stream with a new one.
  */
 using System;
 using System.IO;
@@ -65,7 +65,7 @@ namespace SharcDesigner
 				{
 					return null;
 				}
-				return ms.GetBuffer();
+				return ms.ToArray();
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace SharcDesigner
 			ResXResourceWriter writer = (ResXResourceWriter)writers[info];
 
 			if (writer == null) {
-				if (ms == null) {
+				if (ms == null || !ms.CanRead) {
 					ms = new MemoryStream();
 				}        
 				writer = new ResXResourceWriter(ms);

@@ -1063,7 +1063,8 @@ namespace SharcDesigner {
         }
 
         /// <summary>
-        /// PromptForSave returns true only when the user chose Cancel, which keeps the window open.
+        /// PromptForSave returns true when the user chose Cancel or the save did not complete, which
+        /// keeps the window open.
         /// </summary>
         private void AlgorithmDesigner_Project_Closing(object sender, FormClosingEventArgs e) {
             if (PromptForSave()) {
@@ -1580,7 +1581,7 @@ namespace SharcDesigner {
                 oSaveFileDialog.RestoreDirectory = true;
                 if (oSaveFileDialog.ShowDialog() != DialogResult.OK) {
                     try {
-                        File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + buildInfo.ctrlName + ".dll");
+                        File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), buildInfo.ctrlName + ".dll"));
                     }
                     catch
                     { ;}
@@ -1595,15 +1596,20 @@ namespace SharcDesigner {
 
         }
         /// <summary>
-        /// Any exception from the builder is swallowed, so a failed build gives no result to the
-        /// caller here.
+        /// An exception from the builder is shown to the user when messages are on, and is passed
+        /// on to the caller otherwise.
         /// </summary>
         private void CreateDLL(bool bDisplayMsg) {
             try {
                 DLLBuilder builder = new DLLBuilder(buildInfo, __DLL_Name, __DLL_Path);
                 builder.CreateDLL(bDisplayMsg);
             }
-            catch { ;}
+            catch (Exception ex) {
+                if (!bDisplayMsg) {
+                    throw;
+                }
+                SigmaMessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         /// <summary>
@@ -1715,7 +1721,9 @@ namespace SharcDesigner {
 				}
                 Directory.SetCurrentDirectory(Path.GetDirectoryName(open.FileName));
                 LoadData(open.FileName, true);
-                this.Text = "GUI Builder  -  " + Path.GetFileName(open.FileName);
+                if (currentdir == open.FileName) {
+                    this.Text = "GUI Builder  -  " + Path.GetFileName(open.FileName);
+                }
                 boolSaved = true;
             }
         }
@@ -1744,8 +1752,8 @@ namespace SharcDesigner {
         }
 
         /// <summary>
-        /// Does nothing when the file is missing. The current directory and the stored project path
-        /// are set before parsing, so they change even if the content fails to load.
+        /// Does nothing when the file is missing. The current directory is set before parsing;
+        /// when the content fails to load, the panes and the stored project path are reset.
         /// </summary>
         public void LoadData(string filename, bool dispmsg) {
             string s = "";
@@ -1807,7 +1815,14 @@ namespace SharcDesigner {
                     }
                     UpdateModuleProperty();
                 }
-                catch { ;}
+                catch (Exception ex) {
+                    textReader.Close();
+                    ClearAllWindowsAndSettings();
+                    if (dispmsg) {
+                        SigmaMessageBox.Show(Path.GetFileName(filename) + "  could not be loaded: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
+                    return;
+                }
                 textReader.Close();
                 this.Text = "GUI Builder  -  " + Path.GetFileName(filename);
             }
@@ -1897,8 +1912,8 @@ namespace SharcDesigner {
             }
         }
         /// <summary>
-        /// Returns true only when the user pressed Cancel; callers then abort. No question is shown
-        /// when nothing changed or warnings are off.
+        /// Returns true when the user pressed Cancel or the save did not complete; callers then
+        /// abort. No question is shown when nothing changed or warnings are off.
         /// </summary>
         private bool PromptForSave() {
             bool bCancel = false;
@@ -1913,7 +1928,8 @@ namespace SharcDesigner {
         }
 
         /// <summary>
-        /// Yes saves under a wait cursor, No goes on without saving, and only Cancel returns true.
+        /// Yes saves under a wait cursor, No goes on without saving; Cancel, or a save that did not
+        /// complete, returns true.
         /// </summary>
         private bool SavePrompt() {
             bool f = false;
@@ -1923,6 +1939,9 @@ namespace SharcDesigner {
                 Cursor.Current = Cursors.WaitCursor;
                 Save(false);
                 Cursor.Current = Cursors.Default;
+                if (!boolSaved) {
+                    f = true;
+                }
             }
             if (result == DialogResult.Cancel) {
                 f = true;

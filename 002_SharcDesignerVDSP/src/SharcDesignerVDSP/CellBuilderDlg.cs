@@ -253,6 +253,7 @@ namespace SharcDesignerVDSP
             extPre.TabIndex = 12;
             extPre.TabStop = true;
             extPre.UseVisualStyleBackColor = false;
+            extPre.CheckedChanged += new EventHandler(DataModified);
 
             singlePre.AutoSize = true;
             singlePre.Checked = true;
@@ -261,6 +262,7 @@ namespace SharcDesignerVDSP
             singlePre.TabIndex = 11;
             singlePre.TabStop = true;
             singlePre.UseVisualStyleBackColor = true;
+            singlePre.CheckedChanged += new EventHandler(DataModified);
 
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
@@ -396,8 +398,8 @@ namespace SharcDesignerVDSP
             }
         }
         /// <summary>
-        /// The setters go through the controls, so this raises ChangesMade for each text box and
-        /// stack button whose value actually changes.
+        /// The setters go through the controls, so this raises ChangesMade for each text box,
+        /// precision button and stack button whose value actually changes.
         /// </summary>
         public void ClearAll()
         {

@@ -218,6 +218,7 @@ namespace SharcDesignerVDSP
         private void setControlEvents(Control uiControl, string ctrlName)
         {
             string name = uiControl.GetType().FullName;
+            int firstNew = controlComboTemp.Items.Count;
 
             switch (name)
             {
@@ -372,7 +373,7 @@ namespace SharcDesignerVDSP
                     } break;
             }
 
-            for (int i = 0; i < controlComboTemp.Items.Count; i++)
+            for (int i = firstNew; i < controlComboTemp.Items.Count; i++)
             {
                 if ((controlComboTemp.Items[i] as AlgControlEventData)._isParamEvent == true)
                     controlCombo.Items.Add(controlComboTemp.Items[i]);

@@ -199,8 +199,8 @@ namespace SharcDesignerVDSP
             {
                 more = false;
                 // cnt is captured before the pass so controls appended during it are scanned on
-                // the next pass; only bindable children are appended and the Contains check keeps
-                // repeats out, so a pass that adds nothing ends the loop.
+                // the next pass; only bindable and grouping children are appended and the Contains
+                // check keeps repeats out, so a pass that adds nothing ends the loop.
                 int cnt = ctrls.Count;
                 for (int ii = 0; ii < cnt; ii++)
                 {
@@ -208,7 +208,7 @@ namespace SharcDesignerVDSP
                     {
                         foreach (Control ctrl in ctrls[ii].Controls)
                         {
-                            if (IsAssignableControlType(ctrl.GetType()) && !ctrls.Contains(ctrl))
+                            if ((IsAssignableControlType(ctrl.GetType()) || IsGroupControlType(ctrl.GetType())) && !ctrls.Contains(ctrl))
                             {
                                 ctrls.Add(ctrl);
                                 more = true;
@@ -382,6 +382,7 @@ namespace SharcDesignerVDSP
         /// <param name="reader">XML reader</param>
         public void Load(XmlTextReader reader)
         {
+            Dictionary<string, Dictionary<string, AlgControlEventData>> previous = new Dictionary<string, Dictionary<string, AlgControlEventData>>(_ctrlAssignments);
             try
             {
                 // Reading is positional: each Read and MoveToElement call steps over a node that
@@ -471,6 +472,8 @@ namespace SharcDesignerVDSP
             }
             catch
             {
+                _ctrlAssignments = previous;
+                throw;
             }
         }
     }

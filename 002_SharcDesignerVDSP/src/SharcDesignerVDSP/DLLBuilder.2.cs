@@ -20,6 +20,7 @@ using Microsoft.CSharp;
 using System.Drawing;
 using System.Diagnostics;
 using System.Text;
+using System.Globalization;
 
 using Infragistics.Win.UltraWinTabControl;
 
@@ -279,7 +280,7 @@ namespace SharcDesignerVDSP
 			Dictionary<string, double>.Enumerator rParm = m_dllInfo.rtParameters.GetEnumerator();
 			while (rParm.MoveNext())
 			{
-				string strParams = string.Format("\t\t\t\t\tm_proxy.{0} = {1};",
+				string strParams = string.Format(CultureInfo.InvariantCulture, "\t\t\t\t\tm_proxy.{0} = {1};",
 						 						rParm.Current.Key,
 						 						rParm.Current.Value);
 				sb.AppendLine(strParams);
@@ -341,7 +342,7 @@ namespace SharcDesignerVDSP
 					// RTRadioButton and RTCheckBox controls are fetched, not created. For
 					// rtControlName "on", type "RTCheckBox", controlName "chk" and propertyName
 					// "State", it emits rtControl_on = value.RTCheckBox.chk as State;, then sets
-					// DisplayName to "on_value_changed" and subscribes this.onValueChanged to
+					// DisplayName to "on_value_changed" and subscribes this.ControlValueChanged_on to
 					// OnStatusChanged. The // lines and indentation inside the verbatim string are
 					// copied into the output.
 					rtTypeDef = string.Format(@"			rtControl_{0} = value.{1}.{2} as {3};
@@ -349,7 +350,7 @@ namespace SharcDesignerVDSP
 					rtControl_{0}.DisplayName = ""{0}_value_changed"";
 
 					//subscribe to the rtControls' statuschanged event with the ControlValueChanged_cellpropname() method
-					rtControl_{0}.OnStatusChanged += new EventHandler(this.{0}ValueChanged);",
+					rtControl_{0}.OnStatusChanged += new EventHandler(this.ControlValueChanged_{0});",
 						rtControlAssignments[rtc]._rtControlName,
 						rtControlAssignments[rtc]._controlTypeName,
 						rtControlAssignments[rtc]._controlName,
@@ -412,7 +413,7 @@ namespace SharcDesignerVDSP
 			Dictionary<string, double>.Enumerator rParmm = m_dllInfo.rtParameters.GetEnumerator();
 			while (rParmm.MoveNext())
 			{
-				string strParams = string.Format("\t\t\t\t\tm_proxy.{0} = {1};",
+				string strParams = string.Format(CultureInfo.InvariantCulture, "\t\t\t\t\tm_proxy.{0} = {1};",
 												rParmm.Current.Key,
 												rParmm.Current.Value);
 				sb2.AppendLine(strParams);
@@ -474,7 +475,7 @@ namespace SharcDesignerVDSP
 					rtControl_{0}.DisplayName = ""{0}_value_changed"";
 
 					//subscribe to the rtControls' statuschanged event with the ControlValueChanged_cellpropname() method
-					rtControl_{0}.OnStatusChanged += new EventHandler(this.{0}ValueChanged);",
+					rtControl_{0}.OnStatusChanged += new EventHandler(this.ControlValueChanged_{0});",
 						rtControlAssignments[rtcc]._rtControlName,
 						rtControlAssignments[rtcc]._controlTypeName,
 						rtControlAssignments[rtcc]._controlName,

@@ -65,8 +65,8 @@ namespace SharcDesignerVDSP
                     }
                 }
             }
-            // No component of this type yet, so numbering starts at 1.
-            if (nameexcount == 0)
+            // No component of this type with a numeric suffix yet, so numbering starts at 1.
+            if (nameexcount == 0 || tmp == int.MaxValue)
             {
                 return dataType.Name + "1";
             }

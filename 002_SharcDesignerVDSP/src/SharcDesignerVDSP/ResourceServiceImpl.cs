@@ -104,7 +104,7 @@ namespace SharcDesignerVDSP
                 {
                     return null;
                 }
-                return this.ms.GetBuffer();
+                return this.ms.ToArray();
             }
         }
 
@@ -140,7 +140,7 @@ namespace SharcDesignerVDSP
             ResXResourceWriter writer = (ResXResourceWriter)writers[info];
             if (writer == null)
             {
-                if (ms == null)
+                if (ms == null || !ms.CanWrite)
                 {
                     ms = new MemoryStream();
                 }

@@ -45,7 +45,9 @@ namespace SharcDesignerVDSP
 
         public Type GetType(String name)
         {
-            return GetType(name, true);
+            // A name not found gives null, which the designer's serialization manager and host
+            // answer by trying Type.GetType themselves.
+            return GetType(name, false);
         }
 
         public Type GetType(String name, Boolean throwOnError)
@@ -156,7 +158,9 @@ namespace SharcDesignerVDSP
                 }
                 #endregion
                 // prevtype is still null here, so a name found in no referenced assembly yields
-                // null.
+                // null, or a TypeLoadException when throwOnError is set.
+                if (throwOnError)
+                    throw new TypeLoadException("Could not load type '" + name + "'.");
                 return prevtype;
             }
             else

@@ -61,21 +61,21 @@ namespace SharcPubLib
             retarr.Add("m1 = 1;");
             retarr.Add("l0 = 0;");
             retarr.Add("l1 = 0;");
-            retarr.Add("r0 = dm(i0,m0);");
+            retarr.Add("f4 = dm(i0,m0);");
             retarr.Add("l4 = 0;");
-            retarr.Add("f5 = dm(i0,m0);");
+            retarr.Add("f8 = abs f4;");
             // Integer division sets the loop count. For example, BlockSize 64 gives 64 / 4 - 1 =
             // 15 passes, and the instructions before and after the loop cover the rest. The label
             // uses Text to stay unique per block.
             retarr.Add("lcntr = " + (this.BlockSize / 4 - 1) + ", do " + Text + "_op_loop until lce;");
-            retarr.Add("f4 = abs f4;");
+            retarr.Add("f8 = abs f4;");
             retarr.Add("dm(i1, m1) = f8, f4 = dm(i0,m0);");
             retarr.Add("f4 = abs f4;");
-            retarr.Add(Text + "_op_loop: f10 = min f12, dm(i1, m1) = f0;");
+            retarr.Add(Text + "_op_loop: dm(i1, m1) = f4, f4 = dm(i0,m0);");
             retarr.Add("f4 = abs f4;");
             retarr.Add("dm(i1, m1) = f12, f8 = dm(i0,m0);");
             retarr.Add("dm(i1, m1) = f8, f4 = dm(i0,m0);");
-            retarr.Add("dm(i1, m1) = f16;");
+            retarr.Add("dm(i1, m1) = f4;");
             retarr.Add("nop;");
             // Only SHARC 46x targets get the second nop; other DSPs end on the single nop above.
             if (Dsp is ISharc46xDSP)

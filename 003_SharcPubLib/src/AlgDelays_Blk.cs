@@ -162,7 +162,7 @@ namespace SharcPubLib
                     myCodeArr.Add(".TAG PARA unsigned32 '" +Text+"_Delay';");
                     myCodeArr.Add(".TAG PARA unsigned32 '"+Text+"_MaxDelay';");
                     myCodeArr.Add(".TAG PARA unsigned32 '" +Text+"_RepCount';");
-                    myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_State' *" + (RepCount + 1) + ";");
+                    myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_State' *" + (RepCount * (MaxDelay + 2)) + ";");
                     // Here the buffer size is computed in C# rather than by the assembler. For
                     // RepCount 2 and MaxDelay 100 the tag reads "* 408", the same count as the
                     // buffer declaration.
@@ -296,7 +296,7 @@ namespace SharcPubLib
                     // RepCount.
                     myCodeArr.Add(".TAG REPEATS 0;");
                     myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_MaxDelay';");
-                    myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_State' * " + (MaxDelay + 1) + ";");
+                    myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_State' * " + (MaxDelay + 2) + ";");
                     myCodeArr.Add(".TAG PARA unsigned32 '" + Text + "_Buffer' * " + (2 * RepCount * (MaxDelay + 2)) + ";");
 
                     myCodeArr.Add("% .SECTION/DATA seg_pmco;");

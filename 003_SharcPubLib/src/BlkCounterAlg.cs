@@ -1,8 +1,8 @@
 /*
  * Block version of the counter that inherits everything from CounterAlg except its 32-bit state
  * size and its code. Code emits a fixed data segment with three variables and a program segment
- * whose loop count is the block size. Only the counter line and the final store take the block's
- * Text prefix.
+ * whose loop count is the block size. The counter line and the final store write the declared
+ * Count variable.
  */
 using System;
 using System.Collections;
@@ -71,9 +71,9 @@ namespace SharcPubLib
                 code.Add("dm(Temp32) = ax0;");
                 code.Add("i7 = Input;");
                 code.Add("m7 = 1;");
-                // The loop count comes from BlockSize; with a block size of 64 and Text "C1" this
-                // emits counter = 64; dm( C1Count) = ar;.
-                code.Add("counter = " + BlockSize + "; dm( " + Text + "Count) = ar;");
+                // The loop count comes from BlockSize; with a block size of 64 this
+                // emits counter = 64; dm( Count) = ar;.
+                code.Add("counter = " + BlockSize + "; dm( Count) = ar;");
                 code.Add("do ISQRc until ce;");
 
                 code.Add("ax0 = dm(i7,m7);");
@@ -83,7 +83,7 @@ namespace SharcPubLib
                 code.Add("ar=ax0+ay0;");
                 code.Add("dm(Temp32) = ar;");
 
-                code.Add(Text + "Count = ar;");
+                code.Add("ISQRc: dm(Count) = ar;");
 
                 code.Add(".ENDSEG;");
 

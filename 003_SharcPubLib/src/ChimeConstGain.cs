@@ -318,6 +318,7 @@ namespace SharcPubLib
                         arr.Add("       DM(Sine) = MR;");
                         arr.Add("       MR1 = DM(Cosine);");
                         arr.Add("       MR =  MR0 + MR1;");
+                        arr.Add("       cjmp (MR >= 0) (Cosine_positive);");
                         arr.Add("       MR = MR1 - MR0;");
                         arr.Add("   Cosine_positive:");
                         arr.Add("       DM(Cosine) = MR;");
@@ -347,9 +348,9 @@ namespace SharcPubLib
             int chimeStart;
             double pastFrequency, deltaFrequency;
             // The loop below reads freqIn up to index N-1, so the list needs N entries.
-            // ReceiveData leaves exactly that many; otherwise this pads the list up to the slope
-            // count.
-            while (((double[])arr[0]).Length > freqIn.Count)
+            // ReceiveData leaves exactly that many; otherwise this pads the list up to one more
+            // than the slope count.
+            while (((double[])arr[0]).Length + 1 > freqIn.Count)
             {
                 AlgDataStructure newItem = new AlgDataStructure();
                 freqIn.Add(newItem);

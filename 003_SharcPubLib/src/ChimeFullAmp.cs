@@ -386,9 +386,9 @@ namespace SharcPubLib
 			{
 			    int num;
 			    double num0;
-				// Pads freqIn up to the number of slopes so the loop below can index entries 1 to
+				// Pads freqIn up to N entries so the loop below can index entries 1 to
 				// N−1.
-				while (((double[])(arr[0])).Length > freqIn.Count)
+				while (this.NumberOfPoints > freqIn.Count)
 				{
 					AlgDataStructure an = new AlgDataStructure();
 					freqIn.Add(an);

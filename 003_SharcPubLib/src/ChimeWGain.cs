@@ -461,7 +461,7 @@ namespace SharcPubLib
 					// for every segment because each frequency depends on the previous one.
 					tonefreq.freq = ((double)newFreq*(Math.Pow(tonefreq.slopeIn,tonefreq.sampleInterval - newSampleInterval)));
 	
-					double tempdiff = ((double)(tonefreq.freq-newFreq)/(tonefreq.sampleInterval - newSampleInterval));
+					double tempdiff = ((double)(tonefreq.freq-newFreq)/(tonefreq.sampleInterval - newSampleInterval + 0.00000000001));
 	
 					cosArr[i]= (double)Math.Cos(tempdiff*2*Math.PI/(double)base.FS );
 					cosArr[NumberOfFreqPoints-1+i]=(double)Math.Sin(tempdiff*2*Math.PI/(double)base.FS);

@@ -82,12 +82,15 @@ namespace SharcPubLib
         package.parameterName=Text+"DAUMUX"+address.ToString();
         package.address=(uint)address;
         // The value is written to the processor before the transfer function is recalculated. If
-        // any cast, lookup or write throws, the empty catch discards the exception and the
+        // any cast, lookup or write throws, the catch passes the exception on to the caller and the
         // remaining steps are skipped.
         Dsp.Write(package);
         CalculateTF();
       }
-      catch{}
+      catch
+      {
+        throw;
+      }
 			
     }
 

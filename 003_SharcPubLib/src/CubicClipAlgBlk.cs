@@ -95,7 +95,7 @@ namespace SharcPubLib
                 tmp.Add(base.Text + "_A:");
                 tmp.Add(base.Text + "_A_end:");
                 tmp.Add(".section/dm seg_dmda;");
-                tmp.Add(".var/circ _A[" + (-2 * (RepCount)).ToString()+"];");              
+                tmp.Add(".var/circ _A[" + (2 * (RepCount)).ToString()+"];");              
                 if (base.Dsp as ISharc46xDSP != null)
                 {
                     tmp.Add(".align 512;");

@@ -85,20 +85,21 @@ namespace SharcPubLib
         {
         }
 
-        // The unboxing cast accepts only a boxed double in rarr[0]. Any failure, including one
-        // from the write, is swallowed, so nothing reaches the processor and no error is raised.
+        // The value in rarr[0] is converted to double. Any failure, including one from the
+        // write, is passed on to the caller.
         public override void ReceiveData(ArrayList rarr, int repcount)
         {
             try
             {
                 pack = new FloatPackage(this, Dsp, base.Text,repcount, "floatS");
-                pack.DoubleValue = (double)rarr[0];
+                pack.DoubleValue = Convert.ToDouble(rarr[0]);
                 pack.mode = 1;
                 pack.address = 0;
                 Dsp.Write(pack);
             }
             catch
             {
+                throw;
             }
         }
 
@@ -160,9 +161,9 @@ namespace SharcPubLib
 	           		codearr = new ArrayList();
 					codearr.Add("#include <filter.h>");
 	           		codearr.Add(".SEGMENT/DM dm_in_"+GetType().Name+num+";");
-	           		// The buffer length uses integer division by 8, so a block size of 64 declares
-	           		// Text[8].
-	           		codearr.Add("	.VAR "+Text+"["+(BlockSize/8).ToString()+"]; ");
+	           		// The buffer length equals the block size, so a block size of 64 declares
+	           		// Text[64].
+	           		codearr.Add("	.VAR "+Text+"["+BlockSize.ToString()+"]; ");
 	           		codearr.Add(".ENDSEG;");
 	           		codearr.Add(".SEGMENT/PM  seg_dmda_"+GetType().Name+num+";");
 		            codearr.Add("dmPinPmAlg:	");

@@ -191,7 +191,7 @@ namespace SharcPubLib
 					{
 						comp.Add ("   PMX0 = PMUX"+((BasePin)Pins[p]).Name+";\n");
 					
-						comp.Add ("   call SwitchSlewChannel("+a.ToString()+");\n");
+						comp.Add ("   call SwitchSlewChannel("+a.ToString(System.Globalization.CultureInfo.InvariantCulture)+");\n");
 						comp.Add("   rts (db);\n");
 						comp.Add("   dm("+RepCount.ToString()+") = "+Text+";\n");
 						comp.Add("   nop;\n\n");

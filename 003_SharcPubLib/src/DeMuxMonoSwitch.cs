@@ -172,7 +172,7 @@ namespace SharcPubLib
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -218,16 +218,16 @@ namespace SharcPubLib
                 {
                     ArrayList retarr = new ArrayList();
 
-                    // Only output pins produce lines. Each one adds a define mapping the pin name
-                    // to Sw_Channel, a channel variable set to -1, and a one-word increase of the
-                    // block's bsz_ symbol, so three outputs raise it by 3.
+                    // Only output pins produce define lines. Each one adds a define mapping the pin
+                    // name to Sw_Channel. A single channel variable set to -1 and a one-word increase
+                    // of the block's bsz_ symbol follow once for the whole block.
                     for (int i = 0; i < PinCount; i++)
                         if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output)
                         {
                             retarr.Add("#define "+(Pins[i] as BasePin).Name+"    Sw_Channel");
-                            retarr.Add(".VAR    " + Text + "_Sw_Channel = - 1;");
-                            retarr.Add("bsz_" + Text + "=bsz_" + Text+" + 1;");
                         }
+                    retarr.Add(".VAR    " + Text + "_Sw_Channel = - 1;");
+                    retarr.Add("bsz_" + Text + "=bsz_" + Text+" + 1;");
                     return retarr;
                 } return new ArrayList();
             }

@@ -315,9 +315,9 @@ namespace SharcPubLib
 				cycodeout.Add("MODIFY(I9 = gen_state, B9 = gen_state);\r\n");
 				cycodeout.Add("MODIFY(I8 = gen_param, B8 = gen_param);\r\n");
 
-				// With SlewStepFactor 12, r0 is loaded with 2^-12, written using double.ToString.
+				// With SlewStepFactor 12, r0 is loaded with 2^-12, written in the invariant culture.
 				double factor = System.Math.Pow(2.0d, -(SlewStepFactor));
-				cycodeout.Add("r0  = " + factor.ToString() + "; // Constant pow(2, -STEP)\r\n");
+				cycodeout.Add("r0  = " + factor.ToString(System.Globalization.CultureInfo.InvariantCulture) + "; // Constant pow(2, -STEP)\r\n");
 				
 				cycodeout.Add(string.Concat("MODIFY(I8 = gen_param, B8 = gen_param, L8 = RepCount = ", 
 					this.RepCount.ToString(), "); // ", this.Text, "\r\n"));

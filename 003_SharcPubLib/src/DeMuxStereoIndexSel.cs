@@ -121,8 +121,9 @@ namespace SharcPubLib
 							// The index is advanced inside the body so one pass consumes both a
 							// left and a right pin, and the loop increment then moves to the next
 							// pair.
-							code.Add("  PM(I1,M3) = " + (Pins[i++] as BasePin).Name + ";");
-							code.Add("  DM(I2,M1) = " + (Pins[i] as BasePin).Name + ";");
+							code.Add("  PM(I1,M3) = " + (Pins[i] as BasePin).Name + ";");
+							if (i + 1 < PinCount)
+								code.Add("  DM(I2,M1) = " + (Pins[++i] as BasePin).Name + ";");
 						}
 					}
 				}
@@ -139,13 +140,14 @@ namespace SharcPubLib
 			for(int i = 0; i < PinCount; i++)
 			{
 				// Only the first output found is used. Advancing the index inside the body
-				// declares pin i, stores pins i and i+1, and loads pin i+2 into R5.
+				// declares pin i, stores pins i and i+1, and loads pin i+2 into R5 when it exists.
 				if ((Pins[i] as BasePin).Direction == BasePin.PinDirection.Output && first)
 				{
 					code.Add(".VAR " + (Pins[i] as BasePin).Name + ";");
 					code.Add("     DM(I3,M6) = " + (Pins[i++] as BasePin).Name + ";");
 					code.Add("  PM(I1,M3) = " + (Pins[i++] as BasePin).Name + ";");
-					code.Add("  R5 = " + (Pins[i] as BasePin).Name + ";");
+					if (i < PinCount)
+						code.Add("  R5 = " + (Pins[i] as BasePin).Name + ";");
 					code.Add("	NONE = R4 - R5;");
 					code.Add("	NOP;");
 					code.Add(".SECTION/DM seg_dmda;");

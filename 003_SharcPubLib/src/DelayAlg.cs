@@ -403,9 +403,9 @@ namespace SharcPubLib
                                 codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delayed[4];");
                         }
                     }
-                    codearr.Add("			I1 = ^AudioIn + 1;"); //+1 because of post hold
-                    codearr.Add("          	M11 = ^LatitudeDelay - 1;");
-                    codearr.Add("			M8 = ^AudioIn;");
+                    codearr.Add("			I1 = ^" + ((BasePin)Pins[0]).Name + " + 1;"); //+1 because of post hold
+                    codearr.Add("          	M11 = ^" + ((BasePin)Pins[0]).Name + "Delay - 1;");
+                    codearr.Add("			M8 = ^" + ((BasePin)Pins[0]).Name + ";");
                     // The MaxDelay variable is declared only with more than one repetition, and
                     // only after the register lines.
                     if (RepCount > 1)

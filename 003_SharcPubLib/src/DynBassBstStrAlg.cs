@@ -313,12 +313,12 @@ namespace SharcPubLib
 					{
 						if(first)
 						{
-							al.Add("signal "+((this.Pins[i] as BasePin).Name)+";");
+							al.Add("signal "+((this.Pins[i] as BasePin).Name));
 							first = false;
 						}
 						else
 						{
-							al.Add(", "+((this.Pins[i] as BasePin).Name)+";");
+							al.Add(", "+((this.Pins[i] as BasePin).Name));
 						}
 					}
 				}
@@ -344,7 +344,7 @@ namespace SharcPubLib
 				al.Add("compand compr;");
 
 				al.Add("assign(envelope_tc,"+this.Text+"_T);");
-				al.Add("assign(envelope_pc,"+this.Text+"_P);");
+				al.Add("assign(envelope_pc,"+this.Text+"_bassfreq);");
 				al.Add("assign(envelope_table,"+this.Text+"_table);");
 
 				al.Add("assign(iirb_forward_B0, "+this.Text+"_iir_fwd_b_0);");

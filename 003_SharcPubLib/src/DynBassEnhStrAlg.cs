@@ -133,7 +133,7 @@ namespace SharcPubLib
 				// cutoff of 120.
 				SendLowPassFrequency(frequency*2);
 			}
-			catch{}
+			catch{ throw; }
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)] public void SendLowPassFrequency(double freq)
 		{
@@ -168,7 +168,7 @@ namespace SharcPubLib
 				// All five coefficients go out in one array write, to addresses 1 through 5.
 				Dsp.Write(packarr);
 			}
-			catch{}
+			catch{ throw; }
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)] public void SendCompressorInfo(double timeconstant, double threshold)
 		{
@@ -194,7 +194,7 @@ namespace SharcPubLib
 				pack3.FriendlyName="SetPoint";
 				Dsp.Write(pack3);
 			}
-			catch{}
+			catch{ throw; }
 		}
 		// Emits declarations, a call to start_func, and the per-sample loop at start. start_func
 		// sets mode1, seeds G1, L1 and U1, runs one pass of the same loop body and jumps to start.
@@ -300,12 +300,12 @@ namespace SharcPubLib
 				arr.Add("MR=0;");
 				arr.Add("MX0 = x_filt;MY0 = B0;");
 				arr.Add("MR = MX0*MY0(ss);");
-				arr.Add("MY1 = tmp[1];MR = MR + MX0*MY1(ss);");
+				arr.Add("MY1 = tmp[1];MR = MR1 + MY1;");
 				arr.Add("x_c= MR1;");
 				arr.Add("MR=0;");
 				arr.Add("tmp[1]=tmp[0];");
 
-				arr.Add("MX0=x_c;MY0=boost;MR=MX0*MY0(ss);");
+				arr.Add("MX0=x_c;MY0=boost;MR=MX0*MY0(ss);MX0=MR1;");
 				arr.Add("MR=0;");
 				// outp0 and outp1 are written in this order on every pass.
 				arr.Add("writeport outp0 MX0 with wait8;");
@@ -320,17 +320,17 @@ namespace SharcPubLib
 				arr.Add("B0, B1, B2, A1, A2;");
 				arr.Add("gain, a, SetPoint;");
 				arr.Add("VReg;");
-				// setLPF is called as a subroutine, while setCPF is entered with a jump.
+				// setLPF and setCPF are both called as subroutines.
 				arr.Add("call setLPF;");
-				arr.Add("jump setCPF;");
+				arr.Add("call setCPF;");
 
 				if (this.Dsp is ISharc46xDSP)  // 3x Clip Needed b/c of fix conversions in envelope section
 				{
 					arr.Add("Set(mode1, CLIP);");
 					arr.Add("Clear(mode1, BR41H);");
-					arr.Add("mode1 = mode1 or FLAG0O");
-					arr.Add("mode1 = mode1 xor FLAG1O");
-					arr.Add("mode1 = mode1 xor FLAG2O");
+					arr.Add("mode1 = mode1 or FLAG0O;");
+					arr.Add("mode1 = mode1 xor FLAG1O;");
+					arr.Add("mode1 = mode1 xor FLAG2O;");
 				}
 				else
 				{
@@ -338,7 +338,7 @@ namespace SharcPubLib
 					arr.Add("Clear(mode1, CLIP32H);");
 					arr.Add("Clear(mode1, BR1H);");
 					arr.Add("MODE1 = MODE1 OR BR1H;");
-					arr.Add("MODE1= MODE1 XOR ISCMD");
+					arr.Add("MODE1= MODE1 XOR ISCMD;");
 				}
 				arr.Add("G1[0]=0.0001;L1[0]=0;U1[0]=0;");
 				arr.Add("G1[1]=0.0001;L1[1]=0;U1[1]=0;");
@@ -400,11 +400,11 @@ namespace SharcPubLib
 				arr.Add("MR=0;");
 				arr.Add("MX0 = x_filt;MY0 = B0;");
 				arr.Add("MR = MX0*MY0(ss);");
-				arr.Add("MY1 = tmp[1];MR = MR + MX0*MY1(ss);");
+				arr.Add("MY1 = tmp[1];MR = MR1 + MY1;");
 				arr.Add("x_c= MR1;");
 				arr.Add("MR=0;");
 				arr.Add("tmp[1]=tmp[0];");
-				arr.Add("MX0=x_c;MY0=boost;MR=MX0*MY0(ss);");
+				arr.Add("MX0=x_c;MY0=boost;MR=MX0*MY0(ss);MX0=MR1;");
 				arr.Add("writeport outp0 MX0 with wait8;");
 				arr.Add("writeport outp1 x_c with wait8;");
 				

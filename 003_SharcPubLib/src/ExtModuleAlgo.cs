@@ -132,7 +132,7 @@ public override void GetObjectData(SerializationInfo info,StreamingContext conte
         /// pins, data size and parameter size (boxed ints). If the count is not a multiple of five,
         /// indexing the last partial record throws.
         /// </summary>
-        ArrayList methodArray; //array of methods for the GUI
+        ArrayList methodArray = new ArrayList(); //array of methods for the GUI
 
         /// <summary>
         /// returns a list with all the methods available to generate code for this algorithm

@@ -60,7 +60,7 @@ namespace SharcPubLib
 		/// <param name="repcount"></param>
 		public override void ReceiveData(ArrayList dataarr, int repcount) { 
 			// An empty list or a first element that is not a boxed double throws after the table
-			// is already written; the catch absorbs it, so the multiplier keeps its earlier value.
+			// is already written; the exception goes on to the caller, and the multiplier keeps its earlier value.
 			try
 			{
 				// The table is sent again on every call, before the multiplier.
@@ -87,6 +87,7 @@ namespace SharcPubLib
 			}
 			catch
 			{
+				throw;
 			}
 		}
 

@@ -183,6 +183,7 @@ public override void CalculateTF()
             // With no input response the method returns at once and the output pin keeps its
             // previous response.
             if ((Pins[0] as Analog.BaseLib.Pin.BasePin).TFarr == null) return;
+            if (TFcoeffvalues == null || TFcoeffvalues.Length < TableSize) return;
 
             data = new Analog.ComplexN.ComplexArr((Pins[0] as Analog.BaseLib.Pin.BasePin).TFarr.WArr);
 

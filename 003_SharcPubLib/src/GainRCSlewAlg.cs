@@ -126,10 +126,9 @@ namespace SharcPubLib
 				{
 					if(((Pin.BasePin)this.Pins[i]).Direction != Pin.BasePin.PinDirection.Output) continue;
 
-					// The first emitted line builds the parameter name from the output pin's Name,
-					// so it depends on the pin name matching the "_RCmutefactor" parameter written
-					// by ReceiveData.
-					code.Add("    R0 = DM(" + ((Pin.BasePin)this.Pins[i]).Name + "_RCmutefactor);");
+					// The first emitted line builds the parameter name from the block Text, matching
+					// the "_RCmutefactor" parameter written by ReceiveData.
+					code.Add("    R0 = DM(" + this.Text + "_RCmutefactor);");
 					code.Add("    R0 = DM(m5,i5);");
 					code.Add("    MX1 = R0;");
 					code.Add("    m5 = m7;");

@@ -110,7 +110,6 @@ namespace SharcPubLib
                     codearr.Add(SymC.C_rleav);
                 }
 
-                codearr.Add(Constants.t + Text + SymC.C__opt4_loopend + ":");
                 codearr.Add(SymC.C_exec + Constants.d);
 
                 // LCNTR is loaded from the next word at i8, and the do loop runs back to the

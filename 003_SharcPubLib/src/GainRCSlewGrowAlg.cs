@@ -136,7 +136,7 @@ namespace SharcPubLib
 					{
 						if(((Pin.BasePin)this.Pins[i]).Direction != Pin.BasePin.PinDirection.Output) continue;
 
-						code.Add("    R0 = DM(" + ((Pin.BasePin)this.Pins[i]).Name + "_RCmutefactor);");
+						code.Add("    R0 = DM(" + this.Text + "_RCmutefactor);");
 						code.Add("    R0 = DM(m5,i5);");
 						code.Add("    MX1 = R0;");
 						code.Add("    m5 = m7;");
@@ -151,7 +151,7 @@ namespace SharcPubLib
 					{
 						if(((Pin.BasePin)this.Pins[i]).Direction != Pin.BasePin.PinDirection.Output) continue;
 
-						code.Add("    R0 = DM(" + ((Pin.BasePin)this.Pins[i]).Name + "_RCmutefactor);");
+						code.Add("    R0 = DM(" + this.Text + "_RCmutefactor);");
 						// Each output pin still gets its own factor-load line, but only the first
 						// one is followed by the slew arithmetic.
 						if(rDMAdded == true)

@@ -131,7 +131,6 @@ namespace SharcPubLib
                 }
 
                 // loop end stuff
-                codearr.Add(Constants.t + Text + SymC.C__opt4_loopend + ":");
                 codearr.Add(SymC.C_exec + Constants.d);
                 // These four entries end in commas until the last, which ends in a semicolon, so
                 // the MRF2, MRB2, r4 and r8 updates form one parallel instruction and must stay

@@ -116,7 +116,7 @@ namespace SharcPubLib
 				InitializePack(repcount);
 
 				// dataarr[1] is an exponent, so 12 gives 2^-12 = 1/4096, about 0.000244. A
-				// non-double entry throws, and the empty catch then ends the call with nothing
+				// non-double entry throws, and the exception passes on to the caller with nothing
 				// written.
 				double invscale = Math.Pow(2,-((double)dataarr[1]));
 				packarr[0].DoubleValue = invscale;
@@ -128,17 +128,18 @@ namespace SharcPubLib
 				packarr[1].mode = 1;
 				packarr[1].parameterName = Text + "_Gain";
 				packarr[1].address = 1;
-				// Set before CalculateTF below, which reads it; both values go to the chip in the
-				// single Write.
-				Scale = packarr[1].TruncatedValue;
 
 				
 				Dsp.Write(packarr);
+				// Set before CalculateTF below, which reads it; both values go to the chip in the
+				// single Write.
+				Scale = packarr[1].TruncatedValue;
 
 				CalculateTF();
 			}
 			catch
 			{
+				throw;
 			}
 		}
 

@@ -69,7 +69,6 @@ namespace SharcPubLib
                 // RepCount is written as a literal offset; for example, RepCount 3 with Text "Vol"
                 // gives "pm(i3,3) = Vol;".
                 arrSigma.Add("    pm(i3," + RepCount.ToString() + ") = " + Text + ";");
-                arrSigma.Add(".ENDMOD;");
                 arrSigma.Add("  dm(m12,i6) = r4;	// target gain");
                 arrSigma.Add("");
                 arrSigma.Add("  r4=0x39d146b6;");

@@ -355,6 +355,7 @@ namespace  SharcPubLib
                     else
                     {
                         k = 0;
+                        cur.Add("In:");
                     }
 
                     for (int i = k; i < PinCount; i++)

@@ -372,12 +372,13 @@ namespace SharcPubLib
                         arr.Add("/* Y(z) = X(z)*(B0+B1*z^^-1+B2*z^^-2)/(1+A1*z^^-1+A2*z^^-2) */");
                         arr.Add("@semaphore_wait \"IOPIPE_SEM0\";");
                         arr.Add("$in = @indexof(\"AD1836A.DATA.CP0\",\"AD1836A.DATA.DP0-iopipe_0_to_1_new_com\");");
-                        arr.Add("@float32($adc_in_fp = frange($adc_in));");
                         arr.Add(this.RepCount.ToString()+"*"+this.Text+"["+i.ToString()+"] => Ch");
 
                         arr.Add("{");
                         arr.Add("float _j;");
                         arr.Add("$adc_in = AD1836A.DATA.DP0-iopipe_0_to_1_new_com[$in];");
+                        arr.Add("$adc_in = ({0x800000,0xFFF000}#$adc_in)>>1;");
+                        arr.Add("@float32($adc_in_fp = frange($adc_in));");
                         arr.Add("_x_pipe = $adc_in_fp;");
                         arr.Add(this.Text + "[" + i.ToString() + "] => Coefs[i].F32Values");
                         arr.Add("f=f+1;");

@@ -349,7 +349,7 @@ namespace SharcPubLib
 						}
 						else
 						{
-							list.Add("\tf10 = dm(" + (Pins[i] as BasePin).Name + ");");
+							list.Add("\tf9 = dm(" + (Pins[i] as BasePin).Name + ");");
 							list.Add("\ts8 = f9;");
 						}
 					}

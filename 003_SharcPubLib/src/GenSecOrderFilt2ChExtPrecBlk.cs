@@ -390,7 +390,8 @@ namespace SharcPubLib
                 arr.Add("\n\tmask  =  ~i8;\n");
                 // Restore the masks
                 arr.Add("\tm9 = PM(sMask_);\n");
-                arr.Add("\tm10 = PM(eMask_);\n");
+                if (this.RepCount != 1)
+                    arr.Add("\tm10 = PM(eMask_);\n");
                 arr.Add("\trts;\n");
                 // The end marker is always the final line of the returned list.
                 arr.Add("\n_end;\n\n");

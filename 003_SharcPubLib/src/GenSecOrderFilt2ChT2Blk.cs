@@ -204,8 +204,8 @@ namespace SharcPubLib
 				arr.Add("");
 				arr.Add("");
 				arr.Add("");
-				arr.Add(".VAR/CIRC DelayDA[" + (-(BlockSize- 1)) +"]; //spare delay buffer for channel A");
-				arr.Add(".VAR/CIRC DelayDB[" + (-(BlockSize- 1)) +"]; //spare delay buffer for channel B");
+				arr.Add(".VAR/CIRC DelayDA[" + (BlockSize- 1) +"]; //spare delay buffer for channel A");
+				arr.Add(".VAR/CIRC DelayDB[" + (BlockSize- 1) +"]; //spare delay buffer for channel B");
 				// Allots two state values per repetition.
 				arr.Add(".VAR AllPassstate[" + RepCount*2 +"];");
 								

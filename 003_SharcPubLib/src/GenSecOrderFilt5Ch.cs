@@ -391,7 +391,6 @@ namespace SharcPubLib
 							rtnval.Add("#define "+((BasePin)Pins[i++]).Name+" r12");
 							rtnval.Add("#define "+((BasePin)Pins[i]).Name+" r14");
 							rtnval.Add(" ");
-							rtnval.Add("lcntr = "+(-5*this.RepCount)+", do loop until lce;");
 
 							if( (Dsp as ISharc46xDSP) != null)
 								rtnval.Add("I12 = r0;");

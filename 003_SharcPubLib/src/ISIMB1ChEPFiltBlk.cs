@@ -376,11 +376,11 @@ namespace SharcPubLib
 				//only 1 channel so no circular buffers and no clearing channel loop
 				if (((this.Pins[0] as BasePin).Direction == BasePin.PinDirection.Input) && ((this.Pins[0] as BasePin).Data == BasePin.PinData.Float)) 
 				{
-					Lines.Add("SET_PARAM eplen           1;");
+					Lines.Add("SET_PARAM eplen_"+this.Text+"           1;");
 					Lines.Add("SET_PARAM normal          0;");
 					Lines.Add("SET_PARAM loops           @const_loops;");
 					Lines.Add("SET_PARAM len_1chisimb    @const_len_1chisimb;");
-					Lines.Add("SET_PARAM cirbuflen       0;\n");
+					Lines.Add("SET_PARAM cirbuflen_"+this.Text+"       0;\n");
 
 					Lines.Add("SET_PARAM Count         @const_len_1chisimb + "+this.RepCount.ToString()+";");
 					Lines.Add("SET_PARAM In_1d          @Count + (loops-2)*5 + 2;\n");
@@ -395,7 +395,7 @@ namespace SharcPubLib
 					// pointer below, so those names differ between instances with different Text.
 					Lines.Add("SET_PARAM buff1_"+this.Text+"          30758;              //working memory buffer");
 					Lines.Add("SET_PARAM buff2          33559;              //1st output");
-					Lines.Add(this.Text+"_buff3          36360;              //2nd output");
+					Lines.Add("SET_PARAM buff3          36360;              //2nd output");
 
 					//ALGORITHM
 					//main algorithm call
@@ -407,7 +407,7 @@ namespace SharcPubLib
 					Lines.Add("ST = ar;                                    //saves status");
 					Lines.Add("stk = sr0;                                  //saves params \n");
 
-					Lines.Add("b0 = @buff1;                   //extract buffer pointers");
+					Lines.Add("b0 = @buff1_" + Text + ";                   //extract buffer pointers");
 					Lines.Add("b1 = @buff2;");
 					Lines.Add("b2 = @buff3;");
 					Lines.Add("b3 = @In;");
@@ -468,10 +468,10 @@ namespace SharcPubLib
 				Lines.Add("DM(I6,M5) = F0;");
 
 				Lines.Add("sr0 = dm(@ST);                        //restores status");
-				Lines.Add(" DM(@cirbuflen) = sr1;\n");
+				Lines.Add(" DM(@cirbuflen_"+Text+") = sr1;\n");
 				Lines.Add("MR = BCLR;");
 
-				Lines.Add("End: nop;\n");
+				Lines.Add(Text+"_End: nop;\n");
 
 				return Lines;
 			}

@@ -92,9 +92,9 @@ namespace SharcPubLib
         /// </summary>
         public override BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
         {
-            // Pins created while fewer than two exist get array data whatever was asked. With one
-            // input and one output declared, both the index pin and the output pin carry arrays.
-            if(PinCount == 0 || PinCount == 1)
+            // An input pin created while fewer than two exist gets array data whatever was asked.
+            // With one input and one output declared, only the index pin carries an array.
+            if((PinCount == 0 || PinCount == 1) && dir == BasePin.PinDirection.Input)
                 data = BasePin.PinData.Array;
             return base.MakePin(dir, signal, data);
         }

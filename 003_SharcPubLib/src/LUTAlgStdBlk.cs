@@ -139,7 +139,7 @@ namespace SharcPubLib
                 lines.Add("");
 
                 // Code for circular buffer(s) - must be defined first
-                lines.Add(".VAR/CIRC " + (this.BlockSize / 8).ToString() + "];" + this.Text + "_cbuffer[");
+                lines.Add(".VAR/CIRC " + this.Text + "_cbuffer[" + (this.BlockSize / 8).ToString() + "];");
                 lines.Add("");
                 lines.Add("");
                 lines.Add("");

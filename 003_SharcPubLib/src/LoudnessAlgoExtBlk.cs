@@ -233,7 +233,7 @@ namespace SharcPubLib
                 stuff.Add(@"f12 = dm(theseCnt);");
                 // Stores the constant 0.03125 into theseCnt after its previous value has been read
                 // into f12.
-                stuff.Add(@"dm(theseCnt) = " + 0.03125 + ";");
+                stuff.Add(@"dm(theseCnt) = " + 0.03125.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";");
                 stuff.Add(@"l1 = f12;");
                 stuff.Add(@"f10 = dm(i3,m2);");
                 stuff.Add(@"f11 = dm(i2,m2);");

@@ -610,6 +610,7 @@ namespace SharcPubLib
 					code.Add("r8 = " + (-((4 + RepCount * 4) * m + 1)) + ";");
 					code.Add("mr = mr0 + r15* r5 (uu),dm('result',mod3) = r7;");
 				}
+				code.Add("r4 = " + (-1 * (IOCount * 2)) + ";");
 				code.Add("pm(i16,15) = r4;");
 				code.Add("pm('x6',m5) = r8;");
 				// The single-channel body for the leftover channel follows the pair section,
@@ -666,9 +667,6 @@ namespace SharcPubLib
 				}
 				code.Add("mr = mr0 + r15* r5 (uu),dm('result',mod3) = r7;");
 				code.Add(Text+ ": mr=r1*r3o (ss),r15 = ashift r15 by -1 (hi);");
-				// Written after the single-channel section, so it is the last line the odd code
-				// emits.
-				code.Add("r4 = " + (-1 * (IOCount * 2)) + ";");
 
 				return code;
 			}

@@ -65,10 +65,11 @@ namespace SharcPubLib {
             #region Audio
             // With the "audio" flag off the call returns without writing anything.
             if (Debugger.enable["audio"]) {
-                // Any exception ends the sends silently, for example a list shorter than three or
-                // an element that is not a boxed double (unboxing an int or float to double
-                // throws). Packages written before the failure stay written.
+                // Any exception, for example a list shorter than three or an element that is not
+                // a boxed double (unboxing an int or float to double throws), reaches the caller.
+                // All three gains are unboxed before the first write.
                 try {
+                    double ga = (double) dataarr[0], gb = (double) dataarr[1], gc = (double) dataarr[2];
                     // Send a value for each multiply units
                     pack = new FloatPackage[3];
                     pack[0] = new FloatPackage (this, Dsp, Text + "_param_real_a_" + repcount.ToString (),
@@ -111,6 +112,7 @@ namespace SharcPubLib {
                     Dsp.Write(pack[2]);
                     
                 } catch {
+                    throw;
                 }
             }
             #endregion Audio
@@ -241,10 +243,10 @@ namespace SharcPubLib {
         public override void ReceiveData (ArrayList dataarr, int repcount) {
             #region Audio
             if (Debugger.enable["audio"]) {
-                // Any exception, such as a short list or a non-double element, stops the loop
-                // silently. Channels already written keep their new values, while the rest keep
-                // their old ones.
+                // Any exception reaches the caller. A short list or a non-double element is
+                // caught by the unboxing pass below, before any channel is written.
                 try {
+                    for (int i = 0; i < 8; i++) {double g = (double) dataarr[i];}
                     // Send a value for each multiply units
                     for (int i = 0; i < 8; i++) {
                         // The name joins the channel digit and the repeat number: channel 3 in
@@ -263,6 +265,7 @@ namespace SharcPubLib {
                         Dsp.Write(pack);
                     }
                 } catch {
+                    throw;
                 }
             }
             #endregion Audio

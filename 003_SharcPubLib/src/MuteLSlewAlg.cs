@@ -182,9 +182,9 @@ namespace SharcPubLib
             if (Enabled)
             {
 
-                // Any exception ends the method quietly and skips CalculateTF. If Dsp.Write
-                // throws, Mute already holds the new value even though the display was not
-                // recalculated.
+                // Any exception skips CalculateTF, restores the previous Mute and is passed on to
+                // the caller.
+                double previousMute = Mute;
                 try
                 {
                     InitializePack(repcount);
@@ -198,7 +198,7 @@ namespace SharcPubLib
                     packarr[0].address = SymC.ramp32Loc;
 
                     // The first list entry must be a boxed double. Any other type throws
-                    // InvalidCastException, which the catch swallows before anything is written.
+                    // InvalidCastException, which reaches the caller before anything is written.
                     Mute = (double)dataarr[0];
 
                     packarr[1].DoubleValue = Mute;
@@ -216,7 +216,8 @@ namespace SharcPubLib
                 }
                 catch
                 {
-                    //Nothing
+                    Mute = previousMute;
+                    throw;
                 }
             }
         }

@@ -68,7 +68,7 @@ namespace SharcPubLib
                 CA.Add(".align 128;");
                 // BlockSize / 2 is integer division, so a BlockSize of 64 gives 32 entries, and 65
                 // also gives 32.
-                CA.Add(".var / circ / dm covalue_buffer[" + (this.BlockSize / 2).ToString() + "] = " + Text + "_buf;");
+                CA.Add(".var / circ / dm covalue_blk_buffer[" + (this.BlockSize / 2).ToString() + "] = " + Text + "_buf;");
                 CA.Add("MUTE_sigma=0x411;");
                 CA.Add(".port  _MUTE__port;");
                 CA.Add(Text + "_in bufoffset _buf;");

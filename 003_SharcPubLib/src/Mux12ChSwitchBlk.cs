@@ -220,6 +220,7 @@ namespace SharcPubLib
             }
 			catch
 			{
+				throw;
 			}
 		}
 

@@ -72,7 +72,7 @@ namespace SharcPubLib
                 // The loop count is a quarter of the block size, rounded down by integer division:
                 // 64 gives 16, and any BlockSize under 4 gives 0.
                 ret.Add(@"				l0= " + (this.BlockSize / 4).ToString() + @";				do " + Text + @"_mux_even loop (until ce);");
-                ret.Add(@"					");
+                ret.Add(@"" + Text + @"_mux_even:					nop;");
                 ret.Add(@"							rts;");
                 ret.Add(@"					");
                 // Here Text alone is the label, unlike the "_mux_even" and "_prolog" labels

@@ -96,9 +96,9 @@ namespace SharcPubLib
     {
       try
       {
-        // The cast unboxes the first item as a double, and the speed is two to the minus that
+        // The first item is converted to a double, and the speed is two to the minus that
         // value, so an entry of 3 gives 0.125 and an entry of 0 gives 1.
-        Double dec = Math.Pow(2, -(double)dataarr[0]);
+        Double dec = Math.Pow(2, -Convert.ToDouble(dataarr[0]));
         // The package address is -1 here and is set to 0 below, which is the single parameter word
         // declared by SizeParamMem.
         pack = new FloatPackage(this, Dsp, Text + ":speed", -1, "U31.32");
@@ -106,12 +106,12 @@ namespace SharcPubLib
         pack.mode = 1;
         pack.address = 0;
         // Every repetition rebuilds the package, but only the call with repcount 0 writes it, so a
-        // block repeated three times sends one write. A failed cast or write throws, the empty
-        // catch ignores it, and nothing reaches the DSP.
+        // block repeated three times sends one write. A failed conversion or write throws, and
+        // the catch passes it on to the caller.
         if (repcount == 0) //only update for the first
           Dsp.Write(pack);
       }
-      catch { }
+      catch { throw; }
     }
 
 

@@ -113,6 +113,7 @@ namespace SharcPubLib
                 ret.Add(@"				f1=0;");
                 ret.Add(@"				f4=0;");
                 ret.Add(@"						f8 = dm(PrevMuxInput1);");
+                ret.Add(@"						f0 = dm(input_1);");
                 ret.Add(@"						dm(PrevMuxInput1) = f0;");
                 ret.Add(@"						f0 = dm(input_2);");
                 ret.Add(@"						dm(PrevMuxInput2) = f0;");

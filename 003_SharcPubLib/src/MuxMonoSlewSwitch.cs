@@ -142,6 +142,7 @@ namespace SharcPubLib
             }
             catch
             {
+                throw;
             }
         }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

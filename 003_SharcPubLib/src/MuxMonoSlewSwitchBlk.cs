@@ -195,7 +195,7 @@ namespace SharcPubLib
         assarr.Add("r2=dm(i0,m7);\n");
         // The limit is inserted into the instruction as text, so its decimal form appears directly
         // in the listing.
-        assarr.Add("r0=r0-"+flimit+";\n");
+        assarr.Add("r0=r0-"+flimit.ToString(System.Globalization.CultureInfo.InvariantCulture)+";\n");
         assarr.Add("r2=setbit 0 of r2;\n");
         assarr.Add("r0=setbit 1 of r2;\n");
         assarr.Add("r3=dm(mixer_selected);\n");
@@ -230,9 +230,9 @@ namespace SharcPubLib
         assarr.Add("f1=f1*f2;\n");
         assarr.Add("r2=rtrn r2 by r15 with r15=sclip f15 by r15;\n");
         assarr.Add("dm(mixer_selected)=r1;\n");
-        // Runs one iteration fewer than half the block, e.g. 31 for a BlockSize of 64, with one
+        // Runs one iteration fewer than the block, e.g. 63 for a BlockSize of 64, with one
         // more store emitted after the loop.
-        assarr.Add("lcntr="+(BlockSize/2-1)+", do "+Text+"_slewLoop until lce;\n");
+        assarr.Add("lcntr="+(BlockSize-1)+", do "+Text+"_slewLoop until lce;\n");
         assarr.Add("f1=dm(i0,m7);\n");
         assarr.Add("f1=f1*f2;\n");
         assarr.Add("f2=f2+f0;\n");

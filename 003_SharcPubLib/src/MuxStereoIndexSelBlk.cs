@@ -62,7 +62,6 @@ namespace SharcPubLib
                     b.Add("pm16(i1,m3)=f2;");  /* sum data to circular buffer */
                 }
                 b.Add("ENDLP:");
-                b.Add("dm(i7,m7)=i0;");
                 b.Add("");
                 b.Add("nop;");
                 b.Add("i8=dm(I7,m15);");
@@ -70,10 +69,11 @@ namespace SharcPubLib
                 // Integer division: BlockSize 64 and BlockSize 65 both give i0=32.
                 b.Add("i0=" + (BlockSize / 2).ToString() + "; /* Data block size */ r1=dm(_" + Text + "_Index);");
                 b.Add("r1=r1+1;");
-                b.Add("lcntr=i0,do pm16 until lce;");  /* loop through all pin data */
+                b.Add("lcntr=i0,do " + Text + "_Data until lce;");  /* loop through all pin data */
                 b.Add("r2=dm(i1,m2);");
-                b.Add(Text + "_Data:");
+                b.Add(Text + "_Data: nop;");
                 b.Add("r1=dm(i7,m7);");
+                b.Add("i1=dm(i7,m7);");
                 b.Add("i0=dm(i7,m7);");
                 b.Add("rts;");
                 // The pin count is emitted negated, so PinCount 3 gives "modify(i7,-3);".

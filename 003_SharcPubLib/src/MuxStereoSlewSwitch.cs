@@ -11,6 +11,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
+using System.Globalization;
 using RALDARENCtrls;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
@@ -290,8 +291,8 @@ namespace SharcPubLib
                 ArrayList newarr = new ArrayList();
                 //make 2 channel (Stereo)
                 bool firstmux = true;
-                // The same step value is formatted into the emitted source with step.ToString(),
-                // so the emitted literal follows the current culture's number format.
+                // The same step value is formatted into the emitted source with the invariant
+                // culture, so the emitted literal always uses a decimal point.
                 double step = Math.Pow(2.0, (double)(-this.SlewStepFactor));
                 // Two separate emit layouts follow: one for exactly two repetitions and a general
                 // one for any other count.
@@ -320,7 +321,7 @@ namespace SharcPubLib
                                 newarr.Add("//Output " + (this.Pins[i + 1] as BasePin).Name + "\n");
                                 newarr.Add("//Not Implemented:\n");
                                 newarr.Add("__builtin_nop();\n");
-                                newarr.Add("float Mux_step = " + step.ToString() + ";\n");
+                                newarr.Add("float Mux_step = " + step.ToString(CultureInfo.InvariantCulture) + ";\n");
                                 // Mux_relIndex is the absolute index modulo 2 for non-negative
                                 // values. For example, an index0 of 4 plus an algrepcntr of 1
                                 // gives an absolute index of 5 and a relative index of 1.
@@ -368,7 +369,7 @@ namespace SharcPubLib
                                 // Only this first block emits the Mux_step declaration, so emitted
                                 // code that references the step depends on a first free pair
                                 // existing.
-                                newarr.Add("float Mux_step = " + step.ToString() + ";\n");
+                                newarr.Add("float Mux_step = " + step.ToString(CultureInfo.InvariantCulture) + ";\n");
                                 newarr.Add("if(algcntr == 0){\n");
                                 newarr.Add("int Mux_absIndex = index0 + algrepcntr;\n");
                                 newarr.Add("int Mux_relIndex = Mux_absIndex - 2*(int)(Mux_absIndex/2);\n");

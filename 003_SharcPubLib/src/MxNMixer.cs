@@ -103,6 +103,7 @@ namespace SharcPubLib
 			}
 			catch
 			{
+				throw;
 			}
 		}
 		#endregion

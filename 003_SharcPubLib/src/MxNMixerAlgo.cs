@@ -231,9 +231,10 @@ namespace SharcPubLib
             }
             catch
             {
+                throw;
             }
-            // The empty catch above swallows errors, so the response is recalculated even when the
-            // write failed.
+            // The catch above rethrows errors, so the response is recalculated only when the
+            // write succeeded.
             CalculateTF();
 
         }

@@ -198,7 +198,9 @@ namespace SharcPubLib
 						if ((inPin.TFarr != null) && (multipliers != null))
 						{
 							// Now fill in the TF array
-							data += multipliers[0][k] * inPin.TFarr;
+							double gain;
+							if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(k, out gain))
+								data += gain * inPin.TFarr;
 							k++;
 						}
 					}
@@ -244,6 +246,7 @@ namespace SharcPubLib
 				al.Add("			*p_p_States = *p_w_States;");
 				al.Add("			r4 = *p_cSwitch;");
 				al.Add("			r5 = {1}; //load the Switch counter such that it can be compared");
+				al.Add("			comp(r4,r5);");
 				al.Add("			if eq jump mcs{0}_1_Slew_{2};");
 				al.Add("			if ne jump mcs{0}_1_NoSlew_{2};");
 				al.Add("		mcs{0}_1_Slew_{2}:");

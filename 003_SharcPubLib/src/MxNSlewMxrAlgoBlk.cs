@@ -139,7 +139,7 @@ namespace SharcPubLib {
 		// Used primarily by an algorithm's GUI.
 		public void ReceiveSingleChannel(double gain, int n, int m) {
 			// Failures here are swallowed and CalculateTF still runs. Because updateGain runs
-			// before Dsp.Write, the local copy holds the new gain even if the write throws.
+			// after Dsp.Write, the local copy keeps its previous gain if the write throws.
 			try {
 				// The address m + n * mMax uses the same layout ReceiveData builds, so a single
 				// update lands on the entry a full write would use.
@@ -149,16 +149,16 @@ namespace SharcPubLib {
 				// array, algorithm name and destination hw address.
 				FloatPackage value = new FloatPackage(this, Dsp, "", 0, "DMg") {
 					DoubleValue = gain,
-					parameterName = Text + "DM[" + n + "DM[" + m,
+					parameterName = Text + "DM[" + n + "][" + m + "]",
 					mode = 1,
 					address = (uint) (m + n * mMax)					// N-th value in memory
 				};
 
-				// Update the local copy of the multipliers.
-				updateGain(m, n, gain);
-
 				// Send it to the hw.
 				Dsp.Write(value);
+
+				// Update the local copy of the multipliers.
+				updateGain(m, n, gain);
 			} catch {
 			}
 
@@ -266,26 +266,26 @@ namespace SharcPubLib {
 				// use without producing code.
 				code.Add("/* DO .extblbuf\n"
 						+ "{\n"
-						+ "\t/* register d */\n"
-						+ "\tm3 = B0;\t\t\t\t/* m3 = 0 */\n"
+						+ "\t// register d\n"
+						+ "\tm3 = B0;\t\t\t\t// m3 = 0\n"
 						+ "\twritemr1 (r16);\n"
 						+ "\twritemr0 (r16);\n"
 						+ "\tNULL(pm);\n"
 						+ "\n"
-						+ "\t/* CALL c function here */\n"
-						+ "\t/* R0 = I0, R1 = I1 */\n"
-						+ "\t/* uint32_t cY; encoding */\n"
-						+ "\t/* uint16_t i0; input buffer */\n"
-						+ "\t/* unt16_t i1; input buffer */\n"
-						+ "\t/* uint16_t o0; memory mapped register indicating completion */\n"
+						+ "\t// CALL c function here\n"
+						+ "\t// R0 = I0, R1 = I1\n"
+						+ "\t// uint32_t cY; encoding\n"
+						+ "\t// uint16_t i0; input buffer\n"
+						+ "\t// unt16_t i1; input buffer\n"
+						+ "\t// uint16_t o0; memory mapped register indicating completion\n"
 						+ "\t/*\tmultipliers are loaded serially to the DAC \n"
-						+ "\t/*\tof the resident sub system */\n"
-						+ "\t/* block" + Text + "SetDMDACs(cY, i0, i1, o0);*/\n"
+						+ "\t/*\tof the resident sub system\n"
+						+ "\t// block" + Text + "SetDMDACs(cY, i0, i1, o0);\n"
 						+ "\t/* Process N channels on B0 and 1 channel on B1 \n"
-						+ "\t * and loads values into O0, O1 respectively */\n"
-						+ "\t/* fixibufmult(I0,BLOCKSIZE/2,I1,B0,B1,O0,O1);*/\n"
+						+ "\t * and loads values into O0, O1 respectively\n"
+						+ "\t// fixibufmult(I0,BLOCKSIZE/2,I1,B0,B1,O0,O1);\n"
 						+ "\n"
-						+ "\t/* register e */\n"
+						+ "\t// register e\n"
 						+ "\tr16 = readmr1;\n"
 						+ "\tP0 = r16;\n"
 						+ "\tr16 = readmr0;\n"

@@ -95,8 +95,8 @@ namespace SharcPubLib
 					{
 						agds = (AlgDataStructure)gendataarr[r];
 						// Each entry must be a boxed double; a boxed int or null fails the
-						// unboxing cast, and the empty catch then skips both the write and the
-						// response update.
+						// unboxing cast, and the exception then skips both the write and the
+						// response update and reaches the caller.
 						agds.scale = (double)dataarr[r];
 						// Only a non-zero entry selects an input, and the last one wins: for {0.0,
 						// 1.0, 0.5} the package ends with DoubleValue 2. If every entry is zero,
@@ -116,7 +116,9 @@ namespace SharcPubLib
 				CalculateTF();
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}    
 	
 		public override void CalculateTF()
@@ -272,7 +274,9 @@ namespace SharcPubLib
 				CalculateTF();
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}    
 	
 		public override void CalculateTF()
@@ -444,7 +448,9 @@ namespace SharcPubLib
 				CalculateTF();
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}    
 	
 		public override System.Collections.ArrayList Code
@@ -459,16 +465,16 @@ namespace SharcPubLib
 					if((Pins[n] as Analog.BaseLib.Pin.BasePin).Direction == Analog.BaseLib.Pin.BasePin.PinDirection.Input)
 					{
 						// Each input pin found starts a group of six consumed through n++. The
-						// first two names become .VAR/CIRC lines, the next four are added as bare
-						// name lines, and five empty strings follow the data declarations. With
+						// first two names become .VAR/CIRC lines, as do the next four, and five
+						// empty strings follow the data declarations. With
 						// pins 0 to 5 as outputs, n=6 covers pins 6 to 11 and the loop resumes at
 						// 12.
 						retVal.Add("\t.VAR/CIRC  _" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
 						retVal.Add("\t.VAR/CIRC  _" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
-						retVal.Add("" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
-						retVal.Add("" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
-						retVal.Add("" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
-						retVal.Add("" + (Pins[n] as Analog.BaseLib.Pin.BasePin).Name + ";");
+						retVal.Add("\t.VAR/CIRC  _" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
+						retVal.Add("\t.VAR/CIRC  _" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
+						retVal.Add("\t.VAR/CIRC  _" + (Pins[n++] as Analog.BaseLib.Pin.BasePin).Name + ";");
+						retVal.Add("\t.VAR/CIRC  _" + (Pins[n] as Analog.BaseLib.Pin.BasePin).Name + ";");
 						retVal.Add("\t.VAR/DM/CIRC/RAMDATA _" + this.Text + "_inputs = 0;");
 						retVal.Add("\t.VAR/DM/CIRC/RAMDATA _" + this.Text + "_states = 0;");
 						retVal.Add("");

@@ -44,6 +44,7 @@ namespace SharcPubLib
 		/// next click builds a new one.
 		/// </summary>
 		private NxMMixerForm settingswndw;
+		private bool updateValueHandlerAdded;
 	
 		#region constructions, and Initializations
 		public NxMMixerCell() : base()
@@ -191,7 +192,11 @@ namespace SharcPubLib
 							ctrl.SuspendUpdate(false);
 						}
 					}
-					UIsAddDataChanged (new EventHandler (this.t_UpdateValue));
+					if (!updateValueHandlerAdded)
+					{
+						UIsAddDataChanged (new EventHandler (this.t_UpdateValue));
+						updateValueHandlerAdded = true;
+					}
 					settingswndw.StartPosition = FormStartPosition.Manual;
 					// SetChildFormOwner has set Owner above, so the window opens at the algorithm
 					// panel's screen position.
@@ -229,7 +234,10 @@ namespace SharcPubLib
 			try
 			{
 				// Example: the tag 3_5 yields outpos 3 and inpos 5.
-				string enablestring = (sender as OneChanXMixerCtrl).Tag  as string;
+				OneChanXMixerCtrl senderCtrl = sender as OneChanXMixerCtrl;
+				if (senderCtrl == null)
+					return;
+				string enablestring = senderCtrl.Tag  as string;
 				string[] strparts = enablestring.Split (new Char[] {'_'},StringSplitOptions.RemoveEmptyEntries);
 				int outpos = int.Parse (strparts[0] );
 				int inpos = int.Parse (strparts[1] );

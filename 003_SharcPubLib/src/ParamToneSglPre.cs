@@ -228,8 +228,8 @@ namespace SharcPubLib
             // These two are the same log10 distance between arra[6] and arra[7] with opposite
             // signs. The low-pass branches step from arra[7] by varLFGLDiff, and the high-pass
             // branches step from arra[6] by varLGLFDiff.
-            double varLGLFDiff = ( Math.Log10( (double)arra[ 6 ] ) - Math.Log10( (double)arra[ 7 ] ) ) / ( (int)arra[ 1 ] - 1 );
-            double varLFGLDiff = ( Math.Log10( (double)arra[ 7 ] ) - Math.Log10( (double)arra[ 6 ] ) ) / ( (int)arra[ 1 ] - 1 );
+            double varLGLFDiff = ( Math.Log10( (double)arra[ 7 ] ) - Math.Log10( (double)arra[ 6 ] ) ) / ( (int)arra[ 1 ] - 1 );
+            double varLFGLDiff = ( Math.Log10( (double)arra[ 6 ] ) - Math.Log10( (double)arra[ 7 ] ) ) / ( (int)arra[ 1 ] - 1 );
             var bi = 0;
 
             // bi runs across the whole table, so row i occupies words 5*i to 5*i+4.
@@ -260,16 +260,16 @@ namespace SharcPubLib
                         if( (int)arra[ 8 ] == 0 )
                         {
                             // The frequency is stepped in log space, so each step multiplies by
-                            // (arra[7]/arra[6])^(1/(steps-1)). For example, arra[6] = 100, arra[7]
-                            // = 1000 and three steps give 1000, about 3162 and 10000.
+                            // (arra[6]/arra[7])^(1/(steps-1)). For example, arra[6] = 100, arra[7]
+                            // = 1000 and three steps give 1000, about 316 and 100.
                             var W0 = Math.Pow( 10, Math.Log10( (double)arra[ 7 ] ) + varLFGLDiff * (double)i );
                             c = WeldeLin.FilterMath.GeneralLowPass( W0, (double)arra[ 2 ], (double)arra[ 5 ], FS );
                         }
                         if( (int)arra[ 8 ] == 1 )
                         {
-                            // This starts at arra[6] and steps by the negated log distance. With
-                            // arra[6] = 100, arra[7] = 1000 and three steps it gives 100, about
-                            // 31.6 and 10.
+                            // This starts at arra[6] and steps by the log distance toward arra[7].
+                            // With arra[6] = 100, arra[7] = 1000 and three steps it gives 100,
+                            // about 316 and 1000.
                             var W0 = Math.Pow( 10, Math.Log10( (double)arra[ 6 ] ) + varLGLFDiff * (double)i );
                             c = WeldeLin.FilterMath.GeneralHighPass( W0, (double)arra[ 2 ], (double)arra[ 5 ], FS );
                         }
@@ -434,7 +434,7 @@ namespace SharcPubLib
                 }
 
                 arra.Add( @".var/dm lastgain;" );
-                arra.Add( @".var/pm pm_gain_arr[" + ( -10 * poc ) + @"]={0};" );
+                arra.Add( @".var/pm pm_gain_arr[" + ( 10 * poc ) + @"]={0};" );
                 arra.Add( @".var/dm index;" );
                 arra.Add( @".var/dm difference;" );
                 arra.Add( @".var/dm Const;" );

@@ -88,13 +88,13 @@ namespace SharcPubLib {
 				double[] d = new double[5 * (int)arra[3] + 5];
 				// Linear step, so freqIndex runs from arra[5] at i = 0 to arra[6] at the last
 				// step; for example 100 to 300 over 3 steps gives 100, 200, 300.
-				double deltaFreq = ((double)arra[6]- (double)arra[5])/((int)arra[3]-1);
+				double deltaFreq = ((double)arra[6]- (double)arra[5])/Math.Max(1, (int)arra[3]-1);
 				// Both gain ramps move in log10 space, so the gains step geometrically: deltaGain
 				// runs from arra[9] to arra[8], and deltaGainUp from arra[8] to arra[9]. With
 				// arra[9] = 1, arra[8] = 100 and 3 steps, deltaGain is (2 - 0) / 2 = 1, giving
 				// gains 1, 10, 100.
-				double deltaGain = (Math.Log10((double)arra[8])-Math.Log10((double)arra[9]))/((int)arra[3]-1);
-				double deltaGainUp = (Math.Log10((double)arra[9])-Math.Log10((double)arra[8]))/((int)arra[3]-1);
+				double deltaGain = (Math.Log10((double)arra[8])-Math.Log10((double)arra[9]))/Math.Max(1, (int)arra[3]-1);
+				double deltaGainUp = (Math.Log10((double)arra[9])-Math.Log10((double)arra[8]))/Math.Max(1, (int)arra[3]-1);
 				// Coefficients start after the five header slots; d[3] and d[4] are never set and
 				// go out as 0.
 				int k = 5;
@@ -220,9 +220,9 @@ namespace SharcPubLib {
 						asm.Add("MRF = MRF + MRB + carryOut;");
 						asm.Add("F12 = PX2;");
 						asm.Add("DM(i1, m1) = F11;");
-						asm.Add("IF EQ JUMP EndRampCirc;");
+						asm.Add("IF EQ JUMP " + base.Text + "EndRampCirc;");
 						asm.Add("PX1 = F0;");
-						asm.Add("LoopRampCirc: F10 = PX1;");
+						asm.Add(base.Text + "LoopRampCirc: F10 = PX1;");
 						asm.Add("F12 = F10 * F12, F0 = R8 + F0;");
 						asm.Add("F0 = FLOAT R10, (F8, F12) = SIMD(MRF, MRB);");
 						// This store is emitted only when there is more than one repetition.
@@ -236,9 +236,9 @@ namespace SharcPubLib {
 						asm.Add("B0 = DM(" + base.Text + ") , R0 = DM(i3, m3);");
 						asm.Add("DM(i4, m5) = R0;");
 						asm.Add("PX2 = DM(I2, M2);");
-						asm.Add("CALL ( PC, 2 * RepCount + 1);");
+						asm.Add("CALL ( PC, " + (2 * RepCount + 1) + ");");
 						asm.Add("R0 = R0 - 1;");
-						asm.Add("IF NE JUMP (PC, -(2 * RepCount + 1));");
+						asm.Add("IF NE JUMP (PC, " + (-(2 * RepCount + 1)) + ");");
 						asm.Add("F12 = F10 * F12, R8 = PM(I6, M6);");
 						asm.Add("PX1 = F0, R1 = PM(I7, M6);");
 						asm.Add("F12 = F10 * F12, R8 = PM(I6, M6);");
@@ -254,7 +254,7 @@ namespace SharcPubLib {
 						asm.Add("R5 = DM(I4, M5);");
 						asm.Add("MRF = MRF + MRB + CI;");
 						asm.Add("PX1 = F0, F11 = 1.0;");
-						asm.Add("IF NE JUMP LoopRampCirc;");
+						asm.Add("IF NE JUMP " + base.Text + "LoopRampCirc;");
 						asm.Add("F12 = PX2, DM(i1, m1) = F11;");
 						asm.Add("PM(I2, M2) = f0, f0 = 0;");
 						asm.Add("F0 = PM(I6, M3);");
@@ -271,7 +271,9 @@ namespace SharcPubLib {
 						// RepCount chooses between two layouts: a single BlockSize-long loop here,
 						// or the multi-step form in the else branch.
 						if (RepCount == 1) {
-							asm.Add("R0 = 1;");
+							// The jump past the ramp lands here, on the last pass, as it does in the
+							// branch below.
+							asm.Add(base.Text + "EndRampCirc: R0 = 1;");
 							// The loop label joins base.Text, the literal JumpPoint and
 							// ToString(); the conditional jump and the loop-end line below must
 							// build the same string.

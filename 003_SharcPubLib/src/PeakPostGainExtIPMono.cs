@@ -215,7 +215,7 @@ namespace SharcPubLib
 						code.Add(".section/pm seg_pmco;");
 						// The entry label is prefixed with the module's Text, so each instance
 						// gets its own label.
-						code.Add(Text + "_out;");
+						code.Add(Text + "_out:");
 						code.Add("	call p_universal_dBlinear;");
 						code.Add("	rn=r4+latchctrl;");
 						code.Add(".SECTION/PM/RAM seg_main;");

@@ -197,7 +197,7 @@ namespace SharcPubLib
 
 				arr.Add("cnt = holdtime;");
 				
-				arr.Add("peakterm= envelope_old * 4.065971775533508E-4;");
+				arr.Add("peakterm= envelope_old * beta;");
 				arr.Add("newpeakterm=peakterm;");
 				arr.Add("end_setup:");
 				arr.Add("reg_dump;");

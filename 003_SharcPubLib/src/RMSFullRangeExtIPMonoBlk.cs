@@ -88,7 +88,7 @@ namespace SharcPubLib{
 				ahStr.Add("R0=RND R0;");
 				ahStr.Add("// MAX/MIN");
 				ahStr.Add("I5 = I5 + " + (-1 * (logcoeffs.Length + 1)).ToString() + ";");
-				ahStr.Add(base.Text+"_R");
+				ahStr.Add(base.Text+"_R:");
 				ahStr.Add("F0 = R1;");
 				ahStr.Add("I5 = I5 + " + (logcoeffs.Length + 1).ToString() + ";");
 				ahStr.Add("r0 = fext I5 + " + (-1 * this.BlockSize).ToString() + ";");
@@ -110,7 +110,7 @@ namespace SharcPubLib{
 				ahStr.Add("lr0 = r0;");
 				ahStr.Add("lr1 = r1 (rnd);");
 				ahStr.Add("/* convert back to float */");
-				ahStr.Add(base.Text+"_C");
+				ahStr.Add(base.Text+"_C:");
 				ahStr.Add("r3 = 16;");
 				ahStr.Add("r1 = -r1;");
 				// TableSize is pasted in unchanged as the immediate operand.

@@ -282,12 +282,16 @@ namespace SharcPubLib {
                         arrlist.Add("#define " + ((this.Pins[i] as BasePin).Name + "\t\t\t M0"));
                         arrlist.Add("#ifndef STREAMING_MODE");
                         arrlist.Add("#define _offset2\t\t\t42");
+                        arrlist.Add("#endif");
                         arrlist.Add("#ifndef STREAMING_MODE");
                         arrlist.Add("#define _offset3\t\t\t42");
+                        arrlist.Add("#endif");
                         arrlist.Add("#ifndef STREAMING_MODE");
                         arrlist.Add("#define _offset4\t\t\t42");
+                        arrlist.Add("#endif");
                         arrlist.Add("#ifndef STREAMING_MODE");
                         arrlist.Add("#define _offset5\t\t\t42");
+                        arrlist.Add("#endif");
                         arrlist.Add("#ifndef STREAMING_MODE");
                         // Carries logcoeffs.Length, which is 5, followed by this instance's Text.
                         arrlist.Add(string.Concat(new string[] {
@@ -296,8 +300,9 @@ namespace SharcPubLib {
                             " ",
                             this.Text,
                             ""}));
+                        arrlist.Add("#endif");
                         arrlist.Add("#define _offset6\t\t\t42");
-                        arrlist.Add(this.Text + "_offset7\t\t\t0");
+                        arrlist.Add("#define " + this.Text + "_offset7\t\t\t0");
                         arrlist.Add("#ifndef STREAMING_MODE");
                         arrlist.Add("#define _offsetA\t\t\t-1");
                         arrlist.Add("#define _offsetB\t\t\t-1");

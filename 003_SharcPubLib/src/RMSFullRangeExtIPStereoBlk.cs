@@ -118,8 +118,8 @@ namespace SharcPubLib
 				alCode.Add("");//blankline
 				alCode.Add("");//blankline
 				alCode.Add("// Normalized log amplitude table calculation");
-				// Integer division truncates, so BlockSize 64 emits 32 and BlockSize 63 emits 31.
-				alCode.Add("for (i = 0; i <= " + (this.BlockSize / 2).ToString() + "; i++) " + this.Text + "LrOp[i] = LrIp[i]/gain; ");
+				// Integer division truncates, so BlockSize 64 emits 31 and BlockSize 63 emits 30.
+				alCode.Add("for (i = 0; i <= " + (this.BlockSize / 2 - 1).ToString() + "; i++) " + this.Text + "LrOp[i] = LrIp[i]/gain; ");
 				alCode.Add("{");
 				alCode.Add("{");
 				alCode.Add("}");
@@ -146,9 +146,9 @@ namespace SharcPubLib
 				alCode.Add("");//blankline
 				alCode.Add("// Add additional gain");
 				alCode.Add("");//blankline
-				// Here the bound is BlockSize itself with <=, so BlockSize 64 emits a loop over 65
+				// Here the bound is BlockSize - 1 with <=, so BlockSize 64 emits a loop over 64
 				// indices.
-				alCode.Add("for (i = 0; i <= " + this.BlockSize.ToString() + "; i++) " + this.Text + "CtrOp[i] = CtrIp[i]*cntr_muting[cntr_index + i] /gain; "
+				alCode.Add("for (i = 0; i <= " + (this.BlockSize - 1).ToString() + "; i++) " + this.Text + "CtrOp[i] = CtrIp[i]*cntr_muting[cntr_index + i] /gain; "
 					+ "// Automatic center channel muting");
 				alCode.Add("");//blankline
 				alCode.Add("// Center channel muting");

@@ -117,8 +117,8 @@ namespace SharcPubLib
                 Code.Add("      ABS AR, RDA=pm(I8,M9);");
                 Code.Add("      DM(i10, m1)=AR;");
                 Code.Add("      dm(maxbitsnorm) = se;");
-                Code.Add(".var sqrtblkbuffunpck[" + (-1 * BlockSize) + "];");
-                Code.Add(".var inbufftemp[" + (-1 * (BlockSize + 1)) + "];");
+                Code.Add(".var sqrtblkbuffunpck[" + BlockSize + "];");
+                Code.Add(".var inbufftemp[" + (BlockSize + 1) + "];");
                 Code.Add(".pm .inputs in_data;");
                 Code.Add(".pm .pm_data_pm;");
                 // Processors of the ISharc46xDSP family get this directive twice, and others get
@@ -140,7 +140,7 @@ namespace SharcPubLib
                 Code.Add("      AF = SR0, AX0 = dm(i0, m0);");
                 Code.Add("      AR = AF - AY0;");
                 Code.Add("      AF = ABS SR0, DM(I1, M1) = AR;");
-                Code.Add("loop_normzn_in_loop:    DM(I1, M1) = AR;");
+                Code.Add(Text + "loop_normzn_in_loop:    DM(I1, M1) = AR;");
                 // The count follows the coefficient array, so five coefficients give lcntr=5.
                 Code.Add("   lcntr=" + logcoeffs.Length + ", DO " + Text + "loop_calc_transform_rms_iq until lce;");
                 Code.Add("      AY1=ABS AY0, AX1=ABS AX0;");
@@ -151,13 +151,11 @@ namespace SharcPubLib
                 Code.Add("   RET=0;");
                 Code.Add("   msto=112;");
                 Code.Add("   mr0=0;");
-                Code.Add(".var/pm log10_vals[" + (-1 * (logcoeffs.Length + 1)) + "];");
                 Code.Add(Text + "rms_core:");
                 Code.Add("   i0 = dm(unpackedrms);");
                 // The size is one more than the coefficient count, so five coefficients give
                 // log10_vals[6].
                 Code.Add(".var/pm log10_vals[" + (logcoeffs.Length + 1) + "];");
-                Code.Add(".var sqrtblkbuffunpck[" + (-1 * BlockSize) + "];");
                 Code.Add("   B1=dm(unpackedrms);");
                 Code.Add("   L0=@sqrtblkbuffunpck; L1=@inbufftemp;");
                 Code.Add("   Y0 = dm(sqrtlogpages);");
@@ -177,7 +175,7 @@ namespace SharcPubLib
                 Code.Add("      CNTR=CNTR-1;");
                 Code.Add("      end_of_unpack:   sr1=lshift sr1 by 1;");
                 Code.Add("      dm(i1, m1) = sr0; ");
-                Code.Add("end_pck_ipck_loop:    dm(i1, m1) = sr1; rts;");
+                Code.Add(Text + "end_pck_ipck_loop:    dm(i1, m1) = sr1; rts;");
                 Code.Add(Text + "reset_tbls:");
                 Code.Add("		nop;");
                 Code.Add("RNDPOS_LOGTABLE31_15:");

@@ -91,10 +91,9 @@ namespace SharcPubLib
                 }
                 else if (property.EndsWith(".thresholddB"))
                 {
-                    // Example: rarr[1] = -48000 at FS 48000 gives an exponent of about -0.1, so
-                    // about 0.794 goes to address 1. The 0.000001 keeps the division defined when
-                    // FS is zero.
-                    double thresh = Math.Pow(10, (double)rarr[1] / (this.FS + 0.000001) / 10);
+                    // Example: rarr[1] = -1 gives an exponent of -0.1, so about 0.794 goes to
+                    // address 1.
+                    double thresh = Math.Pow(10, (double)rarr[1] / 10);
                     this.package = new FloatPackage(this, this.Dsp, this.Text + ".SharcModules_HiResRMSNoGainStereo_p1", -1, "RMS Table Index Increment");
                     this.package.mode = 1;
                     this.package.address = 1;
@@ -163,7 +162,7 @@ namespace SharcPubLib
                     arrayList.Add("f_dest = 0;\n");
                     arrayList.Add("for (n=0;n<GAINHISTSIZE;n++){\n");
                     arrayList.Add("    f_dest += h->i_gainhistory[n];\n");
-                    arrayList.Add("h->n_count++;\n");
+                    arrayList.Add("if (++h->n_count>=GAINHISTSIZE)\nh->n_count=0;\n");
                     arrayList.Add("f_dest /= GAINHISTSIZE;\n");
                     arrayList.Add("f_dest = 0;\n");
                     arrayList.Add("f_dest /= 16777216;\n");

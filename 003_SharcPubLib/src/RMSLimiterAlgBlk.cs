@@ -129,9 +129,9 @@ namespace SharcPubLib
 				code.Add( "CM1=0xff;" );
 				code.Add( "read_indata_blk:" );
 				code.Add( "CM0 = 0xff;" );
-				// A block size of 64 makes this count 63, one less than the write loop uses; the
+				// The count is BlockSize, the same as the write loop uses; the
 				// Text prefix keeps the label unique across instances.
-				code.Add( "CNTR = " + ( BlockSize - 1 ).ToString() + ", DO " + Text + "_read_ib_blk UNTIL CE;" );
+				code.Add( "CNTR = " + BlockSize.ToString() + ", DO " + Text + "_read_ib_blk UNTIL CE;" );
 				code.Add( "mr1 = RND40(DM(I0, M4)) (SSF);" );
 				code.Add( "dm(I2, M4) = mr1;" );
 				code.Add( Text + "_read_ib_blk:	nop;" );
@@ -142,11 +142,11 @@ namespace SharcPubLib
 				code.Add( "M6 = " + ( -BlockSize ).ToString() + ";" );
 				code.Add( "M14 = " + ( -( BlockSize + 1 ) ).ToString() + ";" );
 				code.Add( "write_outdata_blk:" );
+				// In this listing, I4 is loaded here without a following L4 assignment.
+				code.Add( "I4 = ^ob;" );
 				// The write loop runs the full BlockSize, and its end label is made unique with
 				// the same Text prefix.
 				code.Add( "CNTR = " + BlockSize.ToString() + ", DO " + Text + "_write_ob_blk UNTIL CE;" );
-				// In this listing, I4 is loaded here without a following L4 assignment.
-				code.Add( "I4 = ^ob;" );
 				code.Add( "my0=dm(I4, M6);" );
 				code.Add( "mr0 = RND40(my0) (SSF);" );
 				code.Add( "dm(I2, M4) = mr0;" );

@@ -228,7 +228,10 @@ namespace  SharcPubLib
                             arr.Add(".extern " + Text + "_rms_reg");
                             arr.Add(".extern " + Text + "_rmsc");
 
-                            AddHoldCode(arr);
+                            if (!IsSharc46x)
+                            {
+                                AddHoldCode(arr);
+                            }
                         }
                     }
                 }

@@ -192,9 +192,9 @@ namespace SharcPubLib
                 tabpack.FriendlyName = "Conv Table";
                 tabpack.mode = 1;
                 tabpack.address = (uint)(logcoeffs.Length + 3);
-                // Copies list entries 1 through 34; ToArray(typeof(double)) throws if any entry is
+                // Copies list entries 0 through 33; ToArray(typeof(double)) throws if any entry is
                 // not a boxed double, which the catch turns into the parameter error.
-                tabpack.DoubleValues = (double[])rarr.GetRange(1, (int)TableSize).ToArray(typeof(double));
+                tabpack.DoubleValues = (double[])rarr.GetRange(0, (int)TableSize).ToArray(typeof(double));
                 if (repcount == 0)
                     Dsp.Write(tabpack);
             }
@@ -292,7 +292,7 @@ namespace SharcPubLib
                 code.Add("r9=ashift r9 by r8, r3=dm(i0,m5);");
                 code.Add("f3=r9+r13, f1=dm(i0,m4);");
                 code.Add("f2=f2+f15,r3=dm(i6,m5);");
-                code.Add("f2=f2+f9);");
+                code.Add("f2=f2+f9;");
                 code.Add("r4=r4+r12, dm(i1,m5)=f3;");
                 code.Add(Text + "_rframe_return:");
                 code.Add("r7=fix f2, f10=r4; //r2=alpha compare for calculating Gibbs since two Q31 values are being multiplied together");

@@ -46,7 +46,7 @@ namespace SharcPubLib
 		private FloatArrayPackage logpack;
 
 		// Number of gain-table entries; ReceiveData reads this many values from the list starting
-		// at index 1.
+		// at index 0.
 		protected uint TableSize
 		{
 			get { return 34; }
@@ -182,9 +182,9 @@ namespace SharcPubLib
 				tabpack.FriendlyName = "Gain Table";
 				tabpack.mode = 1;
 				tabpack.address = (uint)logcoeffs.Length + 3;
-				// Copies the 34 entries at indices 1 to 34; a list with fewer than 35 entries, or
+				// Copies the 34 entries at indices 0 to 33; a list with fewer than 34 entries, or
 				// entries that are not doubles, throws and ends in the catch below.
-				tabpack.DoubleValues = (double[])rarr.GetRange(1, (int)TableSize).ToArray(typeof(double));
+				tabpack.DoubleValues = (double[])rarr.GetRange(0, (int)TableSize).ToArray(typeof(double));
 				if (repcount == 0)
 					Dsp.Write(tabpack);
 			}

@@ -348,9 +348,9 @@ namespace SharcPubLib
 					{
 						code.Add ( "#include \"RMSDetectorNoPostGainIPMono.asm\"" );
 
-						// This builds a text expression, not a number: for an instance text of
-						// RMS1 the line reads "#define NLMEMCOEFFS 5 + RMS1".
-						code.Add ( "#define NLMEMCOEFFS "+this.logcoeffs.Length.ToString() + " + " +this.Text);  // log-transfer coeffs
+						// This names the log coefficient package: for an instance text of
+						// RMS1 the line reads "#define NLMEMCOEFFS RMS1NLcoeffs".
+						code.Add ( "#define NLMEMCOEFFS "+this.Text+"NLcoeffs");  // log-transfer coeffs
 						code.Add ( "#define RMSCLIENTTABLE "+this.Text+this.NameTableInCode );					// table segment
 						code.Add ( "#define BLCKPTR0 "+this.Text+this.NameBlockSizeInCode );						// block size pointer
 						code.Add ( "#define ATTCKCOEFF0 "+this.Text+"Detector");									// attack time constant

@@ -231,7 +231,7 @@ namespace SharcPubLib
 					// writes, so renaming either side must be matched on the other.
 					arr.Add("m2=" + logcoeffs.Length + ";@i2=" + this.Text + ".logcoeffs;");
 					arr.Add("pm(@m1_RMSPostGain_mem_b0,@slw) = dm(@i1,@m1);");
-					arr.Add(this.Text + ".tab;");
+					arr.Add("@b2=" + this.Text + ".tab;");
 					arr.Add("pm(@m1_RMSPostGain_mem_m1,@ds) = dm(@i1,@m1);");
 					arr.Add("pm(@m1_RMSPostGain_mem_m2,@euler) = dm(@i1,@m1);");
 					arr.Add("pm(@m1_RMSPostGain_mem_m3,@sc) = dm(@i1,@m1);");

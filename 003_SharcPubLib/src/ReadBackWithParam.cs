@@ -66,8 +66,8 @@ namespace SharcPubLib
             if (ProtectionHelper.IsActive(2872))
             {
                 base.GetObjectData(info, context);
-                // Any failure, such as unboxing a null SelectedItem, stops writing partway;
-                // entries already added stay and no exception reaches the caller.
+                // Any failure stops writing partway; entries already added stay and no exception
+                // reaches the caller.
                 try
                 {
                     // The count comes first so a reader knows how many indexed key sets follow.
@@ -79,8 +79,8 @@ namespace SharcPubLib
                         info.AddValue(ProtectionHelper.GetString(312430) + controlarr.IndexOf(ctrl).ToString(), ctrl.numericTextBox1.Value);
                         info.AddValue(ProtectionHelper.GetString(312448) + controlarr.IndexOf(ctrl).ToString(), ctrl.radioButton1.Checked);
                         // The combo box holds boxed ints, so the selected sample index is stored
-                        // as an int.
-                        info.AddValue(ProtectionHelper.GetString(311270) + controlarr.IndexOf(ctrl).ToString(), (int)ctrl.ComboBox.SelectedItem);
+                        // as an int, or 0 when nothing is selected.
+                        info.AddValue(ProtectionHelper.GetString(311270) + controlarr.IndexOf(ctrl).ToString(), ctrl.ComboBox.SelectedItem != null ? (int)ctrl.ComboBox.SelectedItem : 0);
                     }
                 }
                 catch
@@ -118,11 +118,10 @@ namespace SharcPubLib
                     }
                     else if (((BaseAlgorithm)AlgStack[0]).Dsp is RALDARENCtrls.IDspSigma3IC)
                     {
-                        ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).ChipType = ProtectionHelper.GetString(312478);
-                        ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).newButton1.ButtonDark = Color.MediumSeaGreen;
-                        ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).newButton1.ButtonLight = Color.LightGreen;
-                        // Same derivation with a total of 32; this branch styles the last control
-                        // in controlarr rather than ctrl.
+                        ctrl.ChipType = ProtectionHelper.GetString(312478);
+                        ctrl.newButton1.ButtonDark = Color.MediumSeaGreen;
+                        ctrl.newButton1.ButtonLight = Color.LightGreen;
+                        // Same derivation with a total of 32.
                         ctrl.numericTextBox2.Value = 32 - (double)savedcontrolarr[i++];
                     }
                     else if (((BaseAlgorithm)AlgStack[0]) is RALDARENCtrls.IDspFloatingPoint)
@@ -406,8 +405,7 @@ namespace SharcPubLib
             }
         }
 
-        // Only the first control's radio button is read, so it chooses the display mode for every
-        // control; an empty controlarr throws.
+        // Only the first control's radio button is read; an empty controlarr throws.
         public bool IsDouble { [MethodImpl(MethodImplOptions.NoInlining)]get { return ((ReadBackCtrlWithParameter)controlarr[0]).radioButton2.Checked; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -419,12 +417,12 @@ namespace SharcPubLib
 
             if (package == null) return;
 
-            // Decimal mode reads ReturnData as double[]; byte mode reads ReturnBytes.
-            bool isDouble = IsDouble;
-
             // The sender must be the algorithm whose first control shows the result.
             BaseAlgorithm algDev = sender as BaseAlgorithm;
             if (algDev == null) return;
+
+            // Decimal mode reads ReturnData as double[]; byte mode reads ReturnBytes.
+            bool isDouble = ((ReadBackCtrlWithParameter)algDev.algcontrols[0]).radioButton2.Checked;
 
             if (isDouble)
             {

@@ -132,8 +132,8 @@ namespace SharcPubLib
 
         // dataarr[0] must be a boxed double, and repcount picks the instance. The lookup runs
         // outside the try, so an out-of-range repcount reaches the caller. Any exception inside
-        // the try is caught and dropped. Because the gain is stored before Dsp.Write, a failing
-        // write leaves the new gain in memory but skips CalculateTF.
+        // the try is passed on to the caller. Because the gain is stored after Dsp.Write, a failing
+        // write leaves the previous gain in memory and skips CalculateTF.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void ReceiveData(ArrayList dataarr, int repcount)
         {
@@ -150,10 +150,10 @@ namespace SharcPubLib
                 pack.mode = 1;
                 // set the address
                 pack.address = (uint)repcount;
-                // overwrite the value with the fixedpoint converted value
-                InstanceState.gain = pack.TruncatedValue;
                 //write it to DSP
                 Dsp.Write(pack);
+                // overwrite the value with the fixedpoint converted value
+                InstanceState.gain = pack.TruncatedValue;
 
                 // Recomputes the response over all instances, not only the one that changed.
                 CalculateTF();
@@ -163,6 +163,7 @@ namespace SharcPubLib
             catch
             {
 
+                throw;
 
             }
 

@@ -114,9 +114,9 @@ namespace SharcPubLib
 
                 Dsp.Write(floatarr);
             }
-            catch
+            catch (Exception ex)
             {
-                throw new ArgumentOutOfRangeException("", "connection problems.");
+                throw new ArgumentOutOfRangeException("connection problems.", ex);
             }
         }
 

@@ -350,11 +350,11 @@ namespace SharcPubLib
                     PackAllParams = false;
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // Any failure inside the block surfaces as this exception with a generic message,
                 // and PackAllParams stays true.
-                throw new ArgumentOutOfRangeException("", "Parameter value out of range");
+                throw new ArgumentOutOfRangeException("Parameter value out of range", ex);
             }
         }
 
@@ -379,10 +379,10 @@ namespace SharcPubLib
                     Dsp.Read(pak);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // Any failure building or sending the read surfaces as this generic exception.
-                throw new ArgumentOutOfRangeException("", "Parameter value out of range");
+                throw new ArgumentOutOfRangeException("Parameter value out of range", ex);
             }
         }
 

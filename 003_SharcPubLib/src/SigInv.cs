@@ -108,10 +108,10 @@ namespace SharcPubLib
                     codeStr.Add("volume_double " + (Pins[i] as Analog.BaseLib.Pin.BasePin).Name + ";");
                     codeStr.Add("const double StepSize = " + StepSize.ToString() + ";");
                     codeStr.Add("float dspminusonef = -1.0;");
-                    codeStr.Add("output(&" + "0.000001;");
+                    codeStr.Add("float temp0 = " + (Pins[i] as Analog.BaseLib.Pin.BasePin).Name + ";");
                     codeStr.Add("float temp1 = dspminusonef;");
-                    codeStr.Add("float temp2 = 0.000001;");
-                    codeStr.Add("temp1 = MAD(temp1,temp2,1.0);");
+                    codeStr.Add("float temp2 = temp0;");
+                    codeStr.Add("temp1 = MAD(temp1,temp2,0.0);");
                     codeStr.Add("output(&temp1);");
                 }
                 return codeStr;

@@ -197,7 +197,7 @@ namespace SharcPubLib
 						}
 					}
 
-					str.Add("(fyin[0][i]*fxin[1][i]+(fyin[1][i]*fxin[0][i])");
+					str.Add("fxout[out][i]=((fyin[0][i]*fxin[1][i]+(fyin[1][i]*fxin[0][i])");
 					str.Add("));");	
 				}
 				else

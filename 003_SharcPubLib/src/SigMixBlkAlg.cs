@@ -63,18 +63,19 @@ namespace SharcPubLib
             retarr.Add("m4 = 1;");
             retarr.Add("");
             retarr.Add("f15 = dm(i0 , m0);");
+            retarr.Add("m0 = 1;");
             // Sets the outer loop count. For example, RepCount 3 gives 2 passes, and the label is
             // made unique with Text.
             retarr.Add("lcntr = " + (RepCount - 1) + ", do " + Text + "_rs_op_loop until lce;");
-            retarr.Add("m0 = 1;");
             retarr.Add("");
             retarr.Add("m1 = 1;");
             retarr.Add("f0 = dm(i4 , m4);");
             retarr.Add("f14 = dm(i0 , m0);");
+            retarr.Add("m0 = 1;");
             // Each pass handles two samples, so BlockSize 64 gives 64 / 2 - 1 = 31 inner passes.
             retarr.Add("lcntr = " + (BlockSize / 2 - 1) + ", do " + Text + "_op_loop until lce;");
             retarr.Add("f4 = f15+f0, f13 = dm(i0 , m0);");
-            retarr.Add("f14 = dm(i0 , m0);");
+            retarr.Add("f8 = f13+f0, f14 = dm(i0 , m0);");
             retarr.Add(Text + "_op_loop: nop;");
             retarr.Add("dm(i1 , m1) = f4;");
             retarr.Add("dm(i1 , m1) = f8;");

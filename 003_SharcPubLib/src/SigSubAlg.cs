@@ -93,10 +93,11 @@ namespace SharcPubLib
                if (result == null)
                   result = new ComplexArr(data.WArr);
 
-               // state is built from data's grid and the value 0.0. Its product with data is then
-               // accumulated into result.
+               // state is built from data's grid and the value 0.0 (z^0, one at every point). Its
+               // product with data is added into result for the first input and subtracted for
+               // later ones.
                state = new ComplexArr(data.WArr, 0.0);
-               result += state * data;
+               result += (i == 0 ? 1.0 : -1.0) * state * data;
             }
          }
          if (result != null)

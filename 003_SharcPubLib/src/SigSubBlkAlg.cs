@@ -80,16 +80,16 @@ namespace SharcPubLib
             // Integer division sets the inner count. For example, BlockSize 32 gives 15 passes of
             // two samples each.
             retarr.Add("lcntr = " + (BlockSize / 2 - 1) + ", do " + Text + "_op_loop until lce;");
-            retarr.Add("f6 = f5-f0, f13 = dm(i0 , m0);");
+            retarr.Add("f6 = f14-f0, f13 = dm(i0 , m0);");
             retarr.Add("f14 = dm(i0 , m0);");
             retarr.Add(Text + "_op_loop: nop;");
             retarr.Add("dm(i1 , m1) = f6;");
-            retarr.Add("dm(i1 , m1) = f8;");
+            retarr.Add("dm(i1 , m1) = f6;");
             // Sets m0 to minus one block, for example -32, so the next i0 access returns i0 to the
             // start of the block.
             retarr.Add("m0 = " + (-1 * BlockSize) + ";");
             retarr.Add(Text + "_rs_op_loop: SSTORE;");
-            retarr.Add("dm(i1, m1) = f16;");
+            retarr.Add("dm(i1, m1) = f6;");
             // m4 becomes minus the pin count, for example -3 for three pins, rewinding i4 over the
             // per-pin values.
             retarr.Add("m4 = " + (-1 * PinCount) + ";");

@@ -108,19 +108,19 @@ namespace SharcPubLib
 	            // oAlph ≈ 0.9885. A timeconst of 0 makes the exponent -Infinity and oAlph 0.
 	            packarr[0].DoubleValue=(double)Math.Pow(10,-1*Math.Log10(16-integrate)/(timeconst*FS/2));
 				packarr[0].parameterName=Text+"_oAlph";
-				packarr[0].address=(uint) 1;
+				packarr[0].address=(uint) 0;
 	            
 				packarr[1].mode=1;
 				packarr[1].DoubleValue=(double)integrate;
 				packarr[1].parameterName=Text+"_oBeta";
-				packarr[1].address=(uint) 2;
+				packarr[1].address=(uint) 1;
 	           
 				packarr[2].mode=1;
 	            packarr[2].DoubleValue = (double)arr[1];
 				packarr[2].parameterName=Text+"_threshold";
-				// The threshold goes to the first parameter word, ahead of the two smoothing
+				// The threshold goes to the last parameter word, after the two smoothing
 				// coefficients.
-				packarr[2].address=(uint) 0;
+				packarr[2].address=(uint) 2;
 	            
 	            Dsp.Write(packarr);
 			}

@@ -128,7 +128,7 @@ namespace SharcPubLib
 		public override void ReceiveData(ArrayList dataarr, int repcount)
 		{
 			// Any exception, such as from an empty list or a value that is not a double, is
-			// swallowed, so the caller gets no sign of failure.
+			// passed on to the caller.
 			try
 			{
 
@@ -150,6 +150,7 @@ namespace SharcPubLib
             }
             catch
             {
+                throw;
             }
 		}
 

@@ -96,8 +96,8 @@ namespace SharcPubLib
             try
             {
                 // An empty dataarr or a non-double first item throws before scale changes, and the
-                // exception is swallowed. A failure in Dsp.Write is swallowed too, but it comes
-                // after scale has changed and before the response is recalculated.
+                // exception is passed on to the caller. A failure in Dsp.Write is passed on too,
+                // after the response has been recalculated for the current scale.
                 scale = (double)dataarr[0];
                 pack = new FloatPackage(this, this.Dsp, this.Text + "Scale", -1, "Scale");
                 pack.DoubleValue = scale;
@@ -108,7 +108,10 @@ namespace SharcPubLib
                 this.CalculateTF();
             }
             catch 
-            { }
+            {
+                this.CalculateTF();
+                throw;
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -148,7 +148,7 @@ namespace SharcPubLib
                 arr.Add("\n//*** External Parameters (read-only) *** ");
                 arr.Add("extern int wcosalpha;"); 
                 arr.Add("extern int wsinalpha;");
-                arr.Add("extern float amplitude;");
+                arr.Add("extern float amp;");
                 
                 arr.Add("\tfloat1 xim = 0.0;");
                 arr.Add("\tfloat1 xre = alpha;");

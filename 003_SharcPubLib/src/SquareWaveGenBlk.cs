@@ -67,7 +67,7 @@ namespace SharcPubLib
 					alCode.Add("    nop;");
 
 				alCode.Add(".GLOBAL		STARTUP_CODE_"+Text+";");
-				alCode.Add(".GLOBAL		GetPtr_SqrWavGenbBlk"+Text+";");
+				alCode.Add(".GLOBAL		GetPtr_SqrWavGenBlk"+Text+";");
 				alCode.Add(".section/pmda "+".seg_pmco_"+Text+";");
 				alCode.Add("	align	32;");
 				alCode.Add("STARTUP_CODE_"+Text+":");
@@ -108,7 +108,7 @@ namespace SharcPubLib
 				alCode.Add("	PM (I8,M13) = R2;");
 				alCode.Add("	PM (I8,M13) = R2; ");
 				alCode.Add("	lcntr = R3, DO UPDATA_LAST until lce;");
-				alCode.Add("	R14 = rts;");
+				alCode.Add("	rts;");
 
 				alCode.Add(".endseg;");
 
@@ -123,7 +123,7 @@ namespace SharcPubLib
 	    		alCode.Add("PTR_CUR_BASE_"+Text+":		.VAR  sq_tri_cur_val_"+Text+"[2*"+BlockSize+"];/* Current value base address.*/");
 	    		alCode.Add("    .align 128;"); 
 	    		alCode.Add("    ");
-	    		alCode.Add("PTR_PEAK_BASE_"+Text+":		.VAR  sq_tri_peak_val_"+Text+"[2*$+"+(BlockSize-1)+"];/* peak value.*/");
+	    		alCode.Add("PTR_PEAK_BASE_"+Text+":		.VAR  sq_tri_peak_val_"+Text+"[2*"+(BlockSize-1)+"];/* peak value.*/");
 	    		alCode.Add("    .align 128;"); 
 	    		alCode.Add("    ");
 	    		alCode.Add("STP_SIZE_"+Text+":			.VAR  sq_tri_stp_size_"+Text+"[2*"+BlockSize+"];/* Step Size.*/");
@@ -218,6 +218,7 @@ namespace SharcPubLib
 				alCode.Add("	PM (I8,M13) = R0;");
 				if (Dsp is ISharc46xDSP)
 					alCode.Add("	nop;");
+				alCode.Add("	rts;");
 
 				alCode.Add("");
 				// Emits the inherited start label after the routine body.

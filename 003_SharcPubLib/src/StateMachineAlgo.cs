@@ -211,7 +211,7 @@ namespace SharcPubLib
                             {
                                 // these are the inputs we compare states with
                                 strarr.Add(" + j0( " + (Pins[index] as BasePin).Name + ");\n");
-                                strarr.Add("\nf" + incount++ + " = r0 - (r13 ");
+                                strarr.Add("\nf" + incount++ + " = r0 - (r13) ");
                             }
 
                         }
@@ -227,7 +227,7 @@ namespace SharcPubLib
 
                 strarr.Add("\nr0 = r0 - r0;\n");
                 strarr.Add("\nr0 = r0 + m6;\n");
-                strarr.Add("\nif (r0 != 0) JUMP (pc, " + "1)" + ");\n");
+                strarr.Add("\nif (r0 != 0) JUMP (pc, " + "1" + ");\n");
 
                 strarr.Add("\nj6 = m3 ;\n");
                 strarr.Add(this.Text + "");

@@ -106,7 +106,7 @@ namespace SharcPubLib
                     arr.Add("");
                     // Integer division sets the count: BlockSize 64 gives 31 and BlockSize 1 gives
                     // -1. The jump goes to the `Text_m<i>` label that is added a few lines below.
-                    arr.Add("z = " + (this.BlockSize / 2 - 1).ToString() + "if stop_m <= start_m then jump " + Text + "_m" + i + ";");
+                    arr.Add("z = " + (this.BlockSize / 2 - 1).ToString() + "; if stop_m <= start_m then jump " + Text + "_m" + i + ";");
                     arr.Add("");
                     arr.Add("");
                     arr.Add("");

@@ -212,13 +212,13 @@ namespace SharcPubLib
                 {
                     if (((BasePin)Pins[i]).Direction == (BasePin.PinDirection.Input))
                     {
-                        // The order is parameter reads first, then the two state updates, then the
-                        // sample read under the pin's name.
+                        // The order is parameter reads first, then the sample read under the pin's
+                        // name, then the two state updates.
                         codearr.Add("float freq = *pf_d_fAL_Param ++;");
                         codearr.Add("float oneoverq = *pf_d_fAL_Param ++;");
-                        codearr.Add("*pf_d_stateRam = freq*(*pf_d_stateRam)  + *pf_d_stateRam1;");
-                        codearr.Add("*pf_d_stateRam1 = -((*pf_d_stateRam) * freq) + (*pf_d_stateRam1) *(1-oneoverq*freq) + freq * xnp;");
                         codearr.Add("float " + ((BasePin)Pins[i]).Name + " = (float)*pf_Datain++;");
+                        codearr.Add("*pf_d_stateRam = freq*(*pf_d_stateRam)  + *pf_d_stateRam1;");
+                        codearr.Add("*pf_d_stateRam1 = -((*pf_d_stateRam) * freq) + (*pf_d_stateRam1) *(1-oneoverq*freq) + freq * " + ((BasePin)Pins[i]).Name + ";");
                         codearr.Add("switch(i_ALEncoding)");
                         codearr.Add("{");
                         codearr.Add("case 0: *pf_Dataout = yn; break;");

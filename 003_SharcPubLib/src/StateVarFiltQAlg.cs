@@ -162,10 +162,11 @@ namespace SharcPubLib
                             codearr.Add("float " + ((BasePin)Pins[i]).Name + " = (float)*pf_Datain++;");
                     }
                 }
-                // These lines are fixed text and do not depend on the pin layout. Each read
-                // advances the parameter pointer by one word, in the order freq, then oneoverq.
+                // The freq read advances the parameter pointer by one word; oneoverq is taken
+                // from the variable declared for the Q input pin.
                 codearr.Add("float freq = *pf_d_fAL_Param ++;");
-                codearr.Add("float oneoverq = *pf_d_fAL_Param ++;");
+                BasePin qPin = (BasePin)Pins[1];
+                codearr.Add("float oneoverq = 1.0f / " + (qPin.Data == BasePin.PinData._16Bit ? "xn" : "") + qPin.Name + ";");
                 codearr.Add("*pf_d_stateRam = freq*(*pf_d_stateRam)  + *pf_d_stateRam1;");
                 codearr.Add("float yn = (-f_fAL_StateR3*f_fAL_StateR6)+ f_fAL_StateR2 * xnp;");
                 // i_ALEncoding selects between the two output forms at run time on the DSP, not in

@@ -65,10 +65,13 @@ namespace SharcPubLib
                 Scale = pack.TruncatedValue;
                 this.Dsp.Write(pack);
                 // The response is recomputed only after the write; any exception, such as an empty
-                // dataarr, is swallowed by the empty catch.
+                // dataarr, is passed on to the caller.
                 this.CalculateTF();
             }
-            catch{}
+            catch
+            {
+                throw;
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CalculateTF()

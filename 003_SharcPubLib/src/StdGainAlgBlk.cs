@@ -119,7 +119,7 @@ namespace SharcPubLib
                     codearr.Add(SymC.C_rleav);
                 }
 
-                codearr.Add(Constants.t + Text + "_opt4_loopend:");
+                codearr.Add(Constants.t + Text + "_opt4_loopbody:");
                 codearr.Add(SymC.C_exec + Constants.d);
                 // The multiply of MRF2 by R8 ends with a comma and continues with the i10 access
                 // on the next entry, so these two entries must stay adjacent and in order.

@@ -329,8 +329,9 @@ namespace SharcPubLib
                 list.Add(@"                }");
                 list.Add(@"                else");
                 list.Add(@"                {");
-                // Only the rising edge changes the counters here; later high samples leave
-                // tmp_cycles and tmp_precision untouched.
+                // The increment runs before the edge test, so on the rising-edge sample it is
+                // undone when tmp_cycles is set to 0 just below; tmp_precision is set only there.
+                list.Add(@"                        tmp_cycles++;");
                 list.Add(@"                        if (" + Notebook.Functionalize(ModuleText) + @"_state_pointer[0] == 0) // Just now got the rising edge of the clock");
                 list.Add(@"                        {");
                 list.Add(@"                                " + Notebook.Functionalize(ModuleText) + @"_state_pointer[0] = 1;");

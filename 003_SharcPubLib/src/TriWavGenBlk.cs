@@ -81,7 +81,7 @@ namespace SharcPubLib
 				// Uses Text as a suffix on every global and section name, which keeps labels apart
 				// when the design holds more than one instance.
 				alCode.Add(".GLOBAL		STARTUP_CODE_"+Text+";");
-				alCode.Add(".GLOBAL		GetPtr_TriWavGenbBlk"+Text+";");
+				alCode.Add(".GLOBAL		GetPtr_TriWavGenBlk"+Text+";");
 				alCode.Add(".section/pmda "+".seg_pmco_"+Text+";");
 				alCode.Add("	align	32;");
 				alCode.Add("STARTUP_CODE_"+Text+":");
@@ -126,7 +126,7 @@ namespace SharcPubLib
 				alCode.Add("	lcntr = R3, DO UPDATA_LAST until lce;");
 
 
-				alCode.Add("	R14 = rts;");
+				alCode.Add("	rts;");
 				alCode.Add(".endseg;");
 
 				// Sizes each buffer from BlockSize; for example, BlockSize 64 declares tri_dly
@@ -140,7 +140,7 @@ namespace SharcPubLib
 	    		alCode.Add("PTR_CUR_BASE_"+Text+":		.VAR  tri_cur_val_"+Text+"[2*"+BlockSize+"];/* Current value base address.*/");
 	    		alCode.Add("    .align 128;"); 
 	    		alCode.Add("    ");
-	    		alCode.Add("PTR_PEAK_BASE_"+Text+":		.VAR  tri_peak_val_"+Text+"[2*$+"+(BlockSize-1)+"];/* peak value.*/");
+	    		alCode.Add("PTR_PEAK_BASE_"+Text+":		.VAR  tri_peak_val_"+Text+"[2*"+(BlockSize-1)+"];/* peak value.*/");
 	    		alCode.Add("    .align 128;"); 
 	    		alCode.Add("    ");
 	    		alCode.Add("STP_SIZE_"+Text+":			.VAR  tri_stp_size_"+Text+"[2*"+BlockSize+"];/* Step Size.*/");

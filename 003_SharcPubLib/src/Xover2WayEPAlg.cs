@@ -523,13 +523,13 @@ namespace SharcPubLib
                     bool isFirstOrder = co.A2 == 0 && co.B2 == 0;
                     algData.LowFilt[i].B0 = co.B0;
                     algData.LowFilt[i].B1 = co.B1;
-                    // Feedback terms are stored here negated, as the design returned them times
-                    // -1.
-                    algData.LowFilt[i].A1 = -1 * co.A1;
+                    // Feedback terms are stored here with the design's sign, as writeFilterData
+                    // leaves them.
+                    algData.LowFilt[i].A1 = co.A1;
                     if (!isFirstOrder)
                     {
                         algData.LowFilt[i].B2 = co.B2;
-                        algData.LowFilt[i].A2 = -1 * co.A2;
+                        algData.LowFilt[i].A2 = co.A2;
                         nLoParamCount += 2;
                     }
                     nLoParamCount += 3;
@@ -682,6 +682,7 @@ namespace SharcPubLib
 
                     nHiFiltCount = 0;
                     var hibrfc = GetCoeffs((int)rarr[3] + 10, (double)rarr[4], (double)rarr[5], FS);
+                    nvals = new double[] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
                     // As in ReceiveHiBand, the high band starts after the low band's words, and
                     // the count is brought back to its own words afterwards.
                     nHiParamCount = nLoParamCount;

@@ -177,11 +177,13 @@ namespace SharcPubLib
                 // The low chain's length moves the high chain's addresses, so the high band is
                 // rewritten from its last saved values.
                 ReceiveHiBand(nvals);
+                // The transfer function is recalculated only when every step succeeded.
+                this.CalculateTF();
             }
-            catch { }
-            // Any exception inside the try is dropped, and the transfer function is still
-            // recalculated.
-            this.CalculateTF();
+            catch
+            {
+                throw new ArgumentOutOfRangeException("", "Incorrect algorithm data packet");
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -209,9 +211,12 @@ namespace SharcPubLib
                 packhigh.address = 2;
                 packhigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(packhigh);
+                this.CalculateTF();
             }
-            catch { }
-            this.CalculateTF();
+            catch
+            {
+                throw new ArgumentOutOfRangeException("", "Incorrect algorithm data packet");
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -229,6 +234,7 @@ namespace SharcPubLib
 
                 nHiFiltCount = 0;
                 List<FilterCoefficients> hpf = Xover2WayEPAlg.GetCoeffs((int)rarr[3] + 10, (double)rarr[4], (double)rarr[5], FS);
+                nvals = new double[3]; nvals[0] = (int)rarr[3]; nvals[1] = (double)rarr[4]; nvals[2] = (double)rarr[5];
                 nHiParamCount = nLoParamCount;
                 this.writeFilterData(hpf, ref nHiFiltCount, algData.HighFilt, ref nHiParamCount, "hpf");
                 // remove effect of preceeding LoPass! (as we always need to start count at filter 0 according to the low-filt)

@@ -400,12 +400,12 @@ namespace SharcPubLib
                 bool FirstOrder = (filter.A2 == 0 && filter.B2 == 0);
                 algData.LowFilt[n].B0 = filter.B0;
                 algData.LowFilt[n].B1 = filter.B1;
-                // The feedback coefficients are stored negated in this default copy.
-                algData.LowFilt[n].A1 = -1 * filter.A1;
+                // The feedback coefficients keep the filter's own sign, as in writeFilterData.
+                algData.LowFilt[n].A1 = filter.A1;
                 if (!FirstOrder)
                 {
                     algData.LowFilt[n].B2 = filter.B2;
-                    algData.LowFilt[n].A2 = -1 * filter.A2;
+                    algData.LowFilt[n].A2 = filter.A2;
                     nLoParamCount += 2;
                 }
                 nLoParamCount += 3;
@@ -429,11 +429,11 @@ namespace SharcPubLib
                 bool FirstOrder = (filter.A2 == 0 && filter.B2 == 0);
                 algData.HighFilt[n].B0 = filter.B0;
                 algData.HighFilt[n].B1 = filter.B1;
-                algData.HighFilt[n].A1 = -1 * filter.A1;
+                algData.HighFilt[n].A1 = filter.A1;
                 if (!FirstOrder)
                 {
                     algData.HighFilt[n].B2 = filter.B2;
-                    algData.HighFilt[n].A2 = -1 * filter.A2;
+                    algData.HighFilt[n].A2 = filter.A2;
                     nHiParamCount += 2;
                 }
                 nHiParamCount += 3;
@@ -459,7 +459,7 @@ namespace SharcPubLib
                 nLoParamCount = 0;
                 writeFilterData(coeffs, ref nLoFiltCount, algData.LowFilt, ref nLoParamCount, "Low");
                 // Rewrites the high band at offsets after the new nLoParamCount, using nvals from
-                // the last high-band call or the defaults.
+                // the last high-band call or ReceiveData, or the defaults.
                 ReceiveHiBand(nvals);
             }
             catch { }
@@ -543,6 +543,10 @@ namespace SharcPubLib
                 #region High Pass
                 nHiFiltCount = 0;
                 List<WeldeLin.FilterCoefficients> coeffs1 = GetCoeffs((int)rarr[3] + 10, (double)rarr[4], (double)rarr[5], FS);
+                nvals = new double[3];
+                nvals[0] = (int)rarr[3];
+                nvals[1] = (double)rarr[4];
+                nvals[2] = (double)rarr[5];
                 // Same offset handling as ReceiveHiBand: high-band addresses start after the low
                 // band's words, and the count is reduced back to the high band's own size.
                 nHiParamCount = nLoParamCount;
@@ -630,7 +634,8 @@ namespace SharcPubLib
                     alLines.Add(".VAR " + (Pins[0] as BasePin).Name + "_a1[" + filtband.Count.ToString() + "]; //1");
                     if (first)
                     {
-                        alLines.Add(".VAR " + (Pins[0] as BasePin).Name + "_a12[" + filtband.Count.ToString() + "]; //2");
+                        alLines.Add(".VAR " + (Pins[0] as BasePin).Name + "_a2[" + filtband.Count.ToString() + "]; //3");
+                        alLines.Add(".VAR " + (Pins[0] as BasePin).Name + "_a22[" + filtband.Count.ToString() + "]; //4");
                         first = false;
                     }
                     alLines.Add(".VAR " + (Pins[0] as BasePin).Name + "_a12[" + filtband.Count.ToString() + "]; //2");

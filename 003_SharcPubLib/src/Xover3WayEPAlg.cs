@@ -759,9 +759,10 @@ namespace SharcPubLib
                 writeFilterData(tmpHi, ref nHiFiltCount, algData.HighFilt, ref nHiParamCount, "HiFilt");
                 nHiParamCount -= (nLoParamCount + nMidParamCount);
               
-                // nmidvals and nhivals are not updated here. A later ReceiveLowBand therefore
-                // replays the mid and high settings last given through ReceiveMidBand and
-                // ReceiveHiBand, or the defaults.
+                // The recalled mid and high settings are kept so a later ReceiveLowBand replays
+                // them.
+                nmidvals = new double[5] { (int)rarr[7], (double)rarr[8], (double)rarr[9], (int)rarr[10], (double)rarr[11] };
+                nhivals = new double[3] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
                 bool invertLow = (bool)rarr[6];
                 bool invertHigh = (bool)rarr[12];
 
@@ -879,7 +880,7 @@ namespace SharcPubLib
 
                     rList.Add(".VAR/DM/CIRC/RAMINIT  " + Text + "_Coeff_48_" + index.ToString() + "[] = ");
 
-                    if (index == 0) rList.Add("{");
+                    if (index == 0 || index == 1) rList.Add("{");
                     if (index == 2) rList.Add("{ // Set Up Init For Filter Coeffs and Delay Line");
 
                     // Each table opens with four zero words before the per-section entries.

@@ -136,8 +136,8 @@ namespace SharcPubLib {
         /// </summary>
         /// <param name="values">The new LB coefficients</param>
         public override void ReceiveLowBand(params double[] values) {
-            // Any exception, such as a short values array or a failed write, is discarded here,
-            // and CalculateTF below still runs.
+            // Any exception, such as a short values array or a failed write, is passed on to the
+            // caller, and CalculateTF below is then skipped.
             try {
                 AlgDataStructure algstruct = new AlgDataStructure();
                 algstruct.LowFilt = new List<FilterCoefficients>();
@@ -160,6 +160,7 @@ namespace SharcPubLib {
                 ReceiveMidBand(nmidvals);//handle any inconsistencies between lower and body values
             }
             catch {
+                throw;
             }
             CalculateTF();
         }
@@ -199,6 +200,7 @@ namespace SharcPubLib {
                 nmidvals[3] = (double)values[3]; nmidvals[4] = (double)values[4];
             }
             catch {
+                throw;
             }
             CalculateTF();
         }
@@ -228,6 +230,7 @@ namespace SharcPubLib {
                 if (Dsp != null) Dsp.Write(cnthigh);
             }
             catch {
+                throw;
             }
             CalculateTF();
         }

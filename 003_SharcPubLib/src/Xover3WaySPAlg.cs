@@ -472,15 +472,15 @@ namespace SharcPubLib
 
         // Sets the default crossover: low type 1 at 250, mid from type 1 (as 11) at 250 to type 1
         // at 3000, and high type 1 (as 11) at 3000, all with gain 0. Unlike writeFilterData it
-        // sends nothing to base.Dsp, starts every parameter count at 0, and keeps A1 and A2
-        // negated in Data.
+        // sends nothing to base.Dsp; the low parameter count starts at 1 and the others at 0, and
+        // Data keeps the sign GetCoeffs produced for A1 and A2.
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeFiltBands()
         {
             List<FilterCoefficients> low = GetCoeffs(1, 250, 0,base.FS);
 
             nLoFiltCount = 0;
-            nLoParamCount = 0;
+            nLoParamCount = 1;
             Data.LowFilt.Clear();
             for (int i = 0; i < low.Count; i++)
             {
@@ -492,11 +492,11 @@ namespace SharcPubLib
 
                 Data.LowFilt[i].B0 = f.B0;
                 Data.LowFilt[i].B1 = f.B1;
-                Data.LowFilt[i].A1 = -1 * f.A1;
+                Data.LowFilt[i].A1 = f.A1;
                 if (!first)
                 {
                     Data.LowFilt[i].B2 = f.B2;
-                    Data.LowFilt[i].A2 = -1 * f.A2;
+                    Data.LowFilt[i].A2 = f.A2;
                     nLoParamCount += 2;
                 }
                 nLoParamCount += 3;
@@ -518,11 +518,11 @@ namespace SharcPubLib
 
                 Data.MidLowFilt[i].B0 = f.B0;
                 Data.MidLowFilt[i].B1 = f.B1;
-                Data.MidLowFilt[i].A1 = -1 * f.A1;
+                Data.MidLowFilt[i].A1 = f.A1;
                 if (!first)
                 {
                     Data.MidLowFilt[i].B2 = f.B2;
-                    Data.MidLowFilt[i].A2 = -1 * f.A2;
+                    Data.MidLowFilt[i].A2 = f.A2;
                     nMidParamCount += 2;
                 }
                 nMidParamCount += 3;
@@ -537,11 +537,11 @@ namespace SharcPubLib
 
                 Data.MidHighFilt[i].B0 = f.B0;
                 Data.MidHighFilt[i].B1 = f.B1;
-                Data.MidHighFilt[i].A1 = -1 * f.A1;
+                Data.MidHighFilt[i].A1 = f.A1;
                 if (!first)
                 {
                     Data.MidHighFilt[i].B2 = f.B2;
-                    Data.MidHighFilt[i].A2 = -1 * f.A2;
+                    Data.MidHighFilt[i].A2 = f.A2;
                     nMidParamCount += 2;
                 }
                 nMidParamCount += 3;
@@ -560,11 +560,11 @@ namespace SharcPubLib
 
                 Data.HighFilt[i].B0 = f.B0;
                 Data.HighFilt[i].B1 = f.B1;
-                Data.HighFilt[i].A1 = -1 * f.A1;
+                Data.HighFilt[i].A1 = f.A1;
                 if (!first)
                 {
                     Data.HighFilt[i].B2 = f.B2;
-                    Data.HighFilt[i].A2 = -1 * f.A2;
+                    Data.HighFilt[i].A2 = f.A2;
                     nHiParamCount += 2;
                 }
                 nHiParamCount += 3;
@@ -818,6 +818,9 @@ namespace SharcPubLib
                 {
                     base.Dsp.Write(packhigh);
                 }
+
+                nmidvals = new double[] { (int)rarr[7], (double)rarr[8], (double)rarr[9], (int)rarr[10], (double)rarr[11] };
+                nhivals = new double[] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
 
                 CalculateTF();
             }

@@ -89,17 +89,22 @@ namespace SharcPubLib
         public Xover3WaySPBlkAlg()
         {
             InitializePack(5);
+            // The base's default low count starts at 1, after its two invert flags; here the low
+            // band starts at 0, after the five header words.
+            nLoParamCount -= 1;
         }
 
         /// <summary>
         /// Deserialization constructor: passes the stream to the base constructor, then calls
-        /// InitializePack(5) just as the default constructor does.
+        /// InitializePack(5) and moves the low count to this layout just as the default
+        /// constructor does.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Xover3WaySPBlkAlg(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
             InitializePack(5);
+            nLoParamCount -= 1;
         }
 
         /// <summary>
@@ -512,7 +517,7 @@ namespace SharcPubLib
                     // Text.
                     arr.Add("\r\nr2=dm(cnthigh" + ".");
                     arr.Add(Text + ");");
-                    arr.Add("\r\nr15 = dm(cntlow);");
+                    arr.Add("\r\nr15 = dm(cntlow" + "." + Text + ");");
                     arr.Add("\r\nr14 = r15 - 1, r0=dm(i4,m4);");
                     arr.Add("\r\nlcntr = r14; ");
                     // The negated block size goes into m7; a BlockSize of 64 emits m7 = -64.

@@ -85,9 +85,8 @@ namespace SharcPubLib
                         // example, PartID 7 and CellIndex 0 give "Input7(0):3" when the pin count
                         // after AddPin is 3.
                         string sName = "Input" + cellNew.PartID + "(" + algNew.CellIndex.ToString();
-                        // Adds iOutputPinsPrev pins on top of whatever pins the new algorithm
-                        // already holds.
-                        for (int n = 0; n < iOutputPinsPrev; n++)
+                        // Adds the pins the new algorithm lacks, up to iOutputPinsPrev.
+                        for (int n = algNew.GetCurrentOutputPins; n < iOutputPinsPrev; n++)
                         {
                             BasePin pin = algNew.MakePin(dir, BasePin.PinSignal.sTypeAnalog, BasePin.PinData.dTypeAudio);
                             algNew.AddPin(pin);

@@ -349,7 +349,7 @@ namespace SharcPubLib
 			// Clear the list 
 			((BSIPCtrl)controlarr[i]).Items.Clear(); 
 			// The current selection is kept as the first entry; each available resource is
-			// appended unless it is the same object as that selection.
+			// appended unless it is equal to that selection.
 			if (objStore != null && (string)objStore != "")
 				((BSIPCtrl)controlarr[i]).Items.Add(objStore); 
 			
@@ -359,7 +359,7 @@ namespace SharcPubLib
 				if (t1.ToString().Length > max.Length)
 					max = t1.ToString();
 				
-				if (t1 != objStore) 
+				if (!Equals(t1, objStore)) 
 					((BSIPCtrl)controlarr[i]).Items.Add(t1);								
 			}
 

@@ -162,8 +162,8 @@ namespace SharcPubLib
 				// Clear the list 
 				((ComboBox)controlarr[0]).Items.Clear(); 
 				
-				// The current choice stays first and is not added again when it is the same object
-				// in the fresh list.
+				// The current choice stays first and is not added again when an equal one is in
+				// the fresh list.
 				if (objStore != null && (string)objStore != "")
 					((ComboBox)controlarr[0]).Items.Add(objStore); 
 				
@@ -174,7 +174,7 @@ namespace SharcPubLib
 						max = t1.ToString();
 
 					// avoid choosing the same thing again
-					if (t1 != objStore) 
+					if (!Equals(t1, objStore)) 
 						((ComboBox)controlarr[0]).Items.Add(t1);
 				}
 				

@@ -910,12 +910,12 @@ namespace SharcPubLib
                     // Output modules also get a reference for their selected channel.
                     if (algo is BlkOutAlg)
                     {
-                        loopCode.Add("#define " + ((algo as BlkOutAlg).SelectCh).ToString() + ".extern _I2S_out_local;");
+                        loopCode.Add("#define " + (algo as BlkOutAlg).SelectCh + ".extern _I2S_out_local;");
                         loopCode.Add("#define .externskip 0;");
                     }
                     else if (algo is BlkOutPCMxAlg)
                     {
-                        loopCode.Add("#define " + ((algo as BlkOutPCMxAlg).SelectCh).ToString() + ".extern _I2S_out_local;");
+                        loopCode.Add("#define " + (algo as BlkOutPCMxAlg).SelectCh + ".extern _I2S_out_local;");
                         loopCode.Add("#define .externskip 0;");
                     }
                     loopCode.Add("#define _SC_.extern _MemAddressMap+");

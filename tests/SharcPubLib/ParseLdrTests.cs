@@ -46,5 +46,22 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(replacement, BitConverter.ToInt32(image, block32 + 4));
             Assert.Equal(replacement, BitConverter.ToInt32(image, block32 + 8));
         }
+
+        [Fact]
+        public void Replace_stops_at_a_short_tail_or_a_tag_with_its_high_bit_set()
+        {
+            const int original = 0x12345678, replacement = 0x0BADCAFE;
+            // no final block: 4 bytes after the last block, or a header whose tag has the high bit set
+            foreach (int[] tail in new[] { new[] { 3 }, new[] { unchecked((int)0x80000004), 0, 0 } })
+            {
+                var ldr = new List<byte>(new byte[1536]);
+                Block(ldr, 4, 1, Words(original));
+                ldr.AddRange(Words(tail));
+
+                byte[] image = ldr.ToArray();
+                new ParseLDR().Replace(image, original, replacement);
+                Assert.Equal(replacement, BitConverter.ToInt32(image, 1536 + 12));
+            }
+        }
     }
 }

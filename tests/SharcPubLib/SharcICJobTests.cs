@@ -102,6 +102,56 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(ic.Programdata.values.Length, ic.Programdata.values.Length / 6 * 6);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Process_code_closes_its_sections_names_its_guard_and_writes_scratch_sizes_in_hex(bool sharc46x)
+        {
+            var (doc, ic) = Design(sharc46x);
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+
+            Assert.False(Compile(ic, alg));
+            string[] lines = File.ReadAllLines(Path.Combine(Path.GetDirectoryName(doc.FileName), "IC1\\Demo\\SPORTIO.dcf"));
+            Assert.Equal(lines.Count(l => l.StartsWith(".SECTION")), lines.Count(l => l == ".ENDSEG;"));
+            Assert.Contains("#ifndef OFFSET" + ic.SizeOffsetIO, lines);
+            string scratch = lines.Single(l => l.StartsWith("_START_FWK_SCRATCH:"));
+            Assert.Equal("0x" + (3 + ic.ConstantMacros.Count + ic.ScratchMemSize + ic.SizeOffsetIO).ToString("X") + ";", scratch.Substring(scratch.IndexOf("0x")));
+            Assert.True(3 + ic.ConstantMacros.Count + ic.ScratchMemSize + ic.SizeOffsetIO > 9);   // where hex and decimal differ
+            // only a built program is to be sent to the board
+            Assert.Equal(sharc46x, doc.CompilerOutput.Any(l => l.Contains("\"Program IC\"")));
+        }
+
+        [Theory]
+        [InlineData(typeof(FeedBkAlgo), typeof(AudioOutputAlgorithm))]
+        [InlineData(typeof(StdGainAlgBlk), typeof(BlkOutAlg))]
+        public void An_output_block_with_no_channel_chosen_yet_compiles(Type source, Type output)
+        {
+            var (doc, ic) = Design();
+            BaseAlgorithm alg = Place(doc, ic, source, "Gain1");
+            BaseAlgorithm outAlg = Place(doc, ic, output, "Out1");
+            doc.Add(new BaseLink(alg.Pins.Cast<BasePin>().Last(), (BasePin)outAlg.Pins[0]));
+
+            Assert.False(Compile(ic, alg, outAlg));
+        }
+
+        [Fact]
+        public void Link_buffers_of_a_module_with_a_smaller_block_size_lie_a_global_block_apart()
+        {
+            var (doc, ic) = Design();
+            ic.GlobalBlockSize = 64;
+            BaseAlgorithm[] algs = { Place(doc, ic, typeof(StdGainAlgBlk), "Gain1"), Place(doc, ic, typeof(GenSecOrderFilt8ChBlk), "Filter2"), Place(doc, ic, typeof(StdGainAlgBlk), "Gain3") };
+            for (int k = 0; k < 2; k++)
+                doc.Add(new BaseLink(algs[k].Pins.Cast<BasePin>().Last(), algs[k + 1].Pins.Cast<BasePin>().First()));
+            Assert.Equal(1, algs[1].BlockSize);
+            Assert.False(Compile(ic, algs));
+            var capture = new Capture();
+            ic.Driver = capture;
+
+            ic.SendParameterInfo();
+            double[] ranges = capture.Written.OfType<FixInt32ArrayPackage>().Single(p => p.FriendlyName == FixIntLib.Properties.Resources.MemMapOutsideProc).DoubleValues;
+            Assert.Equal(ic.GlobalBlockSize, Math.Abs(ranges[2] - ranges[1]));
+        }
+
         [Fact]
         public void Download_sends_checksummed_frames_and_the_master_bypass_flag()
         {
@@ -239,6 +289,22 @@ namespace SharcTests.SharcPubLib
             ic.OnContextClick(new GoInputEventArgs(), view);
             Assert.True(menu.MenuItems[1].MenuItems[4].Checked);
             Assert.False(menu.MenuItems[0].MenuItems[0].Enabled);   // no loader chosen: Boot Target > Standard off
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void A_debug_level_can_be_picked_before_the_settings_form_was_opened(bool sharc46x)
+        {
+            var (doc, ic) = Design(sharc46x);
+            var view = new GoView();
+            GoContextMenu menu = null;
+            view.MenuShowing += (m, p) => menu = m;
+
+            ic.OnContextClick(new GoInputEventArgs(), view);
+            menu.MenuItems[1].MenuItems[4].PerformClick();   // Debug Option > Verbose
+            ic.OnContextClick(new GoInputEventArgs(), view);
+            Assert.True(menu.MenuItems[1].MenuItems[4].Checked);
         }
 
         [Fact]

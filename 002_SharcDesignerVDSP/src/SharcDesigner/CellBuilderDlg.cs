@@ -889,6 +889,7 @@ namespace SharcDesigner
                 // Setting the checkbox just above fires its handler, which forces the growth mode
                 // to Single while 2D growth is on; a value outside the box's 1 to 32 range throws
                 // and skips the rest of this group.
+                nudMin2DGthCnt.Value = nudMin2DGthCnt.Minimum;
                 nudMax2DGthCnt.Value = Convert.ToInt32(reader.ReadElementString("Growth_2DGrowth_Max_Growth_Count"));
                 nudMin2DGthCnt.Value = Convert.ToInt32(reader.ReadElementString("Growth_2DGrowth_Min_Growth_Count"));
                 nudIP2DGwtPins.Value = Convert.ToInt32(reader.ReadElementString("Growth_2DGrowth_Num_Input_Pins"));

@@ -328,6 +328,7 @@ namespace SharcDesignerVDSP
                     _ctrlAssignments[name] = cad.AssignmentMap;
                 }
             }
+            cad.Dispose();
         }
 
         /// <summary>

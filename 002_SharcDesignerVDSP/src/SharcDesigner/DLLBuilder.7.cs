@@ -402,6 +402,7 @@ namespace SharcDesigner
         /// </summary>
         public void Load(XmlTextReader reader)
         {
+            Dictionary<string, Dictionary<string, AlgControlEventData>> previous = new Dictionary<string, Dictionary<string, AlgControlEventData>>(_ctrlAssignments);
             try
             {
                 // Read form data
@@ -411,8 +412,8 @@ namespace SharcDesigner
                 // the header keeps the old assignments.
                 int cnt_dsgnr = reader.ReadElementContentAsInt("Size", "");
 
-                // After this point a failure keeps whatever was loaded so far, because the catch
-                // below swallows the exception.
+                // After this point a failure puts the assignments held before the load back and
+                // passes the exception on.
                 _ctrlAssignments.Clear();
                 // Maps the site names of every Control in the container, not only assignable ones,
                 // so saved sets for controls that no longer exist can be skipped.
@@ -484,7 +485,11 @@ namespace SharcDesigner
                 // because the check above accepted any Control component.
                 VerifyAssignments();
             }
-            catch { }
+            catch
+            {
+                _ctrlAssignments = previous;
+                throw;
+            }
         }
     }
 

@@ -110,6 +110,7 @@ namespace SharcDesigner
 		private void setControlEvents(Control uiControl, string ctrlName)
 		{
             string uiControl_type = uiControl.GetType().FullName;
+			int firstNew = controlComboTemp.Items.Count;
 			switch (uiControl_type)
 			{
 			case "SciChart.Charting.Visuals.SciChartSurface":
@@ -293,9 +294,9 @@ namespace SharcDesigner
 				break;
 			}
 			}
-			// Walks every entry in the hidden combo, including any that were already there, and
-			// shows only the parameter events to the user.
-			for (int i = 0; i < controlComboTemp.Items.Count; i++)
+			// Walks the entries just added to the hidden combo and shows only the parameter events
+			// to the user.
+			for (int i = firstNew; i < controlComboTemp.Items.Count; i++)
 			{
 				if ((controlComboTemp.Items[i] as AlgControlEventData)._isParamEvent)
 				{

@@ -45,7 +45,7 @@ namespace SharcDesigner
                 // would put the same member in repeatedly. Each run-time parameter key K yields
                 // SetK(double par): key Gain gives SetGain.
                 method = new CodeMemberMethod();
-                method.Name = "Set" + kvp.Key;
+                method.Name = "Set" + kvp.Key.Replace(" ", "_");
                 method.Attributes = MemberAttributes.Public | MemberAttributes.Final;
                 CodeParameterDeclarationExpression param = new CodeParameterDeclarationExpression(typeof(double), "par");
                 method.Parameters.Add(param);
@@ -58,7 +58,7 @@ namespace SharcDesigner
                 // each dictionary, but a name found in both rtParameters and rtBuffers yields two
                 // members with the same signature.
                 method = new CodeMemberMethod();
-                method.Name = "Set" + kvp.Key;
+                method.Name = "Set" + kvp.Key.Replace(" ", "_");
                 method.Attributes = MemberAttributes.Public | MemberAttributes.Final;
                 CodeParameterDeclarationExpression param = new CodeParameterDeclarationExpression(typeof(double), "par");
                 method.Parameters.Add(param);

@@ -72,7 +72,7 @@ namespace SharcDesigner
 			sb.AppendLine("\t\t" + "return sumLength;");
 			CodeMemberMethod cmeth = new CodeMemberMethod();
 			// Key "delay" yields a method get_delay taking the single parameter externalSize.
-			cmeth.Name = "get_" + kvp.Key;
+			cmeth.Name = "get_" + kvp.Key.Replace(" ", "_");
 			cmeth.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			cmeth.ReturnType = new CodeTypeReference(typeof(System.Int32));
 			cmeth.Statements.Add(new CodeSnippetStatement(sb.ToString()));
@@ -84,7 +84,7 @@ namespace SharcDesigner
 		private CodeMemberProperty GetRTBufferLength(KeyValuePair<string, double> kvp)
 		{
 			CodeMemberProperty prop = new CodeMemberProperty();
-			prop.Name = "len_" + kvp.Key;
+			prop.Name = "len_" + kvp.Key.Replace(" ", "_");
 			prop.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			prop.Type = new CodeTypeReference(typeof(System.Int32));
 			prop.HasGet = true;

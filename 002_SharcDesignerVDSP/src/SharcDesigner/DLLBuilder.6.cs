@@ -793,7 +793,7 @@ public partial class DLLBuilder
 			}
 			CodeMemberMethod cmmM = new CodeMemberMethod();
 			cmmM = new CodeMemberMethod();
-			cmmM.Name = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29914) + oRT2.Key;
+			cmmM.Name = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29914) + oRT2.Key.Replace(" ", "_");
 			cmmM.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			cmmM.Statements.Add(new CodeSnippetStatement(sbOut.ToString()));
 			cmmM.Parameters.Add(cpde2);
@@ -850,7 +850,7 @@ public partial class DLLBuilder
 			}
 			CodeMemberMethod cmmM2 = new CodeMemberMethod();
 			cmmM2 = new CodeMemberMethod();
-			cmmM2.Name = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29914) + oRTBuff2.Key;
+			cmmM2.Name = eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(29914) + oRTBuff2.Key.Replace(" ", "_");
 			cmmM2.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			cmmM2.Statements.Add(new CodeSnippetStatement(sbOut2.ToString()));
 			cmmM2.Parameters.Add(cpde3);

@@ -1312,8 +1312,9 @@ namespace SharcDesignerVDSP
 		}
 		
 		/// <summary>
-		/// The currentdir parameter shadows the field of the same name; any exception from the
-		/// builder is swallowed, so a failed build returns silently here.
+		/// The currentdir parameter shadows the field of the same name; an exception from the
+		/// builder is shown to the user when messages are on, and is passed on to the caller
+		/// otherwise.
 		/// </summary>
 		public void CreateDLL(String name, string currentdir, bool bDisplayMsg)
 		{
@@ -1322,8 +1323,12 @@ namespace SharcDesignerVDSP
                 DLLBuilder dllb = new DLLBuilder(buildInfo, name, currentdir);
 				dllb.CreateDLL(bDisplayMsg);
 			}
-			catch
-			{}
+			catch(Exception ex)
+			{
+				if(!bDisplayMsg)
+					throw;
+				SigmaMessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 
 		/// <summary>

@@ -1583,7 +1583,8 @@ namespace SharcDesignerVDSP
 
 				LoadData(dlg.FileName, true);
 
-				this.Text = "Analog IfX - " + Path.GetFileName(dlg.FileName);
+				if(currentdir == dlg.FileName)
+					this.Text = "Analog IfX - " + Path.GetFileName(dlg.FileName);
 
 				saved = true;
 			}
@@ -1692,8 +1693,24 @@ namespace SharcDesignerVDSP
 					}
 
 				}
-				catch
+				catch(Exception ex)
 				{
+					// A project that fails to load leaves a new, empty one, as NewProject makes.
+					textReader.Close();
+					currentdir = string.Empty;
+					dlbCtrl1.ClearAll();
+					paramCtl1.ClearAll();
+					cellBuilderDlg1.ClearAll();
+					AddTabForNewHost("Design", null);
+					foreach(UltraTab tab in designerTab.VisibleTabs)
+					{
+						designerTab.Controls.Remove(tab.TabPage);
+						break;
+					}
+					this.Text = "Analog IfX";
+					if(dispmsg)
+						SigmaMessageBox.Show(Path.GetFileName(filename) + "  could not be loaded: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
 				}
 
 				textReader.Close();

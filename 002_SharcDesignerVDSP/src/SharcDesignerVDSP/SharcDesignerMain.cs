@@ -1565,8 +1565,8 @@ namespace SharcDesignerVDSP
 
 			if(!saved)
 			{
-				// SavePrompt returns true only for Cancel, which aborts the open; Yes saves first
-				// and No continues without saving.
+				// SavePrompt returns true for Cancel or a save that did not complete, which aborts
+				// the open; Yes saves first and No continues without saving.
 				if(SavePrompt())
 				{
 					return;
@@ -1734,7 +1734,8 @@ namespace SharcDesignerVDSP
 		{
 			saved &= !IsModified();
 			
-			// Cancel in the prompt keeps the form open; No closes without saving.
+			// Cancel in the prompt, or a save that did not complete, keeps the form open; No closes
+			// without saving.
 			if(!saved && dispwarmsg)
 			{
 				if(SavePrompt())
@@ -1748,13 +1749,15 @@ namespace SharcDesignerVDSP
 		private bool SavePrompt()
 		{
 			bool rval = false;
-			// Returns true only when the user picks Cancel.
+			// Returns true when the user picks Cancel, or Yes and the save does not complete.
 			DialogResult dlgResult = SigmaMessageBox.Show("Save Project?", "Error",MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
 			if(dlgResult == DialogResult.Yes)
 			{	
 				Cursor.Current = Cursors.WaitCursor;
 				Save(false);
 				Cursor.Current = Cursors.Default;
+				if(!saved)
+					rval = true;
 			}
 			else if(dlgResult == DialogResult.Cancel)
 			{

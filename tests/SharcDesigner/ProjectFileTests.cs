@@ -10,7 +10,11 @@ namespace SharcTests.SharcDesigner
     {
         static string OpenAndSave(string project, string saveAs)
         {
-            var main = new SharcDesignerMain();
+            return OpenAndSave(new SharcDesignerMain(), project, saveAs);
+        }
+
+        static string OpenAndSave(SharcDesignerMain main, string project, string saveAs)
+        {
             main.Open(project, false);
             typeof(SharcDesignerMain).GetField("currentdir", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(main, saveAs);
             main.Save(false);
@@ -36,6 +40,34 @@ namespace SharcTests.SharcDesigner
                 Assert.Contains("name=\"numericUpDown1\"", first);
                 Assert.Contains("<RealTimeName>Gain</RealTimeName>", first);
                 Assert.Contains("Function=\"pow(10, Gain/20)\"", first);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        /// <summary>SD2: a project opened in a window that held one with larger growth counts keeps its own counts.</summary>
+        [Fact]
+        public void A_project_opened_after_one_with_larger_growth_counts_keeps_its_own()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                string gain = Path.Combine(dir, "Gain.sgui"), big = Path.Combine(dir, "Big.sgui");
+                string text = File.ReadAllText(gain);
+                File.WriteAllText(big, text.Replace("Growth_Count>1<", "Growth_Count>8<"));
+                File.WriteAllText(gain, text.Replace("Max_Growth_Count>1<", "Max_Growth_Count>4<").Replace("Min_Growth_Count>1<", "Min_Growth_Count>2<"));
+                var main = new SharcDesignerMain();
+                main.Open(big, false);
+
+                string saved = OpenAndSave(main, gain, Path.Combine(dir, "Saved.sgui"));
+
+                Assert.Contains("<Growth_Max_Growth_Count>4</Growth_Max_Growth_Count>", saved);
+                Assert.Contains("<Growth_Min_Growth_Count>2</Growth_Min_Growth_Count>", saved);
+                Assert.Contains("<Growth_2DGrowth_Max_Growth_Count>4</Growth_2DGrowth_Max_Growth_Count>", saved);
             }
             finally
             {

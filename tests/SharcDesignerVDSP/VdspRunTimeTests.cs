@@ -23,7 +23,7 @@ namespace SharcTests.SharcDesignerVDSP
         /// The project of VdspFiles (run-time parameter vol in the gain formula) with a run-time
         /// buffer buf of 4 words and a designer slider on the panel assigned to vol.
         /// </summary>
-        static string MakeRunTimeProject(string dir, string cellName)
+        internal static string MakeRunTimeProject(string dir, string cellName)
         {
             VdspFiles.MakeLibraries(dir);
             string stu = VdspFiles.MakeProject(dir, cellName);
@@ -89,6 +89,27 @@ namespace SharcTests.SharcDesignerVDSP
             // The handler leaves the parameter at 0 and a new one-word buffer, and updates the algorithm.
             Assert.Equal(0.0, alg.GetType().GetField("vol").GetValue(alg));
             Assert.Equal(1.0, alg.GetType().GetField("buf").GetValue(alg));
+        }
+
+        /// <summary>SV1: under a locale that writes decimals with a comma, the run-time parameter's value (0.5) still goes into the cell's code as a C# number.</summary>
+        [Fact]
+        public void SV1_the_batch_build_under_a_decimal_comma_locale_writes_the_library()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string dll = Path.Combine(dir, "RtComma.dll");
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + new Uri(typeof(SharcDesignerMain).Assembly.CodeBase).LocalPath
+                + "\" \"" + MakeRunTimeProject(dir, "RtComma") + "\" \"" + dll + "\" false") { UseShellExecute = false };
+            start.EnvironmentVariables["LANG"] = start.EnvironmentVariables["LC_ALL"] = "de_DE.UTF-8";
+            using (Process batch = Process.Start(start))
+            {
+                // A failed compile leaves the program at its error message.
+                bool done = batch.WaitForExit(120000);
+                if (!done)
+                    batch.Kill();
+                Assert.True(done);
+            }
+            Assert.True(File.Exists(dll));
         }
 
         class Capture : Analog.BaseLib.Channel.HWDriver

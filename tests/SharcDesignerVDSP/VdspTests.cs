@@ -147,6 +147,29 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
         }
 
+        /// <summary>SV7: an assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
+        [Fact]
+        public void SV7_a_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()
+        {
+            string stu = VdspRunTimeTests.MakeRunTimeProject(NewFolder(), "Nested");
+            XmlDocument doc = new XmlDocument { PreserveWhitespace = true };
+            doc.Load(stu);
+            XmlNode slider = doc.SelectSingleNode("//Object[@name='myHSlider1']");
+            XmlElement box = doc.CreateElement("Object"), panel = doc.CreateElement("Object");
+            box.SetAttribute("type", "SharcDesignerVDSP.MyGroupBox, SharcDesignerVDSP");
+            box.SetAttribute("name", "myGroupBox1");
+            panel.SetAttribute("type", "SharcDesignerVDSP.MyPanel, SharcDesignerVDSP");
+            panel.SetAttribute("name", "myPanel1");
+            slider.ParentNode.ReplaceChild(box, slider);
+            box.AppendChild(panel).AppendChild(slider);
+            doc.Save(stu);
+
+            SharcDesignerMain window = new SharcDesignerMain();
+            window.Open(stu, false);
+
+            Assert.Equal("vol", Assert.Single(window.GetControlMapping())._rtControlName);
+        }
+
         [Fact]
         public void SV2_SV8_a_saved_project_loads_back_with_its_section_map()
         {

@@ -411,9 +411,9 @@ namespace SharcPubLib
 			int newSampleInterval;
 			double newFreq;
 			AlgDataStructure tonefreq ;
-			// Pads freqIn with default entries (position 0, frequency 0) until it has at least as
-			// many entries as arr[0].
-			while ((arr[0] as double[]).Length>freqIn.Count)
+			// Pads freqIn with default entries (position 0, frequency 0) until it has an entry for
+			// every frequency point, as the frequency branch below reads up to entry N-1.
+			while (this.NumberOfFreqPoints>freqIn.Count)
 			{
 				tonefreq = new AlgDataStructure();
 				freqIn.Add(tonefreq);

@@ -430,7 +430,7 @@ namespace SharcPubLib
 
 				// 2^-12 is loaded into r0 before the loop that uses it in TRUNC.
 				double factor = System.Math.Pow(2.0d, -(SlewStepFactor));
-				cycodeout.Add("r0  = " + factor.ToString() + "; // Constant pow(2, -STEP)\r\n");
+				cycodeout.Add("r0  = " + factor.ToString(System.Globalization.CultureInfo.InvariantCulture) + "; // Constant pow(2, -STEP)\r\n");
 				
 				cycodeout.Add(string.Concat("MODIFY(I8 = gen_param, B8 = gen_param, L8 = RepCount = ", 
 					this.RepCount.ToString(), "); // ", this.Text, "\r\n"));

@@ -249,7 +249,7 @@ namespace SharcPubLib
                 ret.Add(@".VAR           output_2;");
                 ret.Add(@".VAR	PrevMuxInput2;");
                 ret.Add(@"");
-                ret.Add(@".CONST         deltagainfactor  = " + slewfactor.ToString() + ";");
+                ret.Add(@".CONST         deltagainfactor  = " + slewfactor.ToString(System.Globalization.CultureInfo.InvariantCulture) + ";");
                 ret.Add(@"									call Raldaren11000MagDebug;");
                 ret.Add(@"				i0=	arrayinput_1;");
                 ret.Add(@"				i1=	arrayoutput_1;");

@@ -175,7 +175,7 @@ namespace SharcPubLib {
 				arr.Add("call FIR_clear_state;");
 				arr.Add("call FIR_put_param;");
 				arr.Add("I4 = DM(place_statepointer);");
-				arr.Add("I4 = DM(place_filtpointer_" + Text + ");");
+				arr.Add("I4 = DM(place_filtpointer);");
 				arr.Add("rts (db);");
 
 				arr.Add(Text + "_param_compute:");

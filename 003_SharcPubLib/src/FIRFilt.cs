@@ -186,6 +186,7 @@ public override void CalculateTF()
             // If the input pin has no response there is nothing to propagate, and the output pin
             // is left as it was.
             if ((Pins[0] as Analog.BaseLib.Pin.BasePin).TFarr == null) return;
+            if (TFcoeffvalues == null || TFcoeffvalues.Length < TableSize) return;
 
             data = new Analog.ComplexN.ComplexArr((Pins[0] as Analog.BaseLib.Pin.BasePin).TFarr.WArr);
 

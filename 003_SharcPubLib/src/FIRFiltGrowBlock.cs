@@ -121,11 +121,13 @@ namespace SharcPubLib
 		}
 
 		/// <summary>
-		/// Needs TFcoeffvalues filled by ReceiveData and at least 2*RepCount pins; a channel whose
-		/// input pin has no transfer array is skipped, and its output pin keeps its previous array.
+		/// Needs at least 2*RepCount pins; nothing is computed until ReceiveData has filled
+		/// TFcoeffvalues for every tap. A channel whose input pin has no transfer array is skipped,
+		/// and its output pin keeps its previous array.
 		/// </summary>
 		public override void CalculateTF()
 		{
+			if (TFcoeffvalues == null || TFcoeffvalues.Length < this.TableSize) return;
 
 			for (int i=0;i<this.RepCount;i++)
 			{

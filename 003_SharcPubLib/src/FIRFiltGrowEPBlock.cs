@@ -96,11 +96,12 @@ namespace SharcPubLib {
 		}
 
 		/// <summary>
-		/// TFcoeffvalues must already hold TableSize values, which ReceiveData provides. Channels
-		/// whose input pin has no TFarr are skipped, and their output pins keep their previous
-		/// response.
+		/// Nothing is computed until TFcoeffvalues holds TableSize values, which ReceiveData
+		/// provides. Channels whose input pin has no TFarr are skipped, and their output pins keep
+		/// their previous response.
 		/// </summary>
 		public override void CalculateTF() {
+			if (TFcoeffvalues == null || TFcoeffvalues.Length < this.TableSize) return;
 			for (int cnt = 0; cnt < RepCount; cnt++) {
 				if (((BasePin)Pins[2 * cnt]).TFarr != null) {
 					data = new global::Analog.ComplexN.ComplexArr(((BasePin)Pins[2 * cnt]).TFarr.WArr);

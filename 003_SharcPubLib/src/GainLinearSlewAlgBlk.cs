@@ -306,7 +306,6 @@ namespace SharcPubLib
                 if(Dsp is ISharc46xDSP)
                     arrSigma.Add("  b12=b12|b(BR);");
 				
-                arrSigma.Add(".ENDMOD;");
                 arrSigma.Add("  L7=%d(LM7%%d);");
                 // The offset is BlockSize/2-1 with integer division; BlockSize 64 gives
                 // "pm(i3,31)".

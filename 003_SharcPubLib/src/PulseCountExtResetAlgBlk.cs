@@ -1,8 +1,8 @@
 /*
  * Block version of the external-reset pulse counter that forces every pin to integer data and
  * reserves one 32-bit state word. Its Code builds a data segment with six variables and a program
- * segment. There the loop count is one less than the block size, and only two lines take the
- * block's Text prefix.
+ * segment. There the loop count is one less than the block size, and the counter line and the
+ * final store write the declared Count and CountOut variables.
  */
 using System;
 using System.Collections;
@@ -95,7 +95,7 @@ namespace SharcPubLib
                 code.Add("ax0 = dm(RegCount);");
                 // The count is BlockSize minus one, so a block size of 64 emits counter = 63; and
                 // a block size of 1 emits counter = 0;.
-                code.Add("counter = " + (BlockSize- 1) + "; dm( " + Text + "Count) = ar;");
+                code.Add("counter = " + (BlockSize- 1) + "; dm( Count) = ar;");
 
                 code.Add("ax0 = dm(i7,m7);");
                 code.Add("dm(m7,m7) = ax0;");
@@ -107,9 +107,8 @@ namespace SharcPubLib
                 code.Add("do ISQRx until ce;");
                 code.Add("dm(Temp32) = ar;");
 
-                // Only this line and the counter line carry the Text prefix, so the data-segment
-                // variables keep the same names in every instance.
-                code.Add(Text + "CountOut = ax0;");
+                // This line and the counter line write the declared data-segment variables.
+                code.Add("dm(CountOut) = ax0;");
 
                 code.Add("endexternal:;");
 

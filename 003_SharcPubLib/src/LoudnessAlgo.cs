@@ -283,7 +283,7 @@ namespace SharcPubLib
 				code.Add("");
 				code.Add("");
 				code.Add("");
-				code.Add("" + 0.03125 + "");
+				code.Add("" + 0.03125.ToString(System.Globalization.CultureInfo.InvariantCulture) + "");
 				code.Add("");
 				code.Add("");
 				code.Add("");

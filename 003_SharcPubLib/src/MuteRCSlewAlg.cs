@@ -98,6 +98,7 @@ namespace SharcPubLib
 
 		public override void ReceiveData(ArrayList dataarr, int repcount)
 		{			
+			double previousMute = Mute;
 			try
 			{
 				InitializePack(repcount);
@@ -117,13 +118,15 @@ namespace SharcPubLib
 
 				// Both packages are written together, only after both are filled. If an earlier
 				// step throws, for example because dataarr is empty or its first item is not a
-				// double, the catch swallows it and nothing is written.
+				// double, nothing is written; any exception restores Mute and reaches the caller.
 				Dsp.Write(packarr);
 				this.CalculateTF();
 
 			}
 			catch
 			{
+				Mute = previousMute;
+				throw;
 			}
 		}
 

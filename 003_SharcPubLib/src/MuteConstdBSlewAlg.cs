@@ -88,11 +88,12 @@ namespace SharcPubLib
 			packarr = new FloatPackage(this, Dsp, Text+"_Mute", -1, "_Mute");
 		}
 
-		// Reads only dataarr[0], as a boxed double. If the cast or the write throws, the exception
-		// is caught and ignored, and Mute and the chip value stay as they were after the last
-		// successful update.
+		// Reads only dataarr[0], as a boxed double. If the cast or the write throws, Mute is
+		// restored to its value after the last successful update and the exception reaches the
+		// caller.
 		public override void ReceiveData(ArrayList dataarr, int repcount)
 		{			
+			double previousMute = Mute;
 			try
 			{
 				InitializePack(repcount);
@@ -108,6 +109,8 @@ namespace SharcPubLib
 			}
 			catch
 			{
+				Mute = previousMute;
+				throw;
 			}
 		}
 

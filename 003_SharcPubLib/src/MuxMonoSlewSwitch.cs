@@ -211,9 +211,9 @@ namespace SharcPubLib
                             if (first == true)
                             {
                                 al.Add("#define ADDRESS_OUTPUT	          " + (this.Pins[i] as BasePin).Name + "\n");
-                                // The step is inserted as text, so the definition carries whatever
-                                // step.ToString produces, for example 0.0001220703125.
-                                al.Add("#define SLEW_STEP_CODE               " + step.ToString() + "\n");
+                                // The step is inserted as text with a decimal point whatever the
+                                // culture, for example 0.0001220703125.
+                                al.Add("#define SLEW_STEP_CODE               " + step.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
                                 al.Add("#include signalflow\n");
                                 al.Add("#define algoName			node_SlewMonoSwitch2\n");
                                 al.Add("#define c0   		        	        (0*SLEW_STEP_CODE)                    			//Mute\n");
@@ -253,7 +253,7 @@ namespace SharcPubLib
                                 // In this template the first matching pin is named ADDRESS_INPUT
                                 // rather than ADDRESS_OUTPUT.
                                 al.Add("#define ADDRESS_INPUT	          " + (this.Pins[i] as BasePin).Name + "\n");
-                                al.Add("#define SLEW_STEP_CODE               " + step.ToString() + "\n");
+                                al.Add("#define SLEW_STEP_CODE               " + step.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
                                 al.Add("#include signalflow\n");
                                 al.Add("#define algoName			node_SlewMonoSwitch\n");
                                 al.Add("#define c0   		        	        (0*SLEW_STEP_CODE)                    			//Mute\n");

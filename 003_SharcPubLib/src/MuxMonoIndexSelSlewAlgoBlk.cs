@@ -141,7 +141,7 @@ namespace SharcPubLib
                 // gives 15. Text makes the loop label unique per instance.
                 ret.Add(@"				l0= " + (this.BlockSize / 2 - 1).ToString() + @";				do " + Text + @"_mux_even loop (until ce);");
                 ret.Add(@"						r15= f1;");
-                ret.Add(@"						dm(currentgainfactor_1) = r15;");
+                ret.Add(@"" + Text + @"_mux_even:		dm(currentgainfactor_1) = r15;");
                 ret.Add(@"				mr2 = r14;");
                 // The label name is Text followed by "_prolog", so two instances with the same
                 // Text would emit the same label.

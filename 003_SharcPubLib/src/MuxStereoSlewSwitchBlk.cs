@@ -300,7 +300,7 @@ namespace SharcPubLib
                 // 31 too. Text prefixes the loop label, so labels stay unique per instance.
                 ret.Add(@"				l0= " + (this.BlockSize / 2 - 1).ToString() + @";				do " + Text + @"_mux_even loop (until ce);");
                 ret.Add(@"						r15= f1;");
-                ret.Add(@"						dm(currentgainfactor_1) = r15;");
+                ret.Add(@"" + Text + @"_mux_even:		dm(currentgainfactor_1) = r15;");
                 ret.Add(@"				mr2 = r14;");
                 ret.Add(@"" + Text + "_prolog:");
                 ret.Add(@"							rts;");

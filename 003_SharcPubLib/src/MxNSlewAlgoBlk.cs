@@ -132,7 +132,7 @@ namespace SharcPubLib
 		
 		/// <summary>
 		/// Any exception from building or writing the package is caught and ignored, and the
-		/// transfer function is still recalculated.
+		/// transfer function is still recalculated; the stored gain changes only after the write.
 		/// </summary>
 		public void ReceiveSingleChannel(double gain,int n ,int m)
 		{
@@ -144,8 +144,8 @@ namespace SharcPubLib
 				package.parameterName = Text + Gain + n + Gain + m;
 				package.mode = 1;
 				package.address =  (uint)(n * colCount + m);
-				updateGain(m, n, gain);
 				Dsp.Write(package);
+				updateGain(m, n, gain);
 			}				
 			catch{}
 

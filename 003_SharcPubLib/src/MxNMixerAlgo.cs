@@ -222,11 +222,11 @@ namespace SharcPubLib
                 };
 
 
-                // Argument order is row m, then column n, matching the dictionary keys.
-                updateGain(m, n, gain); // just while we are dealing with the sharc cuncurrency issue
-
                 // Load the words
                 Dsp.Write(wordMultiplier);
+
+                // Argument order is row m, then column n, matching the dictionary keys.
+                updateGain(m, n, gain); // just while we are dealing with the sharc cuncurrency issue
 
             }
             catch

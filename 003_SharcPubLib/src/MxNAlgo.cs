@@ -183,7 +183,7 @@ namespace SharcPubLib
         /// <summary>
         /// Parameters come in the order (gain, n, m), while updateGain takes (m, n). The cell
         /// address is m*N + n, so with N = 4, n = 1 and m = 2 the address is 9. Any exception is
-        /// swallowed, and CalculateTF still runs.
+        /// swallowed, and CalculateTF still runs; the stored gain changes only after the write.
         /// </summary>
         public void ReceiveSingleChannel(double gain, int n, int m)
         {
@@ -200,8 +200,8 @@ namespace SharcPubLib
                     p.parameterName = Text + Analog.BaseLib.Language.gMxParameterName + n + Analog.BaseLib.Language.gMxParameterName + m;
                     p.mode = 1;
                     p.address = (uint)(m * NCount + n);
-                    this.updateGain(m, n, gain);
                     this.Dsp.Write(p);
+                    this.updateGain(m, n, gain);
 
                 }
                 catch

@@ -182,8 +182,8 @@ namespace SharcPubLib
 				
 				fp.address = (UInt32)(m+n*M);   // Startadress in DM Memory
 
-				updateGain(m,n,gain);
 				Dsp.Write(fp);
+				updateGain(m,n,gain);
 			}
 			catch
 			{}

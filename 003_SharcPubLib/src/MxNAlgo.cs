@@ -231,8 +231,7 @@ namespace SharcPubLib
         /// <summary>
         /// Runs only when blockLoad is set. Each input pin with a transfer function adds that
         /// function times multipliers[0][k], where k counts only such pins in pin order, so only
-        /// output 0's gains take part. Indexing a missing output 0 or a missing input key throws
-        /// KeyNotFoundException.
+        /// output 0's gains take part. An input without a stored gain adds nothing.
         /// </summary>
         public override void CalculateTF()
         {
@@ -260,7 +259,9 @@ namespace SharcPubLib
                             if (((Analog.BaseLib.Pin.BasePin)this.Pins[i]).TFarr != null && multipliers != null)
                             {
                                 //and sum all the input pins TF values.
-                                this.data = this.data + multipliers[0][InpPinInd] * ((Analog.BaseLib.Pin.BasePin)this.Pins[i]).TFarr;
+                                double gain;
+                                if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(InpPinInd, out gain))
+                                    this.data = this.data + gain * ((Analog.BaseLib.Pin.BasePin)this.Pins[i]).TFarr;
                                 // Inputs without a transfer function don't advance the gain index:
                                 // with in0 unconnected and in1 connected, in1 uses
                                 // multipliers[0][0].

@@ -215,8 +215,7 @@ namespace SharcPubLib
 			int q = 0; // Pin-Counter
 			data = null;
 			// Input pins without a transfer function are skipped and do not advance q, so q counts
-			// only contributing inputs. Row 0 must hold an entry for each such q, or the lookup
-			// throws.
+			// only contributing inputs. A q without an entry in row 0 adds nothing.
 			for (int i = 0; i < PinCount; i++)
 			{
 				if (Pins[i].Direction == BasePin.PinDirection.Input)
@@ -231,7 +230,9 @@ namespace SharcPubLib
                         }
                         if (Pins[i].TFarr != null && multipliers != null)
                         {
-                            data = data + (multipliers[0][q] * Pins[i].TFarr);
+                            double gain;
+                            if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(q, out gain))
+                                data = data + (gain * Pins[i].TFarr);
                             q++;
                         }
                     }

@@ -165,9 +165,9 @@ namespace SharcPubLib
             {
                 AlgDataStructure algdata;
                 // The loop is bounded by the incoming list, not by gendataarr. If more values
-                // arrive than records were reserved, the indexer throws, the catch below swallows
-                // it, and CalculateTF is skipped. Entries before the failing index keep their new
-                // scale.
+                // arrive than records were reserved, the indexer throws, the catch below passes it
+                // on to the caller, and CalculateTF is skipped. Entries before the failing index
+                // keep their new scale.
                 for (int i = 0; i < dataarr.Count; i++)
                 {
                     algdata = (AlgDataStructure)gendataarr[i];
@@ -191,6 +191,7 @@ namespace SharcPubLib
             }
             catch
             {
+                throw;
             }
 
         }

@@ -31,7 +31,7 @@ namespace SharcPubLib
 		// call never carry over.
 		private FixInt32Package pack;
 		// Holds one AlgDataStructure per reservation; ReceiveData maps value i to entry i, so more
-		// values than records throws and the catch swallows it.
+		// values than records throws and the catch passes it on to the caller.
 		private ArrayList gendataarr;
         private class AlgDataStructure
         {
@@ -127,6 +127,7 @@ namespace SharcPubLib
 			}
 			catch
 			{
+				throw;
 			}
 
 		}

@@ -111,7 +111,7 @@ namespace SharcPubLib
 		public DeMuxStereoSwitch(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
 		{
 			// After deserialization the list starts empty, so ReceiveData's lookups fail (and are
-			// swallowed) until resources are reserved again.
+			// passed on to the caller) until resources are reserved again.
 			gendataarr = new ArrayList();
 		}
 
@@ -146,11 +146,11 @@ namespace SharcPubLib
 						
 				}
 				// One write after the loop, then responses are recomputed with the new scales; any
-				// exception ends the method with nothing reported.
+				// exception is passed on to the caller.
 				Dsp.Write(pack);
 				CalculateTF();
 			}
-			catch{};
+			catch{ throw; };
 		}
 
 									

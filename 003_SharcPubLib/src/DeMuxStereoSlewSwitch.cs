@@ -125,7 +125,7 @@ namespace SharcPubLib
 				}
 				Dsp.Write(packarr);
 				CalculateTF();
-			} catch  {};
+			} catch  { throw; };
 		}
 
 		public override void CalculateTF()

@@ -194,7 +194,7 @@ namespace SharcPubLib
 					{
 						code.Add(".VAR " + (base.Pins[i] as BasePin).Name +";");
 						code.Add(".VAR " + (base.Pins[i+1]   as BasePin).Name +";");
-						code.Add(".VAR/DM/CIRC coeff = " + scale.ToString() +";");
+						code.Add(".VAR/DM/CIRC coeff = " + scale.ToString(System.Globalization.CultureInfo.InvariantCulture) +";");
 						code.Add(".VAR/CIRC hold_slew = 0;");
 					} 				
 				}

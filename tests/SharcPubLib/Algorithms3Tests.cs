@@ -199,6 +199,35 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void BlockListingsSizeBuffersAndLoopsFromTheBlockAndKeepTheStackBalanced()
+        {
+            LUTAlgBlk lut = Place<LUTAlgBlk>(new TableCell { NumberOfElementsInTable = 4 });
+            GenSecOrderFilt2ChT2Blk biquad = Place<GenSecOrderFilt2ChT2Blk>(new HostCell());
+            MuxMonoSlewSwitchBlk slew = Place<MuxMonoSlewSwitchBlk>(new HostCell());
+            MuxStereoIndexSelBlk sel = Place<MuxStereoIndexSelBlk>(new HostCell());
+            foreach (BaseAlgorithm a in new BaseAlgorithm[] { lut, biquad, slew, sel }) a.BlockSize = 64;
+
+            Assert.Contains(".VAR/CIRC LUTAlgBlk1_cbuffer[8];", lut.Code.Cast<string>());
+            Assert.Contains(".VAR/CIRC DelayDA[63]; //spare delay buffer for channel A", biquad.Code.Cast<string>());
+            Assert.Contains("lcntr=63, do MuxMonoSlewSwitchBlk1_slewLoop until lce;\n", slew.Code.Cast<string>());
+            string[] lines = sel.Code.Cast<string>().ToArray();
+            Assert.Equal(lines.Count(l => l.StartsWith("dm(i7,m7)=")), lines.Count(l => l.EndsWith("=dm(i7,m7);")));
+        }
+
+        [Fact]
+        public void SlewCrossMixerGivesAResponseBeforeAnyGainArrives()
+        {
+#pragma warning disable 612
+            MxNSlewAlgoBlk mix = Place<MxNSlewAlgoBlk>(new HostCell());
+#pragma warning restore 612
+            BasePin input = mix.Pins.Cast<BasePin>().First(p => p.Direction == BasePin.PinDirection.Input);
+            input.TFarr = Unit(1000);
+            mix.CalculateTF();
+            BasePin output = mix.Pins.Cast<BasePin>().First(p => p.Direction == BasePin.PinDirection.Output);
+            Assert.Equal(0, output.TFarr.Magnitude[0]);
+        }
+
+        [Fact]
         public void SingleChimeRewritesStartAndSlopes()
         {
             ChimeFullAmp chime = Place<ChimeFullAmp>(new ChimeCell());

@@ -124,7 +124,7 @@ namespace SharcPubLib
                         strarr.Add("\nr0 = "+(base.Pins[index] as BasePin).Name+";\n");
                         strarr.Add("\nif (r0 < s1) {");
                         strarr.Add("\nf0 = 1;}\n");
-                        strarr.Add("\nelse {f0 = 0;}}\n");
+                        strarr.Add("\nelse {f0 = 0;}\n");
                         strarr.Add("");
                         strarr.Add("");
                         strarr.Add("");

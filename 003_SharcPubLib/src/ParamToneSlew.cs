@@ -173,14 +173,14 @@ namespace SharcPubLib
 
             // Linear spacing puts step 0 at arra[5] and the last step at arra[6]; for example, 100
             // and 1000 over 10 steps give bfdelt 100 and steps 100, 200, ... 1000.
-            double bfdelt = ((double)arra[6] - (double)arra[5]) / ((int)arra[3] - 1);
+            double bfdelt = ((double)arra[6] - (double)arra[5]) / Math.Max(1, (int)arra[3] - 1);
 
             // deltSf climbs in log10 from arra[9] toward arra[8], and deltSf_2 is its exact
             // negative. With arra[9]=100, arra[8]=10000 and 5 steps, deltSf is 0.5, so low-pass
             // steps are 100, 316.2, 1000, 3162 and 10000, while high-pass steps run the same
             // points in reverse.
-            double deltSf = (System.Math.Log10((double)arra[8]) - System.Math.Log10((double)arra[9])) / ((int)arra[3] - 1);
-            double deltSf_2 = (System.Math.Log10((double)arra[9]) - System.Math.Log10((double)arra[8])) / ((int)arra[3] - 1);
+            double deltSf = (System.Math.Log10((double)arra[8]) - System.Math.Log10((double)arra[9])) / Math.Max(1, (int)arra[3] - 1);
+            double deltSf_2 = (System.Math.Log10((double)arra[9]) - System.Math.Log10((double)arra[8])) / Math.Max(1, (int)arra[3] - 1);
 
             {
                 // l starts past the two header words, so step j fills coeffs[2+5j] to

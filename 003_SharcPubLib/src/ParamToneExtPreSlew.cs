@@ -121,13 +121,13 @@ namespace SharcPubLib
 
             // Dividing by N - 1 makes the last step land on arra[6]. With arra[5] = 100, arra[6] =
             // 1000 and N = 10, the step is 100 and Fc runs 100, 200, …, 1000.
-            double FreStepSize = ((double)arra[6] - (double)arra[5]) / ((int)arra[3] - 1);
+            double FreStepSize = ((double)arra[6] - (double)arra[5]) / Math.Max(1, (int)arra[3] - 1);
             // Log-spaced cutoffs between arra[9] and arra[8]. LPSteps climbs from arra[9], and
             // HPSteps is its negative, descending from arra[8]. With arra[8] = 20000, arra[9] = 20
             // and N = 4, LPSteps = 1, giving low-pass cutoffs 20, 200, 2000, 20000. High-pass
             // cutoffs run the reverse way.
-            double LPSteps = (Math.Log10((double)arra[8]) - Math.Log10((double)arra[9])) / ((int)arra[3] - 1);
-            double HPSteps = (Math.Log10((double)arra[9]) - Math.Log10((double)arra[8])) / ((int)arra[3] - 1);
+            double LPSteps = (Math.Log10((double)arra[8]) - Math.Log10((double)arra[9])) / Math.Max(1, (int)arra[3] - 1);
+            double HPSteps = (Math.Log10((double)arra[9]) - Math.Log10((double)arra[8])) / Math.Max(1, (int)arra[3] - 1);
 
             // Writing starts after the two scaling words.
             int counter = 2;

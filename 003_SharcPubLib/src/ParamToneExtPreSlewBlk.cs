@@ -154,14 +154,14 @@ namespace SharcPubLib
             coef[2] = (1.0 / (double)totalTime);
             // Linear spacing from arra[5] to arra[6] over arra[3] entries: -12 to 12 over 5 steps
             // gives 6, so the entries are -12, -6, 0, 6, 12.
-            double parameterStep = ((double)arra[6] - (double)arra[5]) / ((int)arra[3] - 1);
+            double parameterStep = ((double)arra[6] - (double)arra[5]) / Math.Max(1, (int)arra[3] - 1);
             double logCutOffStep, logCutOffStep2;
 
             // Cutoffs are spaced evenly in log10 between arra[9] and arra[8]; the two step sizes
             // are negatives of each other, so low-pass runs upward from arra[9] and high-pass runs
             // downward from arra[8].
-            logCutOffStep = (System.Math.Log10((double)arra[8]) - System.Math.Log10((double)arra[9])) / ((int)arra[3] - 1);
-            logCutOffStep2 = (System.Math.Log10((double)arra[9]) - System.Math.Log10((double)arra[8])) / ((int)arra[3] - 1);
+            logCutOffStep = (System.Math.Log10((double)arra[8]) - System.Math.Log10((double)arra[9])) / Math.Max(1, (int)arra[3] - 1);
+            logCutOffStep2 = (System.Math.Log10((double)arra[9]) - System.Math.Log10((double)arra[8])) / Math.Max(1, (int)arra[3] - 1);
 
             // Coefficient entries start right after the five-slot header.
             int c = 5;

@@ -224,12 +224,12 @@ namespace SharcPubLib
             // This is the linear gain increment, so the steps run from arra[3] to arra[4]
             // inclusive. For example, arra[3] = -12, arra[4] = 12 and five steps give diff = 6 and
             // gains -12, -6, 0, 6, 12.
-            double diff = ( (double)arra[ 4 ] - (double)arra[ 3 ] ) / ( (int)arra[ 1 ] - 1 );
+            double diff = ( (double)arra[ 4 ] - (double)arra[ 3 ] ) / Math.Max( 1, (int)arra[ 1 ] - 1 );
             // These two are the same log10 distance between arra[6] and arra[7] with opposite
             // signs. The low-pass branches step from arra[7] by varLFGLDiff, and the high-pass
             // branches step from arra[6] by varLGLFDiff.
-            double varLGLFDiff = ( Math.Log10( (double)arra[ 7 ] ) - Math.Log10( (double)arra[ 6 ] ) ) / ( (int)arra[ 1 ] - 1 );
-            double varLFGLDiff = ( Math.Log10( (double)arra[ 6 ] ) - Math.Log10( (double)arra[ 7 ] ) ) / ( (int)arra[ 1 ] - 1 );
+            double varLGLFDiff = ( Math.Log10( (double)arra[ 7 ] ) - Math.Log10( (double)arra[ 6 ] ) ) / Math.Max( 1, (int)arra[ 1 ] - 1 );
+            double varLFGLDiff = ( Math.Log10( (double)arra[ 6 ] ) - Math.Log10( (double)arra[ 7 ] ) ) / Math.Max( 1, (int)arra[ 1 ] - 1 );
             var bi = 0;
 
             // bi runs across the whole table, so row i occupies words 5*i to 5*i+4.

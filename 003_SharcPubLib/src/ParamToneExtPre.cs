@@ -129,13 +129,13 @@ namespace SharcPubLib
             // Linear spacing from arra[3] to arra[4]; with arra[3] = -12, arra[4] = 12 and 5 steps
             // it is 6, giving -12, -6, 0, 6, 12. The divisor is steps minus one, so the sweep
             // assumes at least two steps.
-            double RangeDisc = ((double)arra[4]-(double)arra[3])/((int)arra[1]-1);
+            double RangeDisc = ((double)arra[4]-(double)arra[3])/Math.Max(1, (int)arra[1]-1);
             // Log-decade spacing from arra[7] up to arra[6]; with 100, 10000 and 3 steps it is (4
             // - 2) / 2 = 1, giving 100, 1000, 10000.
-            double LogRangeDisc = (Math.Log10((double)arra[6])-Math.Log10((double)arra[7]))/((int)arra[1]-1);
+            double LogRangeDisc = (Math.Log10((double)arra[6])-Math.Log10((double)arra[7]))/Math.Max(1, (int)arra[1]-1);
             // This has the same size as LogRangeDisc with the opposite sign, so the high-pass
             // sweeps run from arra[6] down toward arra[7].
-            double LogRange2Disc = (Math.Log10((double)arra[7])-Math.Log10((double)arra[6]))/((int)arra[1]-1);
+            double LogRange2Disc = (Math.Log10((double)arra[7])-Math.Log10((double)arra[6]))/Math.Max(1, (int)arra[1]-1);
             int idx = 0;
             for (int i = 0; i < (int)arra[1]; i++)
             {

@@ -131,10 +131,10 @@ namespace SharcPubLib
 				code.Add( "CM1=0xff;" );
 				code.Add( "read_indata_blk:" );
 				code.Add( "CM0 = 0xff;" );
-				// The read loop counts BlockSize - 1, so a block size of 64 gives a count of 63;
+				// The read loop counts BlockSize, so a block size of 64 gives a count of 64;
 				// prefixing the end label with Text keeps it unique when several limiters share a
 				// listing.
-				code.Add( "CNTR = " + ( BlockSize - 1 ).ToString() + ", DO " + Text + "_read_ib_blk UNTIL CE;" );
+				code.Add( "CNTR = " + BlockSize.ToString() + ", DO " + Text + "_read_ib_blk UNTIL CE;" );
 				code.Add( "mr1 = RND40(DM(I0, M4)) (SSF);" );
 				code.Add( "dm(I2, M4) = mr1;" );
 				code.Add( Text + "_read_ib_blk:	nop;" );
@@ -146,10 +146,10 @@ namespace SharcPubLib
 				code.Add( "M6 = " + ( -BlockSize ).ToString() + ";" );
 				code.Add( "M14 = " + ( -( BlockSize + 1 ) ).ToString() + ";" );
 				code.Add( "write_outdata_blk:" );
-				// Unlike the read loop, the write loop counts the full BlockSize, for example 64.
-				code.Add( "CNTR = " + BlockSize.ToString() + ", DO " + Text + "_write_ob_blk UNTIL CE;" );
 				code.Add( "I4=^ob;" );
 				code.Add( "L4 = 0;" );
+				// Like the read loop, the write loop counts the full BlockSize, for example 64.
+				code.Add( "CNTR = " + BlockSize.ToString() + ", DO " + Text + "_write_ob_blk UNTIL CE;" );
 				code.Add( "my0=dm(I4, M6);" );
 				code.Add( "mr0 = RND40(my0) (SSF);" );
 				code.Add( "dm(I2, M4) = mr0;" );

@@ -290,9 +290,9 @@ namespace SharcPubLib
 						code.Add ( "#define " + (this.Pins[i] as BasePin).Name + " ireg" ) ;
 						code.Add ( "#include \"RMSDetectorNoPostGainNoIPMono.asm\"" );
 
-						// This is a text expression: with instance text RMS1 it reads "#define
-						// NLMEMCOEFFS 5 + RMS1".
-						code.Add ( "#define NLMEMCOEFFS "+this.logcoeffs.Length.ToString() + " + " +this.Text);  // log-transfer coeffs
+						// This names the log coefficient package: with instance text RMS1 it reads
+						// "#define NLMEMCOEFFS RMS1NLcoeffs".
+						code.Add ( "#define NLMEMCOEFFS "+this.Text+"NLcoeffs");  // log-transfer coeffs
 						code.Add ( "#define RMSCLIENTTABLE "+this.Text+this.NameTableInCode );					// table segment
 						// Matches the attack package name from ReceiveData, so the assembler finds
 						// the attack word at word 0.

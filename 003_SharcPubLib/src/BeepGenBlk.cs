@@ -105,7 +105,7 @@ namespace SharcPubLib
                     theCode.Add( ".GLOBAL " + "_" + Text + "L_swZero_gotoSwEnd" + Text + ";");
                     theCode.Add( ".GLOBAL " + "_" + Text + "L_swZero_gotoSwEndMC" + Text + ";");
                     theCode.Add( ".GLOBAL " + "_" + Text + "L_swEnd" + Text + ";");
-		    theCode.Add (".EXTERN " + "_" + Text + "clip_high;");
+		    theCode.Add (".GLOBAL " + "_" + Text + "clip_high;");
                     theCode.Add( ".GLOBAL " + "_" + Text + "clip_low;");
                     theCode.Add( ".GLOBAL " + "_sqrt_table;");
                 }

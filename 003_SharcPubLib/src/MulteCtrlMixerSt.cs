@@ -124,8 +124,8 @@ namespace SharcPubLib
 			// Throws outside the try block when repcount is not below the number of reservations.
 			AlgDataStructure gendata = (AlgDataStructure) gendataarr[repcount];
 
-			// Every exception in this block is swallowed, and the steps after the failing one are
-			// skipped.
+			// Every exception in this block reaches the caller, and the steps after the failing one
+			// are skipped.
 			try
 			{
 				// Create and initialize the Float package 
@@ -148,7 +148,7 @@ namespace SharcPubLib
 				this.CalculateTF();
 				
 			}
-			catch{};
+			catch{throw;};
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -120,9 +120,9 @@ namespace SharcPubLib
                 }
 
                 gainpack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, (string)".gain");
-				// dataarr[0] must be a boxed double; any other type fails the cast, and the empty
-				// catch drops the rest of the update, so the stored gain and the response stay
-				// unchanged.
+				// dataarr[0] must be a boxed double; any other type fails the cast, and the
+				// exception skips the rest of the update and reaches the caller, so the stored gain
+				// and the response stay unchanged.
 				gainpack.DoubleValue = (double)dataarr[0];
 				
 				gainpack.mode = 1;
@@ -135,7 +135,7 @@ namespace SharcPubLib
 				Dsp.Write(gainpack);
 				CalculateTF();
 			}
-			catch{}
+			catch{throw;}
 		}
 
 		public override void CalculateTF()

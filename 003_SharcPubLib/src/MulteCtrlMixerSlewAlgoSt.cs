@@ -116,8 +116,8 @@ namespace SharcPubLib
                     Dsp.Write(steppack);
                 }
 				pack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, (string)".gain");
-				// A value in dataarr[0] that is not a double fails the cast, and the empty catch
-				// drops the update, so the stored gain stays unchanged.
+				// A value in dataarr[0] that is not a double fails the cast, and the exception
+				// skips the update and reaches the caller, so the stored gain stays unchanged.
 				pack.DoubleValue = (double)dataarr[0];
 				
 				pack.mode = 1;
@@ -128,7 +128,7 @@ namespace SharcPubLib
 				Dsp.Write(pack);
 				CalculateTF();
 			}
-			catch{}
+			catch{throw;}
 	
 		}
 

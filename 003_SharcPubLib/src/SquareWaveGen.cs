@@ -119,9 +119,9 @@ namespace SharcPubLib
                 pack.address = 2;
                 Dsp.Write(pack);
             }
-            catch
+            catch (Exception ex)
             {
-                throw new ArgumentOutOfRangeException("", "connection problems.");
+                throw new ArgumentOutOfRangeException("connection problems.", ex);
             }
         }
 

@@ -29,6 +29,13 @@ namespace SharcTests.Algorithms2
             public int GetMaxNValue() => MaxN;
         }
 
+        [Serializable]
+        class ToneCell : BaseCell, IParamToneCell, IXOverLkUpSlwCell
+        {
+            public int Steps = 3;
+            public int GetNumberOfSteps => Steps;
+        }
+
         class Capture : HWDriver
         {
             public readonly List<Package> Written = new List<Package>();
@@ -118,6 +125,59 @@ namespace SharcTests.Algorithms2
             Assert.Equal(new[] { 0.86858896, 1.0857362, 1.4476482666666666, 2.1714724, 4.3429448 },
                 ((FloatArrayPackage)ic.Written.Single(p => p.address == 1)).DoubleValues);
             Assert.Equal(1 + 5 + 2 + 34, ((BaseSharcAlgorithm)alg).SizeParamMem);
+        }
+
+        [Fact]
+        public void No_gain_detector_tables_and_the_limiter_threshold_reach_the_dsp_as_given()
+        {
+            // these detectors take the 34-entry table at 0..33, then attack, hold and release
+            var values = new ArrayList();
+            for (int i = 0; i < 34; i++) values.Add(-90.0 + i);
+            values.AddRange(new[] { -10.0, 10.0, 500.0 });
+            foreach (Type t in new[] { typeof(RMSNoGainExtIP), typeof(RMSNoGainBlk) })
+            {
+                var (alg, ic) = Place(t);
+                alg.ReceiveData(values, 0);
+                Assert.Equal(values.GetRange(0, 34).Cast<double>(), ((FloatArrayPackage)ic.Written.Single(p => p.address == 8)).DoubleValues);
+            }
+
+            var (lim, limIc) = Place<RMSLimiter>();
+            lim.ReceiveData(new ArrayList { "RMSLimiter.thresholddB", -1.0 }, 0);
+            Assert.Equal(Math.Pow(10, -0.1), Value(limIc, 1), 6);
+        }
+
+        [Fact]
+        public void Tone_tables_step_across_their_range_and_a_single_step_stays_finite()
+        {
+            // low pass, 3 steps from 2000 Hz to 500 Hz: the middle row is the 1 kHz section
+            var (tone, toneIc) = Place<ParamToneSglPre>(cell: new ToneCell());
+            tone.ReceiveData(new ArrayList { 2, 3, 1.41, -6.0, 6.0, 0.0, 500.0, 2000.0, 0, 1.0 }, 0);
+            var mid = WeldeLin.FilterMath.GeneralLowPass(1000, 1.41, 0, tone.FS);
+            Assert.Equal(new[] { mid.B0, mid.B1, mid.B2, -mid.A1, -mid.A2 }.Select(x => (float)x),
+                ((FloatArrayPackage)toneIc.Written.Single()).DoubleValues.Skip(5).Take(5).Select(x => (float)x));
+
+            var (slew, slewIc) = Place<ParamToneSlewBlk>(cell: new ToneCell { Steps = 1 });
+            slew.ReceiveData(new ArrayList { 1.0, 0, 0, 1, 1.0, -6.0, 6.0, 0.0, 1000.0, 1000.0, 0.0 }, 0);
+            Assert.DoesNotContain(((FloatArrayPackage)slewIc.Written.Single()).DoubleValues, double.IsNaN);
+        }
+
+        [Fact]
+        public void Detector_and_oneshot_code_closes_every_block_it_opens()
+        {
+            var (rms, _) = Place<RMSFullRangeExtIPStereo>();
+            var (shot, _) = Place<OneshotRiseAlg>();
+            DspSystem.DesignMode = 0;
+            try
+            {
+                var lines = rms.Code.Cast<string>().ToList();
+                Assert.Equal(lines.Count(l => l.StartsWith("#if")), lines.Count(l => l.StartsWith("#endif")));
+                string code = string.Concat(shot.Code.Cast<string>());
+                Assert.Equal(code.Count(c => c == '{'), code.Count(c => c == '}'));
+            }
+            finally
+            {
+                DspSystem.DesignMode = 1;
+            }
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace SharcPubLib
             // next i0 access steps back by a whole block.
             retarr.Add("m0 = " + (-1 * BlockSize) + ";");
             retarr.Add(Text + "_rs_op_loop: SSTORE;");
-            retarr.Add("dm(i1, m1) = f16;");
+            retarr.Add("dm(i1, m1) = f8;");
             // Sets m4 to minus the pin count, for example -2 for two pins, so i4 steps back across
             // the per-pin values.
             retarr.Add("m4 = " + (-1 * PinCount) + ";");

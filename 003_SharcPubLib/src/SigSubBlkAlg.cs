@@ -69,14 +69,15 @@ namespace SharcPubLib
             retarr.Add("m4 = 1;");
             retarr.Add("");
             retarr.Add("f15 = dm(i0 , m0);");
+            retarr.Add("m0 = 1;");
             // Sets the outer loop count. For example, RepCount 4 gives 3 passes, with the label
             // made unique through Text.
             retarr.Add("lcntr = " + (RepCount - 1) + ", do " + Text + "_rs_op_loop until lce;");
-            retarr.Add("m0 = 1;");
             retarr.Add("");
             retarr.Add("m1 = 1;");
             retarr.Add("f0 = dm(i4 , m4);");
             retarr.Add("f14 = dm(i0 , m0);");
+            retarr.Add("m0 = 1;");
             // Integer division sets the inner count. For example, BlockSize 32 gives 15 passes of
             // two samples each.
             retarr.Add("lcntr = " + (BlockSize / 2 - 1) + ", do " + Text + "_op_loop until lce;");

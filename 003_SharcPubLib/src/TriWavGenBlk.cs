@@ -242,12 +242,13 @@ namespace SharcPubLib
 				alCode.Add("        }");
 
 
-				// Stores R8 and R0, which were saved before the loop, back through I6 and I8. On
-				// the 46x family a nop separates the two stores.
+				// Stores R8 and R0, which were saved before the loop, back through I6 and I8, then
+				// returns. On the 46x family a nop separates the two stores.
 				alCode.Add("        PM(I6,M9) = R8;");
 				if (Dsp is ISharc46xDSP)
 					alCode.Add("	nop;");
 				alCode.Add("        PM (I8,M13) = R0;");
+				alCode.Add("        rts;");
 				alCode.Add("    ");
 				// Emits the inherited start label after the routine body.
 				alCode.Add(label_start + ":");

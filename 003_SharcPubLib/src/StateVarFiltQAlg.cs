@@ -168,7 +168,7 @@ namespace SharcPubLib
                 BasePin qPin = (BasePin)Pins[1];
                 codearr.Add("float oneoverq = 1.0f / " + (qPin.Data == BasePin.PinData._16Bit ? "xn" : "") + qPin.Name + ";");
                 codearr.Add("*pf_d_stateRam = freq*(*pf_d_stateRam)  + *pf_d_stateRam1;");
-                codearr.Add("float yn = (-f_fAL_StateR3*f_fAL_StateR6)+ f_fAL_StateR2 * xnp;");
+                codearr.Add("float yn = (-f_fAL_StateR3*f_fAL_StateR6)+ f_fAL_StateR2 * " + ((BasePin)Pins[0]).Name + ";");
                 // i_ALEncoding selects between the two output forms at run time on the DSP, not in
                 // this tool.
                 codearr.Add("switch(i_ALEncoding)");

@@ -155,6 +155,10 @@ namespace SharcPubLib {
 				arr.Add(InvarianceFlags.llRestore);
 				arr.Add(InvarianceFlags.llRestoreDataReg);
 				arr.Add(InvarianceFlags.restoreTempReg2);
+
+				arr.Add(InvarianceFlags.llRestore);
+				arr.Add(InvarianceFlags.llRestoreDataReg);
+				arr.Add(InvarianceFlags.restoreTempReg1);
 				arr.Add(InvarianceFlags.dontDestroyAX1);
 				arr.Add(InvarianceFlags.restoreTempReg0);
 		

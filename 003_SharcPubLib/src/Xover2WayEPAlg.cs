@@ -556,11 +556,11 @@ namespace SharcPubLib
                     bool isFirstOrder = co.A2 == 0 && co.B2 == 0;
                     algData.HighFilt[i].B0 = co.B0;
                     algData.HighFilt[i].B1 = co.B1;
-                    algData.HighFilt[i].A1 = -1 * co.A1;
+                    algData.HighFilt[i].A1 = co.A1;
                     if (!isFirstOrder)
                     {
                         algData.HighFilt[i].B2 = co.B2;
-                        algData.HighFilt[i].A2 = -1 * co.A2;
+                        algData.HighFilt[i].A2 = co.A2;
                         nHiParamCount += 2;
                     }
                     nHiParamCount += 3;

@@ -269,8 +269,8 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     /// <summary>
     /// Restores both bands in one pass from rarr: indices 0 to 2 hold the low settings, 3 to 5 the
     /// high settings (first again offset by 10), and 6 a bool for the flag. Low is written before
-    /// high for the same address reason as in ReceiveHiBand. nvals is not updated here. Any
-    /// failure, such as a wrong element type or too few elements, is rethrown as
+    /// high for the same address reason as in ReceiveHiBand. The high settings are kept in nvals.
+    /// Any failure, such as a wrong element type or too few elements, is rethrown as
     /// ArgumentOutOfRangeException.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -294,6 +294,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
 
                 {
                     List<WeldeLin.FilterCoefficients> coeffs2 = GetCoeffs((int)rarr[3] + 10, (double)rarr[4], (double)rarr[5], FS);
+                    nvals = new double[] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
                     // As in ReceiveHiBand, high filter addresses continue after the low band's
                     // words, and the subtraction below restores the high band's own count.
                     nHiParamCount = nLoParamCount;

@@ -472,11 +472,11 @@ namespace SharcPubLib
                 bool isFirstOrderLp = tmpx.A2 == 0 && tmpx.B2 == 0;
                 algData.LowFilt[i].B0 = tmpx.B0;
                 algData.LowFilt[i].B1 = tmpx.B1;
-                algData.LowFilt[i].A1 = -1 * tmpx.A1;
+                algData.LowFilt[i].A1 = tmpx.A1;
                 if (!isFirstOrderLp)
                 {
                     algData.LowFilt[i].B2 = tmpx.B2;
-                    algData.LowFilt[i].A2 = -1 * tmpx.A2;
+                    algData.LowFilt[i].A2 = tmpx.A2;
                     nLoParamCount += 2;
                 }
                 nLoParamCount += 3;
@@ -497,11 +497,11 @@ namespace SharcPubLib
                 bool isFirstOrderLp = tmpx.A2 == 0 && tmpx.B2 == 0;
                 algData.MidLowFilt[i].B0 = tmpx.B0;
                 algData.MidLowFilt[i].B1 = tmpx.B1;
-                algData.MidLowFilt[i].A1 = -1 * tmpx.A1;
+                algData.MidLowFilt[i].A1 = tmpx.A1;
                 if (!isFirstOrderLp)
                 {
                     algData.MidLowFilt[i].B2 = tmpx.B2;
-                    algData.MidLowFilt[i].A2 = -1 * tmpx.A2;
+                    algData.MidLowFilt[i].A2 = tmpx.A2;
                     nMidParamCount += 2;
                 }
                 nMidParamCount += 3;
@@ -514,11 +514,11 @@ namespace SharcPubLib
                 bool isFirstOrderLp = tmpx.A2 == 0 && tmpx.B2 == 0;
                 algData.MidHighFilt[i].B0 = tmpx.B0;
                 algData.MidHighFilt[i].B1 = tmpx.B1;
-                algData.MidHighFilt[i].A1 = -1 * tmpx.A1;
+                algData.MidHighFilt[i].A1 = tmpx.A1;
                 if (!isFirstOrderLp)
                 {
                     algData.MidHighFilt[i].B2 = tmpx.B2;
-                    algData.MidHighFilt[i].A2 = -1 * tmpx.A2;
+                    algData.MidHighFilt[i].A2 = tmpx.A2;
                     nMidParamCount += 2;
                 }
                 nMidParamCount += 3;
@@ -535,11 +535,11 @@ namespace SharcPubLib
                 bool isFirstOrderLp = tmpx.A2 == 0 && tmpx.B2 == 0;
                 algData.HighFilt[i].B0 = tmpx.B0;
                 algData.HighFilt[i].B1 = tmpx.B1;
-                algData.HighFilt[i].A1 = -1 * tmpx.A1;
+                algData.HighFilt[i].A1 = tmpx.A1;
                 if (!isFirstOrderLp)
                 {
                     algData.HighFilt[i].B2 = tmpx.B2;
-                    algData.HighFilt[i].A2 = -1 * tmpx.A2;
+                    algData.HighFilt[i].A2 = tmpx.A2;
                     nHiParamCount += 2;
                 }
                 nHiParamCount += 3;

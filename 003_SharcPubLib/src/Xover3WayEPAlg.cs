@@ -78,9 +78,8 @@ namespace SharcPubLib
         {
             get
             {
-                // One slot more than the three band totals. Through the Receive methods,
-                // nLoParamCount already includes the starting offset of 1; after
-                // InitializeFiltBands, every total starts from zero.
+                // One slot more than the three band totals. nLoParamCount already includes the
+                // starting offset of 1.
                 return 1 + nHiParamCount + nMidParamCount + nLoParamCount;
             }
         }
@@ -460,10 +459,10 @@ namespace SharcPubLib
         private void InitializeFiltBands()
         {
             List<WeldeLin.FilterCoefficients> tmpLow = GetCoeffs(1, 250.0, 0, FS);
-            // Counts start at zero here, unlike the offset of 1 the Receive methods give the low
-            // band.
+            // The low count starts at 1, the offset the Receive methods give the low band, so a
+            // mid or high change first lands after the low band's words.
             nLoFiltCount = 0;
-            nLoParamCount = 0;
+            nLoParamCount = 1;
             algData.LowFilt.Clear();
             for (int i = 0; i < tmpLow.Count; i++)
             {

@@ -76,6 +76,9 @@ namespace SharcPubLib {
         /// </summary>
         public Xover3WayEPBlkAlg()
             : base() {
+            // The base's default low count starts at 1, after its two invert flags; here the low
+            // band starts at 0, after the five header words.
+            nLoParamCount -= 1;
         }
 
         #region Serialization
@@ -84,6 +87,7 @@ namespace SharcPubLib {
         /// </summary>
         public Xover3WayEPBlkAlg(SerializationInfo info, StreamingContext context)
             : base(info, context) {
+            nLoParamCount -= 1;
         }
         #endregion Serialization
 

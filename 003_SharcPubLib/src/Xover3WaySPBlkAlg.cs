@@ -338,8 +338,8 @@ namespace SharcPubLib
         /// Rebuilds every band and the whole header from one list. The layout is rarr[0..2] low,
         /// rarr[3..5] high, rarr[6] low polarity flag, rarr[7..9] first mid set, rarr[10..11]
         /// second mid set and rarr[12] high polarity flag. Bands are written in memory order so
-        /// each offset is known when needed. It does not update nmidvals or nhivals, and failures
-        /// are reported to the caller.
+        /// each offset is known when needed. It keeps the mid and high settings in nmidvals and
+        /// nhivals, and failures are reported to the caller.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ReceiveData(ArrayList rarr, int repcount)
@@ -377,6 +377,8 @@ namespace SharcPubLib
                         nHiParamCount = nLoParamCount + nMidParamCount;
                         writeFilterData(hfc,  ref nHiFiltCount, datastruct.HighFilt, ref nHiParamCount, "high");
                         nHiParamCount -= (nLoParamCount + nMidParamCount);
+                        nmidvals = new double[] { (int)rarr[7], (double)rarr[8], (double)rarr[9], (int)rarr[10], (double)rarr[11] };
+                        nhivals = new double[] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
 
                         // polarities
                         bool lowfilterflag =(bool) rarr[6];

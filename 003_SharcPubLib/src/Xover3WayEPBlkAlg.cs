@@ -304,8 +304,9 @@ namespace SharcPubLib {
                 cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = 1; cnthigh.address = 4;
                 cnthigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(cnthigh);
-                // nmidvals and nhivals are not set here, so later per-band replays use whatever
-                // the per-band receivers last stored.
+                // The mid and high settings are kept so later per-band replays use them.
+                nmidvals = new double[] { (int)rarr[7], (double)rarr[8], (double)rarr[9], (int)rarr[10], (double)rarr[11] };
+                nhivals = new double[] { (int)rarr[3], (double)rarr[4], (double)rarr[5] };
                 CalculateTF();
             }
             catch(Exception e) { throw new System.ArgumentOutOfRangeException("", e.ToString()); }

@@ -5,7 +5,7 @@
  * 1, then the low, mid and high filter counts at 2 to 4. After the header come five words per
  * filter, in the order low, mid-low, mid-high, high. Each single-band Receive method cascades
  * downward, because a later band's addresses depend on the parameter counts of the bands before
- * it. ReceiveData rewrites everything at once, and every path ends in CalculateTF.
+ * it. ReceiveData rewrites everything at once, and every path that succeeds ends in CalculateTF.
  */
 using System;
 using System.Collections;
@@ -183,7 +183,7 @@ namespace SharcPubLib
         /// Recomputes the low band from values[0] (truncated to an int filter type), values[1] and
         /// values[2]. The low band's parameter count shifts the mid and high address ranges. So the
         /// mid band is then rewritten from its saved settings, and that call in turn rewrites the
-        /// high band. Any failure along the chain is swallowed.
+        /// high band. Any failure along the chain is passed on to the caller.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ReceiveLowBand(params double[] values)
@@ -212,15 +212,17 @@ namespace SharcPubLib
                         if (Dsp != null)
                             Dsp.Write(cntlow);
 
-                        // nmidvals holds the last accepted mid-band setting; if it is null,
-                        // ReceiveMidBand's own catch swallows the failure, and the mid and high
-                        // bands are not rewritten.
+                        // nmidvals holds the last accepted mid-band setting; passing it rewrites
+                        // the mid and high bands at their new offsets.
                         ReceiveMidBand(nmidvals);
                     }
-                    catch { }
+                    catch
+                    {
+                        throw;
+                    }
                 }
 
-                // Runs whether or not the try block failed.
+                // Reached only when the try block succeeded.
                 CalculateTF();
 
 
@@ -279,7 +281,10 @@ namespace SharcPubLib
                 nmidvals[3] = values[3];
                 nmidvals[4] = values[4];
             }
-            catch { }
+            catch
+            {
+                throw;
+            }
         }
 
         // calculate TF here.
@@ -327,7 +332,10 @@ namespace SharcPubLib
                 if (Dsp != null)
                     Dsp.Write(cnthigh);  
             }
-            catch { }
+            catch
+            {
+                throw;
+            }
         }
 
         // calculate TF here.

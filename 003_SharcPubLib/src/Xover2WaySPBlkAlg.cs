@@ -186,7 +186,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     /// values[0] to values[2] are the low-band settings for GetCoeffs, the first cast to int.
     /// Rewriting the low band changes nLoParamCount, and every high-band address depends on it, so
     /// the high settings stored in nvals are replayed through ReceiveHiBand. Any exception in the
-    /// try is swallowed and CalculateTF still runs.
+    /// try is passed on to the caller and CalculateTF is skipped.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ReceiveLowBand(params double[] values)
@@ -214,6 +214,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
             }
             catch
             {
+                throw;
             }
             CalculateTF();
         }
@@ -222,7 +223,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
     /// <summary>
     /// Designs the high band from three values like the low band's, but with 10 added to the first
     /// before GetCoeffs. The values are kept in nvals so a later low-band change can replay them.
-    /// Exceptions are swallowed as in ReceiveLowBand.
+    /// Exceptions are passed on as in ReceiveLowBand.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ReceiveHiBand(params double[] values)
@@ -261,6 +262,7 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
             }
             catch
             {
+                throw;
             }
             CalculateTF();
         }

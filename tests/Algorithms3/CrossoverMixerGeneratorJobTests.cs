@@ -1,0 +1,225 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Analog.BaseLib;
+using Analog.BaseLib.Algorithm;
+using Analog.BaseLib.Cell;
+using Analog.BaseLib.Channel;
+using Analog.BaseLib.IC;
+using Analog.BaseLib.Pin;
+using Analog.ComplexN;
+using Analog.Logging;
+using SharcPubLib;
+using Xunit;
+
+namespace SharcTests.Algorithms3
+{
+    // The crossover, mixer and generator jobs (003 part 3) as the host example joins them: an
+    // algorithm in a host cell on a SharcDSP, values in through ReceiveData and the Receive*
+    // entry points, packages out to a capture driver, code and the response on the output pins.
+    public class CrossoverMixerGeneratorJobTests
+    {
+        [Serializable]
+        class Cell : BaseCell
+        {
+        }
+
+        class Capture : HWDriver
+        {
+            public readonly List<Package> Written = new List<Package>();
+            public override bool Write(Package pack) { Written.Add(pack); return true; }
+            public override PackageReturn Read(Package pack) => null;
+        }
+
+        static (BaseAlgorithm alg, Capture ic) Place(Type t)
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var doc = new Document(Path.Combine(Path.GetTempPath(), "a3-" + Guid.NewGuid().ToString("N"), "Demo.dsp"));
+            var ic = new SharcDSP { Name = "IC1" };
+            ic._doc = doc;
+            doc.Add(ic);
+            var capture = new Capture();
+            ic.Driver = capture;
+            var cell = new Cell { Text = t.Name };
+            doc.Add(cell);
+            BaseAlgorithm alg = cell.AddAlgorithm(t, ic.Name);
+            alg.Text = t.Name;
+            return (alg, capture);
+        }
+
+        static string[] CodeOf(BaseAlgorithm alg)
+        {
+            DspSystem.DesignMode = 0;                   // the host takes the code outside design mode
+            try
+            {
+                return alg.Code.Cast<object>().Select(l => ((string)l).Trim()).ToArray();
+            }
+            finally
+            {
+                DspSystem.DesignMode = 1;
+            }
+        }
+
+        static void Receive(BaseAlgorithm alg, string band, params double[] values) =>
+            alg.GetType().GetMethod(band).Invoke(alg, new object[] { values });
+
+        // the parameter memory the packages leave behind: address -> word
+        static Dictionary<uint, string> Image(Capture c)
+        {
+            var image = new Dictionary<uint, string>();
+            foreach (Package p in c.Written)
+                image[p.address] = BitConverter.ToString(p.values);
+            return image;
+        }
+
+        [Theory]
+        [InlineData(typeof(Xover2WayEPAlg))]
+        [InlineData(typeof(Xover2WayEPBlkAlg))]
+        [InlineData(typeof(Xover2WaySPAlg))]
+        [InlineData(typeof(Xover2WaySPBlkAlg))]
+        [InlineData(typeof(Xover3WayEPAlg))]
+        [InlineData(typeof(Xover3WayEPBlkAlg))]
+        [InlineData(typeof(Xover3WaySPAlg))]
+        [InlineData(typeof(Xover3WaySPBlkAlg))]
+        public void A3_crossover_low_band_change_replays_the_bands_ReceiveData_loaded(Type t)
+        {
+            var (alg, ic) = Place(t);
+            var data = new ArrayList { 1, 250.0, 0.0, 1, 5000.0, 0.0, false };
+            if (t.Name.StartsWith("Xover3"))
+                data.AddRange(new object[] { 1, 400.0, 0.0, 1, 4000.0, false });
+            alg.ReceiveData(data, 0);
+            var loaded = Image(ic);
+
+            Receive(alg, "ReceiveLowBand", 1, 250, 0);             // the same low band again
+            Assert.Equal(loaded, Image(ic));
+        }
+
+        [Theory]
+        [InlineData(typeof(Xover2WayEPAlg))]
+        [InlineData(typeof(Xover2WaySPAlg))]
+        [InlineData(typeof(Xover3WayEPAlg))]
+        [InlineData(typeof(Xover3WaySPAlg))]
+        public void A3_crossover_defaults_pass_lows_on_the_low_output_and_highs_on_the_high_output(Type t)
+        {
+            var (alg, _) = Place(t);
+            var input = (BasePin)alg.Pins[0];
+            input.TFarr = new ComplexArr(new[] { 20, 20000 }.Select(f => 2 * Math.PI * f / alg.FS).ToArray(), 0);
+            alg.CalculateTF();
+
+            double Db(int pin, int f) => 20 * Math.Log10(((BasePin)alg.Pins[pin]).TFarr.Magnitude[f]);
+            Assert.Equal(0, Db(1, 0), 1);                                   // 250 Hz low-pass at 20 Hz
+            Assert.Equal(0, Db(alg.Pins.Count - 1, 1), 1);                  // 3 kHz high-pass at 20 kHz
+        }
+
+        [Theory]
+        [InlineData(typeof(Xover3WayEPAlg), 12u)]                          // flags 0, 1; low 2..11
+        [InlineData(typeof(Xover3WaySPAlg), 12u)]
+        [InlineData(typeof(Xover3WayEPBlkAlg), 15u)]                       // header 0..4; low 5..14
+        [InlineData(typeof(Xover3WaySPBlkAlg), 15u)]
+        public void A3_three_way_mid_band_set_first_starts_after_the_default_low_band(Type t, uint first)
+        {
+            var (alg, ic) = Place(t);
+            Receive(alg, "ReceiveMidBand", 1, 250, 0, 1, 3000);
+            Assert.Equal(first, ic.Written.OfType<FloatPackage>().Min(p => p.address));
+        }
+
+        [Fact]
+        public void A3_crossover_code_declares_the_arrays_it_fills_and_closes_its_tables()
+        {
+            string[] sp = CodeOf(Place(typeof(Xover2WaySPAlg)).alg);
+            var declared = sp.Select(l => Regex.Match(l, @"^\.VAR (\w+)\[")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+            Assert.All(sp.Select(l => Regex.Match(l, @"^\.CONST @(\w+)\[")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, declared));
+
+            string ep = string.Join("\n", CodeOf(Place(typeof(Xover3WayEPAlg)).alg));
+            Assert.Equal(ep.Count(c => c == '{'), ep.Count(c => c == '}'));
+        }
+
+        [Fact]
+        public void A6_A10_values_land_where_the_code_reads_them()
+        {
+            var (detect, detectIc) = Place(typeof(SignalDetectionBlkAlg));
+            detect.ReceiveData(new ArrayList { 0.01, 0.5 }, 0);
+            string[] reads = CodeOf(detect).Select(l => Regex.Match(l, @"^var (\w+) = M\[px\+\+\]")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(new[] { "oAlph", "oBeta", "threshold" }, reads);
+            Assert.Equal(new uint[] { 0, 1, 2 }, reads.Select(r => detectIc.Written.Single(p => p.parameterName.EndsWith("_" + r)).address));
+
+            var (square, squareIc) = Place(typeof(SquareWaveGen));
+            square.ReceiveData(new ArrayList { 0.0, 0.1, 0.5 }, 0);
+            var names = squareIc.Written.Select(p => p.FriendlyName).ToList();
+            Assert.All(CodeOf(square).Select(l => Regex.Match(l, @"^extern \w+ (\w+);")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, names));
+        }
+
+        [Theory]
+        [InlineData(typeof(SigMixBlkAlg))]
+        [InlineData(typeof(SigSubBlkAlg))]
+        public void A8_block_add_and_subtract_use_only_loaded_registers_and_step_back_each_pass(Type t)
+        {
+            string[] code = CodeOf(Place(t).alg);
+            var set = new HashSet<string>();
+            foreach (string part in code.SelectMany(l => Regex.Split(l.TrimEnd(';'), @",(?![^(]*\))")))
+            {
+                Match m = Regex.Match(part.Trim(), @"^(?:(f\d+)|dm\(.*\)) = (.*)$");
+                if (!m.Success) continue;
+                foreach (Match r in Regex.Matches(m.Groups[2].Value, @"\bf\d+\b"))
+                    Assert.Contains(r.Value, set);
+                if (m.Groups[1].Success) set.Add(m.Groups[1].Value);
+            }
+            // inside the outer loop the first i0 read still uses the step back set at its end
+            string[] pass = code.SkipWhile(l => !l.Contains("_rs_op_loop until lce")).Skip(1).TakeWhile(l => !l.Contains("dm(i0")).ToArray();
+            Assert.DoesNotContain("m0 = 1;", pass);
+        }
+
+        [Fact]
+        public void A8_two_input_merger_assigns_one_balanced_expression()
+        {
+            var (merger, _) = Place(typeof(SigMergerAlg));
+            merger.RepCount = 2;
+            string code = string.Join("", CodeOf(merger));
+            Assert.Contains("fxout[out][i]=", code);
+            Assert.Equal(code.Count(c => c == '('), code.Count(c => c == ')'));
+        }
+
+        [Theory]
+        [InlineData(typeof(SquareWaveGenBlk))]
+        [InlineData(typeof(TriWavGenBlk))]
+        public void A10_wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t)
+        {
+            var (alg, _) = Place(t);
+            alg.BlockSize = 64;
+            string[] code = CodeOf(alg);
+            var labels = code.Where(l => l.EndsWith(":")).Select(l => l.TrimEnd(':')).ToList();
+            Assert.All(code.Where(l => l.StartsWith(".GLOBAL")), g => Assert.Contains(g.Substring(7).Trim().TrimEnd(';'), labels));
+            Assert.DoesNotContain(code, l => l.Contains("= rts") || l.Contains("$+"));
+            // the runtime routine returns before the start label and the data after it
+            string last = code.TakeWhile(l => l != t.Name + "_start:").Last(l => l != "" && l != "nop;");
+            Assert.Equal("rts;", last);
+        }
+
+        [Fact]
+        public void Block_code_defines_labels_once_restores_what_it_saves_and_reads_declared_samples()
+        {
+            var (gain, _) = Place(typeof(StdGainAlgBlk));
+            gain.BlockSize = 64;
+            var labels = CodeOf(gain).Where(l => l.EndsWith(":")).ToList();
+            Assert.Equal(labels.Distinct(), labels);
+
+            foreach (Type t in new[] { typeof(VCOBlk), typeof(ToneGenBlk) })
+            {
+                string[] code = CodeOf(Place(t).alg);
+                foreach (string reg in new[] { "TempReg0", "TempReg1", "TempReg2" })
+                    Assert.Equal(code.Count(l => l == "save" + reg), code.Count(l => l == "restore" + reg));
+            }
+
+            foreach (Type t in new[] { typeof(StateVarFiltAlg), typeof(StateVarFiltQAlg) })
+            {
+                var (filter, _) = Place(t);
+                string[] code = CodeOf(filter);
+                Assert.DoesNotContain(code, l => l.Contains("xnp"));
+                Assert.Equal(((BaseSharcAlgorithm)filter).SizeParamMem, code.Count(l => l.Contains("*pf_d_fAL_Param ++")));
+            }
+        }
+    }
+}

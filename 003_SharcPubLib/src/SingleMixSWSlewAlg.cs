@@ -102,8 +102,8 @@ namespace SharcPubLib
             try
             {
                 // dataarr[0] must be a boxed double. An empty list or another type throws here,
-                // and the catch below leaves scale unchanged. Later failures in Write or
-                // CalculateTF are swallowed too, but by then scale has already been updated.
+                // and the exception is passed on to the caller with scale unchanged. Later
+                // failures in Write or CalculateTF are passed on too, after scale is updated.
                 scale = (double)dataarr[0];
                 pack = new FloatPackage(this, this.Dsp, this.Text + "Scale", -1, "Scale");
                 pack.DoubleValue = scale;
@@ -119,7 +119,9 @@ namespace SharcPubLib
                 this.CalculateTF();
             }
             catch 
-            { }
+            {
+                throw;
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

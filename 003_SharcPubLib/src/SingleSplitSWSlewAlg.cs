@@ -106,8 +106,8 @@ namespace SharcPubLib
 			try
 			{
 				// Only the first element is read, and it must be a boxed double; otherwise the
-				// cast throws, the empty catch leaves scale unchanged, and both the DSP write and
-				// the response update are skipped.
+				// cast throws with scale unchanged, the DSP write is skipped and the exception is
+				// passed on to the caller after the response is recalculated.
 				scale = (double)dataarr[0];
 				pack = new	
 					FloatPackage(this,Dsp,Text+Constants.sParam,-1,
@@ -126,6 +126,8 @@ namespace SharcPubLib
 			}	
 			catch
 			{
+				CalculateTF();
+				throw;
 			}
 		}
 

@@ -54,8 +54,7 @@ namespace SharcPubLib
             try
             {
                 // A new package is built on every update, named from the block's Text plus
-                // "_Gain", the same suffix the emitted code appends to the output pin name when it
-                // reads the gain.
+                // "_Gain", the name the emitted code reads the gain from.
                 pack = new FloatPackage(this, this.Dsp, this.Text + "_Gain", -1, "_Gain");
                 pack.DoubleValue = (double)dataarr[0];
                 pack.mode = 1;
@@ -113,7 +112,7 @@ namespace SharcPubLib
 					// one four-line block.
 					if(((Pin.BasePin)this.Pins[i]).Direction != Pin.BasePin.PinDirection.Output) continue;
 
-					code.Add("    R0 = DM(" + ((Pin.BasePin)this.Pins[i]).Name + "_Gain);");
+					code.Add("    R0 = DM(" + this.Text + "_Gain);");
 					code.Add("    MR0 = R0;");
 					code.Add("    MR0 = MR0 * MX1 (SSF);");
 					code.Add("    DM(m7,i7) = MR0;");

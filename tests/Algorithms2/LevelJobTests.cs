@@ -102,7 +102,7 @@ namespace SharcTests.Algorithms2
             try
             {
                 Assert.Equal(4, alg.Code.Count);
-                Assert.Contains(((BasePin)alg.Pins[1]).Name + "_Gain", (string)alg.Code[0]);
+                Assert.Contains("DM(StdGainAlg_Gain)", (string)alg.Code[0]);
             }
             finally
             {

@@ -108,9 +108,9 @@ namespace SharcPubLib
 
                 Dsp.Write(packarr);
             }
-            catch
+            catch (Exception ex)
             {
-                throw new ArgumentOutOfRangeException("", "connection problems.");
+                throw new ArgumentOutOfRangeException("connection problems.", ex);
             }
         }
 

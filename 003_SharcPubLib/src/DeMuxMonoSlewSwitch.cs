@@ -130,7 +130,7 @@ namespace SharcPubLib
                 {
                     // Unlike the stereo switch, every output's scale is sent as a separate
                     // parameter at address i; {0,1} writes 0 to _Ch0 and 1 to _Ch1. A shorter
-                    // gendataarr throws, which the catch swallows.
+                    // gendataarr throws, which the catch passes on.
                     algdata = (AlgDataStructure)gendataarr[i];
                     algdata.scale = (double)dataarr[i];
 
@@ -143,7 +143,7 @@ namespace SharcPubLib
                 Dsp.Write(packarr);
                 CalculateTF();
             }
-            catch { };
+            catch { throw; };
 		}
 		ComplexArr  data;
 		ComplexArr result;

@@ -133,8 +133,8 @@ namespace SharcPubLib
 			// number of reservations.
 			AlgDataStructure gendata = (AlgDataStructure) gendataarr[repcount];
 
-			// Every exception thrown in this block is swallowed; steps that ran before the failure
-			// keep their effect, and the steps after it are skipped.
+			// Every exception thrown in this block reaches the caller; steps that ran before the
+			// failure keep their effect, and the steps after it are skipped.
 			try
 			{
 				// Create and initialize the Float package 
@@ -159,7 +159,7 @@ namespace SharcPubLib
 				this.CalculateTF();
 				
 			}
-			catch{};
+			catch{throw;};
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

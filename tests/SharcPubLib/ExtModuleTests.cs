@@ -137,7 +137,7 @@ namespace SharcTests.SharcPubLib
             var alg = (ExtA)cell.AddAlgorithm(typeof(ExtA), ic.Name);
 
             ic.CheckPlugInCompatibility(new List<string>());
-            Assert.False(alg.bCorruptSerInfo);      // a reported module is marked; DEBUG is off
+            Assert.False(alg.bCorruptSerInfo);      // DEBUG is off: nothing is audited
             // the dialog's summary comes as a message box, which prints with dialogs suppressed
             TextWriter console = Console.Out;
             var shown = new StringWriter();

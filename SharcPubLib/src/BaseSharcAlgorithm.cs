@@ -985,7 +985,7 @@ namespace SharcPubLib
             // Assign each pin the appropriate name
             foreach (BasePin myPin2 in _pins)
             {
-               myPin = (BasePin)myPin2;
+               myPin = myPin2;
                // Reset the offsets to point back at the first repeat if necessary
                if (pincountinoffset >= inpinnames.Length) pincountinoffset = (int)(inpinnames.Length - this.InputPinCount);
                if (pincountoutoffset >= outpinnames.Length) pincountoutoffset = (int)(outpinnames.Length - this.OutputPinCount);

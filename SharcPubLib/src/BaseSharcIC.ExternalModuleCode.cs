@@ -432,7 +432,7 @@ namespace SharcPubLib
                                 if (tmpOffset >= 0)
                                 {
                                         aAlgoList.Add("Ext_bproc_" + (oAlgo as BaseSharcAlgorithm).AlgorithmType);
-                                        returnBuffer.Add((int)(offset + tmpOffset));
+                                        returnBuffer.Add(offset + tmpOffset);
                                 }
                                 else
                                 {
@@ -440,7 +440,7 @@ namespace SharcPubLib
                                     if (tmpOffset >= 0)
                                     {
                                         aAlgoList.Add("Ext_bproc_" + (oAlgo as BaseSharcAlgorithm).AlgorithmType);
-                                        returnBuffer.Add((int)(offset + tmpOffset));
+                                        returnBuffer.Add(offset + tmpOffset);
                                     }
                                 }
 
@@ -452,7 +452,7 @@ namespace SharcPubLib
                                     if (initoffset >= 0)
                                     {
                                         aAlgoList.Add("Ext_init_" + (oAlgo as BaseSharcAlgorithm).AlgorithmType);
-                                        returnBuffer.Add((int)(offset + initoffset));
+                                        returnBuffer.Add(offset + initoffset);
                                     }
                                 }
                                 // The DLM's block A section length moves the start position on for
@@ -467,7 +467,7 @@ namespace SharcPubLib
                             // first module of 100 words with an init offset of 10 gives 0 and 10,
                             // and the next module then enters at 100.
                             aAlgoList.Add("Ext_bproc_" + (oAlgo as BaseSharcAlgorithm).AlgorithmType);
-                            returnBuffer.Add((int)offset);
+                            returnBuffer.Add(offset);
 
                             if ((oAlgo as BaseSharcAlgorithm).ExtModuleInitOffset > 0)
                             {

@@ -338,7 +338,7 @@ namespace SharcPubLib
             // Pads so the absolute address _tableAddress + ParamBufferSize is even; with an even
             // _tableAddress and ParamBufferSize 33, the size becomes 34 and _offsetparamlocations
             // becomes 1.
-            if (((this._tableAddress + this.ParamBufferSize)) % ((long) 2L) != 0L)
+            if (((this._tableAddress + this.ParamBufferSize)) % 2L != 0L)
             {
                 this.ParamBufferSize++;
                 this._offsetparamlocations++;
@@ -825,7 +825,7 @@ namespace SharcPubLib
                         int index = (int) linkIndices[((algo as BaseAlgorithm).Pins[i] as BasePin).Link.Name];
                         int slot = linkSlots[index];
                         this.MemOffsets.Add((uint) (this.StateBuffer32Size + (slot * this.GlobalBlockSize)));
-                        slotBlockSize = (int) this.GlobalBlockSize;
+                        slotBlockSize = this.GlobalBlockSize;
                     }
                 }
                 // External modules bring their own loop code, and their init code only when they

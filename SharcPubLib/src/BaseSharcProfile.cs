@@ -292,7 +292,7 @@ namespace SharcPubLib
             }
             // MIPS = cycles * 48000 / block size / 1,000,000; e.g. 9600 cycles with block size 64
             // give 7.2.
-            swAddr2.WriteLine("\"CYCLES\":{0}, \"MIPS\":{1}", grocycletotal, (double)(grocycletotal * 48000.0 / blockSize1 / 1000000));
+            swAddr2.WriteLine("\"CYCLES\":{0}, \"MIPS\":{1}", grocycletotal, grocycletotal * 48000.0 / blockSize1 / 1000000);
             swAddr2.Close();
             return true;
         }

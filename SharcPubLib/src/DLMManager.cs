@@ -221,15 +221,15 @@ namespace SharcPubLib
             Hashtable hashtable = new Hashtable();
             if (bIsVisa)
             {
-                hashtable.Add("Code_A", (int)0x124300);
-                hashtable.Add("Code_B", (int)0x600000);
+                hashtable.Add("Code_A", 0x124300);
+                hashtable.Add("Code_B", 0x600000);
             }
             else
             {
-                hashtable.Add("Code_A", (int)0x90100);
-                hashtable.Add("Code_B", (int)0x93c4e);
+                hashtable.Add("Code_A", 0x90100);
+                hashtable.Add("Code_B", 0x93c4e);
             }
-            hashtable.Add("Param", (int)0xc0000);
+            hashtable.Add("Param", 0xc0000);
             return hashtable;
         }
 

@@ -1840,7 +1840,7 @@ namespace SharcPubLib
                             ELFSymbolInfo symbInfo = (ELFSymbolInfo)oELFSymbol.si_dataSecCodeRel[i];
 
                         //replace the addresses in data section by math method
-                        int offset = (int)((int)symbInfo.ob_relocate.rl_offset - (int)oELFSymbol.si_startOffset);
+                        int offset = (int)symbInfo.ob_relocate.rl_offset - oELFSymbol.si_startOffset;
                         int nValue = (int)symbInfo.ob_relocate.rl_absOffset;
 
                             // The stored value is the label's offset inside its function
@@ -1876,7 +1876,7 @@ namespace SharcPubLib
                             ELFSymbolInfo symbInfo = (ELFSymbolInfo)oELFSymbol.si_dataSecDataRel[i];
 
                             //replace the addresses in data section by math method
-                            int offset = (int)((int)symbInfo.ob_relocate.rl_offset - (int)oELFSymbol.si_startOffset);
+                            int offset = (int)symbInfo.ob_relocate.rl_offset - oELFSymbol.si_startOffset;
                             int nValue = 0;
                             // Data-to-data references take the ob_offset of the named table in
                             // aTableList, last match winning, or 0 when it is absent.
@@ -1966,8 +1966,8 @@ namespace SharcPubLib
                         // bytes, and the 32-bit value is written most significant byte first into
                         // bytes 2 to 5 of the word.
                         int value = GetOffset((ELFSymbolInfo)oELFSymbol.si_gblStRelInfo[i], bufferAttr);
-                        int offset = (int)((int)((ELFSymbolInfo)oELFSymbol.si_gblStRelInfo[i]).ob_relocate.rl_offset -
-                                     (int)oELFSymbol.si_startOffset);
+                        int offset = ((int)((ELFSymbolInfo)oELFSymbol.si_gblStRelInfo[i]).ob_relocate.rl_offset -
+                                     oELFSymbol.si_startOffset);
                         int iOffset = (bIsVISACode)?offset*SIZE_ELEMENT_SWC:offset * SIZE_ELEMENT_NWC;
                         
                         byte[] newValue = val2Char((uint)value);
@@ -1983,8 +1983,8 @@ namespace SharcPubLib
                         // Table references are patched the same way, with offsets taken from
                         // tableAttr.
                         int value = GetOffset((ELFSymbolInfo)oELFSymbol.si_tabRelInfo[i], tableAttr);
-                        int offset = (int)((int)((ELFSymbolInfo)oELFSymbol.si_tabRelInfo[i]).ob_relocate.rl_offset -
-                                     (int)oELFSymbol.si_startOffset);
+                        int offset = ((int)((ELFSymbolInfo)oELFSymbol.si_tabRelInfo[i]).ob_relocate.rl_offset -
+                                     oELFSymbol.si_startOffset);
 
                         int iOffset = (bIsVISACode) ? offset * SIZE_ELEMENT_SWC : offset * SIZE_ELEMENT_NWC;
                         byte[] newValue = val2Char((uint)value);
@@ -2002,8 +2002,8 @@ namespace SharcPubLib
                         int value = GetOffset((ELFSymbolInfo)oELFSymbol.si_funcRelInfo[i], fullModules);
                         byte[] newValue = val2Char((uint)value);
 
-                        int offset = (int)((int)((ELFSymbolInfo)oELFSymbol.si_funcRelInfo[i]).ob_relocate.rl_offset -
-                                     (int)oELFSymbol.si_startOffset);
+                        int offset = ((int)((ELFSymbolInfo)oELFSymbol.si_funcRelInfo[i]).ob_relocate.rl_offset -
+                                     oELFSymbol.si_startOffset);
                         int iOffset = (bIsVISACode) ? offset * SIZE_ELEMENT_SWC : offset * SIZE_ELEMENT_NWC;
 
                         // The first three bytes of the word choose how the value is written: first
@@ -2057,12 +2057,12 @@ namespace SharcPubLib
                     for (int i = 0; i < oELFSymbol.si_localRelInfo.Count; i++)
                     {
                         //local relocations in the module.
-                        int offset = (int)((int)((ELFSymbolInfo)oELFSymbol.si_localRelInfo[i]).ob_relocate.rl_value - (int)oELFSymbol.si_startOffset);
+                        int offset = (int)((ELFSymbolInfo)oELFSymbol.si_localRelInfo[i]).ob_relocate.rl_value - oELFSymbol.si_startOffset;
                         // Local jumps are rebased on the module's own placement: the target's
                         // offset within the module plus the module's ob_offset. With the module
                         // placed at 200 and starting at word 50, a jump at word 60 to word 70
                         // stores 220 at word 10.
-                        int avail = (int)((int)((ELFSymbolInfo)oELFSymbol.si_localRelInfo[i]).ob_relocate.rl_offset - (int)oELFSymbol.si_startOffset);
+                        int avail = (int)((ELFSymbolInfo)oELFSymbol.si_localRelInfo[i]).ob_relocate.rl_offset - oELFSymbol.si_startOffset;
 
                         int value = GetOffset(oItem, fullModules);
                         int value1 = offset + value;
@@ -2162,14 +2162,14 @@ namespace SharcPubLib
                         // function length plus the module's offset minus the word's offset. With a
                         // 30-word function, a module at 8 and a call at word 12 this gives 26, and
                         // since 30 is not a multiple of 4, two more words are added, giving 28.
-                        int nNewOffset = (int)((int)(oELFSymbol.si_endOffset -
+                        int nNewOffset = ((oELFSymbol.si_endOffset -
                                          oELFSymbol.si_startOffset) +
                                          nModOffset - nOffset);
 
                         if ((oELFSymbol.si_endOffset - oELFSymbol.si_startOffset) % 4 > 0)
                         {
                             //pad to a 32 bit instruction boundary
-                            nNewOffset += 4 - ((int)(oELFSymbol.si_endOffset - oELFSymbol.si_startOffset) % 4);
+                            nNewOffset += 4 - ((oELFSymbol.si_endOffset - oELFSymbol.si_startOffset) % 4);
                         }
 
                         oELFSymbol.data = LinkFunction(oELFSymbol.data, nNewOffset, nOffset);
@@ -2306,9 +2306,9 @@ namespace SharcPubLib
                                 oFuncRelInfo.ob_symbol = oRelSym.si_symbolTabEntry;
                                 
                                 //origin..
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oFuncRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 int nOriginSectionNum;
                                 int nDestSectionNum;
@@ -2373,9 +2373,9 @@ namespace SharcPubLib
                                 oFuncRelInfo.ob_symbol = oRelSym.si_symbolTabEntry;
 
                                 //origin..
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oFuncRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 int nOriginSectionNum;
                                 int nDestSectionNum;
@@ -2412,9 +2412,9 @@ namespace SharcPubLib
                             {
                                 ELFSymbolInfo oTabRelInfo =
                                                     (ELFSymbolInfo)oELFSymbol.si_tabRelInfo[i];
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oTabRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 int nOriginSectionNum;
                                 try
@@ -2440,10 +2440,10 @@ namespace SharcPubLib
                                 ELFSymbolInfo oGblVarRelInfo =
                                                            (ELFSymbolInfo)oELFSymbol.
                                                                        si_gblStRelInfo[i];
-                                int nOrigin = (int) (nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                              (int) oGblVarRelInfo.ob_relocate.
                                                                        rl_offset -
-                                                             (int) oELFSymbol.si_startOffset);
+                                                             oELFSymbol.si_startOffset);
                                 int nOriginSectionNum;
                                 try
                                 {
@@ -2470,9 +2470,9 @@ namespace SharcPubLib
                                                         (ELFSymbolInfo)oELFSymbol.si_constRelInfo[i];
                                 ELFSymbolInfo oConstRelInfo =
                                                         (ELFSymbolInfo)oELFSymbol.si_constRelInfo[i + 1];
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oGblVarRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 int nOriginSectionNum;
                                 try
@@ -2500,9 +2500,9 @@ namespace SharcPubLib
                                 ELFSymbol oRelSym =
                                     ExtractSymbolInfo(aMasterHdrList,
                                                       oFuncRelInfo, true);
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oFuncRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 int nOriginSectionNum;
                                 // Code-in-data entries carry the target function's section number
@@ -2527,9 +2527,9 @@ namespace SharcPubLib
                                 ELFSymbolInfo oGblVarRelInfo =
                                                            (ELFSymbolInfo)oELFSymbol.
                                                                        si_dataSecDataRel[i];
-                                int nOrigin = (int)(nLibOffset +
+                                int nOrigin = (nLibOffset +
                                                    (int)oGblVarRelInfo.ob_relocate.rl_offset - 
-                                                   (int)oELFSymbol.si_startOffset);
+                                                   oELFSymbol.si_startOffset);
 
                                 // Data-in-data entries always report section 0.
                                 aRelInfoList.Add(0);
@@ -3924,7 +3924,7 @@ namespace SharcPubLib
                 {
                     // A target at 10 referenced from word 14 gives 0xFFFFFFFC, so TypeF writes FF
                     // FF FC.
-                    byte[] value = val2Char((uint)pRelHeader[i].rl_value - pRelHeader[i].rl_offset);
+                    byte[] value = val2Char(pRelHeader[i].rl_value - pRelHeader[i].rl_offset);
                     int iOffset = (bIsVISACode) ? (int)pRelHeader[i].rl_offset * SIZE_ELEMENT_SWC
                         : (int)pRelHeader[i].rl_offset * SIZE_ELEMENT_NWC;
 

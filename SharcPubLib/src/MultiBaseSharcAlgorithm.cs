@@ -91,7 +91,7 @@ namespace SharcPubLib
 
 		public BaseRepeater RepeaterM
 		{
-			get { return _repM as BaseRepeater; }
+			get { return _repM; }
 		}
 
         public virtual MultiRepeaterAttribute MultiRepAttr

@@ -816,7 +816,7 @@ namespace SharcPubLib
             // Example: one payload word 0x01020304 gives a byte sum of 0x0A, whose negation has
             // low byte 0xF6, so the check passes when the checksum word's bits 8 to 15 hold 0xF6,
             // as in 0x0000F600.
-            uint lossCRC = (((UInt32)~CRC + 1) & 0xFF) << 8;
+            uint lossCRC = ((~CRC + 1) & 0xFF) << 8;
             uint expectCRC = aInBuf[nExpectedWords+1] & 0x0000FF00;
             if ((lossCRC == expectCRC))
             {

@@ -898,7 +898,7 @@ namespace SharcPubLib
                     // Converts the generated code from bytes to words: VISA uses 2-byte units and
                     // otherwise 6-byte opcodes are used. For example, 1200 bytes give 600 or 200
                     // words.
-                    _genCodeLen = _visaEnabled ? (((int)resolvedbkProgram.Length) / 2) : (((int)resolvedbkProgram.Length) / 6);
+                    _genCodeLen = _visaEnabled ? ((resolvedbkProgram.Length) / 2) : ((resolvedbkProgram.Length) / 6);
 
                     // External code starts just after the generated code. With 200 words and the
                     // default code address, this gives 200 + 0x124300 = 0x1243C8.

@@ -665,8 +665,8 @@ namespace SharcPubLib
                 // The form is built from ControlArr, so it shows whatever the last
                 // UpdateControlForms call put there.
                 Sharc2136xReg dReg = new Sharc2136xReg(ControlArr);
-                (dReg as Sharc2136xReg).io_value_changed += new EventHandler(regwin_io_value_changed);
-                (dReg as Sharc2136xReg).TimerTickUpdate +=new EventHandler(MIPSRead_Requested);
+                dReg.io_value_changed += new EventHandler(regwin_io_value_changed);
+                dReg.TimerTickUpdate +=new EventHandler(MIPSRead_Requested);
                 dReg.VersionUpdate +=new EventHandler(VersionRead_Requested);
                 dReg.BackChannelStatus +=new EventHandler(BackChannelStatus_Update);
                 dReg.MemReadBack +=new EventHandler(MemoryRead_Requested);

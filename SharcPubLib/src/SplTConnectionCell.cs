@@ -159,8 +159,8 @@ namespace SharcPubLib
         {
         	if(this.AlgorithmPanel != null && this.Label != null)
             {
-	            PointF loc = new PointF((int)(0), 0); 
-	            Size s = new Size((int)(10), 10);
+	            PointF loc = new PointF(0, 0); 
+	            Size s = new Size(10, 10);
 	            int nPins = System.Math.Max(inputpins,ouputpins);
 		        // The height covers both the panel and its label, or the pins, whichever is
 		        // taller. For example, a panel of 8, a label of 12 and one pin of height 10 give
@@ -170,7 +170,7 @@ namespace SharcPubLib
 		        // The rectangle starts 9 units left of the panel and 2 above it, so the panel sits
 		        // inside with a margin.
 		        loc = new PointF((int)(botTopEl.X - ctrlsToPinsGap - 9) , (float)this.AlgorithmPanel.Location.Y - 2);
-		        s = new Size((int)(this.AlgorithmPanel.Width + 2*ctrlsToPinsGap + 17), (int)(h));
+		        s = new Size((int)(this.AlgorithmPanel.Width + 2*ctrlsToPinsGap + 17), h);
 		        this.rect.Size = s;
 	            this.rect.SetSpotLocation(44, loc);
             }

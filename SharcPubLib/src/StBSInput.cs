@@ -209,7 +209,7 @@ namespace SharcPubLib
 		
 		public override bool ReserveResources(int b)
 		{
-			blockSize = (int)(Dsp as BaseSharcIC).GlobalBlockSize;
+			blockSize = (Dsp as BaseSharcIC).GlobalBlockSize;
 			// When b is 0 and stream 0 is already taken, reservation fails without looking at any
 			// other stream.
 			if (b == 0 && (Dsp as IDSPSharcIC).Bitstreams()[0].used)

@@ -101,7 +101,7 @@ namespace SharcPubLib
         private int FindEntryPointOffsetFromPrefix(byte[] aDLMData, string prefix, bool bIsVISA)
         {
             // Stays -1 when no symbol matches or none of the matches has a nonzero address.
-            int num2 = -1;
+            int offset = -1;
             Hashtable htAddressTable = this.GetDefaultAddressTable(bIsVISA);
             // The symbol list and each address lookup open and relocate the image separately, so
             // the image is relocated once plus once per matching symbol.
@@ -123,7 +123,7 @@ namespace SharcPubLib
                         {
                             // Offset from the Code_A base: with the VISA table (Code_A 0x124300),
                             // a symbol at 0x124350 yields 0x50.
-                            num2 = entryPointAddress - ((int)htAddressTable["Code_A"]);
+                            offset = entryPointAddress - ((int)htAddressTable["Code_A"]);
                         }
                         catch
                         {
@@ -131,7 +131,7 @@ namespace SharcPubLib
                     }
                 }
             }
-            return num2;
+            return offset;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -175,13 +175,13 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetEntryPointAddress(byte[] aDLMData, Hashtable htAddressTable, string entrypoint)
         {
-            int num = 0;
+            int address = 0;
             if (this.OpenHandleAndRelocate(aDLMData, htAddressTable))
             {
-                num = this.GetEntryPointAddress(entrypoint);
+                address = this.GetEntryPointAddress(entrypoint);
                 this.CloseHandle();
             }
-            return num;
+            return address;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -242,7 +242,7 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetSectionIndex(string sectionname)
         {
-            int num = -1;
+            int matchIndex = -1;
             int numberofSections = this.GetNumberofSections();
             // Linear scan with an exact, case-sensitive comparison; the first matching index wins
             // and -1 means no match.
@@ -250,11 +250,11 @@ namespace SharcPubLib
             {
                 if (this.GetSectionName(i) == sectionname)
                 {
-                    num = i;
+                    matchIndex = i;
                     break;
                 }
             }
-            return num;
+            return matchIndex;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -270,25 +270,25 @@ namespace SharcPubLib
         private int GetSectionLength(string sectionname)
         {
             // -1 marks a missing section.
-            int num2 = -1;
+            int length = -1;
             int sectionIndex = this.GetSectionIndex(sectionname);
             if (sectionIndex != -1)
             {
-                num2 = this.GetSectionLength(sectionIndex);
+                length = this.GetSectionLength(sectionIndex);
             }
-            return num2;
+            return length;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetSectionLength(byte[] aDLMData, string sSectionName, Hashtable htTab)
         {
-            int num = -1;
+            int length = -1;
             if (this.OpenHandleAndRelocate(aDLMData, htTab))
             {
-                num = this.GetSectionLength(sSectionName);
+                length = this.GetSectionLength(sSectionName);
                 this.CloseHandle();
             }
-            return num;
+            return length;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,14 +326,14 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool OpenHandle(byte[] aDLMData)
         {
-            bool flag = false;
+            bool opened = false;
             // The whole image is passed with its length; a zero handle is taken as failure.
             this.hDLMHandle = this.library.GetLibDyn().Dyn_Open(aDLMData, aDLMData.Length);
             if (this.hDLMHandle != 0)
             {
-                flag = true;
+                opened = true;
             }
-            return flag;
+            return opened;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -367,13 +367,13 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Relocate()
         {
-            bool flag = false;
+            bool relocated = false;
             // Native status 0 means the relocation succeeded.
             if (this.library.GetLibDyn().Dyn_RelocateNow(this.hDLMHandle) == 0)
             {
-                flag = true;
+                relocated = true;
             }
-            return flag;
+            return relocated;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -468,7 +468,7 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetVersionInfo(byte[] aDLMData, Hashtable htAddressTable)
         {
-            uint num = 0;
+            uint version = 0;
             byte[] buffer = this.ExtractDataSection(aDLMData, htAddressTable, "Version");
             if ((buffer != null) && (buffer.Length >= 4))
             {
@@ -476,9 +476,9 @@ namespace SharcPubLib
                 // little-endian host yields the last four bytes read big-endian, so [01 02 03 04]
                 // becomes 0x01020304. A missing section, or one shorter than 4 bytes, gives 0.
                 Array.Reverse(buffer, 0, buffer.Length);
-                num = BitConverter.ToUInt32(buffer, 0);
+                version = BitConverter.ToUInt32(buffer, 0);
             }
-            return num;
+            return version;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -562,12 +562,12 @@ namespace SharcPubLib
             int num4 = aDest.Length - 1;
             for (int j = 0; j <= num4; j += 4)
             {
-                byte num6 = aDest[j];
+                byte held = aDest[j];
                 aDest[j] = aDest[j + 3];
-                aDest[j + 3] = num6;
-                num6 = aDest[j + 1];
+                aDest[j + 3] = held;
+                held = aDest[j + 1];
                 aDest[j + 1] = aDest[j + 2];
-                aDest[j + 2] = num6;
+                aDest[j + 2] = held;
             }
             return aDest;
         }
@@ -575,40 +575,40 @@ namespace SharcPubLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetSectionAddress(int index, int address)
         {
-            bool flag = false;
+            bool ok = false;
             // The address is widened to long for the native call; status 0 means success.
             if (this.library.GetLibDyn().Dyn_SetSectionAddress(this.hDLMHandle, index, (long)address) == 0)
             {
-                flag = true;
+                ok = true;
             }
-            return flag;
+            return ok;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetSectionAddress(string sectionname, int address)
         {
             // Starts true, so naming a section the image lacks is not a failure.
-            bool flag = true;
+            bool ok = true;
             int sectionIndex = this.GetSectionIndex(sectionname);
             if (sectionIndex != -1)
             {
-                flag = this.SetSectionAddress(sectionIndex, address);
+                ok = this.SetSectionAddress(sectionIndex, address);
             }
-            return flag;
+            return ok;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetSectionAddress(Hashtable hAddressTable)
         {
-            bool flag = true;
+            bool allOk = true;
             foreach (DictionaryEntry entry in hAddressTable)
             {
                 // &= keeps going after a failure, so every entry is still applied, and the result
                 // is false if any entry failed. Keys must be strings and values boxed ints, and
                 // Hashtable applies them in no set order.
-                flag &= this.SetSectionAddress((string)entry.Key, (int)entry.Value);
+                allOk &= this.SetSectionAddress((string)entry.Key, (int)entry.Value);
             }
-            return flag;
+            return allOk;
         }
     }
 }

@@ -2748,33 +2748,33 @@ namespace SharcPubLib
                     // offset passes leave each function's ob_offset relative to its own block.
                     List<ArrayList> mDependantsList = GetDependandList(aFileHeaderArr, oSymInfo, codesectionMappingList, true, true);
                     ArrayList mParentsList = mDependantsList[0];
-                    ArrayList mRAbLockPart2 = mDependantsList[3];
-                    ArrayList mRBblockPart2 = mDependantsList[4];
+                    ArrayList aBlockAFunctions = mDependantsList[3];
+                    ArrayList aBlockBFunctions = mDependantsList[4];
 
                     // sModuleName[0] is looked for to learn which block holds the process code,
                     // and sModuleName[1] for the block and offset of the init code; the block B
                     // loop runs second, so a name found in both lists ends up with block 1.
-                    for (int i = 0; i < mRAbLockPart2.Count; ++i)
+                    for (int i = 0; i < aBlockAFunctions.Count; ++i)
                     {
-                        if (((ELFSymbolInfo)mRAbLockPart2[i]).ob_symbolstr == sModuleName[0])
+                        if (((ELFSymbolInfo)aBlockAFunctions[i]).ob_symbolstr == sModuleName[0])
                         {
                             oExtModInfo.nProcessCodeBlock = 0;
                         }
-                        if (((ELFSymbolInfo)mRAbLockPart2[i]).ob_symbolstr == sModuleName[1])
+                        if (((ELFSymbolInfo)aBlockAFunctions[i]).ob_symbolstr == sModuleName[1])
                         {
-                            oExtModInfo.nInitCodeOffset = ((ELFSymbolInfo)mRAbLockPart2[i]).ob_offset;
+                            oExtModInfo.nInitCodeOffset = ((ELFSymbolInfo)aBlockAFunctions[i]).ob_offset;
                             oExtModInfo.nInitCodeBlock = 0;
                         }
                     }
-                    for (int i = 0; i < mRBblockPart2.Count; ++i)
+                    for (int i = 0; i < aBlockBFunctions.Count; ++i)
                     {
-                        if (((ELFSymbolInfo)mRBblockPart2[i]).ob_symbolstr == sModuleName[0])
+                        if (((ELFSymbolInfo)aBlockBFunctions[i]).ob_symbolstr == sModuleName[0])
                         {
                             oExtModInfo.nProcessCodeBlock = 1;
                         }
-                        if (((ELFSymbolInfo)mRBblockPart2[i]).ob_symbolstr == sModuleName[1])
+                        if (((ELFSymbolInfo)aBlockBFunctions[i]).ob_symbolstr == sModuleName[1])
                         {
-                            oExtModInfo.nInitCodeOffset = ((ELFSymbolInfo)mRBblockPart2[i]).ob_offset;
+                            oExtModInfo.nInitCodeOffset = ((ELFSymbolInfo)aBlockBFunctions[i]).ob_offset;
                             oExtModInfo.nInitCodeBlock = 1;
                         }
                     }
@@ -2784,18 +2784,18 @@ namespace SharcPubLib
                     // Call targets are searched in A and then B, so a function present in both
                     // resolves to its block A offset.
                     ArrayList allSymbols = new ArrayList();
-                    allSymbols.AddRange(mRAbLockPart2);
-                    allSymbols.AddRange(mRBblockPart2);
+                    allSymbols.AddRange(aBlockAFunctions);
+                    allSymbols.AddRange(aBlockBFunctions);
 
                     // Block A and block B are assembled separately, each starting at offset 0,
                     // which matches the per-block ob_offset values.
                     byte[] aTransData = ExtractExtModuleCode(aLibFiles, aModuleList,
-                                                          mRAbLockPart2, allSymbols,
+                                                          aBlockAFunctions, allSymbols,
                                                           aPtrList, aFileHeaderArr);
 
                     //for block B
                     byte[] aTransData1 = ExtractExtModuleCode(aLibFiles, aModuleList,
-                                                              mRBblockPart2, allSymbols,
+                                                              aBlockBFunctions, allSymbols,
                                                               aPtrList, aFileHeaderArr);
 
                     // The outputs and relocation lists are filled only when block A produced code;

@@ -150,18 +150,18 @@ namespace SharcPubLib
         // into the pin index, so it must stay a plain integer.
         public override System.Windows.Forms.Control CreateAlgCtrl(int a)
         {
-            InputCtrl ctrlt = new InputCtrl {
+            InputCtrl ctrl = new InputCtrl {
                 Text = a.ToString()
             };
             // Channels 0 and 1 start checked, so a new block begins as a stereo pair.
             if ((a == 0) || (a == 1))
             {
-                ctrlt.Checked = true;
+                ctrl.Checked = true;
             }
             // The handler is attached after the default check, so setting Checked here does not
             // run it before an algorithm exists.
-            ctrlt.CheckedChanged += new EventHandler(this.t_CheckedChanged);
-            return ctrlt;
+            ctrl.CheckedChanged += new EventHandler(this.t_CheckedChanged);
+            return ctrl;
         }
 
         // Returns the 1-based position of the highest active pin, or 0 when none is active. For

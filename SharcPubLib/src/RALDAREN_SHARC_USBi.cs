@@ -539,7 +539,7 @@ namespace SharcPubLib
         {
             // pReturn is created here, so the failure branches always find it non-null.
             PackageReturn pReturn = new PackageReturn();
-            bool flag = true;
+            bool bReadOk = true;
             // Clearing aInBuf keeps words from an earlier read from being taken for this one.
             for (int i = 0; i < aInBuf.Length; i++)
                 aInBuf[i] = 0;
@@ -566,14 +566,14 @@ namespace SharcPubLib
                         temp = temp + (((uint)PackNew.values[j++]) << 08);
                         temp = temp + (uint)PackNew.values[j];
                         aInBuf[count++] = (temp);
-                        // flag is overwritten for every word, so only the last unpacked word
+                        // bReadOk is overwritten for every word, so only the last unpacked word
                         // decides, with 0xFFFFFFFF there meaning failure. If ReadPack returns
-                        // null, flag stays true and the Quit and result extraction still run.
-                        flag = temp == 0xFFFFFFFF ? false : true;
+                        // null, bReadOk stays true and the Quit and result extraction still run.
+                        bReadOk = temp == 0xFFFFFFFF ? false : true;
                     }
                 }
 
-                if (flag)
+                if (bReadOk)
                 {
 
                     // The Quit package carries an 8-byte zero buffer and goes through the
@@ -602,8 +602,8 @@ namespace SharcPubLib
                 Write(InPack);
                 // ReadDecode fills aInBuf and returns true only once a complete frame with a
                 // matching checksum has been received.
-                flag = ReadDecode(InPack);
-                if (flag)
+                bReadOk = ReadDecode(InPack);
+                if (bReadOk)
                 {
                     byte[] QuitPackageBuffer = new byte[8];
                     Package QuitPackage = new Package(this, InPack.chip, "SP-Quit");
@@ -718,16 +718,16 @@ namespace SharcPubLib
                             // message number.
                             if (!bPreamble || (dwWord & 0xFFFFFF00) != 0)
                                 dwMessageRegNum = (dwWord & 0xFF);
-                            uint dwPostAmpke;
-                            dwPostAmpke = dwWord;
+                            uint dwMessageWord;
+                            dwMessageWord = dwWord;
                             // An end word stored at index nExpectedWords - 1 sits in the checksum
                             // slot. Only then is CRCCheck run on aInBuf, and a pass ends both the
                             // scan and the polling.
-                            if ((SPIProtocolUSBiSh.IsEnd(dwPostAmpke, true)))
+                            if ((SPIProtocolUSBiSh.IsEnd(dwMessageWord, true)))
                             {
                                 if (bBuildPacket)
                                 {
-                                    aInBuf[dwMessageReg] = dwPostAmpke;
+                                    aInBuf[dwMessageReg] = dwMessageWord;
                                     if (dwMessageReg == (nExpectedWords - 1))
                                     {
                                         bCRCgood = CRCCheck(aInBuf);
@@ -749,7 +749,7 @@ namespace SharcPubLib
                             // end word or not. Indexes therefore stay within 1 to 15, and a later
                             // word with the same nibble overwrites an earlier one.
                             if (bBuildPacket)
-                                aInBuf[dwMessageReg] = dwPostAmpke;
+                                aInBuf[dwMessageReg] = dwMessageWord;
                         }
                         else if (SPIProtocolUSBiSh.IsBegin(dwWord, true))
                         {
@@ -839,12 +839,12 @@ namespace SharcPubLib
         public override PackageReturn Read(Package[] InPack)
         {
             PackageReturn pReturn = null;
-            bool flag = true;
+            bool bReadOk = true;
             Package pack = new Package(this, null, "BurstRead");
             pack.mode = 1;
 
-            flag = ReadDecode(InPack[0]);
-            if (flag)
+            bReadOk = ReadDecode(InPack[0]);
+            if (bReadOk)
             {
                 byte[] QuitPackageBuffer = new byte[8];
                 Package QuitPackage = new Package(this, InPack[0].chip, "SP-Quit");
@@ -869,12 +869,12 @@ namespace SharcPubLib
         public override PackageReturn ReadWrite(Package[] InPack)
         {
             PackageReturn pReturn = null;
-            bool flag = true;
+            bool bReadOk = true;
             Package pack = new Package(this, null, "BurstRead");
             pack.mode = 1;
 
-            flag = ReadDecode(InPack[0]);
-            if (flag)
+            bReadOk = ReadDecode(InPack[0]);
+            if (bReadOk)
             {
                 byte[] QuitPackageBuffer = new byte[8];
                 Package QuitPackage = new Package(this, InPack[0].chip, "SP-Quit");

@@ -131,41 +131,41 @@ namespace SharcPubLib
 				// In the newer layout each count is followed by its records, 2 values per table or
 				// code entry, 3 per buffer and 4 per constant, so counts 1,0,1,0 sit at indices 0,
 				// 3, 4 and 8.
-				int num = (int)aGlobalRelInfo[0];
-				int num2 = (int)aGlobalRelInfo[2 * num + 1];
-				int num3 = (int)aGlobalRelInfo[2 * num + 2 * num2 + 2];
-				int num4 = (int)aGlobalRelInfo[2 * num + 2 * num2 + 3 * num3 + 3];
-				if (num > 0)
+				int nTables = (int)aGlobalRelInfo[0];
+				int nCodes = (int)aGlobalRelInfo[2 * nTables + 1];
+				int nBuffers = (int)aGlobalRelInfo[2 * nTables + 2 * nCodes + 2];
+				int nConsts = (int)aGlobalRelInfo[2 * nTables + 2 * nCodes + 3 * nBuffers + 3];
+				if (nTables > 0)
 				{
 					// GetRange returns a view onto aGlobalRelInfo rather than a copy, so later
 					// changes to that list show through here.
-					this.aTableInCodeRelInfo = aGlobalRelInfo.GetRange(1, 2 * num);
+					this.aTableInCodeRelInfo = aGlobalRelInfo.GetRange(1, 2 * nTables);
 				}
-				if (num2 > 0)
+				if (nCodes > 0)
 				{
-					this.aCodeInCodeRelInfo = aGlobalRelInfo.GetRange(2 * num + 2, 2 * num2);
+					this.aCodeInCodeRelInfo = aGlobalRelInfo.GetRange(2 * nTables + 2, 2 * nCodes);
 				}
-				if (num3 > 0)
+				if (nBuffers > 0)
 				{
-					this.aBuffInCodeRelInfo = aGlobalRelInfo.GetRange(2 * num + 2 * num2 + 3, 3 * num3);
+					this.aBuffInCodeRelInfo = aGlobalRelInfo.GetRange(2 * nTables + 2 * nCodes + 3, 3 * nBuffers);
 				}
-				if (num4 > 0)
+				if (nConsts > 0)
 				{
-					this.aConstInCodeRelInfo = aGlobalRelInfo.GetRange(2 * num + 2 * num2 + 3 * num3 + 4, num4 * 4);
+					this.aConstInCodeRelInfo = aGlobalRelInfo.GetRange(2 * nTables + 2 * nCodes + 3 * nBuffers + 4, nConsts * 4);
 					return;
 				}
 			}
 			else
 			{
 				// The older layout has one value fewer per record (1, 1, 2 and 3), so the counts
-				// sit at 0, num+1, num+num2+2 and num+num2+2*num3+3.
-				int num = (int)aGlobalRelInfo[0];
-				int num2 = (int)aGlobalRelInfo[num + 1];
-				int num3 = (int)aGlobalRelInfo[num + num2 + 2];
-				int num4 = (int)aGlobalRelInfo[num + num2 + 2 * num3 + 3];
-				if (num > 0)
+				// sit at 0, nTables+1, nTables+nCodes+2 and nTables+nCodes+2*nBuffers+3.
+				int nTables = (int)aGlobalRelInfo[0];
+				int nCodes = (int)aGlobalRelInfo[nTables + 1];
+				int nBuffers = (int)aGlobalRelInfo[nTables + nCodes + 2];
+				int nConsts = (int)aGlobalRelInfo[nTables + nCodes + 2 * nBuffers + 3];
+				if (nTables > 0)
 				{
-					ArrayList range = aGlobalRelInfo.GetRange(1, num);
+					ArrayList range = aGlobalRelInfo.GetRange(1, nTables);
 					this.aTableInCodeRelInfo = new ArrayList();
 					foreach (object obj in range)
 					{
@@ -175,9 +175,9 @@ namespace SharcPubLib
 						this.aTableInCodeRelInfo.Add((int)obj);
 					}
 				}
-				if (num2 > 0)
+				if (nCodes > 0)
 				{
-					ArrayList range2 = aGlobalRelInfo.GetRange(num + 2, num2);
+					ArrayList range2 = aGlobalRelInfo.GetRange(nTables + 2, nCodes);
 					this.aCodeInCodeRelInfo = new ArrayList();
 					foreach (object obj in range2)
 					{
@@ -185,9 +185,9 @@ namespace SharcPubLib
 						this.aCodeInCodeRelInfo.Add((int)obj);
 					}
 				}
-				if (num3 > 0)
+				if (nBuffers > 0)
 				{
-					ArrayList range3 = aGlobalRelInfo.GetRange(num + num2 + 3, 2 * num3);
+					ArrayList range3 = aGlobalRelInfo.GetRange(nTables + nCodes + 3, 2 * nBuffers);
 					this.aBuffInCodeRelInfo = new ArrayList();
 					for (int i = 0; i < range3.Count; i += 2)
 					{
@@ -196,9 +196,9 @@ namespace SharcPubLib
 						this.aBuffInCodeRelInfo.Add(range3[i + 1]);
 					}
 				}
-				if (num4 > 0)
+				if (nConsts > 0)
 				{
-					ArrayList range4 = aGlobalRelInfo.GetRange(num + num2 + 2 * num3 + 4, 3 * num4);
+					ArrayList range4 = aGlobalRelInfo.GetRange(nTables + nCodes + 2 * nBuffers + 4, 3 * nConsts);
 					this.aConstInCodeRelInfo = new ArrayList();
 					for (int j = 0; j < range4.Count; j += 3)
 					{

@@ -850,8 +850,7 @@ namespace SharcPubLib
          [MethodImplAttribute(MethodImplOptions.NoInlining)]
          get 
          {
-            ArrayList myrelinfo = new ArrayList();
-            return myrelinfo;
+            return new ArrayList();
          }
       }
 
@@ -860,8 +859,7 @@ namespace SharcPubLib
          [MethodImplAttribute(MethodImplOptions.NoInlining)]
          get 
          {
-            ArrayList myrelinfo = new ArrayList();
-            return myrelinfo;
+            return new ArrayList();
          }
       }
 
@@ -875,8 +873,7 @@ namespace SharcPubLib
          [MethodImplAttribute(MethodImplOptions.NoInlining)]
          get 
          {
-            ArrayList myrelinfo = new ArrayList();
-            return myrelinfo;
+            return new ArrayList();
          }
       }
 
@@ -890,8 +887,7 @@ namespace SharcPubLib
          [MethodImplAttribute(MethodImplOptions.NoInlining)]
          get 
          {
-            ArrayList myrelinfo = new ArrayList();
-            return myrelinfo;
+            return new ArrayList();
          }
       }
       
@@ -903,8 +899,7 @@ namespace SharcPubLib
       {
          [MethodImplAttribute(MethodImplOptions.NoInlining)]get
          {
-            ArrayList alExtCode = new ArrayList();
-            return alExtCode;
+            return new ArrayList();
          }
       }
       //
@@ -916,8 +911,7 @@ namespace SharcPubLib
       {
          [MethodImplAttribute(MethodImplOptions.NoInlining)]get
          {
-            ArrayList alExtCode = new ArrayList();
-            return alExtCode;
+            return new ArrayList();
          }
       }
       //
@@ -925,8 +919,7 @@ namespace SharcPubLib
       {
          [MethodImplAttribute(MethodImplOptions.NoInlining)] get
          {
-            ArrayList alExternalSymbols = new ArrayList();
-            return alExternalSymbols;
+            return new ArrayList();
          }
       }
 

@@ -500,8 +500,7 @@ namespace SharcPubLib
             {
                 return null;
             }
-            System.Version comp_version = new System.Version(version.Major >= 0 ? version.Major : 0, version.Minor >= 0 ? version.Minor : 0, version.Build >= 0 ? version.Build : 0);
-            return comp_version;
+            return new System.Version(version.Major >= 0 ? version.Major : 0, version.Minor >= 0 ? version.Minor : 0, version.Build >= 0 ? version.Build : 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -512,8 +511,7 @@ namespace SharcPubLib
         /// <returns></returns>
         private System.Version GetSubVersion(System.Version _version)
         {
-            System.Version comp_version = new System.Version(_version.Major >= 0 ? _version.Major : 0, _version.Minor >= 0 ? _version.Minor : 0, _version.Build >= 0 ? _version.Build : 0);
-            return comp_version;
+            return new System.Version(_version.Major >= 0 ? _version.Major : 0, _version.Minor >= 0 ? _version.Minor : 0, _version.Build >= 0 ? _version.Build : 0);
         }
         /// <summary>
         /// Get plugin version from design doc

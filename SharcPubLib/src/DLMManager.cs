@@ -545,8 +545,7 @@ namespace SharcPubLib
             else
             {
                 // Non-VISA: reverse the order of each 6-byte group; padding stays zero.
-                int num3 = aSource.Length - 1;
-                for (int i = 0; i <= num3; i += 6)
+                for (int i = 0; i <= aSource.Length - 1; i += 6)
                 {
                     aDest[i] = aSource[i + 5];
                     aDest[i + 5] = aSource[i];
@@ -559,8 +558,7 @@ namespace SharcPubLib
             // Both variants finish by reversing each 4-byte group. For VISA source bytes A B C D,
             // the pair swap gives B A D C and this step gives C D A B, so the two 16-bit halves of
             // each 4-byte group trade places.
-            int num4 = aDest.Length - 1;
-            for (int j = 0; j <= num4; j += 4)
+            for (int j = 0; j <= aDest.Length - 1; j += 4)
             {
                 byte held = aDest[j];
                 aDest[j] = aDest[j + 3];

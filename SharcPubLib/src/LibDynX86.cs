@@ -71,8 +71,7 @@ namespace SharcPubLib
         {
             // LOAD_WITH_ALTERED_SEARCH_PATH makes Windows resolve the DLL's own dependencies from
             // its folder. The result is the module handle, or zero when loading fails.
-            IntPtr num = LoadLibraryEx(this.sFullPath, (IntPtr)0, LoadLibraryFlags.LOAD_WITH_ALTERED_SEARCH_PATH);
-            return num;
+            return LoadLibraryEx(this.sFullPath, (IntPtr)0, LoadLibraryFlags.LOAD_WITH_ALTERED_SEARCH_PATH);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

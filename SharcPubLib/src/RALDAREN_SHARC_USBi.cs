@@ -526,8 +526,7 @@ namespace SharcPubLib
             SetPackPartProtocol(pack);
             // Callers here read the received bytes from the package's values afterwards and only
             // test the returned object for null.
-            PackageReturn pReturn = base.Read(pack);
-            return pReturn;
+            return base.Read(pack);
         }
 
         /// <summary>

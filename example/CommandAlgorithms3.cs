@@ -1,4 +1,4 @@
-// The host's cells for the 003 part 3 algorithms that read their cell: the lookup tables and the
+// The host's cells for the algorithms of SharcPubLib/src/Algorithms that read their cell: the lookup tables and the
 // polynomial (how long the table is), the delays and the flanger (the longest delay, held by the
 // cell's first control) and the chimes (how many points). `alg` drops an algorithm into the cell
 // that requires one of its interfaces; Setting=value on its command line sets these settings.

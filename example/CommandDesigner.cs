@@ -1,4 +1,4 @@
-// The host's part for the designer cell of SharcDesigner (002): a DesignSharc cell on the host's
+// The host's part for the designer cell of SharcDesigner: a DesignSharc cell on the host's
 // schematic window (the form named ContainerForm), right-clicked, and its "Show Window" item
 // picked. The designer window then runs in the host's message loop; closing it ends the command.
 using System;

@@ -1,4 +1,4 @@
-// The host's part for the designer cell of SharcDesignerVDSP (002): a DesignSharcVDSP cell on the
+// The host's part for the designer cell of SharcDesignerVDSP: a DesignSharcVDSP cell on the
 // host's algorithm editor (the form named frmAlgorithmEditor_new), right-clicked, and its "Show
 // Designer" item picked. The designer window then runs in the host's message loop; closing it
 // ends the command. And a cell of a library it built, as the host loads one.

@@ -1,4 +1,4 @@
-// The host's part for the SharcExtCtrls cells (004, 005) in the `cell` command: the user's hand on
+// The host's part for the SharcExtCtrls cells in the `cell` command: the user's hand on
 // their panels. A control found by name in the panel is set the way a user sets it: a tick box
 // ticked or cleared, a number typed, a table edited in the editor window its button opens.
 using System;

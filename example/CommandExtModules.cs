@@ -1,4 +1,4 @@
-// The host's part for the external-module jobs of SharcPubLib (001, P7): building an external
+// The host's part for the external-module jobs of SharcPubLib: building an external
 // module for the IC's tool chain, the external module cell with its algorithm, and the plug-in
 // compatibility audit the host runs in debug mode.
 using System;

@@ -1,4 +1,4 @@
-// The host's filter cells for the filter, FIR, crossover and tone algorithms (003 part 1): what
+// The host's filter cells for the filter, FIR, crossover and tone algorithms (SharcPubLib/src/Algorithms): what
 // the algorithms ask their cell (table size, filter count, selected filter, index steps) and the
 // EQ cells' Invert check box, kept as UI data through DefineUI. `alg` drops an algorithm into the
 // cell that requires one of its interfaces; Setting=value on its command line sets these settings.

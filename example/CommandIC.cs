@@ -1,4 +1,4 @@
-// The host's part for the SHARC IC jobs of SharcPubLib (001): the toolbox list, one algorithm on
+// The host's part for the SHARC IC jobs of SharcPubLib: the toolbox list, one algorithm on
 // an IC, and the IC jobs. Each command is a few lines over the plug-in's own classes; the host's
 // document, cell and hardware driver are the stand-ins of stubs/BaseLib.
 using System;

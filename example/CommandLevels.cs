@@ -1,4 +1,4 @@
-// The host's cell for the running average algorithm (003 part 2): the longest average the cell
+// The host's cell for the running average algorithm (SharcPubLib/src/Algorithms): the longest average the cell
 // allows (MaxN). `alg` drops an algorithm into the cell that requires one of its interfaces;
 // Setting=value on its command line sets the cell's settings. (The gain envelopes go to the host's
 // chime cell of CommandAlgorithms3.cs, which holds their breakpoint counts.)

@@ -1176,7 +1176,7 @@ namespace SharcPubLib
          }
       }
 
-      // Members the algorithms of 003 take from their base: the words of the block descriptor
+      // Members the algorithms of SharcPubLib/src/Algorithms take from their base: the words of the block descriptor
       // some Code listings start with, the set-up calls of their constructors, the master-mode
       // checks, the message check and the user's own code lines.
 

@@ -194,15 +194,15 @@ namespace SharcPubLib
             ArrayList offsetlist = this.GetExtModuleOffsetList(sampleBlockList);
             ArrayList modoffsetlist = this.GetExtModuleOffset(sampleBlockList);
             ArrayList extcalllist = this.GetExtCallList(sampleBlockList);
-            ELFObjFileManager elfma = new ELFObjFileManager();
+            ELFObjFileManager elfManager = new ELFObjFileManager();
             // Pulls the .text section out of the object file, guided by the external module
             // offsets, the external call list and _codeAddress, and keeps only the data bytes.
-            byte[] asmbuffer = elfma.ExtractFunction(Path.Combine(Name + ".gen", filename + ".o"), ".text", offsetlist, modoffsetlist, extcalllist, _codeAddress).data;
+            byte[] asmbuffer = elfManager.ExtractFunction(Path.Combine(Name + ".gen", filename + ".o"), ".text", offsetlist, modoffsetlist, extcalllist, _codeAddress).data;
             // Each label list holds offsets inside .text. The Count checks below keep the size
             // helpers from running on empty lists.
-            this.AlgoOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_alg");
-            this.FuncOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_fun");
-            this.InitOffset = elfma.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_init");
+            this.AlgoOffset = elfManager.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_alg");
+            this.FuncOffset = elfManager.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_fun");
+            this.InitOffset = elfManager.GetLabelOffset(Path.Combine(Name + ".gen", filename + ".o"), ".text", "_init");
             if (this.AlgoOffset.Count > 0)
             {
                 this.AlgoOffset = this.PrepareAlgorithmSize(this.AlgoOffset);
@@ -216,7 +216,7 @@ namespace SharcPubLib
             // The buffer is rearranged only when extraction produced data; a null buffer is
             // returned as null.
             if (asmbuffer != null)
-                asmbuffer = elfma.RearrangeData(asmbuffer);
+                asmbuffer = elfManager.RearrangeData(asmbuffer);
             // When delgenfile is set, the object file is removed only on this path, after all
             // label offsets have been read from it.
             if (delgenfile)

@@ -950,7 +950,7 @@ namespace SharcPubLib
             projectfilename = filenamepair[0];
             // note the path really ceates a new sub-folder now so that the .s files 
             // are not replaced by another 'download'
-            string tempptah = @"compiler_example\" + Name + "_" + projectfilename + @"\source\" + Name + "_" + projectfilename;
+            string tempPath = @"compiler_example\" + Name + "_" + projectfilename + @"\source\" + Name + "_" + projectfilename;
 
 
             // Cleared here so that the messages sent at the end come only from this compile.
@@ -962,7 +962,7 @@ namespace SharcPubLib
                 // algorithms come first, followed by the ordered block algorithms.
                 ArrayList BlockProcesses = new ArrayList(algorithmarray);
                 BlockProcesses.AddRange(orderedblockalgorithms);
-                byte[] genCodeArr = GenerateObjectCode(tempptah, deleteGeneratedFile, BlockProcesses);
+                byte[] genCodeArr = GenerateObjectCode(tempPath, deleteGeneratedFile, BlockProcesses);
                 // If GenerateObjectCode returns null, failure stays true.
                 if (genCodeArr != null)
                 {
@@ -1005,13 +1005,13 @@ namespace SharcPubLib
                         }
 
                         //XDG: code section for external module state variable
-                        byte[] externalcodearrayat13216 = FormExternalModuleCode(BlockProcesses, genCodeEndAddress, genCodeBEndAddress, paramTableStartAddress, 0);
+                        byte[] extModCodeA = FormExternalModuleCode(BlockProcesses, genCodeEndAddress, genCodeBEndAddress, paramTableStartAddress, 0);
                         // The call with last argument 0 is linked after the generated code; the
                         // call with 1 becomes the separate ProgramdataB package.
-                        byte[] externalcodearrayat147915 = FormExternalModuleCode(BlockProcesses, genCodeEndAddress, genCodeBEndAddress, paramTableStartAddress, 1);                        
+                        byte[] extModCodeB = FormExternalModuleCode(BlockProcesses, genCodeEndAddress, genCodeBEndAddress, paramTableStartAddress, 1);                        
 
                         {
-                            byte[] linkedbytearray = LinkGenAndExtCode(genCodeArr, externalcodearrayat13216);
+                            byte[] linkedbytearray = LinkGenAndExtCode(genCodeArr, extModCodeA);
 
                             // Linking has to succeed and the address mapping has to succeed;
                             // GenOutputMessage then decides the final result.
@@ -1034,14 +1034,14 @@ namespace SharcPubLib
                                     Programdata.values = linkedbytearray;
 
                                     // External Algorithm Code
-                                    if (externalcodearrayat147915 != null)
+                                    if (extModCodeB != null)
                                     {
-                                        ProgramdataB = new Package(this, this, 0, externalcodearrayat147915.Length);
+                                        ProgramdataB = new Package(this, this, 0, extModCodeB.Length);
                                         ProgramdataB.parameterName = "";
                                         ProgramdataB.FriendlyName = "";
                                         ProgramdataB.RegisterByteLength = ProgramOpcodeLengthInBytes;
                                         ProgramdataB.mode = 0;
-                                        ProgramdataB.values = externalcodearrayat147915;
+                                        ProgramdataB.values = extModCodeB;
                                     }
                                 }
                             }

@@ -676,8 +676,8 @@ namespace SharcDesignerVDSP
 				_memsizeinfo.Add(param);
 				// Both values are read here, so UpdatePropertyGrid and GetAssemblyInfo must run
 				// after this method.
-				nParamArrangement = (int)extSect.ExtractInt32(_objectfile, "~PARAMARrAGETYPEVAR~" + method);
-				nPinLabelScheme = (int)extSect.ExtractInt32(_objectfile, "~PinLabelScheme~" + method);
+				nParamArrangement = extSect.ExtractInt32(_objectfile, "~PARAMARrAGETYPEVAR~" + method);
+				nPinLabelScheme = extSect.ExtractInt32(_objectfile, "~PinLabelScheme~" + method);
 			}
 		}
 

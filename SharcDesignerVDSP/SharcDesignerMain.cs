@@ -1205,7 +1205,7 @@ namespace SharcDesignerVDSP
 			{
 				if (!(hCodeSectionMapping.Contains(s)))
 				{
-					hCodeSectionMapping.Add(s, (int)0);
+					hCodeSectionMapping.Add(s, 0);
 				}
 			}
 
@@ -1215,7 +1215,7 @@ namespace SharcDesignerVDSP
 			{
 				if (!(hDataSectionMapping.Contains(s)))
 				{
-					hDataSectionMapping.Add(s, (int)0);
+					hDataSectionMapping.Add(s, 0);
 				}
 			}
 		}
@@ -1233,7 +1233,7 @@ namespace SharcDesignerVDSP
 			{
 				if (!(hCodeSectionMapping.Contains(s)))
 				{
-					hCodeSectionMapping.Add(s, (int)0);
+					hCodeSectionMapping.Add(s, 0);
 				}
 			}
 
@@ -1241,7 +1241,7 @@ namespace SharcDesignerVDSP
 			{
 				if (!(hDataSectionMapping.Contains(s)))
 				{
-					hDataSectionMapping.Add(s, (int)0);
+					hDataSectionMapping.Add(s, 0);
 				}
 			}
 		}

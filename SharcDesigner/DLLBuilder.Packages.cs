@@ -350,7 +350,7 @@ namespace SharcDesigner
 
             CodeMemberMethod rtLengthMethod = new CodeMemberMethod();
             rtLengthMethod.Name = "Get_RTBuffLength_" + kvp.Key.Replace(" ", "_");
-            rtLengthMethod.Attributes = (System.CodeDom.MemberAttributes)(MemberAttributes.Public | MemberAttributes.Final);
+            rtLengthMethod.Attributes = MemberAttributes.Public | MemberAttributes.Final;
             rtLengthMethod.ReturnType = new CodeTypeReference(typeof(void));
             rtLengthMethod.Statements.Add(new CodeSnippetStatement(strGetBody));
 

@@ -124,7 +124,7 @@ namespace SharcDesignerVDSP
 		private string _extmodule;
 		private string _filepath;
 		private string _filename;
-		private List<string> _urlibmethods;
+		private List<string> _unresolvedMethods;
 		/// <summary>
 		/// Full paths of shared libraries; index i always matches item i of listBox1, which shows
 		/// only the file name without extension.
@@ -934,7 +934,7 @@ namespace SharcDesignerVDSP
 		       flagResult = false;
 		   }
 			// Kept in both outcomes, so it is empty after a successful extraction.
-			_urlibmethods = unresolved_deps;
+			_unresolvedMethods = unresolved_deps;
 			return flagResult;
 		}
 
@@ -1420,7 +1420,7 @@ namespace SharcDesignerVDSP
 			_filename = string.Empty;
 			_filepath = string.Empty;
 			_objectfile = string.Empty;
-			_urlibmethods = new List<string>();
+			_unresolvedMethods = new List<string>();
             _sharedliblist = new List<string>();
 			_paraminfo = new ArrayList();
 			_memsizeinfo = new ArrayList();

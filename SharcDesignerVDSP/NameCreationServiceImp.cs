@@ -28,10 +28,10 @@ namespace SharcDesignerVDSP
                 return String.Empty;
             }
             ComponentCollection comlist = container.Components;
-            // tmp tracks the smallest numeric suffix; despite its name, minindex tracks the
+            // lowestNum tracks the smallest numeric suffix and highestNum tracks the
             // largest.
-            int tmp = int.MaxValue;
-            int minindex = int.MinValue;
+            int lowestNum = int.MaxValue;
+            int highestNum = int.MinValue;
             int nameexcount = 0;
             for (int i = 0; i < comlist.Count; ++i)
             {
@@ -46,15 +46,15 @@ namespace SharcDesignerVDSP
                         try
                         {
                             // A suffix that does not parse throws and is caught below; that name
-                            // still counts in nameexcount but does not change tmp or minindex.
-                            int tind = int.Parse(str.Substring(dataType.Name.Length));
-                            if (tind < tmp)
+                            // still counts in nameexcount but does not change either number.
+                            int suffix = int.Parse(str.Substring(dataType.Name.Length));
+                            if (suffix < lowestNum)
                             {
-                                tmp = tind;
+                                lowestNum = suffix;
                             }
-                            if (tind > minindex)
+                            if (suffix > highestNum)
                             {
-                                minindex = tind;
+                                highestNum = suffix;
                             }
 
                         }
@@ -66,18 +66,18 @@ namespace SharcDesignerVDSP
                 }
             }
             // No component of this type with a numeric suffix yet, so numbering starts at 1.
-            if (nameexcount == 0 || tmp == int.MaxValue)
+            if (nameexcount == 0 || lowestNum == int.MaxValue)
             {
                 return dataType.Name + "1";
             }
-            // Existing Foo3 and Foo5 give tmp = 3, so the result is Foo2; existing Foo1 and Foo2
-            // give tmp = 1, so this falls through and returns Foo3.
-            if (tmp > 1)
+            // Existing Foo3 and Foo5 give lowestNum = 3, so the result is Foo2; existing Foo1 and
+            // Foo2 give lowestNum = 1, so this falls through and returns Foo3.
+            if (lowestNum > 1)
             {
-                int temp = tmp - 1;
+                int temp = lowestNum - 1;
                 return dataType.Name + temp.ToString();
             }
-            int temp1 = minindex + 1;
+            int temp1 = highestNum + 1;
             return dataType.Name + temp1.ToString();
         }
 

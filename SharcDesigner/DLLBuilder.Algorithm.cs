@@ -49,13 +49,13 @@ public partial class DLLBuilder
 		// An entry whose key contains the first marker counts as an input, and one containing the
 		// second counts as an output. The input test runs first, so a key containing both counts
 		// only as an input, and a key containing neither is not counted at all.
-		foreach (KeyValuePair<string, int> sandKeyVal in m_dllInfo.ins_and_outs)
+		foreach (KeyValuePair<string, int> pinEntry in m_dllInfo.ins_and_outs)
 		{
-			if (sandKeyVal.Key.Contains(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35266)))
+			if (pinEntry.Key.Contains(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35266)))
 			{
 				iNumInputs++;
 			}
-			else if (sandKeyVal.Key.Contains(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35278)))
+			else if (pinEntry.Key.Contains(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35278)))
 			{
 				iNumOutputs++;
 			}
@@ -142,9 +142,9 @@ public partial class DLLBuilder
 		}
 		// Adds one extra base type only for the first entry whose value is 2 and whose key ends
 		// with the output marker. The break stops a second entry from adding it again.
-		foreach (KeyValuePair<string, int> sandKeyVal2 in m_dllInfo.ins_and_outs)
+		foreach (KeyValuePair<string, int> pinEntry in m_dllInfo.ins_and_outs)
 		{
-			if (sandKeyVal2.Value == 2 && sandKeyVal2.Key.EndsWith(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35278)))
+			if (pinEntry.Value == 2 && pinEntry.Key.EndsWith(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35278)))
 			{
 				ctd.BaseTypes.Add(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35494));
 				break;
@@ -571,9 +571,9 @@ public partial class DLLBuilder
 		// Emits one case per ins_and_outs entry, numbered by its position in the enumeration. The
 		// counter also advances for values outside 1 to 3, which get no case, so case numbers
 		// always match positions.
-		foreach (KeyValuePair<string, int> sandKeyVal3 in m_dllInfo.ins_and_outs)
+		foreach (KeyValuePair<string, int> pinEntry in m_dllInfo.ins_and_outs)
 		{
-			if (sandKeyVal3.Value == 1)
+			if (pinEntry.Value == 1)
 			{
 				string caseStr = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(38562), ccSAIndx);
 				sbSAS.AppendLine(caseStr);
@@ -581,7 +581,7 @@ public partial class DLLBuilder
 			}
 			// Value 2 entries get a five-line body that reuses the same header and middle fixed
 			// lines as the per-pack methods above.
-			if (sandKeyVal3.Value == 2)
+			if (pinEntry.Value == 2)
 			{
 				string caseStr2 = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(38562), ccSAIndx);
 				sbSAS.AppendLine(caseStr2);
@@ -590,7 +590,7 @@ public partial class DLLBuilder
 				sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(38928));
 				sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(37510));
 			}
-			if (sandKeyVal3.Value == 3)
+			if (pinEntry.Value == 3)
 			{
 				string caseStr3 = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(38562), ccSAIndx);
 				sbSAS.AppendLine(caseStr3);
@@ -605,18 +605,18 @@ public partial class DLLBuilder
 			string numPToolFormat = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39202), m_dllInfo.ins_and_outs.Count);
 			sbSAS.AppendLine(numPToolFormat);
 			sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39262));
-			foreach (KeyValuePair<string, int> sandKeyVal4 in m_dllInfo.ins_and_outs)
+			foreach (KeyValuePair<string, int> pinEntry in m_dllInfo.ins_and_outs)
 			{
 				int changeOffset = 0;
 				int idx = 0;
-				bool sandChange = false;
+				bool pinMoves = false;
 				// Here inputs are keys ending with the input marker, while the count above used
 				// Contains. A key that matches neither way is treated as an output.
-				bool bIsInput = sandKeyVal4.Key.EndsWith(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35266));
-				string sandKey = sandKeyVal4.Key;
+				bool bIsInput = pinEntry.Key.EndsWith(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(35266));
+				string pinKey = pinEntry.Key;
 				// Every digit in the key is joined into one number, so a key with the digits 1
 				// then 2 yields 12.
-				idx = Convert.ToInt32(new string(sandKey.Where(char.IsDigit).ToArray()));
+				idx = Convert.ToInt32(new string(pinKey.Where(char.IsDigit).ToArray()));
 				if (bIsInput)
 				{
 					// An input index is shifted by InputGrowth and kept only if it passes the
@@ -626,7 +626,7 @@ public partial class DLLBuilder
 					changeOffset = idx + m_dllInfo.aGrowthInfoA.InputGrowth;
 					if (changeOffset >= iNumInputs)
 					{
-						sandChange = true;
+						pinMoves = true;
 						idx = changeOffset - iNumInputs;
 					}
 				}
@@ -635,18 +635,18 @@ public partial class DLLBuilder
 					changeOffset = idx + m_dllInfo.aGrowthInfoA.OutputGrowth;
 					if (changeOffset >= iNumOutputs)
 					{
-						sandChange = true;
+						pinMoves = true;
 						// A wrapped output lands after the grown inputs. With 3 outputs, output
 						// growth 1 and input growth 2, index 2 gives 3, which is at least 3, so it
 						// becomes 0 + 2 = 2.
 						idx = changeOffset - iNumOutputs + m_dllInfo.aGrowthInfoA.InputGrowth;
 					}
 				}
-				if (!sandChange)
+				if (!pinMoves)
 				{
 					continue;
 				}
-				if (sandKeyVal4.Value == 1)
+				if (pinEntry.Value == 1)
 				{
 					// The size line carries the remapped index, the total entry count and the
 					// combined growth of both directions.
@@ -654,7 +654,7 @@ public partial class DLLBuilder
 					sbSAS.AppendLine(sizeLine);
 					sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39356));
 				}
-				if (sandKeyVal4.Value == 2)
+				if (pinEntry.Value == 2)
 				{
 					string buffLine = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39274), idx, m_dllInfo.ins_and_outs.Count, m_dllInfo.aGrowthInfoA.InputGrowth + m_dllInfo.aGrowthInfoA.OutputGrowth);
 					sbSAS.AppendLine(buffLine);
@@ -663,7 +663,7 @@ public partial class DLLBuilder
 					sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39614));
 					sbSAS.AppendLine(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39736));
 				}
-				if (sandKeyVal4.Value == 3)
+				if (pinEntry.Value == 3)
 				{
 					string growthLine = string.Format(eDyvLNuENDt5Xi1U2C.eMkRAGiwWjoDYbbEc1.exnYuFjoV(39274), idx, m_dllInfo.ins_and_outs.Count, m_dllInfo.aGrowthInfoA.InputGrowth + m_dllInfo.aGrowthInfoA.OutputGrowth);
 					sbSAS.AppendLine(growthLine);

@@ -40,9 +40,9 @@ namespace SharcDesigner
             }
             else
             {
-                var ohcrap = (pack32 as FixInt32Package);
+                var fixPack = (pack32 as FixInt32Package);
                 sbGob.AppendLine("  " + sPackName + "[" + safeLoadmemberID.ToString() + "].fIptr= &" +  pack32.parameterName + ";"  +
-                                                            " /*OML="+(ohcrap.FixInt.Size.Integer).ToString()+","+"&RMD="+(ohcrap.FixInt.Size.Fraction).ToString()+"*/ ");
+                                                            " /*OML="+(fixPack.FixInt.Size.Integer).ToString()+","+"&RMD="+(fixPack.FixInt.Size.Fraction).ToString()+"*/ ");
             }
             sbGob.AppendLine("  /*fnum: overwrite as needed, special case for FFT, default works for normal control parameters*/");
             //in the future, we may need to make this something different
@@ -217,7 +217,7 @@ namespace SharcDesigner
         /////////////////////////////////////////////////////////////////////////////*/
         {
             StringBuilder sbTpack = new StringBuilder();
-            int no100=0;
+            int lineTokens=0;
             int nTokens=0;
             string sTabCatrPack; //first part of the effects message, the rest is packed
             sbTpack.AppendLine("  " + sPackName + "fnum=\"TAB\";/*" + m_dllInfo.aGlobTab.Count + "*/");
@@ -239,14 +239,14 @@ namespace SharcDesigner
             foreach (byte btoken in aRawTab)
             {
                 nTokens++;
-                if (no100 == 100)
+                if (lineTokens == 100)
                 {
-                    no100 = 1;
+                    lineTokens = 1;
                     sTabCatrPack += "\r\n" + (btoken).ToString() + ",";
                 }
                 else
                 {
-                    no100++;
+                    lineTokens++;
                     sTabCatrPack += btoken.ToString() + ",";
                 }
                 if (nTokens == 5000)

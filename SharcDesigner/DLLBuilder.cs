@@ -187,7 +187,7 @@ namespace SharcDesigner
 				cscProvider.GenerateCodeFromCompileUnit(cscunit2, writer, cgOptions);
 				cscProvider.GenerateCodeFromNamespace(Samples, writer, cgOptions);
 
-                string strTheWholeIshBang = writer.ToString();
+                string strCellCode = writer.ToString();
 
 				// close it so we can reuse our writer later
                 writer.Close();
@@ -226,7 +226,7 @@ namespace SharcDesigner
                 // The control code and the cell code compile together into one assembly, so types
                 // in one can refer to the other.
                 CompilerResults cr = cscProvider.CompileAssemblyFromSource(cscParameters,
-                    new string[] { strControlCode, strTheWholeIshBang });
+                    new string[] { strControlCode, strCellCode });
 
                 // Failures to delete, such as a missing file, are ignored so they never hide the
                 // compile result.

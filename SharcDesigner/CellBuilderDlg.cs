@@ -760,7 +760,7 @@ namespace SharcDesigner
         public void Save(System.Xml.XmlTextWriter f)
         {
             //
-            //  save the source code details to a zosx file...
+            //  save the source code details to a sgui file...
             //
             f.WriteStartElement("WizardSettings");
 
@@ -833,7 +833,7 @@ namespace SharcDesigner
         public void LoadData(XmlTextReader reader)
         {
             //
-            //  load the cell details from the zosx file...
+            //  load the cell details from the sgui file...
             //
             try
             {
@@ -903,7 +903,7 @@ namespace SharcDesigner
             try
             {
                 //
-                // Assembly Information (this is an extra patch applied to the zosx file format after it was released.
+                // Assembly Information (this is an extra patch applied to the sgui file format after it was released.
                 // so there is a good chance that this info would not be there
                 //
                 AIProdName = reader.ReadElementString("AssemblyInfo_ProductName");

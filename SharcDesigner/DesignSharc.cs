@@ -290,8 +290,7 @@ namespace SharcDesigner
             get
             {
                 // Each get returns a new empty list, so the algorithm contributes no instructions.
-                ArrayList arr = new ArrayList();
-                return arr;
+                return new ArrayList();
             }
         }
     }

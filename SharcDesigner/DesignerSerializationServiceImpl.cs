@@ -27,8 +27,7 @@ namespace SharcDesigner
 			if ( store != null )
 			{
 				ComponentSerializationService css = _serviceProvider.GetService( typeof( ComponentSerializationService ) ) as ComponentSerializationService;
-				System.Collections.ICollection result = css.Deserialize( store );
-				return result;
+				return css.Deserialize( store );
 			}
 
 			//Error

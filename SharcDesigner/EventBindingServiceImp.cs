@@ -24,8 +24,7 @@ namespace SharcDesigner
 		{
 			// A new empty list is built on each call, so the event dropdown never lists existing
 			// handlers.
-			ICollection arry = new ArrayList();
-			return arry;
+			return new ArrayList();
 		}
 
 		protected override bool ShowCode(IComponent component, EventDescriptor e, string methodName)

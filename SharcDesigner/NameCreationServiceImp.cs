@@ -65,13 +65,11 @@ namespace SharcDesigner
 			}
 			else if (lowestNum > 1) 
 			{
-				int num = (lowestNum - 1);
-				return type.Name + num;
+				return type.Name + (lowestNum - 1);
 			}
 			else 
 			{
-				int num = (highestNum + 1);
-				return type.Name + num;
+				return type.Name + (highestNum + 1);
 			}
 		}
 

@@ -81,8 +81,7 @@ namespace SharcDesignerVDSP
         public override bool ReserveResources(int blockSize)
         {
             // Nothing is reserved, so this always reports success whatever the block size.
-            bool retval = true;
-            return retval;
+            return true;
 
         }
 
@@ -106,8 +105,7 @@ namespace SharcDesignerVDSP
             {
                 // A new empty list is returned on every read, so anything a caller adds to it is
                 // not seen by later reads.
-                ArrayList cm = new ArrayList();
-                return cm;
+                return new ArrayList();
             }
                         
         }

@@ -30,9 +30,7 @@ namespace SharcDesignerVDSP
 		protected override ICollection GetCompatibleMethods(EventDescriptor e)
 		{
 			// A new empty list is returned on each call, so callers never get null.
-			ICollection eventmethods = new ArrayList() ;
-
-			return eventmethods;
+			return new ArrayList();
 		}
 
 		/// Stubbed function

@@ -74,11 +74,9 @@ namespace SharcDesignerVDSP
             // Foo2 give lowestNum = 1, so this falls through and returns Foo3.
             if (lowestNum > 1)
             {
-                int temp = lowestNum - 1;
-                return dataType.Name + temp.ToString();
+                return dataType.Name + (lowestNum - 1).ToString();
             }
-            int temp1 = highestNum + 1;
-            return dataType.Name + temp1.ToString();
+            return dataType.Name + (highestNum + 1).ToString();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

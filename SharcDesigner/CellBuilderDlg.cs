@@ -1013,7 +1013,7 @@ namespace SharcDesigner
             info.precision = Precision;
 
             // Interleave becomes 0, any other value (only Block can occur) becomes 1.
-            info.paramArrangeType = (ParamArrangement == "Interleave" ? 0 : 1);
+            info.paramArrangeType = (ParamArrangement == "Interleave" ? DLLBuilderInfo.ParamArrangeType.PAT_Interleave : DLLBuilderInfo.ParamArrangeType.PAT_Trace);
             // True means Distinct labelling, false means Repeat.
             info.bPinLabelScheme = (LabelScheme == "Repeat" ? false : true);
         }

@@ -29,7 +29,7 @@ namespace SharcDesigner
             StringBuilder sbGob = new StringBuilder();
             bool bfIsParam; int param_insert_order;
 
-            param_insert_order = (this.m_dllInfo.paramArrangeType == 0) ? 0 : 1;
+            param_insert_order = (this.m_dllInfo.paramArrangeType == DLLBuilderInfo.ParamArrangeType.PAT_Interleave) ? 0 : 1;
             bfIsParam = (param_insert_order == 1);
 
 

@@ -147,10 +147,10 @@ namespace SharcPubLib
 			}
 
 			// The choice is captured here because Items.Clear below resets the combo's selection.
-			int nSelectedSampleNose = 0;
+			int nSelectedSample = 0;
 			if ( cb.SelectedItem != null )
 			{
-				nSelectedSampleNose = (int)cb.SelectedItem;
+				nSelectedSample = (int)cb.SelectedItem;
 			}
 
 				int nFoundIdx = 0;
@@ -187,7 +187,7 @@ namespace SharcPubLib
 				seg.MaxSampleValue = (alg as IBlockSampleSelect).GetBlockSize();
 
 				// attempt to put back old selected index
-				seg.ComboBox.SelectedItem = (int)nSelectedSampleNose;
+				seg.ComboBox.SelectedItem = (int)nSelectedSample;
 
 
 			}

@@ -72,8 +72,8 @@ namespace SharcPubLib
 		// must pair up in stack order.
 		public override bool ReserveResources(int b)
 		{
-			AlgDataStructure agc = new AlgDataStructure();
-			gendataarr.Add(agc);          
+			AlgDataStructure ads = new AlgDataStructure();
+			gendataarr.Add(ads);          
 			return true;
 		}		
 
@@ -142,12 +142,12 @@ namespace SharcPubLib
 				data += ((BasePin) Pins[0]).TFarr;						        								
 				for (int i = 0; i < RepCount; i++)
 				{
-					AlgDataStructure agc = gendataarr[i] as AlgDataStructure;
+					AlgDataStructure ads = gendataarr[i] as AlgDataStructure;
 					result = new ComplexArr(data.WArr);
 					state = new ComplexArr(data.WArr,0);		            
 					// A fresh result array is built on each pass, so no two output pins share one
 					// response object.
-					result += state * agc.scale * data;	
+					result += state * ads.scale * data;	
 					((BasePin)Pins[2*i+2]).TFarr = result;
 					((BasePin)Pins[2*i+2]).SendToOpposedPin();										
 				}
@@ -160,10 +160,10 @@ namespace SharcPubLib
 				data += ((BasePin) Pins[1]).TFarr;						        								
 				for (int i = 0; i < RepCount; i++)
 				{
-					AlgDataStructure agc = gendataarr[i] as AlgDataStructure;
+					AlgDataStructure ads = gendataarr[i] as AlgDataStructure;
 					result = new ComplexArr(data.WArr);
 					state = new ComplexArr(data.WArr,0);		            
-					result += state * agc.scale * data;	
+					result += state * ads.scale * data;	
 					((BasePin)Pins[2*i+3]).TFarr = result;
 					((BasePin)Pins[2*i+3]).SendToOpposedPin();										
 				}

@@ -141,11 +141,11 @@ namespace SharcPubLib
 		{
             // The item label is the block's Text plus " Step Size", and clicking it runs
             // CreateStepWnd.
-            MenuItem StepSuze = new MenuItem(Text + " Step Size", new System.EventHandler(CreateStepWnd));
+            MenuItem stepSizeItem = new MenuItem(Text + " Step Size", new System.EventHandler(CreateStepWnd));
             // In Windows Forms a "-" item is a separator between this block's item and the earlier
             // entries.
             cm.MenuItems.Add("-");
-            cm.MenuItems.Add(StepSuze);
+            cm.MenuItems.Add(stepSizeItem);
 		}
 
         protected virtual void CreateStepWnd(object sender, System.EventArgs e)

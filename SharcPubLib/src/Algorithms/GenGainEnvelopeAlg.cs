@@ -142,21 +142,21 @@ namespace SharcPubLib
 				// Only the first N-1 entries are sent; with N = 4 a five-entry array is cut to
 				// three.
 				double [] gainpack = ((double[])rarr[0]);
-				double[] billy = new double [NumberOfGainPoints-1];
-				Array.Copy(gainpack,billy,NumberOfGainPoints-1);
+				double[] gainpackTrimmed = new double [NumberOfGainPoints-1];
+				Array.Copy(gainpack,gainpackTrimmed,NumberOfGainPoints-1);
 				gainpacksamples = new FixInt32ArrayPackage(this,Dsp,this.Text+"GainPoints",32,0,NumberOfGainPoints-1);
 				gainpacksamples.FriendlyName ="Breakpoint Gains";
-				gainpacksamples.DoubleValues= billy;
+				gainpacksamples.DoubleValues= gainpackTrimmed;
 				gainpacksamples.mode = 1;
 				gainpacksamples.address = 1;
 				Dsp.Write(gainpacksamples);
 
 				double [] gainpack2 = ((double[])rarr[1]);
-				double[] billy2 = new double [NumberOfGainPoints-1];
-				Array.Copy(gainpack2,billy2,NumberOfGainPoints-1);
+				double[] gainpack2Trimmed = new double [NumberOfGainPoints-1];
+				Array.Copy(gainpack2,gainpack2Trimmed,NumberOfGainPoints-1);
 				packgain = new FloatArrayPackage(this,Dsp,this.Text+"PackGain",NumberOfGainPoints-1);
 				packgain.FriendlyName ="PackGain";
-				packgain.DoubleValues= billy2;
+				packgain.DoubleValues= gainpack2Trimmed;
 				packgain.mode = 1;
 				// N-1+1 = N places the float gains right after the N-1 integers that start at
 				// address 1; with N = 4 they occupy addresses 4 to 6.
@@ -254,12 +254,12 @@ namespace SharcPubLib
 					
 				//send gain points
 				double[] gainpack = ((double[])arr[0]);
-				double[] billy = new double [NumberOfGainPoints-1];
-				Array.Copy(gainpack,billy,NumberOfGainPoints-1);
+				double[] gainpackTrimmed = new double [NumberOfGainPoints-1];
+				Array.Copy(gainpack,gainpackTrimmed,NumberOfGainPoints-1);
 
 				packgain = new FloatArrayPackage(this,Dsp,this.Text+"PackGain",NumberOfGainPoints-1);
 				packgain.FriendlyName ="PackGain";
-				packgain.DoubleValues= billy;
+				packgain.DoubleValues= gainpackTrimmed;
 				packgain.mode = 1;
 				// Same address N as in ReceiveData, so this branch overwrites only the start gain
 				// and float gains, leaving the integer block as it was.
@@ -270,11 +270,11 @@ namespace SharcPubLib
 			{
 				//send the number of samples for each
 				double[] gainpack2 = ((double[])arr[2]);
-				double[] billy2 = new double [NumberOfGainPoints-1];
-				Array.Copy(gainpack2,billy2,NumberOfGainPoints-1);
+				double[] gainpack2Trimmed = new double [NumberOfGainPoints-1];
+				Array.Copy(gainpack2,gainpack2Trimmed,NumberOfGainPoints-1);
 				gainpacksamples = new FixInt32ArrayPackage(this,Dsp,this.Text+"GainPoints",32,0,NumberOfGainPoints-1);
 				gainpacksamples.FriendlyName ="Breakpoint Gains";
-				gainpacksamples.DoubleValues= billy2;
+				gainpacksamples.DoubleValues= gainpack2Trimmed;
 				gainpacksamples.mode = 1;
 				gainpacksamples.address = 1;
 				Dsp.Write(gainpacksamples);

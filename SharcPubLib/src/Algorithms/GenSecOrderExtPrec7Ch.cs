@@ -139,16 +139,16 @@ namespace SharcPubLib
             // j becomes the offset of this cell's first UI repetition, the sum of the repeat
             // lengths of all cells before _algCellIdx. For example, earlier lengths 2 and 3 give j
             // = 5, so repcount 1 reads UI repetition 6.
-            int CellCount = _algCellIdx;
+            int cellIdx = _algCellIdx;
             int j = 0;
 
             try
             {
                 InitializePack(repcount);
 
-                if (CellCount > 0)
+                if (cellIdx > 0)
                 {
-                    for (int i = 0; i < CellCount; i++)
+                    for (int i = 0; i < cellIdx; i++)
                     {
                         j = j + _cell.UIs.RepeatLength(i);
                     }

@@ -303,11 +303,11 @@ namespace SharcPubLib
 		{
 			// The base result passes through, and the nulled arrays rebuild on the next
 			// CalculateTF with the new grid.
-			bool acrem = base.SetFS();
+			bool baseResult = base.SetFS();
 			this.zminusone = null;
 			this.zminustwo = null;
 			this.result = null;
-			return acrem;
+			return baseResult;
 		}
 
 		public override ArrayList Code

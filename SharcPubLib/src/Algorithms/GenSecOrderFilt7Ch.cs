@@ -222,19 +222,19 @@ namespace SharcPubLib
 		  
 		    // The UI repetitions of all cells before this one are summed to find where this cell's
 		    // entries begin; adding repcount then selects this stage's entry.
-		    int lvel = base._algCellIdx;
-		    int rvel=0;
+		    int cellIdx = base._algCellIdx;
+		    int uiOffset=0;
 		    try 
 		    {  
 		     InitializePack(repcount) ;
-		     if(lvel > 0)
-				for(int i=0; i<lvel ; i++) 
-					rvel += base._cell.UIs.RepeatLength(i);
+		     if(cellIdx > 0)
+				for(int i=0; i<cellIdx ; i++) 
+					uiOffset += base._cell.UIs.RepeatLength(i);
 									
-				if(this._cell.UIs.GetUIRep(rvel + repcount)["Invert"] 	is UIData ) 
-					pos = (bool) ( ( (UIData) (this._cell.UIs.GetUIRep(rvel + repcount)["Invert"])).Data) ;
-				if(this._cell.UIs.GetUIRep(rvel + repcount)["Constant Coefficient(s) Signs"] 	is UIData ) 
-					neg = (bool)( ( (UIData) (this._cell.UIs.GetUIRep(rvel + repcount)["Constant Coefficient(s) Signs"]) ).Data) ;
+				if(this._cell.UIs.GetUIRep(uiOffset + repcount)["Invert"] 	is UIData ) 
+					pos = (bool) ( ( (UIData) (this._cell.UIs.GetUIRep(uiOffset + repcount)["Invert"])).Data) ;
+				if(this._cell.UIs.GetUIRep(uiOffset + repcount)["Constant Coefficient(s) Signs"] 	is UIData ) 
+					neg = (bool)( ( (UIData) (this._cell.UIs.GetUIRep(uiOffset + repcount)["Constant Coefficient(s) Signs"]) ).Data) ;
 					
 			 
 		     // When both flags are set, only the numerator coefficients B0, B1 and B2 are negated;

@@ -155,22 +155,22 @@ namespace SharcPubLib
             // inversion enabled.
             bool newSign = true;
 
-            int uic = _algCellIdx, cou = 0;
+            int cellIdx = _algCellIdx, uiOffset = 0;
             try
             {
                 InitializePack(repcount);
                 // Sums the repeat lengths of the cells before this one to find where this cell's
-                // reps begin. For example, uic 2 with lengths 3 and 1 gives cou 4, so stage 1
+                // reps begin. For example, cellIdx 2 with lengths 3 and 1 gives uiOffset 4, so stage 1
                 // reads UI rep 5.
-                if (uic > 0)
+                if (cellIdx > 0)
                 {
-                    for (int i = 0; i < uic; i++)
-                        cou += _cell.UIs.RepeatLength(i);
+                    for (int i = 0; i < cellIdx; i++)
+                        uiOffset += _cell.UIs.RepeatLength(i);
                 }
-                if (_cell.UIs.GetUIRep(cou + repcount)["Invert"] is UIData)
-                    kill = (bool)((_cell.UIs.GetUIRep(cou + repcount)["Invert"] as UIData).Data);
-                if (_cell.UIs.GetUIRep(cou + repcount)["NewSign"] is UIData)
-                    newSign = (bool)((_cell.UIs.GetUIRep(cou + repcount)["NewSign"] as UIData).Data);
+                if (_cell.UIs.GetUIRep(uiOffset + repcount)["Invert"] is UIData)
+                    kill = (bool)((_cell.UIs.GetUIRep(uiOffset + repcount)["Invert"] as UIData).Data);
+                if (_cell.UIs.GetUIRep(uiOffset + repcount)["NewSign"] is UIData)
+                    newSign = (bool)((_cell.UIs.GetUIRep(uiOffset + repcount)["NewSign"] as UIData).Data);
                 // Muting negates only the numerator, which flips the output's sign and leaves the
                 // poles unchanged; with newSign false the coefficients pass through untouched.
                 if (kill)

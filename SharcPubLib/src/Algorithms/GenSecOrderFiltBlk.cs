@@ -91,30 +91,30 @@ namespace SharcPubLib
                 WeldeLin.FilterCoefficients fc = RALDARENCtrls.EQAlg.GetCoef(rarr, FS);
                 bool Phase = false;
                 bool Pole = true;
-                // cellCount adds up the repeat lengths of all cells before _algCellIdx, so
-                // cellCount + repcount finds this repetition in the shared UI list; for example,
+                // uiOffset adds up the repeat lengths of all cells before _algCellIdx, so
+                // uiOffset + repcount finds this repetition in the shared UI list; for example,
                 // earlier cells repeating 2 and 3 times with repcount 1 give index 6.
-                int max = _algCellIdx;
-                int cellCount = 0;
+                int cellIdx = _algCellIdx;
+                int uiOffset = 0;
                 try
                 {
                 InitializePack(repcount);
-                if (max > 0)
+                if (cellIdx > 0)
                 {
-                    for (int ii = 0; ii < max; ii++)
+                    for (int ii = 0; ii < cellIdx; ii++)
                     {
-                        cellCount = cellCount + _cell.UIs.RepeatLength((int)ii);
+                        uiOffset = uiOffset + _cell.UIs.RepeatLength((int)ii);
                     }
                 }
                 // Each setting is read only when its entry is UIData; otherwise Phase stays false
                 // and Pole stays true.
-                if (_cell.UIs.GetUIRep(cellCount + repcount)["Invert"] is Analog.Data.UIData)
+                if (_cell.UIs.GetUIRep(uiOffset + repcount)["Invert"] is Analog.Data.UIData)
                 {
-                    Phase = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(cellCount + repcount)["Invert"])).Data;
+                    Phase = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(uiOffset + repcount)["Invert"])).Data;
                 }
-                if (_cell.UIs.GetUIRep(cellCount + repcount)["Invert Pole"] is Analog.Data.UIData)
+                if (_cell.UIs.GetUIRep(uiOffset + repcount)["Invert Pole"] is Analog.Data.UIData)
                 {
-                    Pole = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(cellCount + repcount)["Invert Pole"])).Data;
+                    Pole = (bool)((Analog.Data.UIData)(_cell.UIs.GetUIRep(uiOffset + repcount)["Invert Pole"])).Data;
                 }
                 // The numerator is negated only when both flags are true; because Pole defaults to
                 // true, Invert alone is enough unless an Invert Pole entry is false.

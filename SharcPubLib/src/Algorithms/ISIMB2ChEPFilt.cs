@@ -476,7 +476,7 @@ namespace SharcPubLib
             {
                 AlgDataStructure[] TempStructs = (AlgDataStructure[])gendataarr[rep];
 
-                WeldeLin.FilterCoefficients dwayneverone = new WeldeLin.FilterCoefficients();
+                WeldeLin.FilterCoefficients coefficients = new WeldeLin.FilterCoefficients();
                 // The update flag sits after the parameters: at arr[5] when four parameters are
                 // sent, otherwise at arr[4] after three.
                 bool shouldupdate = (arr.Count == 6) ? (bool)arr[5] : (bool)arr[4];
@@ -502,35 +502,35 @@ namespace SharcPubLib
                         {
                             case 0:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.Peaking((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
+                                    coefficients = WeldeLin.FilterMath.Peaking((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
                                     break;
                                 }
                             case 1:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.LowShelf((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
+                                    coefficients = WeldeLin.FilterMath.LowShelf((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
                                     break;
                                 }
                             case 2:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.HighShelf((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
+                                    coefficients = WeldeLin.FilterMath.HighShelf((double)arr[1], (double)arr[2], (double)arr[3], (double)arr[4], FS);
 
                                     break;
                                 }
                             case 3:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.GeneralLowPass((double)arr[1], (double)arr[2], (double)arr[3], FS);
+                                    coefficients = WeldeLin.FilterMath.GeneralLowPass((double)arr[1], (double)arr[2], (double)arr[3], FS);
 
                                     break;
                                 }
                             case 4:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.GeneralHighPass((double)arr[1], (double)arr[2], (double)arr[3], FS);
+                                    coefficients = WeldeLin.FilterMath.GeneralHighPass((double)arr[1], (double)arr[2], (double)arr[3], FS);
 
                                     break;
                                 }
                             case 5:
                                 {
-                                    dwayneverone = WeldeLin.FilterMath.PeakingFilter((double)arr[1], (double)arr[2], (double)arr[3], FS);
+                                    coefficients = WeldeLin.FilterMath.PeakingFilter((double)arr[1], (double)arr[2], (double)arr[3], FS);
 
                                     break;
                                 }
@@ -540,21 +540,21 @@ namespace SharcPubLib
                     {
                         // With updating turned off, the section becomes a unity pass-through: b0
                         // is 1 and every other coefficient is 0.
-                        dwayneverone.B0 = 1;
-                        dwayneverone.B1 = 0;
-                        dwayneverone.B2 = 0;
-                        dwayneverone.A1 = 0;
-                        dwayneverone.A2 = 0;
+                        coefficients.B0 = 1;
+                        coefficients.B1 = 0;
+                        coefficients.B2 = 0;
+                        coefficients.A1 = 0;
+                        coefficients.A2 = 0;
                     }
 
                     //Save coefficients in Array ToSend and Object Fields
-                    ArrayToSend[0] = dwayneverone.B0;
-                    ArrayToSend[1] = dwayneverone.B1;
-                    ArrayToSend[2] = dwayneverone.B2;
+                    ArrayToSend[0] = coefficients.B0;
+                    ArrayToSend[1] = coefficients.B1;
+                    ArrayToSend[2] = coefficients.B2;
                     // The feedback coefficients are written negated; the structure below negates
                     // them back, so it holds the original sign at float precision.
-                    ArrayToSend[3] = -dwayneverone.A1;
-                    ArrayToSend[4] = -dwayneverone.A2;
+                    ArrayToSend[3] = -coefficients.A1;
+                    ArrayToSend[4] = -coefficients.A2;
 
                     TempStructs[index].b0 = (float)ArrayToSend[0];
                     TempStructs[index].b1 = (float)ArrayToSend[1];
@@ -625,7 +625,7 @@ namespace SharcPubLib
 
                     /* Check if FilterNum Selection Is Full-Permanent Filters or Truncated */
                     double[] ArrayToSend = new double[5 * (int)this.numLoops[repcount]];
-                    WeldeLin.FilterCoefficients dwayneverone = new WeldeLin.FilterCoefficients();
+                    WeldeLin.FilterCoefficients coefficients = new WeldeLin.FilterCoefficients();
 
                     for (int j = 0; j < this.numLoops[repcount]; j++)
                     {
@@ -639,35 +639,35 @@ namespace SharcPubLib
                             {
                                 case 0:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.Peaking((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
+                                        coefficients = WeldeLin.FilterMath.Peaking((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
                                         break;
                                     }
                                 case 1:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.LowShelf((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
+                                        coefficients = WeldeLin.FilterMath.LowShelf((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
                                         break;
                                     }
                                 case 2:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.HighShelf((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
+                                        coefficients = WeldeLin.FilterMath.HighShelf((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], (double)rarr[8 * j + 6], FS);
 
                                         break;
                                     }
                                 case 3:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.GeneralLowPass((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
+                                        coefficients = WeldeLin.FilterMath.GeneralLowPass((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
 
                                         break;
                                     }
                                 case 4:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.GeneralHighPass((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
+                                        coefficients = WeldeLin.FilterMath.GeneralHighPass((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
 
                                         break;
                                     }
                                 case 5:
                                     {
-                                        dwayneverone = WeldeLin.FilterMath.PeakingFilter((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
+                                        coefficients = WeldeLin.FilterMath.PeakingFilter((double)rarr[8 * j + 3], (double)rarr[8 * j + 4], (double)rarr[8 * j + 5], FS);
 
                                         break;
                                     }
@@ -677,23 +677,23 @@ namespace SharcPubLib
                         {
                             // The same coefficient object is reused for every section, so a
                             // section that is not updated must set all five values to unity here.
-                            dwayneverone.B0 = 1;
-                            dwayneverone.B1 = 0;
-                            dwayneverone.B2 = 0;
-                            dwayneverone.A1 = 0;
-                            dwayneverone.A2 = 0;
+                            coefficients.B0 = 1;
+                            coefficients.B1 = 0;
+                            coefficients.B2 = 0;
+                            coefficients.A1 = 0;
+                            coefficients.A2 = 0;
                         }
 
                         //Save coefficients in Array ToSend and Object Fields
-                        ArrayToSend[5 * j] = dwayneverone.B0;
+                        ArrayToSend[5 * j] = coefficients.B0;
                         TempStructs[j].b0 = (float)ArrayToSend[5 * j];
-                        ArrayToSend[5 * j + 1] = dwayneverone.B1;
+                        ArrayToSend[5 * j + 1] = coefficients.B1;
                         TempStructs[j].b1 = (float)ArrayToSend[5 * j + 1];
-                        ArrayToSend[5 * j + 2] = dwayneverone.B2;
+                        ArrayToSend[5 * j + 2] = coefficients.B2;
                         TempStructs[j].b2 = (float)ArrayToSend[5 * j + 2];
-                        ArrayToSend[5 * j + 3] = -dwayneverone.A1;
+                        ArrayToSend[5 * j + 3] = -coefficients.A1;
                         TempStructs[j].a1 = (float)-ArrayToSend[5 * j + 3];
-                        ArrayToSend[5 * j + 4] = -dwayneverone.A2;
+                        ArrayToSend[5 * j + 4] = -coefficients.A2;
                         TempStructs[j].a2 = (float)-ArrayToSend[5 * j + 4];
                     }//for numloopsrep
 

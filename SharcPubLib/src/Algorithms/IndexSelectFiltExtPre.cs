@@ -302,59 +302,59 @@ namespace SharcPubLib
                // Each filter uses 13 entries, and integer division drops any trailing partial
                // group. For example, 53 entries give 4 filters.
                int numfilters= arra.Count/13;
-               System.Collections.ArrayList tempface=new ArrayList();
+               System.Collections.ArrayList filterEntries=new ArrayList();
                for (int i =0; i < numfilters;i++)
                {
                     // Takes filter i's 13 entries. The type code sits at 0 and the identity flag
                     // at 12, laid out as in ReceiveSingleBiQuad.
-                    tempface=arra.GetRange(i*13,13);
+                    filterEntries=arra.GetRange(i*13,13);
                     WeldeLin.FilterCoefficients FC=null;
                     // When entry 12 is true, the filter gets the identity coefficients in the else
                     // branch instead of computed ones.
-                    if(!(bool)tempface[12])
+                    if(!(bool)filterEntries[12])
                     {
-                         switch ((int)tempface[0])
+                         switch ((int)filterEntries[0])
                          {
                          case 0:
-                              FC=WeldeLin.FilterMath.Peaking((double)tempface[3], (double)tempface[4], (double)tempface[5], (double)tempface[6], FS);
+                              FC=WeldeLin.FilterMath.Peaking((double)filterEntries[3], (double)filterEntries[4], (double)filterEntries[5], (double)filterEntries[6], FS);
                               break;
                          case 1:
-                              if ((int)tempface[3]==0) FC=WeldeLin.FilterMath.LowShelf((double)tempface[4], (double)tempface[5], (double)tempface[6], (double)tempface[7], FS);
-                              if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.HighShelf((double)tempface[4], (double)tempface[5], (double)tempface[6], (double)tempface[7], FS);
+                              if ((int)filterEntries[3]==0) FC=WeldeLin.FilterMath.LowShelf((double)filterEntries[4], (double)filterEntries[5], (double)filterEntries[6], (double)filterEntries[7], FS);
+                              if ((int)filterEntries[3]==1) FC=WeldeLin.FilterMath.HighShelf((double)filterEntries[4], (double)filterEntries[5], (double)filterEntries[6], (double)filterEntries[7], FS);
                               break;
                          case 2:
-                              if ((int)tempface[3]==0) FC=WeldeLin.FilterMath.GeneralLowPass((double)tempface[4], (double)tempface[5], (double)tempface[6], FS);
-                              if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.GeneralHighPass((double)tempface[4], (double)tempface[5], (double)tempface[6], FS);
+                              if ((int)filterEntries[3]==0) FC=WeldeLin.FilterMath.GeneralLowPass((double)filterEntries[4], (double)filterEntries[5], (double)filterEntries[6], FS);
+                              if ((int)filterEntries[3]==1) FC=WeldeLin.FilterMath.GeneralHighPass((double)filterEntries[4], (double)filterEntries[5], (double)filterEntries[6], FS);
                               break;
                          case 3:
-                              if ((int)tempface[3]==0) FC=WeldeLin.FilterMath.ButterWorthLowPass((double)tempface[4],(double)tempface[5], FS);
-                              if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.ButterWorthHighPass((double)tempface[4],(double)tempface[5], FS);
+                              if ((int)filterEntries[3]==0) FC=WeldeLin.FilterMath.ButterWorthLowPass((double)filterEntries[4],(double)filterEntries[5], FS);
+                              if ((int)filterEntries[3]==1) FC=WeldeLin.FilterMath.ButterWorthHighPass((double)filterEntries[4],(double)filterEntries[5], FS);
                               break;
                          case 4:
-                              if ((int)tempface[3]==0) FC=WeldeLin.FilterMath.BesselLowPass((double)tempface[4],(double)tempface[5], FS);
-                              if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.BesselHighPass((double)tempface[4],(double)tempface[5], FS);
+                              if ((int)filterEntries[3]==0) FC=WeldeLin.FilterMath.BesselLowPass((double)filterEntries[4],(double)filterEntries[5], FS);
+                              if ((int)filterEntries[3]==1) FC=WeldeLin.FilterMath.BesselHighPass((double)filterEntries[4],(double)filterEntries[5], FS);
                               break;
                          case 5:
-                              if ((int)tempface[3]==0) FC=WeldeLin.FilterMath.ChebyshevLowPass((double)tempface[4], (double)tempface[6], (double)tempface[5], FS);
-                              if ((int)tempface[3]==1) FC=WeldeLin.FilterMath.ChebyshevHighPass((double)tempface[4], (double)tempface[6], (double)tempface[5], FS);
+                              if ((int)filterEntries[3]==0) FC=WeldeLin.FilterMath.ChebyshevLowPass((double)filterEntries[4], (double)filterEntries[6], (double)filterEntries[5], FS);
+                              if ((int)filterEntries[3]==1) FC=WeldeLin.FilterMath.ChebyshevHighPass((double)filterEntries[4], (double)filterEntries[6], (double)filterEntries[5], FS);
                               break;
                          case 6:
                               WeldeLin.FirstOrderType Num=WeldeLin.FirstOrderType.LowPass;
                               WeldeLin.FirstOrderType Den=WeldeLin.FirstOrderType.LowPass;
-                              if((bool)tempface[4]) Num=WeldeLin.FirstOrderType.HighPass;
-                              if((bool)tempface[6]) Den=WeldeLin.FirstOrderType.HighPass;
-                              FC=WeldeLin.FilterMath.FirstOrderFilters((double)tempface[3], Num, (double)tempface[5], Den, (double)tempface[7], (double)tempface[8], (bool)tempface[9], (bool)tempface[10], FS);
+                              if((bool)filterEntries[4]) Num=WeldeLin.FirstOrderType.HighPass;
+                              if((bool)filterEntries[6]) Den=WeldeLin.FirstOrderType.HighPass;
+                              FC=WeldeLin.FilterMath.FirstOrderFilters((double)filterEntries[3], Num, (double)filterEntries[5], Den, (double)filterEntries[7], (double)filterEntries[8], (bool)filterEntries[9], (bool)filterEntries[10], FS);
                               break;
                          case 7:
                               FC=new WeldeLin.FilterCoefficients();
-                              FC.A1=(double)tempface[3];
-                              FC.A2=(double)tempface[4];
-                              FC.B0=(double)tempface[5];
-                              FC.B1=(double)tempface[6];
-                              FC.B2=(double)tempface[7];
+                              FC.A1=(double)filterEntries[3];
+                              FC.A2=(double)filterEntries[4];
+                              FC.B0=(double)filterEntries[5];
+                              FC.B1=(double)filterEntries[6];
+                              FC.B2=(double)filterEntries[7];
                               break;
                          case 8:
-                              FC=WeldeLin.FilterMath.AllPass((double)tempface[3], (double)tempface[4], (double)tempface[5], FS);
+                              FC=WeldeLin.FilterMath.AllPass((double)filterEntries[3], (double)filterEntries[4], (double)filterEntries[5], FS);
                               break;
                          }
                     } else

@@ -92,16 +92,16 @@ namespace SharcPubLib
 		public override System.Windows.Forms.Control CreateAlgCtrl (int a)
 		{
 
-			RadioButton twn = new RadioButton ();
+			RadioButton button = new RadioButton ();
 			if (a == 0)
-				twn.Checked = true;
-			twn.Size = new Size (15, 65);
-			twn.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
-			twn.CheckedChanged += new EventHandler (this.PackData);
-			twn.CheckedChanged += this.DefineUI(a , "BandWidth", twn , "Checked", twn.Checked);
+				button.Checked = true;
+			button.Size = new Size (15, 65);
+			button.CheckAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			button.CheckedChanged += new EventHandler (this.PackData);
+			button.CheckedChanged += this.DefineUI(a , "BandWidth", button , "Checked", button.Checked);
 	
 
-			return twn;
+			return button;
 		}
 
 		public override void PackData(object sender, System.EventArgs evt)

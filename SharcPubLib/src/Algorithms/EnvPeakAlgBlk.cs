@@ -6,8 +6,8 @@
  */
 using System;
 using System.Collections;
-using Transforms = System.Runtime.CompilerServices;
-using Enhance = System.Runtime.Serialization;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
@@ -30,7 +30,7 @@ namespace SharcPubLib
 		FixInt32Package pack;
 		public override long SizeState32Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(2);
@@ -38,7 +38,7 @@ namespace SharcPubLib
 		}
 		public override long SizeState48Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
@@ -46,7 +46,7 @@ namespace SharcPubLib
 		}
 		public override long SizeParamMem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Two parameter words: attack at address 0 and release at address 1.
@@ -55,7 +55,7 @@ namespace SharcPubLib
 		}
 		public override long SizeCirc32Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
@@ -63,22 +63,22 @@ namespace SharcPubLib
 		}
 		public override long SizeCirc48Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
 			}
 		}
 
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EnvPeakAlgBlk() : base()
 		{
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
-		public EnvPeakAlgBlk(Enhance.SerializationInfo info,Enhance.StreamingContext context) : base(info,context)
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public EnvPeakAlgBlk(SerializationInfo info,StreamingContext context) : base(info,context)
 		{
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ReceiveData(ArrayList rarr,int repcount)
 		{
 			if(AlgUtility.DObf(0x026C))
@@ -119,7 +119,7 @@ namespace SharcPubLib
 				}
 
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
 		{
 			// Only the pin created when PinCount is 1 is forced to carry VALUE data.
@@ -129,19 +129,19 @@ namespace SharcPubLib
 			}
 			return(base.MakePin (dir, signal, data));
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool ReserveResources(int a)
 		{
 
 			return(true);
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ReturnResources()
 		{
 		}
 		public override ArrayList Code
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				ArrayList retval;

@@ -8,13 +8,11 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Transforms = System.Runtime.CompilerServices;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Algorithm;
 
-using Enhance = System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
@@ -33,7 +31,7 @@ namespace SharcPubLib
 		// or circular memory is used.
 		public override long SizeState32Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(2);
@@ -41,7 +39,7 @@ namespace SharcPubLib
 		}
 		public override long SizeState48Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
@@ -49,7 +47,7 @@ namespace SharcPubLib
 		}
 		public override long SizeParamMem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(1);
@@ -57,7 +55,7 @@ namespace SharcPubLib
 		}
 		public override long SizeCirc32Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
@@ -65,22 +63,22 @@ namespace SharcPubLib
 		}
 		public override long SizeCirc48Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(0);
 			}
 		}
 
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EnvPeakExtDecayAlgBlk() : base()
 		{
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
-		public EnvPeakExtDecayAlgBlk(Enhance.SerializationInfo info,Enhance.StreamingContext context) : base(info,context)
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public EnvPeakExtDecayAlgBlk(SerializationInfo info,StreamingContext context) : base(info,context)
 		{
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ReceiveData(ArrayList arr,int repcount)
 		{
 			// If AlgUtility.DObf returns true, nothing is written to the processor.
@@ -111,7 +109,7 @@ namespace SharcPubLib
 					throw new ArgumentOutOfRangeException("",AlgUtility._(0x133D4));
 				}
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
 		{
 			// When PinCount is 1 or 2 at call time, the requested data kind is overridden with
@@ -124,19 +122,19 @@ namespace SharcPubLib
 		}
 		// Always succeeds, and ReturnResources does nothing, so this block holds nothing outside
 		// its declared memory.
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool ReserveResources(int a)
 		{
 
 			return(true);
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void ReturnResources()
 		{
 		}
 		public override ArrayList Code
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				ArrayList retval;

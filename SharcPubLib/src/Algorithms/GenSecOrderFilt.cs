@@ -18,8 +18,6 @@ using Analog.ComplexN;
 using Analog.BaseLib.IC;
 using SharcPubLib;
 
-using ProgressPackage = Analog.BaseLib.IC.FloatPackage;
-
 using WeldeLin;
 
 namespace SharcPubLib

@@ -187,7 +187,7 @@ namespace SharcPubLib
 				seg.MaxSampleValue = (alg as IBlockSampleSelect).GetBlockSize();
 
 				// attempt to put back old selected index
-				seg.ComboBox.SelectedItem = (int)nSelectedSample;
+				seg.ComboBox.SelectedItem = nSelectedSample;
 
 
 			}

@@ -204,8 +204,8 @@ namespace SharcPubLib
 		
 					// Converts that per-sample change to an angle, 2π·Δf/FS, and stores its cosine
 					// in the first half and its sine in the second half.
-					cosArr[i]=Math.Cos(tempdiff*2*Math.PI/(double)base.FS);
-                    cosArr[NumberOfFreqPoints - 1 + i] = Math.Sin(tempdiff * 2 * Math.PI / (double)base.FS);
+					cosArr[i]=Math.Cos(tempdiff*2*Math.PI/base.FS);
+                    cosArr[NumberOfFreqPoints - 1 + i] = Math.Sin(tempdiff * 2 * Math.PI / base.FS);
 
 					// Carries this breakpoint forward as the start of the next segment.
 					newSampleInterval = tonefreq.sampleInterval;
@@ -463,8 +463,8 @@ namespace SharcPubLib
 	
 					double tempdiff = ((double)(tonefreq.freq-newFreq)/(tonefreq.sampleInterval - newSampleInterval + 0.00000000001));
 	
-					cosArr[i]= (double)Math.Cos(tempdiff*2*Math.PI/(double)base.FS );
-					cosArr[NumberOfFreqPoints-1+i]=(double)Math.Sin(tempdiff*2*Math.PI/(double)base.FS);
+					cosArr[i]= Math.Cos(tempdiff*2*Math.PI/base.FS );
+					cosArr[NumberOfFreqPoints-1+i]=Math.Sin(tempdiff*2*Math.PI/base.FS);
 
 					newSampleInterval = tonefreq.sampleInterval;
 					newFreq = tonefreq.freq;

@@ -43,7 +43,7 @@ namespace SharcPubLib
       public override long SizeCirc48Mem {get {return 0;}}
 
       public CubicClipAlg(){}
-      public CubicClipAlg(SerializationInfo info, StreamingContext context ): base((SerializationInfo)info,(StreamingContext)context){}
+      public CubicClipAlg(SerializationInfo info, StreamingContext context ): base(info,context){}
 
       public override Boolean ReserveResources(int b)
       {

@@ -180,7 +180,7 @@ obfuscation.Feature.noInlining)]
                 fp.address = 1;
                 // Stores the truncated value actually written rather than the raw input;
                 // CalculateTF uses it.
-                val = (Double)fp.TruncatedValue;
+                val = fp.TruncatedValue;
 
                 Dsp.Write(fp);
 

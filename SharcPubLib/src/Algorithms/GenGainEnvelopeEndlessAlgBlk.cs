@@ -123,7 +123,7 @@ namespace SharcPubLib
 				double[] tempgains = (double[])rarr[1];
 				double[] setgains = new double[NumberOfGainPoints - 1];
 				Array.Copy(tempgains, setgains, NumberOfGainPoints - 1);
-				packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", (int)(NumberOfGainPoints - 1));
+				packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", NumberOfGainPoints - 1);
 				packgain.FriendlyName = "Gain envelope gain array";
 				packgain.DoubleValues = setgains;
 				packgain.mode = 1;
@@ -161,7 +161,7 @@ namespace SharcPubLib
                 double[] tempgains = arr[0] as double[];
                 double[] setgains = new double[NumberOfGainPoints - 1];
                 Array.Copy(tempgains, setgains, NumberOfGainPoints - 1);
-                packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", (int)(NumberOfGainPoints - 1));
+                packgain = new FloatArrayPackage(this, Dsp, Text + "_packgain", NumberOfGainPoints - 1);
                 packgain.FriendlyName = "Gain envelope gain array";
                 packgain.DoubleValues = setgains;
                 packgain.mode = 1;

@@ -222,7 +222,7 @@ namespace SharcPubLib
                     }
                 }
 
-                packarr[0].DoubleValue = (double)s.B0;
+                packarr[0].DoubleValue = s.B0;
                 packarr[0].mode = 1;
                 packarr[0].parameterName = this.Text + ".Coefs.F32Values.B0." + (repcount + 1).ToString();
                 // Address 5*repcount plus the coefficient's position; repetition 2 uses words 10
@@ -231,37 +231,37 @@ namespace SharcPubLib
 
                 // Reads back the value as the package truncates it, so the plotted response uses
                 // the precision that is written.
-                gendata.b0 = (double)packarr[0].TruncatedValue;
+                gendata.b0 = packarr[0].TruncatedValue;
 
-                packarr[1].DoubleValue = (double)s.B1;
+                packarr[1].DoubleValue = s.B1;
                 packarr[1].mode = 1;
                 packarr[1].parameterName = this.Text + ".Coefs.F32Values.B1." + (repcount + 1).ToString();
                 packarr[1].address = (uint)(5 * repcount + 1);
 
-                gendata.b1 = (double)packarr[1].TruncatedValue;
+                gendata.b1 = packarr[1].TruncatedValue;
 
-                packarr[2].DoubleValue = (double)s.B2;
+                packarr[2].DoubleValue = s.B2;
                 packarr[2].mode = 1;
                 packarr[2].parameterName = this.Text + ".Coefs.F32Values.B2." + (repcount + 1).ToString();
                 packarr[2].address = (uint)(5 * repcount + 2);
 
-                gendata.b2 = (double)packarr[2].TruncatedValue;
+                gendata.b2 = packarr[2].TruncatedValue;
 
                 // The feedback coefficients are written with their sign flipped, and the stored
                 // copy flips it back, so gendata.a1 keeps the sign of s.A1.
-                packarr[3].DoubleValue = -(double)s.A1;
+                packarr[3].DoubleValue = -s.A1;
                 packarr[3].mode = 1;
                 packarr[3].parameterName = this.Text + ".Coefs.F32Values.A1." + (repcount + 1).ToString();
                 packarr[3].address = (uint)(5 * repcount + 3);
 
-                gendata.a1 = -(double)packarr[3].TruncatedValue;
+                gendata.a1 = -packarr[3].TruncatedValue;
 
-                packarr[4].DoubleValue = -(double)s.A2;
+                packarr[4].DoubleValue = -s.A2;
                 packarr[4].mode = 1;
                 packarr[4].parameterName = this.Text + ".Coefs.F32Values.A2." + (repcount + 1).ToString();
                 packarr[4].address = (uint)(5 * repcount + 4);
 
-                gendata.a2 = -(double)packarr[4].TruncatedValue;
+                gendata.a2 = -packarr[4].TruncatedValue;
 
                 // All five packages go out in a single write, after every value has been set.
                 Dsp.Write(packarr);

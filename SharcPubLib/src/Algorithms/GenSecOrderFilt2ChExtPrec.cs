@@ -192,7 +192,7 @@ namespace SharcPubLib
             // negates the numerator.
             bool profInv = false;
             bool profInvFlip = true;
-            int tempCellIdx = (int)this._algCellIdx;
+            int tempCellIdx = this._algCellIdx;
             int addupRepLength = 0;
             try
             {

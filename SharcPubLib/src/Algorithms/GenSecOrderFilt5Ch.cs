@@ -173,7 +173,7 @@ namespace SharcPubLib
 			// loc sums the repeat lengths of the cells before this one, so loc+repcount addresses
 			// this repetition's UI entry; for example, with index 2 and earlier lengths 1 and 3,
 			// loc is 4 and repetition 1 reads entry 5.
-			i = (int)_algCellIdx;
+			i = _algCellIdx;
 
 			try
 			{

@@ -103,7 +103,7 @@ namespace SharcPubLib
                 {
                     for (int ii = 0; ii < cellIdx; ii++)
                     {
-                        uiOffset = uiOffset + _cell.UIs.RepeatLength((int)ii);
+                        uiOffset = uiOffset + _cell.UIs.RepeatLength(ii);
                     }
                 }
                 // Each setting is read only when its entry is UIData; otherwise Phase stays false
@@ -138,20 +138,20 @@ namespace SharcPubLib
                     packarr[0].mode = 1;
                     packarr[0].parameterName = this.Text + "_b0_" + (repcount + 1).ToString();
                     packarr[0].address = (UInt32)(5 * repcount + 2);
-                    ads.b0 = (double)packarr[0].TruncatedValue;
+                    ads.b0 = packarr[0].TruncatedValue;
 
 
                     packarr[1].DoubleValue = fc.B1;
                     packarr[1].mode = 1;
                     packarr[1].parameterName = this.Text + "_b1_" + (repcount + 1).ToString();
                     packarr[1].address = (UInt32)(5 * repcount + 1);
-                    ads.b1 = (double)packarr[1].TruncatedValue;
+                    ads.b1 = packarr[1].TruncatedValue;
 
                     packarr[2].DoubleValue = fc.B2;
                     packarr[2].mode = 1;
                     packarr[2].parameterName = this.Text + "_b2_" + (repcount + 1).ToString();
                     packarr[2].address = (UInt32)(5 * repcount);
-                    ads.b2 = (double)packarr[2].TruncatedValue;
+                    ads.b2 = packarr[2].TruncatedValue;
 
                     // The feedback coefficients are stored negated in memory, and ads.a1 negates
                     // the truncated value back, so the record keeps the sign convention of fc.
@@ -159,14 +159,14 @@ namespace SharcPubLib
                     packarr[3].mode = 1;
                     packarr[3].parameterName = this.Text + "_a1_" + (repcount + 1).ToString();
                     packarr[3].address = (UInt32)(5 * repcount + 4);
-                    ads.a1 = -((double)packarr[3].TruncatedValue);
+                    ads.a1 = -packarr[3].TruncatedValue;
 
 
                     packarr[4].DoubleValue = -fc.A2;
                     packarr[4].mode = 1;
                     packarr[4].parameterName = this.Text + "_a2_" + (repcount + 1).ToString();
                     packarr[4].address = (UInt32)(5 * repcount + 3);
-                    ads.a2 = -((double)packarr[4].TruncatedValue);
+                    ads.a2 = -packarr[4].TruncatedValue;
 
                     // All five packed coefficients go to the DSP in a single call.
                     Dsp.Write(packarr);

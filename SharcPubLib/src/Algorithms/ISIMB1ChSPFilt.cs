@@ -393,7 +393,7 @@ namespace SharcPubLib
                 // With RepCount 3, numLoops {2,4,1}, rep 2 and index 0, the address is 3 + 5*(6+0)
                 // = 33, which is the last five words of the 38-word block.
                 ArrayPack.address = (uint)(RepCount + 5 * (CascadeFiltCount + index));//Skip first RepCount memory for MaxCascadeLength
-                ArrayPack.DoubleValues = (double[])param;
+                ArrayPack.DoubleValues = param;
 
                 Dsp.Write(ArrayPack);
                 // Replots the stored cascade for selFilt, which need not be the repetition just
@@ -421,7 +421,7 @@ namespace SharcPubLib
                 {
                     FixInt32ArrayPackage CLenPack = new FixInt32ArrayPackage(this, Dsp, Text + "CLen" + repcount, 32, 0, (int)RepCount);
                     CLenPack.FriendlyName = "32 Bit Unsigned";
-                    CLenPack.DoubleValues = (double[])numLoops;
+                    CLenPack.DoubleValues = numLoops;
                     CLenPack.mode = 1;
                     CLenPack.address = 0;
                     Dsp.Write(CLenPack);
@@ -505,7 +505,7 @@ namespace SharcPubLib
                 // and the 5*CascadeFiltCount words of earlier repetitions; repcount 1 with
                 // numLoops {2,4,1} starts at 3 + 10 = 13.
                 ArrayPack.address = (uint)(RepCount + 5 * CascadeFiltCount);//Skip first RepCount memory for MaxCascadeLength
-                ArrayPack.DoubleValues = (double[])param;
+                ArrayPack.DoubleValues = param;
 
                 Dsp.Write(ArrayPack);
                 this.CalculateTF();

@@ -110,7 +110,7 @@ namespace SharcPubLib
                 if (InitialDownload)
                 {
                     double stepsize = System.Math.Pow(2, -SlewStepFactor);
-                    steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, (string)".slewstep");
+                    steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, ".slewstep");
                     steppack.DoubleValue = stepsize;
                     steppack.mode = 1;
                     steppack.address = 0;
@@ -119,7 +119,7 @@ namespace SharcPubLib
                     Dsp.Write(steppack);
                 }
 
-                gainpack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, (string)".gain");
+                gainpack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, ".gain");
 				// dataarr[0] must be a boxed double; any other type fails the cast, and the
 				// exception skips the rest of the update and reaches the caller, so the stored gain
 				// and the response stay unchanged.

@@ -107,7 +107,7 @@ namespace SharcPubLib
                 {
                     // 2^-10 = 0.0009765625, written at address 0 once after each Code read.
                     double stepsize = System.Math.Pow(2, -SlewStepFactor);
-                    steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, (string)".slewstep");
+                    steppack = new FloatPackage(this, this.Dsp, Text + ".slewstep", -1, ".slewstep");
                     steppack.DoubleValue = stepsize;
                     steppack.mode = 1;
                     steppack.address = 0;
@@ -115,7 +115,7 @@ namespace SharcPubLib
 
                     Dsp.Write(steppack);
                 }
-				pack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, (string)".gain");
+				pack = new FloatPackage(this, this.Dsp, Text + ".gain" + repcount.ToString(), repcount, ".gain");
 				// A value in dataarr[0] that is not a double fails the cast, and the exception
 				// skips the update and reaches the caller, so the stored gain stays unchanged.
 				pack.DoubleValue = (double)dataarr[0];

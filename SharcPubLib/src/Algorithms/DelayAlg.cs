@@ -51,8 +51,7 @@ namespace SharcPubLib
             get
             {
 				WeldeLin.Delay delay = (WeldeLin.Delay)Cell.controlarr[0];
-				int ret = (int)delay.ComboB.SelectedItem;
-				return ret;
+				return (int)delay.ComboB.SelectedItem;
             }
         }
 

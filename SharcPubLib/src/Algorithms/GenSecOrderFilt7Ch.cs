@@ -435,10 +435,9 @@ namespace SharcPubLib
 					 f.Add(	  ".OUT       = " +  ((BasePin)this.Pins[i]).Name + ";" );
 						
 				 	 f.Add(	  "align 4;"  ) ;
-			         // This is the same list as f, so the parameter write line is added to the
-			         // output; three stages give ".PARAMWRITE(-15);".
-			         ArrayList fff = f; 
-			         fff.Add(	  ".PARAMWRITE("+(-5*RepCount ).ToString()+");" ) ;
+			         // The parameter write line is added to the output; three stages give
+			         // ".PARAMWRITE(-15);".
+			         f.Add(	  ".PARAMWRITE("+(-5*RepCount ).ToString()+");" ) ;
 					 
 					 if(this.Dsp is ISharc46xDSP )
 					 {						 

@@ -454,7 +454,7 @@ namespace SharcPubLib
             try
             {
                 algData.LowFilt = new List<WeldeLin.FilterCoefficients>();
-                List<WeldeLin.FilterCoefficients> coeffs = GetCoeffs((int)values[0], (double)values[1], (double)values[2], FS);
+                List<WeldeLin.FilterCoefficients> coeffs = GetCoeffs((int)values[0], values[1], values[2], FS);
                 nLoFiltCount = 0;
                 nLoParamCount = 0;
                 writeFilterData(coeffs, ref nLoFiltCount, algData.LowFilt, ref nLoParamCount, "Low");
@@ -478,14 +478,14 @@ namespace SharcPubLib
             try
             {
                 algData.HighFilt = new List<WeldeLin.FilterCoefficients>();
-                List<WeldeLin.FilterCoefficients> coeffs = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], FS);
+                List<WeldeLin.FilterCoefficients> coeffs = GetCoeffs((int)values[0] + 10, values[1], values[2], FS);
                 nHiFiltCount = 0;
                 // A new array is stored, so a caller passing nvals itself does not see it modified
                 // in place.
                 nvals = new double[3];
-                nvals[0] = (double)values[0];
-                nvals[1] = (double)values[1];
-                nvals[2] = (double)values[2];
+                nvals[0] = values[0];
+                nvals[1] = values[1];
+                nvals[2] = values[2];
                 // Starts the offset after the low band, then subtracts it again so nHiParamCount
                 // holds only the high band's words. For example, with 10 low words and two
                 // second-order high sections, addresses 11 to 20 are written and nHiParamCount
@@ -503,7 +503,7 @@ namespace SharcPubLib
         {
             try
             {
-                IlowFlag = ((bool)value) ? -1 : 1;
+                IlowFlag = (value) ? -1 : 1;
                 pack = new FloatPackage(this, Dsp, Text + "_IlowFlag", -1, "_IlowFlag");
                 pack.mode = (int)PackageMode.DefinedValue;
                 pack.address = 0;

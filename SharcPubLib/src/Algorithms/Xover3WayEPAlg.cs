@@ -25,7 +25,7 @@ namespace SharcPubLib
     /// One input pin and three output pins. In CalculateTF, Pins[0] is the input, and Pins[1],
     /// Pins[2] and Pins[3] carry the low, band and high responses.
     /// </summary>
-    [Serializable, AlgFriendlyName("Crossover 3-Way Extended Precision"), PinsAttribute((int) 1, (int) 3), TreeToolBoxAtt("Crossover.Extended Precision.3-Way"), PinNameAtt(new string[] { "Input Signal" }, new string[] { "Low Pass Filtered Output", "Band Pass Filtered Output", "High Pass Filtered Output" })]
+    [Serializable, AlgFriendlyName("Crossover 3-Way Extended Precision"), PinsAttribute(1, 3), TreeToolBoxAtt("Crossover.Extended Precision.3-Way"), PinNameAtt(new string[] { "Input Signal" }, new string[] { "Low Pass Filtered Output", "Band Pass Filtered Output", "High Pass Filtered Output" })]
     public class Xover3WayEPAlg : BaseSharcAlgorithm, RALDARENCtrls.Filters.ICrossoverFilterAlg, RALDARENCtrls.Filters.ICrossover3Way, ISharcDSP, ISharc46xDSP
     {
         // Polarity multipliers for the low and high outputs: 1 normally and -1 when inverted. They
@@ -564,7 +564,7 @@ namespace SharcPubLib
                 // partway through leaves an empty or partial low band rather than the old one.
                 algData.LowFilt = new List<WeldeLin.FilterCoefficients>();
 
-                List<WeldeLin.FilterCoefficients> tmp = GetCoeffs((int)values[0], (double)values[1], (double)values[2], FS);
+                List<WeldeLin.FilterCoefficients> tmp = GetCoeffs((int)values[0], values[1], values[2], FS);
                 nLoFiltCount = 0;
 
                 // Starting at 1 puts the first low coefficient at address 2, after the invert
@@ -601,8 +601,8 @@ namespace SharcPubLib
                 // Adding 10 selects the high-pass form for the lower edge; for example, type 1 at
                 // 250 Hz becomes GetCoeffs(11, 250, gain). The upper edge uses its type as given,
                 // a low-pass, with gain 0, so the band gain is applied once.
-                List<WeldeLin.FilterCoefficients> tmpLow = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], FS);
-                List<WeldeLin.FilterCoefficients> tmpHigh = GetCoeffs((int)values[3], (double)values[4], 0, FS);
+                List<WeldeLin.FilterCoefficients> tmpLow = GetCoeffs((int)values[0] + 10, values[1], values[2], FS);
+                List<WeldeLin.FilterCoefficients> tmpHigh = GetCoeffs((int)values[3], values[4], 0, FS);
 
                 nMidFiltCount = 0;
                 // Seeding with nLoParamCount places the mid sections right after the low ones, and
@@ -620,11 +620,11 @@ namespace SharcPubLib
                 // The settings are kept only after every write has succeeded, so a failed call
                 // leaves the previous replay values in place.
                 nmidvals = new double[5];
-                nmidvals[0] = (double)values[0];
-                nmidvals[1] = (double)values[1];
-                nmidvals[2] = (double)values[2];
-                nmidvals[3] = (double)values[3];
-                nmidvals[4] = (double)values[4];
+                nmidvals[0] = values[0];
+                nmidvals[1] = values[1];
+                nmidvals[2] = values[2];
+                nmidvals[3] = values[3];
+                nmidvals[4] = values[4];
             }
             catch
             {
@@ -644,15 +644,15 @@ namespace SharcPubLib
                 algData.HighFilt = new List<WeldeLin.FilterCoefficients>();
                 // values holds {type, frequency, gain}, and adding 10 turns the type into its
                 // high-pass form.
-                List<WeldeLin.FilterCoefficients> tmp = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], FS);
+                List<WeldeLin.FilterCoefficients> tmp = GetCoeffs((int)values[0] + 10, values[1], values[2], FS);
 
                 nHiFiltCount = 0;
                 // Unlike in ReceiveMidBand, the settings are stored before writing, so they are
                 // kept even if the write below fails.
                 nhivals = new double[3];
-                nhivals[0] = (double)values[0];
-                nhivals[1] = (double)values[1];
-                nhivals[2] = (double)values[2];
+                nhivals[0] = values[0];
+                nhivals[1] = values[1];
+                nhivals[2] = values[2];
                 // High sections start after the low and mid slots, and the subtraction leaves only
                 // the high band's own count. Example: with nLoParamCount 11 and nMidParamCount 10,
                 // the first high coefficient lands at address 1 + 21 = 22.
@@ -681,7 +681,7 @@ namespace SharcPubLib
                 packlow = new FloatPackage(this, Dsp, Text + "IlowFlag", -1, "Low Invert");
                 packlow.mode = 1;
                 packlow.address = 0;
-                packlow.DoubleValue = (double)IlowFlag;
+                packlow.DoubleValue = IlowFlag;
 
                 // When Dsp is null this call throws and the catch swallows it, and CalculateTF
                 // below still applies the new flag to the model.
@@ -709,7 +709,7 @@ namespace SharcPubLib
                 // Address 1 holds the high invert flag, which is why the low coefficients start at
                 // address 2.
                 packhigh.address = 1;
-                packhigh.DoubleValue = (double)IhighFlag;
+                packhigh.DoubleValue = IhighFlag;
 
                 Dsp.Write(packhigh as Package);
             }
@@ -773,14 +773,14 @@ namespace SharcPubLib
                 packlow = new FloatPackage(this, Dsp, Text + "IlowFlag", -1, "Low Invert");
                 packlow.mode = 1;
                 packlow.address = 0;
-                packlow.DoubleValue = (double)IlowFlag;
+                packlow.DoubleValue = IlowFlag;
                 if (Dsp != null) Dsp.Write(packlow as Package);
                 
 
                 packhigh = new FloatPackage(this, Dsp, Text + "IHiFlag", -1, "High Invert");
                 packhigh.mode = 1;
                 packhigh.address = 1;
-                packhigh.DoubleValue = (double)IhighFlag;
+                packhigh.DoubleValue = IhighFlag;
                 if (Dsp != null) Dsp.Write(packhigh as Package);
             
                 CalculateTF();

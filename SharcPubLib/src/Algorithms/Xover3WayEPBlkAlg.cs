@@ -148,7 +148,7 @@ namespace SharcPubLib {
                 // The low band passes values[0] as the first argument unchanged, while the mid
                 // lower edge and the high band add 10 to theirs; the cast to int drops any
                 // fraction.
-                List<FilterCoefficients> l_lower = GetCoeffs((int)values[0], (double)values[1], (double)values[2], FS);
+                List<FilterCoefficients> l_lower = GetCoeffs((int)values[0], values[1], values[2], FS);
                 // Both counters start at zero because the low band sits directly after the header
                 // words.
                 nLoFiltCount = 0;
@@ -180,16 +180,16 @@ namespace SharcPubLib {
                 astrp.MidHighFilt = new List<FilterCoefficients>();
                 // values[0..2] set the lower edge of the mid band, with 10 added to the first
                 // value; values[3..4] set the upper edge, whose third argument is fixed at 0.
-                List<FilterCoefficients> l_middle = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], FS);
-                List<FilterCoefficients> l_upper = GetCoeffs((int)values[3], (double)values[4], 0, FS);
+                List<FilterCoefficients> l_middle = GetCoeffs((int)values[0] + 10, values[1], values[2], FS);
+                List<FilterCoefficients> l_upper = GetCoeffs((int)values[3], values[4], 0, FS);
                 nMidFiltCount = 0;
                 // Seeded with nLoParamCount so mid addresses continue after the low sections; both
                 // lists accumulate into the same counters, so cntmid counts the sections of both.
-                nMidParamCount = (uint)nLoParamCount; writeFilterData(l_middle, ref nMidFiltCount, astrp.MidLowFilt, ref nMidParamCount, "mid");
+                nMidParamCount = nLoParamCount; writeFilterData(l_middle, ref nMidFiltCount, astrp.MidLowFilt, ref nMidParamCount, "mid");
                 writeFilterData(l_upper, ref nMidFiltCount, astrp.MidHighFilt, ref nMidParamCount, "midhi");
                 // Removes the low offset so nMidParamCount holds only the mid band's words; e.g.
                 // low 10, mid-low 1 section and mid-high 2 sections end at 25, leaving 15.
-                nMidParamCount -= (uint)nLoParamCount;
+                nMidParamCount -= nLoParamCount;
                 cntmid = new FixInt32Package(this, Dsp, Text + ".cntmid", 32, 0, -1, "cntmid"); cntmid.mode = 1; cntmid.address = 3;
                 cntmid.DoubleValue = (double)nMidFiltCount;
                 if (Dsp != null) Dsp.Write(cntmid);
@@ -200,8 +200,8 @@ namespace SharcPubLib {
                 // nmidvals stay, so a later low-band change replays the last settings that were
                 // written in full.
                 nmidvals = new double[5];
-                nmidvals[0] = (double)values[0]; nmidvals[1] = (double)values[1]; nmidvals[2] = (double)values[2];
-                nmidvals[3] = (double)values[3]; nmidvals[4] = (double)values[4];
+                nmidvals[0] = values[0]; nmidvals[1] = values[1]; nmidvals[2] = values[2];
+                nmidvals[3] = values[3]; nmidvals[4] = values[4];
             }
             catch {
                 throw;
@@ -218,17 +218,17 @@ namespace SharcPubLib {
                 AlgDataStructure astr = new AlgDataStructure();
                 astr.HighFilt = new List<FilterCoefficients>();
                 // As with the mid lower edge, 10 is added to the first value before GetCoeffs.
-                List<FilterCoefficients> l_upper = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], FS);
+                List<FilterCoefficients> l_upper = GetCoeffs((int)values[0] + 10, values[1], values[2], FS);
                 nHiFiltCount = 0;
                 // Stored as soon as GetCoeffs succeeds and before any write, so a mid-band change
                 // replays these values even if a later write here fails.
                 nhivals = new double[3];
-                nhivals[0] = (double)values[0]; nhivals[1] = (double)values[1]; nhivals[2] = (double)values[2];
+                nhivals[0] = values[0]; nhivals[1] = values[1]; nhivals[2] = values[2];
                 // The high base follows low and mid; with 10 and 15 words it is 25, so the first
                 // high B2 lands at 5 + 25 = 30.
-                nHiParamCount = (uint)(nLoParamCount + nMidParamCount); writeFilterData(l_upper, ref nHiFiltCount, astr.HighFilt, ref nHiParamCount, "lo");
+                nHiParamCount = nLoParamCount + nMidParamCount; writeFilterData(l_upper, ref nHiFiltCount, astr.HighFilt, ref nHiParamCount, "lo");
                 // Leaves only the high band's own word count.
-                nHiParamCount -= (uint)(nLoParamCount + nMidParamCount);
+                nHiParamCount -= nLoParamCount + nMidParamCount;
                 cnthigh = new FixInt32Package(this, Dsp, Text + ".cnthigh", 32, 0, -1, "cnthigh"); cnthigh.mode = 1; cnthigh.address = 4;
                 cnthigh.DoubleValue = (double)nHiFiltCount;
                 if (Dsp != null) Dsp.Write(cnthigh);
@@ -261,22 +261,22 @@ namespace SharcPubLib {
 
                 //middle band
                 nMidFiltCount = 0;
-                nMidParamCount = (uint)nLoParamCount;
+                nMidParamCount = nLoParamCount;
                 // Same offset of 10 on the mid lower edge as in ReceiveMidBand.
                 List<FilterCoefficients> l_middle = GetCoeffs((int)rarr[7] + 10, (double)rarr[8], (double)rarr[9], FS);
                 writeFilterData(l_middle, ref nMidFiltCount, astr.MidLowFilt, ref nMidParamCount, "mid");
                 List<FilterCoefficients> l_middlehigh = GetCoeffs((int)rarr[10], (double)rarr[11], 0, FS);
                 writeFilterData(l_middlehigh, ref nMidFiltCount, astr.MidHighFilt, ref nMidParamCount, "midhi");
-                nMidParamCount -= (uint)nLoParamCount;
+                nMidParamCount -= nLoParamCount;
 
                 //high band
                 nHiFiltCount = 0;
                 // The high settings come from rarr[3..5] but are written last, after the mid band
                 // sets its count.
                 List<FilterCoefficients> l_upper = GetCoeffs((int)rarr[3] + 10, (double)rarr[4], (double)rarr[5], FS);
-                nHiParamCount = (uint)(nLoParamCount + nMidParamCount);
+                nHiParamCount = nLoParamCount + nMidParamCount;
                 writeFilterData(l_upper, ref nHiFiltCount, astr.HighFilt, ref nHiParamCount, "lo");
-                nHiParamCount -= (uint)(nLoParamCount + nMidParamCount);
+                nHiParamCount -= nLoParamCount + nMidParamCount;
 
                 //inversion flags
                 bool l_invert = (bool)rarr[6];

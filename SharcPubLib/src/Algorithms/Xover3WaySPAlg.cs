@@ -595,7 +595,7 @@ namespace SharcPubLib
                 // A new list replaces the old one, so if GetCoeffs or the write throws, the low
                 // band has no sections when CalculateTF runs.
                 Data.LowFilt = new List<FilterCoefficients>();
-                List<FilterCoefficients> low = GetCoeffs((int)values[0], (double)values[1], (double)values[2], base.FS);
+                List<FilterCoefficients> low = GetCoeffs((int)values[0], values[1], values[2], base.FS);
 
                 nLoFiltCount = 0;
                 // Starting at 1 keeps addresses 0 and 1 for the polarity values; the low band's
@@ -633,10 +633,10 @@ namespace SharcPubLib
 
                 // Adding 10 turns the chosen shape into its high-pass form, e.g. type 1 becomes
                 // 11, two Butterworth high-pass sections.
-                List<FilterCoefficients> low = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], base.FS);
+                List<FilterCoefficients> low = GetCoeffs((int)values[0] + 10, values[1], values[2], base.FS);
                 // The upper edge always gets gain 0, so the band's gain is applied once, on the
                 // lower edge's first section.
-                List<FilterCoefficients> high = GetCoeffs((int)values[3], (double)values[4], 0.0, base.FS);
+                List<FilterCoefficients> high = GetCoeffs((int)values[3], values[4], 0.0, base.FS);
 
                 nMidFiltCount = 0;
                 // The mid count starts at the low band's total so its addresses follow on; it is
@@ -657,11 +657,11 @@ namespace SharcPubLib
                 // The settings are stored only after the high band has been replayed, and only if
                 // nothing above threw.
                 nmidvals = new double[5];
-                nmidvals[0] = (double)values[0];
-                nmidvals[1] = (double)values[1];
-                nmidvals[2] = (double)values[2];
-                nmidvals[3] = (double)values[3];
-                nmidvals[4] = (double)values[4];
+                nmidvals[0] = values[0];
+                nmidvals[1] = values[1];
+                nmidvals[2] = values[2];
+                nmidvals[3] = values[3];
+                nmidvals[4] = values[4];
             }
             catch 
             {
@@ -682,16 +682,16 @@ namespace SharcPubLib
                 Data.HighFilt = new List<FilterCoefficients>();
 
                 // Adding 10 selects the high-pass form, e.g. type 3 becomes 13.
-                List<FilterCoefficients> high = GetCoeffs((int)values[0] + 10, (double)values[1], (double)values[2], base.FS);
+                List<FilterCoefficients> high = GetCoeffs((int)values[0] + 10, values[1], values[2], base.FS);
 
                 nHiFiltCount = 0;
 
                 // The settings are kept before writing, so a later replay uses them even if the
                 // write throws.
                 nhivals = new double[3];
-                nhivals[0] = (double)values[0];
-                nhivals[1] = (double)values[1];
-                nhivals[2] = (double)values[2];
+                nhivals[0] = values[0];
+                nhivals[1] = values[1];
+                nhivals[2] = values[2];
 
                 // E.g. with 11 low and 20 mid parameters, the first high coefficient goes to
                 // address 32.

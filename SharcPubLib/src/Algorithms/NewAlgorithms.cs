@@ -79,7 +79,7 @@ namespace SharcPubLib
 		/// <summary>Creates control object</summary>
 		private void InitializePack(int rep)
 		{
-			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, (int)-1, "_inputs");
+			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, -1, "_inputs");
 		}
 
 		public override void ReceiveData(System.Collections.ArrayList dataarr, int repcount)
@@ -245,7 +245,7 @@ namespace SharcPubLib
 		/// <summary>Creates control object</summary>
 		private void InitializePack(int rep)
 		{
-			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, (int)-1, "_inputs");
+			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, -1, "_inputs");
 		}
 
 		public override void ReceiveData(System.Collections.ArrayList dataarr, int repcount)
@@ -419,7 +419,7 @@ namespace SharcPubLib
 		/// <summary>Creates control object</summary>
 		private void InitializePack(int rep)
 		{
-			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, (int)-1, "_inputs");
+			pack = new	Analog.BaseLib.IC.FixInt32Package((object)this, (object) base.Dsp,"",32,0, -1, "_inputs");
 		}
 
 		public override void ReceiveData(System.Collections.ArrayList dataarr, int repcount)

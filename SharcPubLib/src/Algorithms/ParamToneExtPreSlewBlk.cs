@@ -150,7 +150,7 @@ namespace SharcPubLib
             // The header's first slot holds the last step index, taken from the cell rather than
             // from arra[3].
             coef[0] = ((IXOverLkUpSlwCell)(object)Cell).GetNumberOfSteps - 1;
-            coef[1] = ((double)totalTime);
+            coef[1] = totalTime;
             coef[2] = (1.0 / (double)totalTime);
             // Linear spacing from arra[5] to arra[6] over arra[3] entries: -12 to 12 over 5 steps
             // gives 6, so the entries are -12, -6, 0, 6, 12.

@@ -162,7 +162,7 @@ namespace SharcPubLib
         {
             // The package and the coeffs array have the same length, two header words plus five
             // per step, so the whole table goes in one write.
-            FloatArrayPackage pkg = new FloatArrayPackage(this, this.Dsp, this.Text + SharcModuleResources.GetString("ParamTone.s1"), (int)((int)arra[3] * 5 + 2));
+            FloatArrayPackage pkg = new FloatArrayPackage(this, this.Dsp, this.Text + SharcModuleResources.GetString("ParamTone.s1"), (int)arra[3] * 5 + 2);
             double[] coeffs = new double[((int)arra[3] * 5 + 2)];
             double headroom = (double)arra[0];
             // Header words are powers of two set by the headroom; with headroom 4 they are 2^-20

@@ -210,7 +210,7 @@ namespace SharcPubLib
                         ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).newButton1.ButtonDark = Color.MediumSeaGreen;
                         ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).newButton1.ButtonLight = Color.LightGreen;
                     }
-                    else if ((BaseAlgorithm)BaseAlg is IDspFloatingPoint)
+                    else if (BaseAlg is IDspFloatingPoint)
                     {
                         ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).ChipType = ProtectionHelper.GetString(312498);
                         ((ReadBackCtrlWithParameter)controlarr[controlarr.Count - 1]).numericTextBox1.Maximum = 32;
@@ -467,7 +467,7 @@ namespace SharcPubLib
                         ((ReadBackCtrlWithParameter)algDev.algcontrols[0]).returnnumber2.Text = values[0].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[1].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[2].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[3].ToString(ProtectionHelper.GetString(312550));
                         ((ReadBackCtrlWithParameter)algDev.algcontrols[0]).toolTip1.SetToolTip(((ReadBackCtrlWithParameter)algDev.algcontrols[0]).returnnumber2, values[0].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[1].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[2].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312558) + values[3].ToString(ProtectionHelper.GetString(312550)));
                     }
-                    else if ((BaseAlgorithm)algDev is IDspFloatingPoint)
+                    else if (algDev is IDspFloatingPoint)
                     {
                         ((ReadBackCtrlWithParameter)algDev.algcontrols[0]).returnnumber2.Text = values[0].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312564) + values[1].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312564) + values[2].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312564) + values[3].ToString(ProtectionHelper.GetString(312550));
                         ((ReadBackCtrlWithParameter)algDev.algcontrols[0]).toolTip1.SetToolTip(((ReadBackCtrlWithParameter)algDev.algcontrols[0]).returnnumber2, values[0].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312542) + values[1].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312542) + values[2].ToString(ProtectionHelper.GetString(312550)) + ProtectionHelper.GetString(312542) + values[3].ToString(ProtectionHelper.GetString(312550)));

@@ -145,7 +145,7 @@ namespace SharcPubLib
                         result = new ComplexArr(data.WArr);
                     }
                     temp = new ComplexArr(data.WArr);
-                    state = new ComplexArr(data.WArr, (double)0.0);
+                    state = new ComplexArr(data.WArr, 0.0);
                     // Each input contributes (temp + state * scale) * data, where state is built
                     // with 0.0, and the terms are summed across inputs.
                     result = result + (temp + state * scale) * data;

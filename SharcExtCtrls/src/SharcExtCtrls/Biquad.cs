@@ -80,12 +80,12 @@ namespace SharcExtCtrls
 			while( ! (cTemp is WeldeLin.CustomDesignerControl_302355086) )
 				cTemp = cTemp.Parent;
 
-			double nEnable = (double)0.0;
+			double nEnable = 0.0;
 			double[] arrValues = new double[1] ;
-			arrValues = ((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).myTableCtrl1.Values;
+			arrValues = ((WeldeLin.CustomDesignerControl_302355086)cTemp).myTableCtrl1.Values;
 			// Checked becomes 1.0 or 0.0. With the default table and the box checked, the list is
 			// 1.0, 5, 0, 0, 1, 0, 0, and the count is added as an int rather than a double.
-			nEnable = (double) Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).Enable.Checked);
+			nEnable = Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)cTemp).Enable.Checked);
 			arrparam.Add(nEnable);
 			arrparam.Add(arrValues.Length);
 			arrparam.AddRange(arrValues);
@@ -104,10 +104,10 @@ namespace SharcExtCtrls
 			while( ! (cTemp is WeldeLin.CustomDesignerControl_302355086) )
 				cTemp = cTemp.Parent;
 
-			double nEnable = (double)0.0;
+			double nEnable = 0.0;
 			double[] arrValues = new double[5] ;
-			arrValues = ((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).myTableCtrl1.Values;
-			nEnable = (double) Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).Enable.Checked);
+			arrValues = ((WeldeLin.CustomDesignerControl_302355086)cTemp).myTableCtrl1.Values;
+			nEnable = Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)cTemp).Enable.Checked);
 			arrparam.Add(nEnable);
 			arrparam.Add(arrValues.Length);
 			arrparam.AddRange(arrValues);
@@ -157,10 +157,10 @@ namespace SharcExtCtrls
 			while( ! (cTemp is WeldeLin.CustomDesignerControl_302355086) )
 				cTemp = cTemp.Parent;
 
-			double nEnable = (double)0.0;
+			double nEnable = 0.0;
 			double[] arrValues = new double[5] ;
-			arrValues = ((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).myTableCtrl1.Values;
-			nEnable = (double) Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)(Control)cTemp).Enable.Checked);
+			arrValues = ((WeldeLin.CustomDesignerControl_302355086)cTemp).myTableCtrl1.Values;
+			nEnable = Convert.ToDouble(((WeldeLin.CustomDesignerControl_302355086)cTemp).Enable.Checked);
 			// The check box sends the same full list as the table, so either event delivers the
 			// whole filter state.
 			arrparam.Add(nEnable);

@@ -190,20 +190,20 @@ namespace SharcPubLib
 				base.Dsp.Write(tabpack);
 				// Attack is the setting divided by the sample rate; the 1E-06 keeps the divisor
 				// non-zero when FS is 0. For example, 1 at 48000 Hz gives about 2.083e-5.
-				double num2 = (double)rarr[40] / (base.FS + 1E-06);
+				double attack = (double)rarr[40] / (base.FS + 1E-06);
 				packarr = new FloatPackage(this, base.Dsp, base.Text + "_Tatt", -1, "_Tatt");
 				packarr.mode = 1;
 				packarr.address = (uint)logcoeffs.Length;
-				packarr.DoubleValue = num2;
+				packarr.DoubleValue = attack;
 				base.Dsp.Write(packarr);
 				// Release converts milliseconds to a whole sample count, truncated by the int
 				// cast: 100 ms at 48000 Hz gives 4800.
-				double num3 = (int)(base.FS * (double)rarr[39] / 1000.0);
+				double releaseSamples = (int)(base.FS * (double)rarr[39] / 1000.0);
 				// Sent as a 32-bit fixed integer package, unlike the floating attack value.
 				pack = new FixInt32Package(this, base.Dsp, base.Text + "_Trel", 32, 0, -1, "_Trel");
 				pack.mode = 1;
 				pack.address = (uint)(logcoeffs.Length + 1);
-				pack.DoubleValue = num3;
+				pack.DoubleValue = releaseSamples;
 				base.Dsp.Write(pack);
 			}
 			catch

@@ -177,26 +177,26 @@ namespace SharcPubLib
 				this.packarr = new FloatPackage[2];
 				// Converts the threshold from dB to a linear gain, so -20 dB in rarr[33] becomes
 				// 0.1.
-				double doubleValue = Math.Pow(10.0, (double)rarr[33] / 20.0);
+				double threshold = Math.Pow(10.0, (double)rarr[33] / 20.0);
 				this.packarr[0] = new FloatPackage(this, base.Dsp, base.Text + "extDectAMP", -1, "AMP");
 				this.packarr[0].mode = 1;
 				this.packarr[0].address = (uint)(this.logcoeffs.Length + 2);
-				this.packarr[0].DoubleValue = doubleValue;
+				this.packarr[0].DoubleValue = threshold;
 				// The decay setting is divided by the sample rate to give a per-sample value, and
 				// the small offset keeps a zero rate from dividing by zero.
-				double num2 = (double)rarr[35] / (base.FS + 1E-06);
+				double decay = (double)rarr[35] / (base.FS + 1E-06);
 				this.packarr[1] = new FloatPackage(this, base.Dsp, base.Text + "Decay", -1, "Decay");
 				this.packarr[1].mode = 1;
 				this.packarr[1].address = (uint)this.logcoeffs.Length;
-				this.packarr[1].DoubleValue = num2;
+				this.packarr[1].DoubleValue = decay;
 				base.Dsp.Write(this.packarr);
 				// Converts the hold time from milliseconds to whole samples, so 10 ms at 48000 Hz
 				// gives 480. The fraction is cut off, not rounded.
-				double num3 = (double)((int)((double)rarr[34] * base.FS / 1000.0));
+				double holdSamples = (double)((int)((double)rarr[34] * base.FS / 1000.0));
 				this.pack = new FixInt32Package(this, base.Dsp, base.Text + "tableSize", 32, 0, -1, "tableSize");
 				this.pack.mode = 1;
 				this.pack.address = (uint)(this.logcoeffs.Length + 1);
-				this.pack.DoubleValue = num3;
+				this.pack.DoubleValue = holdSamples;
 				base.Dsp.Write(this.pack);
 			}
 			catch

@@ -101,18 +101,18 @@ namespace SharcPubLib
                 // The 1E-06 keeps the division finite when FS is zero. Example: rarr[40] = 10 at
                 // FS 48000 gives 10^(2.08e-5), about 1.000048, so the leak factor is about 4.8e-5;
                 // Abs keeps it positive when rarr[40] is negative.
-                double num = 1.0 - Math.Pow(10.0, ((double) rarr[40]) / (10.0 * (base.FS + 1E-06)));
-                num = Math.Abs(num);
+                double leakyFactor = 1.0 - Math.Pow(10.0, ((double) rarr[40]) / (10.0 * (base.FS + 1E-06)));
+                leakyFactor = Math.Abs(leakyFactor);
                 this.packarr[0] = new FloatPackage(this, base.Dsp, base.Text + "leaky", -1, "Leaky Factor");
                 this.packarr[0].mode = 1;
                 this.packarr[0].address = 0;
-                this.packarr[0].DoubleValue = num;
+                this.packarr[0].DoubleValue = leakyFactor;
                 // Example: rarr[42] = 4800 at FS 48000 gives a gamma of about 0.1.
-                double num2 = ((double) rarr[0x2a]) / (base.FS + 1E-06);
+                double gamma = ((double) rarr[0x2a]) / (base.FS + 1E-06);
                 this.packarr[1] = new FloatPackage(this, base.Dsp, base.Text + "gamma", -1, "gamma");
                 this.packarr[1].mode = 1;
                 this.packarr[1].address = (ushort) (this.logcoeffs.Length + 1);
-                this.packarr[1].DoubleValue = num2;
+                this.packarr[1].DoubleValue = gamma;
                 base.Dsp.Write(this.packarr);
                 // Converts milliseconds to whole samples, truncating: rarr[41] = 10 at FS 48000
                 // gives 480.
@@ -135,11 +135,11 @@ namespace SharcPubLib
         {
             // Divides by the sample rate in the same way as gamma: a dec of 480 at FS 48000 gives
             // 0.01, written to offset 8.
-            double num = dec / (base.FS + 1E-06);
+            double decay = dec / (base.FS + 1E-06);
             this.peak = new FloatPackage(this, base.Dsp, base.Text + "Decay", -1, "Peak Decay");
             this.peak.mode = 1;
             this.peak.address = (ushort) (this.logcoeffs.Length + 3);
-            this.peak.DoubleValue = num;
+            this.peak.DoubleValue = decay;
             base.Dsp.Write(this.peak);
         }
 

@@ -86,14 +86,14 @@ namespace SharcPubLib
             {
                 // rarr[34] is scaled by 10·FS and used as a power of ten; for example, 0 gives 1 -
                 // 1 = 0. The 1E-06 keeps the divisor nonzero at FS 0.
-                double num = 1.0 - Math.Pow(10.0, ((double)rarr[0x22]) / (10.0 * (base.FS + 1E-06)));
-                num = Math.Abs(num);
+                double releaseCoeff = 1.0 - Math.Pow(10.0, ((double)rarr[0x22]) / (10.0 * (base.FS + 1E-06)));
+                releaseCoeff = Math.Abs(releaseCoeff);
                 // Address 0 holds the release coefficient, which is rewritten on every call.
                 this.pack = new FloatPackage(this, base.Dsp, base.Text + "c_ReleaseCoefficient", -1, "Release Coefficient") {
                     mode = 1,
                     address = 0
                 };
-                this.pack.DoubleValue = num;
+                this.pack.DoubleValue = releaseCoeff;
                 base.Dsp.Write(this.pack);
                 if (this.PackAllParams)
                 {

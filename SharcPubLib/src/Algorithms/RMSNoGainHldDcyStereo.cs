@@ -180,15 +180,15 @@ namespace SharcPubLib
                 // rarr[34] is scaled by 10·FS and used as a power of ten; for example, a value of
                 // 0 gives 10^0 = 1 and a coefficient of 0. The 1E-06 keeps the divisor nonzero
                 // when FS is 0.
-                double num = 1.0 - Math.Pow(10.0, ((double)rarr[0x22]) / (10.0 * (base.FS + 1E-06)));
-                num = Math.Abs(num);
+                double releaseCoeff = 1.0 - Math.Pow(10.0, ((double)rarr[0x22]) / (10.0 * (base.FS + 1E-06)));
+                releaseCoeff = Math.Abs(releaseCoeff);
                 // The release coefficient sits at parameter address 0 and is written on every
                 // call.
                 this.pack = new FloatPackage(this, base.Dsp, base.Text + "c_ReleaseCoefficient", -1, "Release Coefficient") {
                     mode = 1,
                     address = 0
                 };
-                this.pack.DoubleValue = num;
+                this.pack.DoubleValue = releaseCoeff;
                 base.Dsp.Write(this.pack);
                 if (this.PackAllParams)
                 {

@@ -135,26 +135,26 @@ namespace SharcPubLib
 					settingswndw.Closed += new EventHandler (settingswndw_Closed);
 
 					//MxN Parameter Settings
-					TableLayoutPanel localoretunal = new TableLayoutPanel();
-					localoretunal.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;				
-					localoretunal.Size = new System.Drawing.Size (58, 58);//worth changing if 24 channel is taken
-					localoretunal.ColumnCount = nOutput;	
-					localoretunal.RowCount = nInput;
+					TableLayoutPanel grid = new TableLayoutPanel();
+					grid.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;				
+					grid.Size = new System.Drawing.Size (58, 58);//worth changing if 24 channel is taken
+					grid.ColumnCount = nOutput;	
+					grid.RowCount = nInput;
 	
-					localoretunal.AutoSize = true;
-					localoretunal.SuspendLayout ();
+					grid.AutoSize = true;
+					grid.SuspendLayout ();
 					
 					IUIData[] uis = ((IUIGroup) UIs).GetFlatList ();
 					for (int out_i = 0; out_i < nOutput; out_i++)
 					{											
-						localoretunal.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 58F));
+						grid.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 58F));
 						for (int in_i = 0; in_i < nInput; in_i++)
 						{
 							// Row styles are added only during the first column pass, so each
 							// input row gets exactly one.
 							if (out_i == 0)
 							{
-								localoretunal.RowStyles.Add(new RowStyle(SizeType.Absolute, 64F));
+								grid.RowStyles.Add(new RowStyle(SizeType.Absolute, 64F));
 							}
 
 							string mtx_ctrl_index = string.Format ("{0}_{1}",out_i,in_i);
@@ -167,17 +167,17 @@ namespace SharcPubLib
 							// the panel the output is the column and the input the row.
 							ctrl.Tag = mtx_ctrl_index;
 
-							localoretunal.Controls.Add(ctrl ,out_i,in_i); //1st index Col , 2nd Index Row
+							grid.Controls.Add(ctrl ,out_i,in_i); //1st index Col , 2nd Index Row
 						}					
 					}
 					SetChildFormOwner (settingswndw);
-					localoretunal.ResumeLayout();
-					settingswndw.Controls.Add (localoretunal);					
+					grid.ResumeLayout();
+					settingswndw.Controls.Add (grid);					
 					for (int out_i = 0; out_i < nOutput; out_i++)
 					{						
 						for(int in_i = 0; in_i < nInput; in_i++)
 						{	
-							OneChanXMixerCtrl ctrl = localoretunal.GetControlFromPosition (out_i, in_i) as OneChanXMixerCtrl ;
+							OneChanXMixerCtrl ctrl = grid.GetControlFromPosition (out_i, in_i) as OneChanXMixerCtrl ;
 							ctrl.SendToBack ();
 							ctrl.SuspendUpdate(true);
 						
@@ -267,7 +267,7 @@ namespace SharcPubLib
 				d.Active = false;
 			}
 			int c = 0;
-			IUIData[] ctrFing = new IUIData[nInput * nOutput];
+			IUIData[] activeUIs = new IUIData[nInput * nOutput];
 			for (int out_i = 0; out_i < nOutput; out_i++)
 			{												
 				for (int in_i = 0; in_i < nInput; in_i++)
@@ -276,14 +276,14 @@ namespace SharcPubLib
 					
 					// Only the fourth entry of each pair, found by name with the out_in suffix, is
 					// returned and marked active.
-					ctrFing[c++] = uisRep ["AYS3_XML_CustomName" + mtx_ctrl_index] as IUIData;
+					activeUIs[c++] = uisRep ["AYS3_XML_CustomName" + mtx_ctrl_index] as IUIData;
 				}
 			}
-			foreach (IUIData d in ctrFing)
+			foreach (IUIData d in activeUIs)
 			{
 				d.Active = true;
 			}
-			return ctrFing;
+			return activeUIs;
 		}
 
 		public override void PackData(object sender, System.EventArgs evt)
@@ -312,18 +312,18 @@ namespace SharcPubLib
 				try
 				{
 					// Only names that start with the prefix leave two numeric parts; 2_5 gives
-					// to_index 2 and eo_index 5. For the other three entries int.Parse throws and
+					// out_index 2 and in_index 5. For the other three entries int.Parse throws and
 					// the catch skips the send.
 					string strFromUI = ((IDataSource) uid).Name.Replace ("AYS3_XML_CustomName","");
 					string [] str_indexes  = strFromUI.Split (new char[]{'_'});
-					int to_index = int.Parse (str_indexes[0]);
-					int eo_index = int.Parse (str_indexes[1]);
+					int out_index = int.Parse (str_indexes[0]);
+					int in_index = int.Parse (str_indexes[1]);
 			
-					// Converts the dB value as PackData does, then passes eo_index before
-					// to_index.
+					// Converts the dB value as PackData does, then passes in_index before
+					// out_index.
 					double v = Math.Pow (10.0, ((double) ((IDataSource) uid).Data ) / 20.0);
 					
-					(AlgStack[0] as RALDARENCtrls.INxMMixer16Alg).ReceiveSingleChannel(v, eo_index, to_index);
+					(AlgStack[0] as RALDARENCtrls.INxMMixer16Alg).ReceiveSingleChannel(v, in_index, out_index);
 				}				
 				catch 
 				{

@@ -125,20 +125,20 @@ namespace SharcPubLib
             get
             {
                 ArrayList tmp;
-                bool flag;
+                bool firstInput;
                 int i;
                 tmp = new ArrayList();
-                // The flag is true until the first input pin is seen, so only that pin produces
+                // firstInput is true until the first input pin is seen, so only that pin produces
                 // the _port_SelPort declaration.
-                flag = true;
+                firstInput = true;
                 for (i = 0; i < this.PinCount; i++)
                 {
                     if ((this.Pins[i] as BasePin).Direction == BasePin.PinDirection.Input)
                     {
-                        if (flag)
+                        if (firstInput)
                         {
                             tmp.Add(".extern _" + (this.Pins[i] as BasePin).Name + "_port_SelPort;");
-                            flag = false;
+                            firstInput = false;
                         }
                         else
                         {

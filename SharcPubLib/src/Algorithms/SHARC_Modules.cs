@@ -232,7 +232,7 @@ namespace SharcPubLib
             {
                 ArrayList sl = new ArrayList();
 
-                bool mynew = true;
+                bool firstGroup = true;
                 int i = 0;
                 while (i < PinCount)
                 {
@@ -259,11 +259,11 @@ namespace SharcPubLib
                         if (Dsp is ISharc46xDSP)
                             sl.Add(5268.Dgt());
 
-                        // mynew is true only for the first input group, which picks the opening
+                        // firstGroup is true only for the first input group, which picks the opening
                         // sequence. Every later group gets the continuing sequence.
-                        if (mynew)
+                        if (firstGroup)
                         {
-                            mynew = false;
+                            firstGroup = false;
                             sl.Add(154426.Dgt());
                             sl.Add(171028.Dgt());
                             sl.Add(171060.Dgt());

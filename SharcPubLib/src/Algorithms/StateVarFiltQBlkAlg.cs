@@ -90,11 +90,11 @@ namespace SharcPubLib
             // 0.5, so the inner value is 1 and the coefficient is 1. For f = FS/4 the inner value
             // is 2 and the coefficient is about 1.414. arr[0] must hold a boxed double, or the
             // cast throws.
-            double ishort;
+            double coeff;
             // dsp uses a coeff based on freq/samplerate given in 0 to 0.5!
-            ishort = 2 - 2 * Math.Cos(2 * Math.PI * ((double)arr[0]) / FS);
-            ishort = Math.Sqrt(ishort);
-            package.DoubleValue = ishort;
+            coeff = 2 - 2 * Math.Cos(2 * Math.PI * ((double)arr[0]) / FS);
+            coeff = Math.Sqrt(coeff);
+            package.DoubleValue = coeff;
             package.address = 0;
             // The coefficient is written on every call, even when the value has not changed.
             Dsp.Write(package);

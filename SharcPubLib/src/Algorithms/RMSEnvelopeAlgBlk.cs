@@ -6,8 +6,8 @@
  */
 using System;
 using System.Collections;
-using Transforms = System.Runtime.CompilerServices;
-using Enhance = System.Runtime.Serialization;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 
 using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
@@ -25,23 +25,23 @@ namespace SharcPubLib
 		/// </summary>
 		public override long SizeState32Mem 
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return(3);
 			}
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public RMSEnvelopeAlgBlk() : base()
 		{
 		}
-		[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
-		public RMSEnvelopeAlgBlk(Enhance.SerializationInfo info,Enhance.StreamingContext context) : base(info,context)
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public RMSEnvelopeAlgBlk(SerializationInfo info,StreamingContext context) : base(info,context)
 		{
 		}
 		public override ArrayList Code
 		{
-			[Transforms.MethodImpl(Transforms.MethodImplOptions.NoInlining)]
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				ArrayList retval;

@@ -9,7 +9,6 @@
 using RALDARENCtrls;
 using Analog.BaseLib.IC;
 using Analog.BaseLib.Pin;
-using Cls = Analog.BaseLib.Pin.BasePin;
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
@@ -103,13 +102,13 @@ namespace SharcPubLib
 		{
 		}
 
-		public override BasePin MakePin (Cls.PinDirection dir, Cls.PinSignal signal, Cls.PinData data)
+		public override BasePin MakePin (BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
 		{
 			// When PinCount is 2, the requested data format is replaced by PinData40; in all other
 			// cases it passes through unchanged.
 			if (PinCount == 2)
 			{
-				data = Cls.PinData.PinData40;
+				data = BasePin.PinData.PinData40;
 			}
 
 			return base.MakePin (dir, signal, data);

@@ -17,7 +17,6 @@ using Analog.BaseLib.Pin;
 using Analog.BaseLib.IC;
 using EventHandler = System.EventHandler;
 using EventArgs = System.EventArgs;
-using EventDelegate = System.MulticastDelegate;
 using RALDARENCtrls;
 
 namespace SharcPubLib

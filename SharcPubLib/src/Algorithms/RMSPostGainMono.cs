@@ -11,7 +11,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using BaseLib = Analog.BaseLib;
-using ICLib = Analog.BaseLib.IC;
+using Analog.BaseLib.IC;
 
 namespace SharcPubLib
 {
@@ -23,7 +23,7 @@ namespace SharcPubLib
 		"Output"})]
 	[BaseLib.Algorithm.TreeToolBoxAtt(@"RMS.Standard Resolution.Lower Range (-90 to +6 dB).Post Gain.Mono.No Ext Detector Input")]
 	[BaseLib.Algorithm.AlgFriendlyName("RMS Mono (Post Gain)")]
-	public class RMSPostGainMono :  BaseSharcAlgorithm, RALDARENCtrls.ICompressorAlg, ICLib.ISharcDSP, ICLib.ISharc46xDSP
+	public class RMSPostGainMono :  BaseSharcAlgorithm, RALDARENCtrls.ICompressorAlg, ISharcDSP, ISharc46xDSP
 	{
 	
 		#region Parameter Code
@@ -110,7 +110,7 @@ namespace SharcPubLib
 			try
 			{
 				if(PackAllParams){
-					logpack = new ICLib.FloatArrayPackage(this, Dsp, Text + ".logcoeffs", logcoeffs.Length);
+					logpack = new FloatArrayPackage(this, Dsp, Text + ".logcoeffs", logcoeffs.Length);
 					logpack.FriendlyName = "Logarithm Coefficients: ";
 					logpack.mode = 1; 
 					logpack.address = 1; 
@@ -120,7 +120,7 @@ namespace SharcPubLib
 					PackAllParams = false;
 				}
 				
-				tabpack = new ICLib.FloatArrayPackage(this, Dsp, Text + ".table", (int)TableSize);
+				tabpack = new FloatArrayPackage(this, Dsp, Text + ".table", (int)TableSize);
 				tabpack.FriendlyName = "Logarithm Lookup Table: ";
 				tabpack.mode = 1; 
 				// The offset is 5 + 4 = 9, which places the table right after the four scalar
@@ -130,25 +130,25 @@ namespace SharcPubLib
 				tabpack.DoubleValues = (double[])rarr.GetRange(1, (int)TableSize).ToArray(typeof(double));
 				Dsp.Write(tabpack);
 				
-				packarr = new ICLib.FloatPackage[3];
+				packarr = new FloatPackage[3];
 				// Adding 1e-6 keeps the divisor from being zero when FS is 0. Abs on the next line
 				// makes the stored value non-negative whatever the sign of the input.
 				double alpha = 1 - Math.Pow(10, (double)rarr[40]/(10 * (FS + 1e-6))); 				
 				alpha = Math.Abs(alpha);
-				packarr[0] = new ICLib.FloatPackage(this, Dsp, Text + ".alpha", -1, "Ballistics Coefficient: ");
+				packarr[0] = new FloatPackage(this, Dsp, Text + ".alpha", -1, "Ballistics Coefficient: ");
 				packarr[0].mode = 1;
 				packarr[0].address = 0;
 				packarr[0].DoubleValue = alpha;
 				// Converts decibels to a linear gain: 6 gives 10^0.3 ≈ 1.995.
 				double makeup = Math.Pow(10, (double)rarr[41]/20); 
-				packarr[1] = new ICLib.FloatPackage(this, Dsp, Text + ".makeup", -1, "Makeup Gain: ");
+				packarr[1] = new FloatPackage(this, Dsp, Text + ".makeup", -1, "Makeup Gain: ");
 				packarr[1].mode = 1;
 				packarr[1].address = (uint)(logcoeffs.Length + 3);
 				packarr[1].DoubleValue = makeup;
 				// Dividing by the sample rate turns a count into a ratio: 48000 at FS 48000 gives
 				// just under 1.0.
 				double sustain = (double)rarr[43] / (FS + 1e-6);				
-				packarr[2] = new ICLib.FloatPackage(this, Dsp, Text + ".sustain", -1, ".sustain");
+				packarr[2] = new FloatPackage(this, Dsp, Text + ".sustain", -1, ".sustain");
 				packarr[2].mode = 1;
 				packarr[2].address = (uint)(logcoeffs.Length + 1);
 				packarr[2].DoubleValue = sustain;
@@ -157,7 +157,7 @@ namespace SharcPubLib
 				double delaysamps = (int)(FS * (double)rarr[42] / 1000); //in samples
 				// The delay goes out as a 32-bit fixed-point integer, while the other scalars go
 				// out as floats.
-				pack = new ICLib.FixInt32Package(this, Dsp, Text + ".delay", 32, 0, -1, ".delay");
+				pack = new FixInt32Package(this, Dsp, Text + ".delay", 32, 0, -1, ".delay");
 				pack.mode = 1;
 				pack.address = (uint)(logcoeffs.Length + 2);
 				pack.DoubleValue = delaysamps;
@@ -211,9 +211,9 @@ namespace SharcPubLib
 		double[] logcoeffs;
 		
 		// These are rebuilt on every ReceiveData call and kept only as the last packages written.
-		ICLib.FloatPackage[] packarr;
-		ICLib.FixInt32Package pack;
-		ICLib.FloatArrayPackage tabpack, logpack;		
+		FloatPackage[] packarr;
+		FixInt32Package pack;
+		FloatArrayPackage tabpack, logpack;		
 		#endregion
         /// <summary>
         /// Gets the number of 32-bit words required to store the class data.

@@ -59,9 +59,7 @@ namespace SharcPubLib
 		// Subtracts the reserved length from 1500, e.g. MaxN 100 leaves 1400.
 		public int GetAvailableResources()
 		{
-			int num;
-			num = 1500 - this._currentN;
-			return num;
+			return 1500 - this._currentN;
 		}
 		public void ReturnResources(int i)
 		{

@@ -308,9 +308,9 @@ public class Xover2WaySPBlkAlg : Xover2WaySPAlg, IBlockAlg
                     nHiParamCount -= nLoParamCount;
                 }
 
-                var checkState4 = (bool)rarr[6];
+                var invertLow = (bool)rarr[6];
                 // A true value gives -1, otherwise 1; it is written as a float to address 0.
-                IlowFlag = (checkState4 ? -1 : 1);
+                IlowFlag = (invertLow ? -1 : 1);
                 pack = new FloatPackage(this, Dsp, Text + eMkRAGiwWjoDYbbEc1.exnYuFjoV(154402), -1, eMkRAGiwWjoDYbbEc1.exnYuFjoV(154402));
                 pack.mode = 1;
                 pack.address = 0U;

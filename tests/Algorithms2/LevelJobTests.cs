@@ -17,7 +17,7 @@ using Xunit;
 
 namespace SharcTests.Algorithms2
 {
-    // The gain, dynamics and min/max jobs (003 part 2) as the host example joins them: an
+    // The gain, dynamics and min/max jobs as the host example joins them: an
     // algorithm in a host cell on a SharcDSP, values in through ReceiveData and the Receive*
     // entry points, packages out to a capture driver, code and the response on the output pins.
     public class LevelJobTests
@@ -90,7 +90,7 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
-        public void A5_gain_writes_its_factor_shows_it_on_the_output_and_reads_it_in_code()
+        public void Gain_writes_its_factor_shows_it_on_the_output_and_reads_it_in_code()
         {
             var (alg, ic) = Place<StdGainAlg>();
             alg.ReceiveData(new ArrayList { 0.5 }, 0);
@@ -111,7 +111,7 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
-        public void A6_rms_detector_turns_attack_hold_and_release_into_coefficients_after_its_table()
+        public void Rms_detector_turns_attack_hold_and_release_into_coefficients_after_its_table()
         {
             var (alg, ic) = Place<RMSNoGainMono>();
             alg.SetParamFlags();
@@ -181,7 +181,7 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
-        public void A7_max_cell_shows_its_picture_and_its_algorithm_scans_each_input_buffer()
+        public void Max_cell_shows_its_picture_and_its_algorithm_scans_each_input_buffer()
         {
             var (alg, _) = Place<MaxAlg>(cell: new MaxCell());
 

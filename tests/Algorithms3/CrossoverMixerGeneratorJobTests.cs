@@ -17,7 +17,7 @@ using Xunit;
 
 namespace SharcTests.Algorithms3
 {
-    // The crossover, mixer and generator jobs (003 part 3) as the host example joins them: an
+    // The crossover, mixer and generator jobs as the host example joins them: an
     // algorithm in a host cell on a SharcDSP, values in through ReceiveData and the Receive*
     // entry points, packages out to a capture driver, code and the response on the output pins.
     public class CrossoverMixerGeneratorJobTests
@@ -84,7 +84,7 @@ namespace SharcTests.Algorithms3
         [InlineData(typeof(Xover3WayEPBlkAlg))]
         [InlineData(typeof(Xover3WaySPAlg))]
         [InlineData(typeof(Xover3WaySPBlkAlg))]
-        public void A3_crossover_low_band_change_replays_the_bands_ReceiveData_loaded(Type t)
+        public void Crossover_low_band_change_replays_the_bands_ReceiveData_loaded(Type t)
         {
             var (alg, ic) = Place(t);
             var data = new ArrayList { 1, 250.0, 0.0, 1, 5000.0, 0.0, false };
@@ -102,7 +102,7 @@ namespace SharcTests.Algorithms3
         [InlineData(typeof(Xover2WaySPAlg))]
         [InlineData(typeof(Xover3WayEPAlg))]
         [InlineData(typeof(Xover3WaySPAlg))]
-        public void A3_crossover_defaults_pass_lows_on_the_low_output_and_highs_on_the_high_output(Type t)
+        public void Crossover_defaults_pass_lows_on_the_low_output_and_highs_on_the_high_output(Type t)
         {
             var (alg, _) = Place(t);
             var input = (BasePin)alg.Pins[0];
@@ -119,7 +119,7 @@ namespace SharcTests.Algorithms3
         [InlineData(typeof(Xover3WaySPAlg), 12u)]
         [InlineData(typeof(Xover3WayEPBlkAlg), 15u)]                       // header 0..4; low 5..14
         [InlineData(typeof(Xover3WaySPBlkAlg), 15u)]
-        public void A3_three_way_mid_band_set_first_starts_after_the_default_low_band(Type t, uint first)
+        public void Three_way_mid_band_set_first_starts_after_the_default_low_band(Type t, uint first)
         {
             var (alg, ic) = Place(t);
             Receive(alg, "ReceiveMidBand", 1, 250, 0, 1, 3000);
@@ -127,7 +127,7 @@ namespace SharcTests.Algorithms3
         }
 
         [Fact]
-        public void A3_crossover_code_declares_the_arrays_it_fills_and_closes_its_tables()
+        public void Crossover_code_declares_the_arrays_it_fills_and_closes_its_tables()
         {
             string[] sp = CodeOf(Place(typeof(Xover2WaySPAlg)).alg);
             var declared = sp.Select(l => Regex.Match(l, @"^\.VAR (\w+)\[")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
@@ -138,7 +138,7 @@ namespace SharcTests.Algorithms3
         }
 
         [Fact]
-        public void A6_A10_values_land_where_the_code_reads_them()
+        public void Detector_and_wave_generator_values_land_where_the_code_reads_them()
         {
             var (detect, detectIc) = Place(typeof(SignalDetectionBlkAlg));
             detect.ReceiveData(new ArrayList { 0.01, 0.5 }, 0);
@@ -155,7 +155,7 @@ namespace SharcTests.Algorithms3
         [Theory]
         [InlineData(typeof(SigMixBlkAlg))]
         [InlineData(typeof(SigSubBlkAlg))]
-        public void A8_block_add_and_subtract_use_only_loaded_registers_and_step_back_each_pass(Type t)
+        public void Block_add_and_subtract_use_only_loaded_registers_and_step_back_each_pass(Type t)
         {
             string[] code = CodeOf(Place(t).alg);
             var set = new HashSet<string>();
@@ -173,7 +173,7 @@ namespace SharcTests.Algorithms3
         }
 
         [Fact]
-        public void A8_two_input_merger_assigns_one_balanced_expression()
+        public void Two_input_merger_assigns_one_balanced_expression()
         {
             var (merger, _) = Place(typeof(SigMergerAlg));
             merger.RepCount = 2;
@@ -185,7 +185,7 @@ namespace SharcTests.Algorithms3
         [Theory]
         [InlineData(typeof(SquareWaveGenBlk))]
         [InlineData(typeof(TriWavGenBlk))]
-        public void A10_wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t)
+        public void Wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t)
         {
             var (alg, _) = Place(t);
             alg.BlockSize = 64;

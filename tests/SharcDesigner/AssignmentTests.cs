@@ -8,7 +8,7 @@ namespace SharcTests.SharcDesigner
     [Collection(DesignerProject.Collection)]
     public class AssignmentTests
     {
-        /// <summary>SD7: a check box's Click event is tied to a run-time parameter that no other control uses.</summary>
+        /// <summary>A check box's Click event is tied to a run-time parameter that no other control uses.</summary>
         [Fact]
         public void A_control_event_is_assigned_a_free_run_time_parameter()
         {

@@ -11,7 +11,7 @@ namespace SharcTests.SharcDesigner
     public class BatchBuildTests
     {
         /// <summary>
-        /// SD1: SharcDesigner.exe project.sgui out.dll nodsp. The compile itself stops at the
+        /// The batch build SharcDesigner.exe project.sgui out.dll nodsp. The compile itself stops at the
         /// hidden compiler references; everything it is handed is checked here.
         /// </summary>
         [Fact]

@@ -9,7 +9,7 @@ namespace SharcTests.SharcDesigner
     [Collection(DesignerProject.Collection)]
     public class DesignSurfaceTests
     {
-        /// <summary>SD6: toolbox drops are placed on the panel and undone by the Undo key, a copied control is pasted as a second one, Redo puts an undone toolbox drop back on the panel, and drops work beside a NumericUpDown.</summary>
+        /// <summary>Toolbox drops are placed on the panel and undone by the Undo key, a copied control is pasted as a second one, Redo puts an undone toolbox drop back on the panel, and drops work beside a NumericUpDown.</summary>
         [Fact]
         public void Copied_controls_are_pasted_and_undone_drops_redone()
         {
@@ -37,7 +37,7 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(5, panel.Controls.Count);
         }
 
-        /// <summary>SD4: the toolbar's Select All and Delete reach the focused box of the library properties pane.</summary>
+        /// <summary>The toolbar's Select All and Delete reach the focused box of the library properties pane.</summary>
         [Fact]
         public void Edit_keys_reach_the_focused_box_of_the_properties_pane()
         {

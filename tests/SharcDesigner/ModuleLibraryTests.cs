@@ -18,7 +18,7 @@ namespace SharcTests.SharcDesigner
             return pane;
         }
 
-        /// <summary>SD3: an SSG lists its modules; picking one reads its pins, parameters and processor from the SSG and the .dlb.</summary>
+        /// <summary>An SSG lists its modules; picking one reads its pins, parameters and processor from the SSG and the .dlb.</summary>
         [Fact]
         public void Picking_a_module_of_an_SSG_reads_its_pins_parameters_and_processor()
         {

@@ -23,7 +23,7 @@ namespace SharcTests.SharcDesigner
             return pane;
         }
 
-        /// <summary>SD5: verified formulas evaluate at the run-time parameters' values, row by row.</summary>
+        /// <summary>Verified formulas evaluate at the run-time parameters' values, row by row.</summary>
         [Fact]
         public void Verified_formulas_evaluate_row_by_row()
         {

@@ -21,7 +21,7 @@ namespace SharcTests.SharcDesigner
             return File.ReadAllText(saveAs);
         }
 
-        /// <summary>SD2: a saved project loads back with the same module, labels, settings, panel, assignments and parameters.</summary>
+        /// <summary>A saved project loads back with the same module, labels, settings, panel, assignments and parameters.</summary>
         [Fact]
         public void A_saved_project_loads_back_the_same()
         {
@@ -47,7 +47,7 @@ namespace SharcTests.SharcDesigner
             }
         }
 
-        /// <summary>SD2: a project opened in a window that held one with larger growth counts keeps its own counts.</summary>
+        /// <summary>A project opened in a window that held one with larger growth counts keeps its own counts.</summary>
         [Fact]
         public void A_project_opened_after_one_with_larger_growth_counts_keeps_its_own()
         {

@@ -10,7 +10,7 @@ namespace SharcTests.SharcDesigner
     [Collection(DesignerProject.Collection)]
     public class SectionMapTests
     {
-        /// <summary>SD8: a code section's mapping toggles between its two blocks and is saved and read back.</summary>
+        /// <summary>A code section's mapping toggles between its two blocks and is saved and read back.</summary>
         [Fact]
         public void A_toggled_section_mapping_is_saved_and_read_back()
         {
@@ -36,7 +36,7 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(0, reopened.CodeSectionMapping["seg_pmco"]);
         }
 
-        /// <summary>SD8: a section mapped to core 1 in the window is saved with the project and reopens as 1.</summary>
+        /// <summary>A section mapped to core 1 in the window is saved with the project and reopens as 1.</summary>
         [Fact]
         public void A_section_mapping_is_kept_in_the_project()
         {

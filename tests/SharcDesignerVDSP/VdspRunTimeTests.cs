@@ -52,7 +52,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV1_a_cell_with_run_time_parameters_a_buffer_and_an_assigned_slider_builds_and_works()
+        public void A_cell_with_run_time_parameters_a_buffer_and_an_assigned_slider_builds_and_works()
         {
             Assert.Equal("all", Environment.GetEnvironmentVariable("MONO_IOMAP"));
             string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
@@ -91,9 +91,9 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(1.0, alg.GetType().GetField("buf").GetValue(alg));
         }
 
-        /// <summary>SV1: under a locale that writes decimals with a comma, the run-time parameter's value (0.5) still goes into the cell's code as a C# number.</summary>
+        /// <summary>Under a locale that writes decimals with a comma, the run-time parameter's value (0.5) still goes into the cell's code as a C# number.</summary>
         [Fact]
-        public void SV1_the_batch_build_under_a_decimal_comma_locale_writes_the_library()
+        public void The_batch_build_under_a_decimal_comma_locale_writes_the_library()
         {
             string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
@@ -120,7 +120,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV1_the_slider_assigned_to_a_variable_rewrites_the_parameters_its_formula_gives()
+        public void The_slider_assigned_to_a_variable_rewrites_the_parameters_its_formula_gives()
         {
             string dir = Path.Combine(Path.GetTempPath(), "vdsp" + Path.GetRandomFileName());
             Directory.CreateDirectory(dir);

@@ -73,7 +73,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV1_the_batch_build_writes_a_library_that_loads()
+        public void The_batch_build_writes_a_library_that_loads()
         {
             string dir = NewFolder();
             VdspFiles.MakeLibraries(dir);
@@ -99,7 +99,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV3_a_saved_module_is_read_back_from_its_library()
+        public void A_saved_module_is_read_back_from_its_library()
         {
             DlbCtrl dlb = LoadLibrary(NewFolder());
 
@@ -114,7 +114,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV3_the_build_takes_the_module_code_with_the_shared_library()
+        public void The_build_takes_the_module_code_with_the_shared_library()
         {
             DlbCtrl dlb = LoadLibrary(NewFolder());
             vdsp::SharcDesignerVDSP.DLLBuilderInfo info = new vdsp::SharcDesignerVDSP.DLLBuilderInfo();
@@ -128,7 +128,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV5_formulas_are_checked_and_evaluated_with_the_variables()
+        public void Formulas_are_checked_and_evaluated_with_the_variables()
         {
             DlbCtrl dlb = LoadLibrary(NewFolder());
             ParamCtl pane = new ParamCtl();
@@ -147,9 +147,9 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
         }
 
-        /// <summary>SV7: an assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
+        /// <summary>An assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
         [Fact]
-        public void SV7_a_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()
+        public void A_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()
         {
             string stu = VdspRunTimeTests.MakeRunTimeProject(NewFolder(), "Nested");
             XmlDocument doc = new XmlDocument { PreserveWhitespace = true };
@@ -171,7 +171,7 @@ namespace SharcTests.SharcDesignerVDSP
         }
 
         [Fact]
-        public void SV2_SV8_a_saved_project_loads_back_with_its_section_map()
+        public void A_saved_project_loads_back_with_its_section_map()
         {
             string dir = NewFolder();
             VdspFiles.MakeLibraries(dir);

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace SharcTests.SharcExtCtrls
 {
-    // E1/E2: the Biquad and BiquadCascade cells on a SHARC IC, their panels shown in a window and
+    // The Biquad and BiquadCascade cells on a SHARC IC, their panels shown in a window and
     // driven as a user would; the IC's driver keeps every package their algorithms write.
     public class ExtCellTests
     {

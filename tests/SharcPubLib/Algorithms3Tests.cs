@@ -15,7 +15,7 @@ using Xunit;
 
 namespace SharcTests.SharcPubLib
 {
-    // 003 part 3 (mixers, switches, generators, counters, tables, read-back, delays) as the host
+    // The mixers, switches, generators, counters, tables, read-back and delays as the host
     // example joins them: an algorithm in its cell on a SharcDSP, values in, packages out.
     public class Algorithms3Tests
     {

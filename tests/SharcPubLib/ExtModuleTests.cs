@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SharcTests.SharcPubLib
 {
-    // External modules (P7): the build BuildExternalModule runs for the tool chain, and the IC's
+    // External modules: the build BuildExternalModule runs for the tool chain, and the IC's
     // external-module linker it rests on (BaseSharcIC.FormExternalModuleCode).
     public class ExtModuleTests
     {

@@ -105,11 +105,11 @@ namespace SharcTests.Algorithms3
         public void Crossover_defaults_pass_lows_on_the_low_output_and_highs_on_the_high_output(Type t)
         {
             var (alg, _) = Place(t);
-            var input = (BasePin)alg.Pins[0];
+            var input = alg.Pins[0];
             input.TFarr = new ComplexArr(new[] { 20, 20000 }.Select(f => 2 * Math.PI * f / alg.FS).ToArray(), 0);
             alg.CalculateTF();
 
-            double Db(int pin, int f) => 20 * Math.Log10(((BasePin)alg.Pins[pin]).TFarr.Magnitude[f]);
+            double Db(int pin, int f) => 20 * Math.Log10(alg.Pins[pin].TFarr.Magnitude[f]);
             Assert.Equal(0, Db(1, 0), 1);                                   // 250 Hz low-pass at 20 Hz
             Assert.Equal(0, Db(alg.Pins.Count - 1, 1), 1);                  // 3 kHz high-pass at 20 kHz
         }

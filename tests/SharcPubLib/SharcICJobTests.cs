@@ -129,7 +129,7 @@ namespace SharcTests.SharcPubLib
             var (doc, ic) = Design();
             BaseAlgorithm alg = Place(doc, ic, source, "Gain1");
             BaseAlgorithm outAlg = Place(doc, ic, output, "Out1");
-            doc.Add(new BaseLink(alg.Pins.Cast<BasePin>().Last(), (BasePin)outAlg.Pins[0]));
+            doc.Add(new BaseLink(alg.Pins.Cast<BasePin>().Last(), outAlg.Pins[0]));
 
             Assert.False(Compile(ic, alg, outAlg));
         }

@@ -268,10 +268,10 @@ namespace SharcTests.Algorithms2
             ((SevenBandLvlDetect)alg).SendInitData();
 
             var lowpass = WeldeLin.FilterMath.GeneralLowPass(150, 0.6, 0, 48000);
-            double W(uint a) => ic.Written.OfType<FloatPackage>().Single(p => p.address == a).DoubleValue;
-            Assert.Equal(new[] { lowpass.B0, lowpass.B1, lowpass.B2, -lowpass.A1, -lowpass.A2 }, new[] { W(0), W(1), W(2), W(3), W(4) });
+            double Word(uint address) => ic.Written.OfType<FloatPackage>().Single(p => p.address == address).DoubleValue;
+            Assert.Equal(new[] { lowpass.B0, lowpass.B1, lowpass.B2, -lowpass.A1, -lowpass.A2 }, new[] { Word(0), Word(1), Word(2), Word(3), Word(4) });
             var highpass = WeldeLin.FilterMath.GeneralHighPass(9500, 0.7, 0, 48000);
-            Assert.Equal(-highpass.A2, W(34));
+            Assert.Equal(-highpass.A2, Word(34));
             Assert.Equal(43u, ic.Written.Single(p => p.parameterName.EndsWith("comp.coefs")).address);
         }
 

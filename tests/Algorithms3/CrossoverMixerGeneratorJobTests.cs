@@ -63,8 +63,8 @@ namespace SharcTests.Algorithms3
             }
         }
 
-        static void Receive(BaseAlgorithm alg, string band, params double[] values) =>
-            alg.GetType().GetMethod(band).Invoke(alg, new object[] { values });
+        static void Receive(BaseAlgorithm alg, string method, params double[] values) =>
+            alg.GetType().GetMethod(method).Invoke(alg, new object[] { values });
 
         // the parameter memory the packages leave behind: address -> word
         static Dictionary<uint, string> Image(Capture c)
@@ -158,14 +158,14 @@ namespace SharcTests.Algorithms3
         public void Block_add_and_subtract_use_only_loaded_registers_and_step_back_each_pass(Type t)
         {
             string[] code = CodeOf(Place(t).alg);
-            var set = new HashSet<string>();
+            var loaded = new HashSet<string>();
             foreach (string part in code.SelectMany(l => Regex.Split(l.TrimEnd(';'), @",(?![^(]*\))")))
             {
                 Match m = Regex.Match(part.Trim(), @"^(?:(f\d+)|dm\(.*\)) = (.*)$");
                 if (!m.Success) continue;
                 foreach (Match r in Regex.Matches(m.Groups[2].Value, @"\bf\d+\b"))
-                    Assert.Contains(r.Value, set);
-                if (m.Groups[1].Success) set.Add(m.Groups[1].Value);
+                    Assert.Contains(r.Value, loaded);
+                if (m.Groups[1].Success) loaded.Add(m.Groups[1].Value);
             }
             // inside the outer loop the first i0 read still uses the step back set at its end
             string[] pass = code.SkipWhile(l => !l.Contains("_rs_op_loop until lce")).Skip(1).TakeWhile(l => !l.Contains("dm(i0")).ToArray();

@@ -36,34 +36,12 @@ namespace SharcTests.Algorithms2
             public int GetNumberOfSteps => Steps;
         }
 
-        class Capture : HWDriver
-        {
-            public readonly List<Package> Written = new List<Package>();
-            public override bool Write(Package pack) { Written.Add(pack); return true; }
-            public override PackageReturn Read(Package pack) => null;
-        }
-
         static readonly double[] Freqs = { 100, 1000, 12000 };
 
         static (BaseAlgorithm alg, Capture ic) Place<T>(BaseIC ic = null, BaseCell cell = null) => Place(typeof(T), ic, cell);
 
-        static (BaseAlgorithm alg, Capture ic) Place(Type t, BaseIC ic = null, BaseCell cell = null)
-        {
-            SigmaMessageBox.SuppressDialogs = true;
-            var doc = new Document(Path.Combine(Path.GetTempPath(), "a2-" + Guid.NewGuid().ToString("N"), "Demo.dsp"));
-            ic = ic ?? new SharcDSP();
-            ic.Name = "IC1";
-            ic._doc = doc;
-            doc.Add(ic);
-            var capture = new Capture();
-            ic.Driver = capture;
-            cell = cell ?? new Cell();
-            cell.Text = t.Name;
-            doc.Add(cell);
-            BaseAlgorithm alg = cell.AddAlgorithm(t, ic.Name);
-            alg.Text = t.Name;
-            return (alg, capture);
-        }
+        static (BaseAlgorithm alg, Capture ic) Place(Type t, BaseIC ic = null, BaseCell cell = null) =>
+            AlgorithmHost.Place(t, cell ?? new Cell(), ic);
 
         // |H| in dB on the first output pin for a flat input at Freqs (48 kHz)
         static double[] Response(BaseAlgorithm alg)

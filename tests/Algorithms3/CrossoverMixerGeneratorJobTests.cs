@@ -27,41 +27,9 @@ namespace SharcTests.Algorithms3
         {
         }
 
-        class Capture : HWDriver
-        {
-            public readonly List<Package> Written = new List<Package>();
-            public override bool Write(Package pack) { Written.Add(pack); return true; }
-            public override PackageReturn Read(Package pack) => null;
-        }
+        static (BaseAlgorithm alg, Capture ic) Place(Type t) => AlgorithmHost.Place(t, new Cell());
 
-        static (BaseAlgorithm alg, Capture ic) Place(Type t)
-        {
-            SigmaMessageBox.SuppressDialogs = true;
-            var doc = new Document(Path.Combine(Path.GetTempPath(), "a3-" + Guid.NewGuid().ToString("N"), "Demo.dsp"));
-            var ic = new SharcDSP { Name = "IC1" };
-            ic._doc = doc;
-            doc.Add(ic);
-            var capture = new Capture();
-            ic.Driver = capture;
-            var cell = new Cell { Text = t.Name };
-            doc.Add(cell);
-            BaseAlgorithm alg = cell.AddAlgorithm(t, ic.Name);
-            alg.Text = t.Name;
-            return (alg, capture);
-        }
-
-        static string[] CodeOf(BaseAlgorithm alg)
-        {
-            DspSystem.DesignMode = 0;                   // the host takes the code outside design mode
-            try
-            {
-                return alg.Code.Cast<object>().Select(l => ((string)l).Trim()).ToArray();
-            }
-            finally
-            {
-                DspSystem.DesignMode = 1;
-            }
-        }
+        static string[] CodeOf(BaseAlgorithm alg) => AlgorithmHost.CodeOf(alg);
 
         static void Receive(BaseAlgorithm alg, string method, params double[] values) =>
             alg.GetType().GetMethod(method).Invoke(alg, new object[] { values });

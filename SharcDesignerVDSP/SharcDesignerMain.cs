@@ -1697,17 +1697,7 @@ namespace SharcDesignerVDSP
 				{
 					// A project that fails to load leaves a new, empty one, as NewProject makes.
 					textReader.Close();
-					currentdir = string.Empty;
-					dlbCtrl1.ClearAll();
-					paramCtl1.ClearAll();
-					cellBuilderDlg1.ClearAll();
-					AddTabForNewHost("Design", null);
-					foreach(UltraTab tab in designerTab.VisibleTabs)
-					{
-						designerTab.Controls.Remove(tab.TabPage);
-						break;
-					}
-					this.Text = "Analog IfX";
+					ClearAllWindowsAndSettings();
 					if(dispmsg)
 						SigmaMessageBox.Show(Path.GetFileName(filename) + "  could not be loaded: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
@@ -1784,6 +1774,15 @@ namespace SharcDesignerVDSP
 				}
 			}
 			
+			ClearAllWindowsAndSettings();
+			saved = true;
+		}
+
+		/// <summary>
+		/// Leaves a new, empty project: no path, cleared panels and one new design tab.
+		/// </summary>
+		private void ClearAllWindowsAndSettings()
+		{
 			// An empty path makes the next Save go through SaveAs.
 			currentdir = string.Empty;
 
@@ -1804,7 +1803,6 @@ namespace SharcDesignerVDSP
 			}
 
 			this.Text = "Analog IfX";
-			saved = true;
 		}
 
 		/// <summary>

@@ -155,6 +155,9 @@ namespace SharcPubLib
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
+                // The assembler's listing on standard output is read off and dropped as it comes,
+                // so a full pipe cannot stall the assembler.
+                process.BeginOutputReadLine();
                 // Blocks until the assembler exits. The message below takes the first and third
                 // error lines and discards the second.
                 process.WaitForExit();

@@ -102,6 +102,24 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(ic.Programdata.values.Length, ic.Programdata.values.Length / 6 * 6);
         }
 
+        [Fact]
+        public void An_assembler_that_writes_much_to_its_standard_output_still_compiles()
+        {
+            var (doc, ic) = Design();
+            BaseAlgorithm alg = Place(doc, ic, typeof(FeedBkAlgo), "Feedback1");
+            // an assembler that lists 200 kB before it assembles: more than a pipe holds
+            string tools = Path.Combine(Path.GetDirectoryName(doc.FileName), "tools");
+            Directory.CreateDirectory(tools);
+            File.WriteAllText(Path.Combine(tools, "easm21k"), "#!/bin/sh\nyes listing | head -c 200000\nexec mono \"" + doc.SHARCToolPath + "easm21k.exe\" \"$@\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(tools, "easm21k") + "\"").WaitForExit();
+            doc.SHARCToolPath = tools + Path.DirectorySeparatorChar;
+
+            var compile = System.Threading.Tasks.Task.Run(() => Compile(ic, alg));
+            Assert.True(compile.Wait(TimeSpan.FromMinutes(1)));
+            Assert.False(compile.Result);
+            Assert.True(ic.Programdata.values.Length > 6);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

@@ -285,6 +285,11 @@ namespace SharcPubLib
 				{
 				    UpdateControl(controlarr[i], new EventArgs());
 					((BSIPCtrl)(controlarr[i])).SelectedItem = ((BSIPCtrl)(controlarr[i])).SelectedItem;
+					// Once the first algorithm is in, a ticked channel holds this cell's own claim;
+					// it is released so the used test in t_CheckedChanged meets only another
+					// cell's, and the tick claims it again.
+					if (AlgStack.Count > 1 && ((BSIPCtrl)(controlarr[i])).Checked)
+						((AlgStack[0] as BaseAlgorithm).Dsp as IDSPSharcIC).InputsTicked()[i].used = false;
 
 				 t_CheckedChanged(((BSIPCtrl)(controlarr[i])),  new EventArgs());
 				}
@@ -301,6 +306,9 @@ namespace SharcPubLib
 			{
 				for(int i=0; i<(AlgStack[0] as BaseAlgorithm).RepCount; i++)
 				{
+					// A ticked channel holds this cell's own claim, released as in AddAlgorithm.
+					if (((BSIPCtrl)(controlarr[i])).Checked)
+						((AlgStack[0] as BaseAlgorithm).Dsp as IDSPSharcIC).InputsTicked()[i].used = false;
 					t_CheckedChanged(((BSIPCtrl)(controlarr[i])),  new EventArgs());
 				}
 			}

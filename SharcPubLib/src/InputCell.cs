@@ -190,6 +190,11 @@ namespace SharcPubLib
             {
                 for (int i = 0; i < (base.AlgStack[0] as BaseAlgorithm).RepCount; i++)
                 {
+                    // Once the first algorithm is in, a checked box holds this cell's own claim;
+                    // it is released so the used test in t_CheckedChanged meets only another
+                    // cell's, and the box claims it again.
+                    if (base.AlgStack.Count > 1 && ((InputCtrl)controlarr[i]).Checked)
+                        ((base.AlgStack[0] as BaseAlgorithm).Dsp as IDSPSharcIC).InputsTicked()[i].used = false;
                     this.t_CheckedChanged(controlarr[i] as InputCtrl, new EventArgs());
                 }
                 return algorithm;
@@ -277,6 +282,9 @@ namespace SharcPubLib
             {
                 for (int i = 0; i < (base.AlgStack[0] as BaseAlgorithm).RepCount; i++)
                 {
+                    // A checked box holds this cell's own claim, released as in AddAlgorithm.
+                    if (((InputCtrl)controlarr[i]).Checked)
+                        ((base.AlgStack[0] as BaseAlgorithm).Dsp as IDSPSharcIC).InputsTicked()[i].used = false;
                     this.t_CheckedChanged(controlarr[i] as InputCtrl, new EventArgs());
                 }
             }

@@ -340,6 +340,30 @@ namespace SharcTests.SharcPubLib
             ((WeldeLin.InputCtrl)cell.controlarr[0]).Checked = false;
             Assert.False(pins[0].Active);
             Assert.False(((IDSPSharcIC)ic).InputsTicked()[0].used);
+
+            // stacking another algorithm runs the boxes again: the ticked channel keeps its input
+            cell.AddAlgorithm(typeof(AudioInputAlgorithm), ic.Name);
+            Assert.True(((WeldeLin.InputCtrl)cell.controlarr[1]).Checked);
+            Assert.True(pins[1].Active);
+            Assert.True(((IDSPSharcIC)ic).InputsTicked()[1].used);
+            Assert.False(((IDSPSharcIC)ic).InputsTicked()[0].used);
+        }
+
+        [Fact]
+        public void Signal_input_cell_keeps_its_ticked_inputs_when_another_algorithm_is_stacked()
+        {
+            var (doc, ic) = Design();
+            var cell = new GenIPCell { Text = "In1" };
+            doc.Add(cell);
+            cell.AddAlgorithm(typeof(StBSInput), ic.Name);
+            var box = (global::SharcPubLib.Control.BSIPCtrl)cell.controlarr[0];
+            Assert.True(box.Checked);
+            Assert.True(((IDSPSharcIC)ic).InputsTicked()[0].used);
+
+            cell.AddAlgorithm(typeof(StBSInput), ic.Name);
+            Assert.True(box.Checked);
+            Assert.True(((BasePin)cell.AlgStack[0].Pins[0]).Active);
+            Assert.True(((IDSPSharcIC)ic).InputsTicked()[0].used);
         }
 
         [Fact]

@@ -414,8 +414,10 @@ namespace SharcPubLib
                             } break;
                         default:
                             {
+                                // A read-back takes three words where the array counted one.
+                                Array.Resize(ref packets, packets.Length + 2);
                                 packets[nIndexNextWrite++] = SPIProtocolUSBiSh.get_READBACK_VALUE();
-                                packets[nIndexNextWrite++] = (uint)packs[i].data;
+                                packets[nIndexNextWrite++] = Convert.ToUInt32(packs[i].data);
                                 packets[nIndexNextWrite++] = packs[i].address;
                             } break;
                     }

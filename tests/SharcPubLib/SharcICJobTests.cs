@@ -257,6 +257,18 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void A_batch_read_back_of_memory_sends_its_request_words()
+        {
+            var (doc, ic) = Design();
+            USBiBoard board = Connect(ic);
+            var pack = new Package(ic, ic, "Memory") { FriendlyName = "BF-Read", data = 0x30000004, address = 0x40 };
+
+            Assert.True(ic.Driver.Write(new[] { pack }));
+            uint[] words = board.Frames.Last().words;
+            Assert.Equal(new uint[] { USBiBoard.READBACK_VALUE, 0x30000004, 0x40 }, words.Skip(4).Take(3));
+        }
+
+        [Fact]
         public void Spi_frames_checksum_to_zero_both_ways_and_a_corrupt_reply_is_refused()
         {
             var pack = new Package(null, null, 0, 8) { values = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, address = 0x40 };

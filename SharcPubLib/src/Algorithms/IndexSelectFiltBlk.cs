@@ -501,7 +501,7 @@ namespace SharcPubLib
 					if (RepCount == 1)
 					{
 
-						bwarr.Add(".var PM_filter = _BQ" + NumFilters + "_c;");
+						bwarr.Add(".var PM_filter = _" + Text + "_PM_BQ" + NumFilters + "_c;");
 						bwarr.Add(".var PM_scratch[" + (2 * BlockSize) + "]; /* tempory scratch pad memory */");
 						bwarr.Add(".var PM_BQ" + NumFilters + "_x=PM_scratch;");
 						bwarr.Add(".var PM_BQ" + NumFilters + "_z=PM_scratch+" + BlockSize + ";");
@@ -519,7 +519,7 @@ namespace SharcPubLib
 
 					// Path for two or more repetitions, where several stages are chained through
 					// PM buffers.
-					bwarr.Add(".var PM_filter = _" + Text + "_PM_BQ1_c;");
+					bwarr.Add(".var PM_filter = _" + Text + "_PM_BQ" + NumFilters + "_c;");
 					bwarr.Add(".var PM_scratch[" + (RepCount * 2 + 1) + "]; /* tempory scratch pad memory */");
 					bwarr.Add("  .var PM_x=PM_scratch;");
 					// Declares pairs for repetitions 2 onward, e.g. RepCount 3 gives PM_y3, PM_y4,

@@ -257,9 +257,9 @@ namespace SharcPubLib
                     arr.Add("af1 = dm(i8, m1);");
                     arr.Add("mrf = mrf + mx0 * my0, my1 = dm(i4, m0), my0 = mr0;");
                     arr.Add("dm(i4, m3) = ar, ar = dm(i2, m2);");
-                    arr.Add(Text + "_MAIN_LOOP: NOP;");
-                    arr.Add("af = pass ar, ar = dm(i8, m1);");
                     arr.Add(Text + "_LOOP: NOP;");
+                    arr.Add("af = pass ar, ar = dm(i8, m1);");
+                    arr.Add(Text + "_MAIN_LOOP: NOP;");
                     arr.Add("ar = dm(i4, m2);");
                     arr.Add("sstat = dm(i8, m1);");
                     arr.Add("mf = dm(i8, m1);");

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
@@ -184,6 +185,12 @@ namespace SharcTests.SharcPubLib
             double w = 2 * Math.PI * 1000 / 48000;
             Assert.Equal(Math.Cos(7 * w), h.Re[0], 9);
             Assert.Equal(-Math.Sin(7 * w), h.Im[0], 9);
+
+            // the registers point at the buffers the code declares and the pins the IC defines
+            string[] code = delay.Code.Cast<string>().ToArray();
+            var names = code.Select(l => Regex.Match(l, @"^\.VAR/RAM\s+(\w+)")).Where(m => m.Success).Select(m => m.Groups[1].Value)
+                .Concat(delay.Pins.Cast<BasePin>().Select(p => p.Name)).ToArray();
+            Assert.All(code.Select(l => Regex.Match(l, @"\^(\w+)")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, names));
         }
     
         [Fact]

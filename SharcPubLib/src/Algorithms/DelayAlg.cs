@@ -206,15 +206,15 @@ namespace SharcPubLib
                         }
                     }
                     //now we point the i registers to the buffers that will be loaded with new data each cycle
-                    codearr.Add("          	M11 = ^LatitudeDelay - 1;");
-                    // Like the M11 line before it, these register lines use the fixed names
-                    // LatitudeDelay, VolumeDelay and AudioIn, independent of the pin names
-                    // declared above.
-                    codearr.Add("			M10 = ^LatitudeDelay;");
-                    codearr.Add("			I8 = ^VolumeDelay - 1;");
-                    codearr.Add("			I7 = ^VolumeDelay;");
-                    codearr.Add("			I1 = ^AudioIn + 1;");
-                    codearr.Add("			M8 = ^AudioIn;");
+                    codearr.Add("          	M11 = ^" + ((BasePin)Pins[0]).Name + "Delay - 1;");
+                    // M11, M10 and I1, M8 take the first input's buffer and pin, I8 and I7 the
+                    // last input's buffer (pins go input, output per repetition, as in
+                    // CalculateTF), so they name what is declared above.
+                    codearr.Add("			M10 = ^" + ((BasePin)Pins[0]).Name + "Delay;");
+                    codearr.Add("			I8 = ^" + ((BasePin)Pins[PinCount - 2]).Name + "Delay - 1;");
+                    codearr.Add("			I7 = ^" + ((BasePin)Pins[PinCount - 2]).Name + "Delay;");
+                    codearr.Add("			I1 = ^" + ((BasePin)Pins[0]).Name + " + 1;");
+                    codearr.Add("			M8 = ^" + ((BasePin)Pins[0]).Name + ";");
                 }
                 return codearr;
             }

@@ -120,6 +120,13 @@ namespace SharcTests.Algorithms3
             Assert.All(CodeOf(square).Select(l => Regex.Match(l, @"^extern \w+ (\w+);")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, names));
         }
 
+        [Fact]
+        public void Timer_code_names_its_variables_after_the_block_so_two_timers_can_share_a_design()
+        {
+            var (timer, _) = Place(typeof(TimerAlgo));
+            Assert.All(CodeOf(timer).Where(l => l.StartsWith(".VAR ")), l => Assert.Contains(timer.Text, l));
+        }
+
         [Theory]
         [InlineData(typeof(SigMixBlkAlg))]
         [InlineData(typeof(SigSubBlkAlg))]

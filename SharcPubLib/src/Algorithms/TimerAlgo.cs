@@ -84,8 +84,8 @@ namespace SharcPubLib
             {
                 ArrayList code = new ArrayList();
                 
-                // Marks the first input pin, which emits a bare .VAR Input; plus an Input-prefixed
-                // copy of its name. Each later input emits its own .VAR and the whole closing
+                // Marks the first input pin, which emits .VAR Input plus the block's Text and an
+                // Input-prefixed copy of its pin name. Each later input emits its own .VAR and the whole closing
                 // block, so a block with three inputs would repeat the tail twice.
                 bool found = true;
 
@@ -95,7 +95,7 @@ namespace SharcPubLib
                     {
                         if (found)
                         {
-                            code.Add(".VAR Input;");
+                            code.Add(".VAR Input" + Text + ";");
                         code.Add(".VAR Input" + ((BasePin)Pins[i]).Name + ";");
                         found = false;
                         }
@@ -108,10 +108,10 @@ namespace SharcPubLib
 
                             code.Add(".SEGMENT/PM seg_pmco;");
 
-                            // These names are fixed text with no Text prefix, so every timer block
-                            // emits the same names.
-                            code.Add(".VAR TimerPin;");
-                            code.Add(".VAR OutputPin;");
+                            // These names carry the block's Text, so two timer blocks in one
+                            // design declare distinct symbols.
+                            code.Add(".VAR " + Text + "_TimerPin;");
+                            code.Add(".VAR " + Text + "_OutputPin;");
                             code.Add(".ENDSEG;");
                         }
                     }

@@ -194,6 +194,17 @@ namespace SharcTests.Algorithms2
             Assert.Equal((tc, 1), (Value(max46Ic, 0), max46Ic.Written.Count));
         }
 
+        [Theory]
+        [InlineData(typeof(RMSMaximumAlg))]
+        [InlineData(typeof(RMSOutAlg))]
+        public void Rms_hold_code_imports_the_time_constant_its_hold_code_declares(Type t)
+        {
+            var (alg, _) = Place(t);
+            string[] code = AlgorithmHost.CodeOf(alg);
+            Assert.Contains(".extern " + alg.Text + "_tcval", code);
+            Assert.Contains(".import " + alg.Text + "_tcval", code);
+        }
+
         [Fact]
         public void Gains_behind_hidden_guards_write_and_show_their_values()
         {

@@ -188,7 +188,7 @@ namespace SharcPubLib
                         arr.Add(".import " + Text + "_rmsc");
                         arr.Add(".import " + Text + "_logcoeffs");
 
-                        arr.Add(".import " + Text + "_tcvalf");
+                        arr.Add(".import " + Text + "_tcval");
                         arr.Add(".import " + Text + "_tc_flag");
                         arr.Add(".import " + Text + "_oflg");
                         arr.Add(".import " + Text + "_tctmp");

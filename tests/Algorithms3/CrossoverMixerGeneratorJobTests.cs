@@ -127,6 +127,15 @@ namespace SharcTests.Algorithms3
             Assert.All(CodeOf(timer).Where(l => l.StartsWith(".VAR ")), l => Assert.Contains(timer.Text, l));
         }
 
+        [Fact]
+        public void Demux_block_passes_on_values_it_has_no_record_for()
+        {
+            var (demux, ic) = Place(typeof(DeMuxMonoSlewSwitchBlk));     // one record reserved on placing
+            demux.ReceiveData(new ArrayList { 0.5 }, 0);
+            Assert.Single(ic.Written);
+            Assert.Throws<ArgumentOutOfRangeException>(() => demux.ReceiveData(new ArrayList { 0.5, 1.0 }, 0));
+        }
+
         [Theory]
         [InlineData(typeof(SigMixBlkAlg))]
         [InlineData(typeof(SigSubBlkAlg))]

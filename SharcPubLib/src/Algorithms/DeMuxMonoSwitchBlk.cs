@@ -271,9 +271,9 @@ namespace SharcPubLib
 		/// <param name="dataarr">FLP double array list</param>
 		public override void ReceiveData(ArrayList dataarr, int repcount)
 		{
-			// Any exception is swallowed and the method just returns, which also skips
-			// CalculateTF. This covers fewer reserved records than values, an element that is not
-			// a boxed double, and a failing Dsp.Write.
+			// Any exception is passed on to the caller, and CalculateTF is skipped. This covers
+			// fewer reserved records than values, an element that is not a boxed double, and a
+			// failing Dsp.Write.
 			try
 			{
 				InitializePack(dataarr.Count);
@@ -298,7 +298,7 @@ namespace SharcPubLib
 			}
 			catch
 			{
-				return;
+				throw;
 			}
 		}
 		/// <summary>

@@ -136,6 +136,17 @@ namespace SharcTests.Algorithms3
             Assert.Throws<ArgumentOutOfRangeException>(() => demux.ReceiveData(new ArrayList { 0.5, 1.0 }, 0));
         }
 
+        [Fact]
+        public void Beep_on_word_is_off_when_muted_and_on_otherwise()
+        {
+            var (beep, ic) = Place(typeof(BeepGen));
+            double OnWord() => ((FixInt32Package)ic.Written.Last(p => p.address == 2)).DoubleValue;
+            beep.ReceiveData(new ArrayList { 1000.0, "MUTE" }, 0);
+            Assert.Equal(0, OnWord());
+            beep.ReceiveData(new ArrayList { 1000.0, "ON" }, 0);
+            Assert.Equal(1, OnWord());
+        }
+
         [Theory]
         [InlineData(typeof(SigMixBlkAlg))]
         [InlineData(typeof(SigSubBlkAlg))]

@@ -250,16 +250,16 @@ namespace SharcPubLib
                     packarr[1].mode = 1;
                     packarr[1].address = 1;
 
-                    // Only the exact string "MUTE" sets the value to 1.0, and anything else,
-                    // including null, gives 0.0. A non-string entry throws on the cast and is
+                    // Only the exact string "MUTE" sets the value to 0.0, and anything else,
+                    // including null, gives 1.0. A non-string entry throws on the cast and is
                     // rethrown by the catch.
                     if ((string)rarr[1] == "MUTE")
                     {
-                        ison = 1.0;
+                        ison = 0.0;
                     }
                     else
                     {
-                        ison = 0.0;
+                        ison = 1.0;
                     }
                     packarr[2].DoubleValue = ison;
                     packarr[2].mode = 1;

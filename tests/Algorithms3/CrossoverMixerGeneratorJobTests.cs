@@ -118,6 +118,15 @@ namespace SharcTests.Algorithms3
             square.ReceiveData(new ArrayList { 0.0, 0.1, 0.5 }, 0);
             var names = squareIc.Written.Select(p => p.FriendlyName).ToList();
             Assert.All(CodeOf(square).Select(l => Regex.Match(l, @"^extern \w+ (\w+);")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, names));
+
+            foreach (Type t in new[] { typeof(SawtoothGen), typeof(ToneGen) })
+            {
+                string[] wave = CodeOf(Place(t).alg);
+                var externs = wave.Select(l => Regex.Match(l, @"^extern \w+ (\w+);")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+                var factors = wave.SelectMany(l => Regex.Matches(l, @"(\w+) \* forward").Cast<Match>()).Select(m => m.Groups[1].Value).ToList();
+                Assert.Equal(2, factors.Count);                                  // the rotation's cos and sin
+                Assert.All(factors, f => Assert.Contains(f, externs));
+            }
         }
 
         [Fact]

@@ -157,7 +157,7 @@ namespace SharcPubLib
                 arr.Add("\tfloat1 xre = alpha;"); 
                 arr.Add("\tfloat1 xim = 0.0;");
 
-                arr.Add("\tforward = (forward > Ampmax) ? forward - forward - 1 : forward +  wcos * forward - wsin * forward;"); 
+                arr.Add("\tforward = (forward > Ampmax) ? forward - forward - 1 : forward +  wcosalpha * forward - wsinalpha * forward;"); 
                 arr.Add("     out = rcircget(DelayBuf);");
                 arr.Add("	rcircput((fract)signal, DelayBuf);");
                 arr.Add("	*signalOut = out;");

@@ -139,7 +139,7 @@ namespace SharcPubLib
                arr.Add("extern int Ampl");
 
                 arr.Add("\tfloat1 xre = alpha;");
-                arr.Add("\tforward = (forward > Ampmax) ? forward - forward - 1 : forward +  wcos * forward - wsin * forward;");
+                arr.Add("\tforward = (forward > Ampmax) ? forward - forward - 1 : forward +  wcosalpha * forward - wsinalpha * forward;");
                 arr.Add("\tfloat1 xim = 0.0;");
 
                 arr.Add("\tsignalOut = forward * Ampl;"); 

@@ -129,11 +129,14 @@ namespace SharcTests.Algorithms3
             }
         }
 
-        [Fact]
-        public void Timer_code_names_its_variables_after_the_block_so_two_timers_can_share_a_design()
+        [Theory]
+        [InlineData(typeof(TimerAlgo))]
+        [InlineData(typeof(StopWatchIntResetAlg))]
+        [InlineData(typeof(StopWatchExtResetAlg))]
+        public void Timer_code_names_its_variables_after_the_block_so_two_timers_can_share_a_design(Type t)
         {
-            var (timer, _) = Place(typeof(TimerAlgo));
-            Assert.All(CodeOf(timer).Where(l => l.StartsWith(".VAR ")), l => Assert.Contains(timer.Text, l));
+            var (timer, _) = Place(t);
+            Assert.All(CodeOf(timer).Where(l => l.StartsWith(".VAR ")), l => Assert.Contains(timer.Text, l.Split('=')[0]));
         }
 
         [Fact]

@@ -127,10 +127,10 @@ namespace SharcPubLib
 
                             code.Add(".SEGMENT/PM seg_pmco;");
 
-                            code.Add(".VAR StopPin=StopWatchIntResetCnt;");
-                            code.Add(".VAR StartPin=StopWatchIntReset;");
-                            code.Add(".VAR ResetPin=StopWatchIntResetExt;");
-                            code.Add(".VAR OutputPin=StopWatch;");
+                            code.Add(".VAR " + Text + "_StopPin=StopWatchIntResetCnt;");
+                            code.Add(".VAR " + Text + "_StartPin=StopWatchIntReset;");
+                            code.Add(".VAR " + Text + "_ResetPin=StopWatchIntResetExt;");
+                            code.Add(".VAR " + Text + "_OutputPin=StopWatch;");
                             code.Add(".ENDSEG;");
                         }
                     }

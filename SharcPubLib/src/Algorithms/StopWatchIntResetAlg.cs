@@ -135,8 +135,8 @@ namespace SharcPubLib
 
                             code.Add(".SEGMENT/PM seg_pmco;");
 
-                            code.Add(".VAR InputPin=StopWatchExtResetIntCnt;");
-                            code.Add(".VAR OutputPin=StopWatch;");
+                            code.Add(".VAR " + Text + "_InputPin=StopWatchExtResetIntCnt;");
+                            code.Add(".VAR " + Text + "_OutputPin=StopWatch;");
                             code.Add(";");
                             code.Add(".ENDSEG;");
                         }

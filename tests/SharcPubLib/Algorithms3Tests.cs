@@ -191,6 +191,8 @@ namespace SharcTests.SharcPubLib
             var names = code.Select(l => Regex.Match(l, @"^\.VAR/RAM\s+(\w+)")).Where(m => m.Success).Select(m => m.Groups[1].Value)
                 .Concat(delay.Pins.Cast<BasePin>().Select(p => p.Name)).ToArray();
             Assert.All(code.Select(l => Regex.Match(l, @"\^(\w+)")).Where(m => m.Success), m => Assert.Contains(m.Groups[1].Value, names));
+            // each declared name carries the block's name, so two delays can share a design
+            Assert.All(names, n => Assert.StartsWith(delay.Text, n));
         }
     
         [Fact]

@@ -190,7 +190,7 @@ namespace SharcPubLib
                     //from this pin
                     bool first = true;
                     // Each input pin gets a buffer of MaxDelay+1 entries named after the pin, and
-                    // the MaxDelay variable is declared once, with the first input pin. For
+                    // the block's <Text>_MaxDelay variable is declared once, with the first input pin. For
                     // example, pin AudioIn with a maximum of 10 gives AudioInDelay[11].
                     for (int i = 0; i < PinCount; i++)
                     {
@@ -200,7 +200,7 @@ namespace SharcPubLib
                             codearr.Add(".VAR/RAM             " + ((BasePin)Pins[i]).Name + "Delay[" + (MaxDelay + 1) + "];"); // Add Prev Latitude Input buffer
                             if (first)
                             {
-                                codearr.Add(".VAR/RAM             MaxDelay = " + (MaxDelay + 1) + ";");
+                                codearr.Add(".VAR/RAM             " + Text + "_MaxDelay = " + (MaxDelay + 1) + ";");
                                 first = false;
                             }
                         }
@@ -405,10 +405,10 @@ namespace SharcPubLib
                     codearr.Add("			I1 = ^" + ((BasePin)Pins[0]).Name + " + 1;"); //+1 because of post hold
                     codearr.Add("          	M11 = ^" + ((BasePin)Pins[0]).Name + "Delay - 1;");
                     codearr.Add("			M8 = ^" + ((BasePin)Pins[0]).Name + ";");
-                    // The MaxDelay variable is declared only with more than one repetition, and
+                    // The block's <Text>_MaxDelay variable is declared only with more than one repetition, and
                     // only after the register lines.
                     if (RepCount > 1)
-						codearr.Add(".VAR/RAM             MaxDelay = " + (MaxDelay + 1) + ";");
+						codearr.Add(".VAR/RAM             " + Text + "_MaxDelay = " + (MaxDelay + 1) + ";");
                 }
                 return codearr;
             }

@@ -66,7 +66,7 @@ namespace SharcDesigner
 						IEnumerator enumer = comps.GetEnumerator();
 						enumer.MoveNext();
 						Control ctrl = enumer.Current as Control;
-						if(assignMgr.IsAssignableControlType(ctrl.GetType()))
+						if(ctrl != null && assignMgr.IsAssignableControlType(ctrl.GetType()))
 							titleItem.Enabled = true;
 					}
 				}

@@ -78,7 +78,7 @@ namespace SharcDesignerVDSP {
 						iter.MoveNext();
 						Control target =iter.Current as Control;
 
-						if(assignMgr.IsAssignableControlType(target.GetType())) {
+						if(target != null && assignMgr.IsAssignableControlType(target.GetType())) {
 							psuedoDefault.Enabled=true;
 						}
 					}

@@ -1199,7 +1199,8 @@ namespace SharcDesigner
         #region Get External Symbols
         /// <summary>
         /// Always starts a new list, so an old-layout load gets an empty one. Each exported symbol
-        /// foo becomes the entry "foo" wrapped in quotes and followed by a comma and a space.
+        /// foo, then each master exported one, becomes the entry "foo" wrapped in quotes and followed
+        /// by a comma and a space.
         /// </summary>
         private void GetListofExternalSymbols()
         {
@@ -1216,7 +1217,7 @@ namespace SharcDesigner
                 string strExpression = @"BuildSequence/Module[Name='" + _SelectedModule + @"']/ExportedSymbol/Symbol";
                 Symbols = ReadEntries(nav, strExpression);
                 strExpression = @"BuildSequence/Module[Name='" + _SelectedModule + @"']/MasterExportedSymbol/Symbol";
-                ReadEntries(nav, strExpression);
+                Symbols.AddRange(ReadEntries(nav, strExpression));
             }
             if (Symbols != null)
             {

@@ -35,6 +35,7 @@ namespace SharcTests.SharcDesigner
                 Assert.Equal(Math.Pow(10, 6.0 / 20), gain.DoubleValue, 9);
                 Assert.Equal(31, gain.FixInt.Size.Fraction);
                 Assert.Equal("2", info.stateMem);
+                Assert.Equal(new object[] { "\"_gain\", ", "\"_master\", " }, info.aExtSymbols.ToArray());
                 var assigned = info.algControlEvents.Find(e => e._rtControlName == "Gain");
                 Assert.Equal("numericUpDown1", assigned._controlName);
             }

@@ -42,6 +42,7 @@ namespace SharcTests.SharcDesigner
     <IPPin><DataType>32B</DataType><PinType>IP</PinType></IPPin>
     <IPPin><DataType>16B</DataType><PinType>OP</PinType></IPPin>
     <ExportedSymbol><Symbol>_gain</Symbol></ExportedSymbol>
+    <MasterExportedSymbol><Symbol>_master</Symbol></MasterExportedSymbol>
     <Parameter><Name>gain</Name><Num_Bytes>4</Num_Bytes><Format>1.31</Format></Parameter>
   </Module>
 </BuildSequence>");

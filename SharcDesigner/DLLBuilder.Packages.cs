@@ -330,8 +330,8 @@ namespace SharcDesigner
                             {
                                 for (int i = 0; i < rtControlAssignments.Count; i++)
                                 {
-                                    if (rtControlAssignments[i]._controlTypeName == "Group Box" ||
-                                        rtControlAssignments[i]._controlTypeName == "System Mixed Group Box")
+                                    if (rtControlAssignments[i]._controlTypeName != "Group Box" &&
+                                        rtControlAssignments[i]._controlTypeName != "System Mixed Group Box")
                                     {
                                         if (rtControlAssignments[i]._rtControlName == kvp.Key)
                                         {

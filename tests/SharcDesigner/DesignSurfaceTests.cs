@@ -1,12 +1,6 @@
-using System;
-using System.Collections;
-using System.ComponentModel;
 using System.ComponentModel.Design;
-using System.Drawing;
 using System.Drawing.Design;
-using System.Reflection;
 using System.Windows.Forms;
-using System.Windows.Forms.Design;
 using Analog.Logging;
 using global::SharcDesigner;
 using Xunit;
@@ -52,46 +46,7 @@ namespace SharcTests.SharcDesigner
             var main = new SharcDesignerMain();
             main.Show();
             IDesignerHost host = DesignerProject.Field<DesignSurfaceExt>(main, "surface").GetIDesignerHost();
-            IComponent timer = host.CreateComponent(typeof(Timer));
-            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
-            try
-            {
-                selection.SetSelectedComponents(new[] { timer });
-            }
-            catch (InvalidCastException)
-            {
-                // Mono's System.Design tells its control selection of the change and fails on a
-                // non-control; the selection itself is already set.
-            }
-            Point at = ((Control)host.RootComponent).PointToScreen(new Point(5, 5));
-            bool shown = false;
-
-            // The menu runs its own loop until it closes: a tick inside that loop finds it open and closes it.
-            var loop = new Form();
-            loop.Shown += (s, e) =>
-            {
-                var close = new Timer { Interval = 300 };
-                close.Tick += (s2, e2) =>
-                {
-                    close.Stop();
-                    Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
-                    var windows = (IDictionary)hwnd.GetField("windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                    foreach (DictionaryEntry w in new Hashtable(windows))
-                    {
-                        Control popup = Control.FromHandle((IntPtr)w.Key);
-                        if (popup != null && popup.GetType().Name == "PopUpWindow" && popup.Visible)
-                        {
-                            shown = true;
-                            popup.Hide();
-                        }
-                    }
-                };
-                close.Start();
-                ((IMenuCommandService)host.GetService(typeof(IMenuCommandService))).ShowContextMenu(MenuCommands.SelectionMenu, at.X, at.Y);
-                close.Stop();
-                loop.Close();
-            };
-            Application.Run(loop);
+            bool shown = DesignerProject.MenuShowsWithATrayComponentSelected(host);
             main.Hide();
 
             Assert.True(shown);

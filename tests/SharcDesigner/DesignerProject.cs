@@ -1,7 +1,15 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Xunit;
 using SharcToolchain;
 
 namespace SharcTests.SharcDesigner
@@ -130,6 +138,56 @@ namespace SharcTests.SharcDesigner
         public static object Call(object owner, string name, params object[] args)
         {
             return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// Selects a tray component (a Timer, not a control) on a designer's surface and asks the
+        /// surface for its menu at a point on the panel; true when the menu's popup was open.
+        /// </summary>
+        public static bool MenuShowsWithATrayComponentSelected(IDesignerHost host)
+        {
+            IComponent timer = host.CreateComponent(typeof(Timer));
+            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+            try
+            {
+                selection.SetSelectedComponents(new[] { timer });
+            }
+            catch (InvalidCastException)
+            {
+                // Mono's System.Design tells its control selection of the change and fails on a
+                // non-control; the selection itself is already set.
+            }
+            Assert.Same(timer, Assert.Single(selection.GetSelectedComponents().Cast<object>()));
+            Point at = ((Control)host.RootComponent).PointToScreen(new Point(5, 5));
+            bool shown = false;
+
+            // The menu runs its own loop until it closes: a tick inside that loop finds it open and closes it.
+            var loop = new Form();
+            loop.Shown += (s, e) =>
+            {
+                var close = new Timer { Interval = 300 };
+                close.Tick += (s2, e2) =>
+                {
+                    close.Stop();
+                    Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+                    var windows = (IDictionary)hwnd.GetField("windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                    foreach (DictionaryEntry w in new Hashtable(windows))
+                    {
+                        Control popup = Control.FromHandle((IntPtr)w.Key);
+                        if (popup != null && popup.GetType().Name == "PopUpWindow" && popup.Visible)
+                        {
+                            shown = true;
+                            popup.Hide();
+                        }
+                    }
+                };
+                close.Start();
+                ((IMenuCommandService)host.GetService(typeof(IMenuCommandService))).ShowContextMenu(MenuCommands.SelectionMenu, at.X, at.Y);
+                close.Stop();
+                loop.Close();
+            };
+            Application.Run(loop);
+            return shown;
         }
     }
 }

@@ -7,11 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using System.ComponentModel;
 using System.ComponentModel.Design;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Windows.Forms.Design;
 using Analog.BaseLib.IC;
 using SharcPubLib;
 using vdsp::SharcDesigner;
@@ -184,47 +180,7 @@ namespace SharcTests.SharcDesignerVDSP
             var surface = (vdsp::SharcDesignerVDSP.DesignSurfaceExt)typeof(SharcDesignerMain)
                 .GetField("surface", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
             IDesignerHost host = surface.GetIDesignerHost();
-            IComponent timer = host.CreateComponent(typeof(System.Windows.Forms.Timer));
-            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
-            try
-            {
-                selection.SetSelectedComponents(new[] { timer });
-            }
-            catch (InvalidCastException)
-            {
-                // Mono's System.Design tells its control selection of the change and fails on a
-                // non-control; the selection itself is already set.
-            }
-            Assert.Same(timer, Assert.Single(selection.GetSelectedComponents().Cast<object>()));
-            Point at = ((Control)host.RootComponent).PointToScreen(new Point(5, 5));
-            bool shown = false;
-
-            // The menu runs its own loop until it closes: a tick inside that loop finds it open and closes it.
-            Form loop = new Form();
-            loop.Shown += (s, e) =>
-            {
-                var close = new System.Windows.Forms.Timer { Interval = 300 };
-                close.Tick += (s2, e2) =>
-                {
-                    close.Stop();
-                    Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
-                    var windows = (IDictionary)hwnd.GetField("windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                    foreach (DictionaryEntry w in new Hashtable(windows))
-                    {
-                        Control popup = Control.FromHandle((IntPtr)w.Key);
-                        if (popup != null && popup.GetType().Name == "PopUpWindow" && popup.Visible)
-                        {
-                            shown = true;
-                            popup.Hide();
-                        }
-                    }
-                };
-                close.Start();
-                ((IMenuCommandService)host.GetService(typeof(IMenuCommandService))).ShowContextMenu(MenuCommands.SelectionMenu, at.X, at.Y);
-                close.Stop();
-                loop.Close();
-            };
-            Application.Run(loop);
+            bool shown = SharcTests.SharcDesigner.DesignerProject.MenuShowsWithATrayComponentSelected(host);
             window.Hide();
 
             Assert.True(shown);

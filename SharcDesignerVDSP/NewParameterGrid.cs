@@ -855,8 +855,8 @@ using System.Drawing;
 
 		/// <summary>
 		/// Adds a row and subscribes to its events. Parameter rows get verify, rename and grouping
-		/// handlers; multi-parameter rows get a table-rename handler; any other row is cast as a
-		/// table row.
+		/// handlers; memory-size rows get re-verification; multi-parameter rows get a table-rename
+		/// handler; any other row is cast as a table row.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public override int Add(MyDataGridItem value)
 		{
@@ -866,6 +866,8 @@ using System.Drawing;
 			((NewParameterGridItem)value).VerifyRequested += new EventHandler(NewParameterGrid_VerifyRequested);
 			((NewParameterGridItem)value).NameChanged +=new NameChangeHandler(NewParameterGrid_NameChanged);
 			((NewParameterGridItem)value).GroupingChanged += new EventHandler(NewParameterGrid_GroupingChanged);
+			} else if (value is NewMemSizeGridItem) {
+				((NewMemSizeGridItem)value).VerifyRequested += new EventHandler(NewMemSizeGrid_VerifyRequested);
 			} else if (value is NewMultiParameterGridItem) {
 					((NewMultiParameterGridItem)value).NameChanged +=new NameChangeHandler(NewMultiParameterGrid_NameChanged);
 			} else {
@@ -938,8 +940,7 @@ using System.Drawing;
 		}
 
 		/// <summary>
-		/// Inserts a row and subscribes like Add, but also wires memory-size rows to
-		/// re-verification.
+		/// Inserts a row and subscribes like Add.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public override void Insert(MyDataGridItem value, int index)
 		{

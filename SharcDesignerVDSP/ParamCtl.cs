@@ -212,8 +212,6 @@ namespace SharcDesignerVDSP
             for (int i = 0; i < memsizeinfo.Count && i < MemSizeLabels.Length; i++)
             {
                 string size = ((ParamInfo)memsizeinfo[i]).Formula.Split('/', ' ')[0];
-                // Add hands every row that is neither a parameter nor a multi-parameter row to the
-                // table handlers, so memory size rows go in through Insert.
                 paramGrid.Insert(new NewMemSizeGridItem(paramGrid, MemSizeLabels[i], size), paramGrid.Items.Count);
             }
             UpdateVariables();

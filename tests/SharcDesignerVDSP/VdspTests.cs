@@ -146,6 +146,12 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(1u, packs[1].address);
             Assert.Equal(new List<string> { "gain" }, pane.GetVariableDependencies()["vol"]);
             Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
+
+            // The grid also takes a memory size row through Add.
+            NewParameterGrid grid = new NewParameterGrid();
+            grid.SetVariables(new ArrayList { "vol" }, new ArrayList());
+            grid.Add(new NewMemSizeGridItem(grid, "Scratch DM Memory", "vol*8"));
+            Assert.True(grid.VerifyAll());
         }
 
         /// <summary>An assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>

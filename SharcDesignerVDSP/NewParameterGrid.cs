@@ -526,11 +526,12 @@ using System.Drawing;
 							linenum.Add(7 + ss.Split('\n').Length);
 						}
 					}
-					// Multi-parameter rows add a fixed placeholder method.
+					// Multi-parameter rows add a placeholder method, numbered like the other rows.
 					if (item is NewMultiParameterGridItem)
 					{
-						code += @"namespace testnamespace {
-				public class testclass {
+						current = Items.IndexOf(item);
+						code += @"namespace testnamespace" + current.ToString() + @" {
+				public class testclass" + current.ToString() + @" {
 				public double testequation(double[] i){return 0;}}}
 ";
 						linenum.Add(1);
@@ -736,8 +737,9 @@ using System.Drawing;
 				}
 				if (item is NewMultiParameterGridItem)
 				{
-					code += @"namespace testnamespace {
-				public class testclass {
+					current = Items.IndexOf(item);
+					code += @"namespace testnamespace" + current.ToString() + @" {
+				public class testclass" + current.ToString() + @" {
 				public double testequation(double[] i){return 0;}}}
 ";
 					linenum.Add(1);

@@ -147,10 +147,12 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(new List<string> { "gain" }, pane.GetVariableDependencies()["vol"]);
             Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
 
-            // The grid also takes a memory size row through Add.
+            // The grid also takes a memory size row through Add, and checks it beside two table rows.
             NewParameterGrid grid = new NewParameterGrid();
             grid.SetVariables(new ArrayList { "vol" }, new ArrayList());
             grid.Add(new NewMemSizeGridItem(grid, "Scratch DM Memory", "vol*8"));
+            grid.Add(new NewMultiParameterGridItem(grid, "t1", null, new double[] { 1, 2 }, "float"));
+            grid.Add(new NewMultiParameterGridItem(grid, "t2", null, new double[] { 3, 4 }, "float"));
             Assert.True(grid.VerifyAll());
         }
 

@@ -447,7 +447,7 @@ using System.Drawing;
 								// linenum gets exactly one count per row in Items order; these
 								// counts are what GetItemNumber sums to find a row from an error
 								// line.
-								linenum.Add(9);
+								linenum.Add(4);
 							}
 							else
 							{
@@ -466,7 +466,7 @@ using System.Drawing;
 				        public double testequation(double[] i)" + @"{" + ss + @"}}}
 				";
 							gi.IsIndirectAddress = true;
-							linenum.Add(7 + ss.Split('\n').Length);
+							linenum.Add(2 + ss.Split('\n').Length);
 						}
 					}
 					if (item is NewMemSizeGridItem)
@@ -482,7 +482,7 @@ using System.Drawing;
 				        public double testequation(double[] i)" + @"{
 				        return (double)(" + ss + @");}}}
 				";
-							linenum.Add(9);
+							linenum.Add(4);
 						}
 						else
 						{
@@ -506,7 +506,7 @@ using System.Drawing;
 				        return (double)(" + ss + @");}}}
 				";
 								gi.IsIndirectAddress = false;
-								linenum.Add(9);
+								linenum.Add(4);
 							}
 							else
 							{
@@ -523,7 +523,7 @@ using System.Drawing;
 				        public double testequation(double[] i)" + @"{" + ss + @"}}}
 				";
 							gi.IsIndirectAddress = true;
-							linenum.Add(7 + ss.Split('\n').Length);
+							linenum.Add(2 + ss.Split('\n').Length);
 						}
 					}
 					// Multi-parameter rows add a placeholder method, numbered like the other rows.
@@ -534,7 +534,7 @@ using System.Drawing;
 				public class testclass" + current.ToString() + @" {
 				public double testequation(double[] i){return 0;}}}
 ";
-						linenum.Add(1);
+						linenum.Add(3);
 					}
 				}
 
@@ -680,7 +680,7 @@ using System.Drawing;
 				        return (double)(" + ss + @");}}}
 				";
 							gi.IsIndirectAddress = false;
-							linenum.Add(9);
+							linenum.Add(4);
 						}
 						else
 						{
@@ -702,7 +702,7 @@ using System.Drawing;
 				        public double testequation(double[] i)" + @"{
 				        return (double)(" + ss + @");}}}
 				";
-						linenum.Add(9);
+						linenum.Add(4);
 					}
 					else
 					{
@@ -726,7 +726,7 @@ using System.Drawing;
 				        return (double)(" + ss + @");}}}
 				";
 							gi.IsIndirectAddress = false;
-							linenum.Add(9);
+							linenum.Add(4);
 						}
 						else
 						{
@@ -742,7 +742,7 @@ using System.Drawing;
 				public class testclass" + current.ToString() + @" {
 				public double testequation(double[] i){return 0;}}}
 ";
-					linenum.Add(1);
+					linenum.Add(3);
 				}
 			}
 
@@ -803,7 +803,8 @@ using System.Drawing;
 
 		[MethodImpl(MethodImplOptions.NoInlining)] private int GetItemNumber(ArrayList list, int line)
 		{
-			int numlines = 0;
+			// The eight shared using lines come before the first row's code.
+			int numlines = 8;
 			for(int j = 0; j < list.Count; j++)
 			{
 				numlines += (int)list[j];

@@ -147,12 +147,19 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(new List<string> { "gain" }, pane.GetVariableDependencies()["vol"]);
             Assert.Equal("8", pane.GetMemorySize("Scratch DM Memory"));
 
-            // The grid also takes a memory size row through Add, and checks it beside two table rows.
+            // The grid also takes a memory size row through Add, and checks it beside two table
+            // rows; an error marks the row it is in.
             NewParameterGrid grid = new NewParameterGrid();
             grid.SetVariables(new ArrayList { "vol" }, new ArrayList());
-            grid.Add(new NewMemSizeGridItem(grid, "Scratch DM Memory", "vol*8"));
+            NewParameterGridItem gain = new NewParameterGridItem(grid, "gain", "vol*", "float");
+            NewMemSizeGridItem scratch = new NewMemSizeGridItem(grid, "Scratch DM Memory", "vol*8");
+            grid.Add(gain);
+            grid.Add(scratch);
             grid.Add(new NewMultiParameterGridItem(grid, "t1", null, new double[] { 1, 2 }, "float"));
             grid.Add(new NewMultiParameterGridItem(grid, "t2", null, new double[] { 3, 4 }, "float"));
+            Assert.False(grid.VerifyAll());
+            Assert.Equal(new[] { 2, 1 }, new[] { gain.Status, scratch.Status });
+            gain.Function = "vol*3";
             Assert.True(grid.VerifyAll());
         }
 

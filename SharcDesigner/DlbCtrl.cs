@@ -796,8 +796,8 @@ namespace SharcDesigner
             string strExpression = @"BuildSequence/Module[Name='" + _SelectedModule + @"']/OutputType";
             _SourceObjectFile = ReadEntry(nav, strExpression);
 
-            // IsDLM is only ever cleared here. Once it is false, it stays false for later
-            // selections until the next SSG load resets it to true.
+            // IsDLM is settled here for each selected module: true unless it has an OutputType.
+            IsDLM = true;
             if (_SourceObjectFile != string.Empty)
             {
                 IsDLM = false;

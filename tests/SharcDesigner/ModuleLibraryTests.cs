@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Analog.Logging;
 using global::SharcDesigner;
 using Xunit;
+using SharcToolchain;
 
 namespace SharcTests.SharcDesigner
 {
@@ -42,6 +43,51 @@ namespace SharcTests.SharcDesigner
                 Assert.Equal("ADSP-21375", pane.ProcessorFamily);
                 Assert.Equal("gain.dlb", pane.ModuleFile);
                 Assert.Equal(2, pane.GetSectionList().Count);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        /// <summary>
+        /// An SSG with a library module and a DLM module: picking the library module first and then
+        /// the DLM module reads the DLM module as a binary image, its file from BinaryImageWrapper.
+        /// </summary>
+        [Fact]
+        public void A_DLM_module_picked_after_a_library_module_is_read_as_an_image()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            var image = new SharcObject();
+            image.AddSection("Code_A", true, 6).AddWord(0x0A3E00000000);
+            File.WriteAllBytes(Path.Combine(dir, "dyn.dlm"), image.ToBytes());
+            string ssg = Path.Combine(dir, "Gain.SSG");
+            File.WriteAllText(ssg, File.ReadAllText(ssg).Replace("</BuildSequence>",
+@"  <Module>
+    <Name>Dyn</Name>
+    <BinaryImageWrapper>dyn.dlm</BinaryImageWrapper>
+    <ObjectDirectory>.</ObjectDirectory>
+    <BlockProcessingSupport>False</BlockProcessingSupport>
+    <IPPin><DataType>32B</DataType><PinType>IP</PinType></IPPin>
+    <Parameter><Name>level</Name><Num_Bytes>4</Num_Bytes><Format>1.31</Format></Parameter>
+  </Module>
+</BuildSequence>"));
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                DlbCtrl pane = LoadSsg(ssg);
+                var list = DesignerProject.Field<ListBox>(pane, "lbExtModules");
+                Assert.Equal(new object[] { "Gain   :  SA ", "Dyn   :  SA " }, new List<object>(list.Items.Cast()).ToArray());
+
+                list.SelectedIndex = 0;
+                Assert.False(pane.IsDLM);
+                list.SelectedIndex = 1;
+
+                Assert.Equal("Dyn", pane.SelectedModule);
+                Assert.True(pane.IsDLM);
+                Assert.Equal("dyn.dlm", pane.ModuleFile);
+                Assert.Equal("level", Assert.IsType<ParamInfo>(Assert.Single(pane.ParameterInfo)).Name);
             }
             finally
             {

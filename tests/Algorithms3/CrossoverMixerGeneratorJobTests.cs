@@ -203,6 +203,14 @@ namespace SharcTests.Algorithms3
             // the runtime routine returns before the start label and the data after it
             string last = code.TakeWhile(l => l != t.Name + "_start:").Last(l => l != "" && l != "nop;");
             Assert.Equal("rts;", last);
+            // the startup loops clear no more than the delay line holds
+            int delayWords = 2 * int.Parse(Regex.Match(code.Single(l => l.StartsWith("PTR_DLYLN_BASE_")), @"\[2\*(\d+)\]").Groups[1].Value);
+            foreach (string loop in new[] { "UPDATA_FRST", "UPDATA_LAST" })
+            {
+                int body = Array.IndexOf(code, loop + ":"), end = Array.FindIndex(code, l => l.StartsWith("lcntr = R3, DO " + loop));
+                int passes = int.Parse(code.Take(body).Last(l => l.StartsWith("R3 = ")).Substring(5).TrimEnd(';'));
+                Assert.InRange(passes * (end - body - 1), 0, delayWords);
+            }
         }
 
         [Fact]

@@ -98,9 +98,9 @@ namespace SharcPubLib
 				alCode.Add("	I8 = PM(\"sq_tri_stp_size_"+Text+"\");");
 				alCode.Add("	PM(I8,M13) = R4;");
 				alCode.Add("	PM(I8,M13) = R4;");
-				// Sets the second clearing pass over sq_tri_dly to BlockSize-1; for example, 32
-				// gives 31.
-				alCode.Add("	R3 = "+(BlockSize-1)+ ";");
+				// Sets the second clearing pass over sq_tri_dly to (BlockSize-1)/2 passes of four
+				// words, within its 2*(BlockSize-1) words; for example, 32 gives 15.
+				alCode.Add("	R3 = "+((BlockSize-1)/2)+ ";");
 				alCode.Add("	I8 = PM (\"sq_tri_dly_"+Text+"\");");
 	    		alCode.Add("    UPDATA_LAST:");
 				alCode.Add("	PM (I8,M13) = R2;");

@@ -114,9 +114,9 @@ namespace SharcPubLib
 				alCode.Add("	I8 = PM(\"tri_stp_size_"+Text+"\");");
 				alCode.Add("	PM(I8,M13) = R4;");
 				alCode.Add("	PM(I8,M13) = R4;");
-				// Sets the second clearing pass over tri_dly to BlockSize-1; for example, 64 gives
-				// 63.
-				alCode.Add("	R3 = "+(BlockSize-1)+ ";");
+				// Sets the second clearing pass over tri_dly to (BlockSize-1)/2 passes of four
+				// words, within its 2*(BlockSize-1) words; for example, 64 gives 31.
+				alCode.Add("	R3 = "+((BlockSize-1)/2)+ ";");
 				alCode.Add("	I8 = PM (\"tri_dly_"+Text+"\");");
 	    		alCode.Add("    UPDATA_LAST:");
 				alCode.Add("	PM (I8,M13) = R2;");

@@ -190,6 +190,18 @@ namespace SharcTests.Algorithms3
         }
 
         [Theory]
+        [InlineData(typeof(MxNAlgo))]
+        public void Cross_mixer_gives_each_output_the_inputs_weighted_by_its_own_gains(Type t)
+        {
+            var (mixer, _) = Place(t);
+            ((MultiBaseSharcAlgorithm)mixer).RepCountM = 1;                 // a second output, as the host's M repeater adds it
+            mixer.AddPin(mixer.MakePin(BasePin.PinDirection.Output, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+            mixer.Pins[0].TFarr = new ComplexArr(new[] { 0.1 }, 0);
+            mixer.ReceiveData(new ArrayList { 0.5, 2.0 }, 0);                // output 0: 0.5, output 1: 2
+            Assert.Equal(new[] { 0.5, 2.0 }, new[] { 1, 2 }.Select(p => mixer.Pins[p].TFarr?.Magnitude[0] ?? 0));
+        }
+
+        [Theory]
         [InlineData(typeof(SquareWaveGenBlk))]
         [InlineData(typeof(TriWavGenBlk))]
         public void Wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t)

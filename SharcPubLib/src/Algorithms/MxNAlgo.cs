@@ -3,8 +3,9 @@
  * is RepeaterM's count plus one. Gains arrive either as a whole matrix through ReceiveData or one
  * cell at a time through ReceiveSingleChannel. Both record them with updateGain and write them to
  * the chip, but only when onMasterBD is set. Each then calls CalculateTF, which weights the input
- * pins' transfer functions, puts the sum on the output pin and pushes it down the chain. The size
- * properties report memory needs, and Code emits the C source lines as strings.
+ * pins' transfer functions by each output's gains, puts each sum on its output pin and pushes it
+ * down the chain. The size properties report memory needs, and Code emits the C source lines as
+ * strings.
  */
 using System;
 using System.Collections;
@@ -229,15 +230,19 @@ namespace SharcPubLib
         }
 
         /// <summary>
-        /// Runs only when blockLoad is set. Each input pin with a transfer function adds that
-        /// function times multipliers[0][k], where k counts only such pins in pin order, so only
-        /// output 0's gains take part. An input without a stored gain adds nothing.
+        /// Runs only when blockLoad is set. For each output m, in pin order, each input pin with a
+        /// transfer function adds that function times multipliers[m][k], where k counts only such
+        /// pins in pin order. An input without a stored gain adds nothing.
         /// </summary>
         public override void CalculateTF()
         {
             if (this.blockLoad)
             {
+                // one pass per output m, weighting the inputs with row m of the gains
+                for (int m = 0; m < this.MCount; m++)
+                {
                 int OutPinInd = 0;
+                int OutCount = 0;
                 int InpPinInd = 0;
                 data = null;
                 // cycle through pins
@@ -260,19 +265,18 @@ namespace SharcPubLib
                             {
                                 //and sum all the input pins TF values.
                                 double gain;
-                                if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(InpPinInd, out gain))
+                                if (multipliers.ContainsKey(m) && multipliers[m].TryGetValue(InpPinInd, out gain))
                                     this.data = this.data + gain * ((Analog.BaseLib.Pin.BasePin)this.Pins[i]).TFarr;
                                 // Inputs without a transfer function don't advance the gain index:
                                 // with in0 unconnected and in1 connected, in1 uses
-                                // multipliers[0][0].
+                                // multipliers[m][0].
                                 InpPinInd += 1;
                             }
                         }
                     }
-                    else //get the output pin
+                    else if (OutCount++ == m) //get the output pin m
                     {
-                        // If there are several output pins, the last one in pin order receives the
-                        // result.
+                        // The m-th output pin in pin order receives the result.
                         OutPinInd = i;
                     }
                 }
@@ -284,6 +288,7 @@ namespace SharcPubLib
                     ((Analog.BaseLib.Pin.BasePin)this.Pins[OutPinInd]).TFarr = this.data;
                     // and send it to the next algorithm down the chain
                     ((Analog.BaseLib.Pin.BasePin)this.Pins[OutPinInd]).SendToOpposedPin();
+                }
                 }
             }
         }

@@ -191,6 +191,9 @@ namespace SharcTests.Algorithms3
 
         [Theory]
         [InlineData(typeof(MxNAlgo))]
+        [InlineData(typeof(MxNAlgoMxr))]
+        [InlineData(typeof(MxNSlewAlgoBlk))]
+        [InlineData(typeof(MxNSlewMxrAlgoBlk))]
         public void Cross_mixer_gives_each_output_the_inputs_weighted_by_its_own_gains(Type t)
         {
             var (mixer, _) = Place(t);

@@ -2,11 +2,11 @@
  * Mixes several inputs through a gain matrix of MCount rows by NCount columns, keeping each gain
  * in the multipliers dictionary and writing the same values to the DSP's parameter memory.
  * ReceiveData loads the whole matrix from a flat list, and ReceiveSingleChannel changes one entry
- * at its computed address. Both then call CalculateTF, which scales each input pin's response by a
- * row-0 gain, sums them and sends the result out of the non-input pin. The memory sizes, parameter
- * addresses and the assembly text from Code all come from the same NCount and MCount, so a change
- * to one layout must be matched in the others. CalculateTF reads multipliers[0][n], so row 0 must
- * have been filled by a receive before it runs.
+ * at its computed address. Both then call CalculateTF, which scales each input pin's response by
+ * each row's gain, sums them and sends each row's result out of its non-input pin. The memory
+ * sizes, parameter addresses and the assembly text from Code all come from the same NCount and
+ * MCount, so a change to one layout must be matched in the others. CalculateTF reads
+ * multipliers[m][n], so every row must have been filled by a receive before it runs.
  */
 using System;
 using System.Collections;
@@ -259,13 +259,17 @@ namespace SharcPubLib
 
         #endregion
 
-        // Return the TF of the algorithm by calculating multipliers[0][n]*X_n(S) and adding them up
+        // Return the TF of each output m by calculating multipliers[m][n]*X_n(S) and adding them up
         public override void CalculateTF()
         {
             if (Entitlement.Accepted(0x184))
             {
-            // Ends up holding the index of the last non-input pin, or 0 if every pin is an input.
+            // One pass per output m, weighting the inputs with row m of the gains.
+            for (int m = 0; m < MCount; m++)
+            {
+            // Ends up holding the index of the m-th non-input pin, or 0 if there is none.
             int input_pin = 0;
+            int outputs = 0;
             int n = 0;
             data = null;
             for (int PinIndex = 0; PinIndex < PinCount; PinIndex++)
@@ -281,20 +285,19 @@ namespace SharcPubLib
 
                         // n counts only input pins that have a response, so gains follow that
                         // order and not the pin index. If pins 0 and 2 carry responses and pin 1
-                        // has none, they use gains [0][0] and [0][1]. Only row 0 of the matrix is
-                        // used.
+                        // has none, they use gains [m][0] and [m][1].
                         if (Pins[PinIndex].TFarr != null && multipliers != null)
                         {
                             // multiplies all of them and adds each now and then
-                            data = data + multipliers[0][n] * Pins[PinIndex].TFarr;
+                            data = data + multipliers[m][n] * Pins[PinIndex].TFarr;
                             n += 1;
 
                         }
                     }
                 }
-                else
+                else if (outputs++ == m)
                 {
-                    // The last non-input pin seen becomes the target for the summed response.
+                    // The m-th non-input pin seen becomes the target for the summed response.
                     input_pin = PinIndex;
                 }
             }
@@ -305,6 +308,7 @@ namespace SharcPubLib
             {
                 Pins[input_pin].TFarr = data;
                 Pins[input_pin].SendToOpposedPin();
+            }
             }
             }
         }

@@ -1,10 +1,10 @@
 /*
- * Mixes several input channels into one output using a gain matrix of NCount rows by MCount
+ * Mixes several input channels into MCount outputs using a gain matrix of NCount rows by MCount
  * columns. Gains arrive either as a whole matrix through ReceiveData or one at a time through
  * ReceiveSingleChannel. Each path writes a package through Dsp, records the gain in the
  * multipliers map and then calls CalculateTF. CalculateTF reads that map to weight each input
- * pin's response and pushes the sum to the output pin. The remaining members return fixed memory
- * sizes, an assembly code template and constant tables.
+ * pin's response by each output's gains and pushes each sum to its output pin. The remaining
+ * members return fixed memory sizes, an assembly code template and constant tables.
  */
 using System;
 using System.Collections;
@@ -28,7 +28,7 @@ namespace SharcPubLib
 	{
 		/// <summary>
 		/// Gains keyed first by the first argument passed to updateGain, then by the second;
-		/// CalculateTF reads only the inner map under key 0.
+		/// CalculateTF reads the inner map under each output's key.
 		/// </summary>
 		private System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<int, double>> multipliers;
 		private ComplexArr data;
@@ -169,15 +169,18 @@ namespace SharcPubLib
 			}
 		}
 		/// <summary>
-		/// Expects multipliers[0] to hold a gain for each contributing input index k, counted from
-		/// 0 in pin order.
+		/// Expects multipliers[m] to hold, for each output m, a gain for each contributing input
+		/// index k, counted from 0 in pin order.
 		/// </summary>
 		public override void CalculateTF()
 		{
 			// The driving pin
 			BasePin outPin;
 			BasePin inPin;
-			int j=0,k=0;
+			// One pass per output m, weighting the inputs with row m of the gains
+			for(int m=0;m<MCount;m++)
+			{
+			int j=0,k=0,o=0;
 
 			// Set the default values
 			data = null;
@@ -199,14 +202,14 @@ namespace SharcPubLib
 						{
 							// Now fill in the TF array
 							double gain;
-							if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(k, out gain))
+							if (multipliers.ContainsKey(m) && multipliers[m].TryGetValue(k, out gain))
 								data += gain * inPin.TFarr;
 							k++;
 						}
 					}
 				}
-				else
-					j=i; // To hold the out pin index
+				else if(o++ == m)
+					j=i; // To hold the m-th out pin index
 			}
 			// When no input carries a response, the output pin keeps its previous response and
 			// nothing is sent on.
@@ -215,6 +218,7 @@ namespace SharcPubLib
 				outPin = Pins[j] as BasePin;
 				outPin.TFarr = data;
 				outPin.SendToOpposedPin();
+			}
 			}
 		}
 

@@ -2,9 +2,9 @@
  * Keeps an N-by-M cross-mixer gain matrix in two places: a local copy in multipliers and a copy on
  * the DSP. ReceiveData takes a whole matrix in m-major order, transposes it into an n-major layout
  * and writes it in one package. ReceiveSingleChannel writes one gain at the matching offset. Both
- * then call CalculateTF, which weights each connected input response by a row m = 0 gain, sums the
- * results and pushes the sum to the output pin. The memory sizes and the Code listing are both
- * derived from NCount and MCount, which follow the repeater counts.
+ * then call CalculateTF, which for each output m weights each connected input response by a row m
+ * gain, sums the results and pushes the sum to output pin m. The memory sizes and the Code listing
+ * are both derived from NCount and MCount, which follow the repeater counts.
  */
 using System;
 using System.Collections;
@@ -26,7 +26,7 @@ namespace SharcPubLib {
 	[Serializable, Pins(1,1), TreeToolBoxAtt("Mixers.Cross Mixer.N Ch.Clickless SW Slew"), AlgFriendlyName("N-Channel Cross Mixer with slew (Block)")]
 	public class MxNSlewMxrAlgoBlk : MultiBaseSharcAlgorithm, INxMMixer16Alg, ISharcDSP, ISharc46xDSP, IBlockAlg {
 		/// <summary>
-		/// Local gains, outer key m and inner key n; CalculateTF reads only row m = 0.
+		/// Local gains, outer key m and inner key n; CalculateTF reads row m for output m.
 		/// </summary>
 		private Dictionary<int, Dictionary<int, double>> multipliers;
 		/// <summary>
@@ -180,8 +180,11 @@ namespace SharcPubLib {
 
 		// Update the global multipliers.
 		public override void CalculateTF() {
-			// Ends as the index of the last non-target pin, or 0 if every pin is a target.
+			// One pass per output m, weighting the inputs with row m of the gains.
+			for(int m = 0; m < MCount; m++) {
+			// Ends as the index of the m-th non-target pin, or 0 if there is none.
 			int targetPin = 0;
+			int targetNo = 0;
 			int multiplierNo = 0;
 			data = null;
 
@@ -194,16 +197,16 @@ namespace SharcPubLib {
 						if(data == null)
 							data = new ComplexArr(Pins[i].TFarr.WArr);
 						if(Pins[i].TFarr != null && multipliers != null
-							&& multipliers.ContainsKey(0) && multipliers[0].ContainsKey(multiplierNo)) {
+							&& multipliers.ContainsKey(m) && multipliers[m].ContainsKey(multiplierNo)) {
 							// Gains match connected inputs in pin order, starting at
-							// multipliers[0][0]; for example, gains 0.5 and 2 give 0.5·TF1 +
+							// multipliers[m][0]; for example, gains 0.5 and 2 give 0.5·TF1 +
 							// 2·TF2. multiplierNo stops advancing at the first missing key, so
 							// every later input adds nothing.
-							data += multipliers[0][multiplierNo] * Pins[i].TFarr;
+							data += multipliers[m][multiplierNo] * Pins[i].TFarr;
 							multiplierNo++;
 						}
 					}
-				} else
+				} else if(targetNo++ == m)
 					targetPin = i;
 			}
 			// With no connected responses, the output pin keeps its previous response and nothing
@@ -211,6 +214,7 @@ namespace SharcPubLib {
 			if(data != null) {
 				Pins[targetPin].TFarr = data;
 				Pins[targetPin].SendToOpposedPin();
+			}
 			}
 		}
 

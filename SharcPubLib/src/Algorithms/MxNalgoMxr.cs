@@ -2,9 +2,9 @@
  * Mixes N inputs into M outputs through a gain matrix for a SHARC DSP block. Gains arrive either
  * as a whole matrix through ReceiveData or one at a time through ReceiveSingleChannel. Each path
  * writes the gains to the DSP and records them in the multipliers dictionary. The recorded gains
- * then feed CalculateTF, which sums the inputs' transfer functions and pushes the result to the
- * output pin. NCount and MCount come from the two repeaters and size both the memory figures and
- * the assembler declarations returned by Code.
+ * then feed CalculateTF, which sums the inputs' transfer functions with each output's gains and
+ * pushes each result to its output pin. NCount and MCount come from the two repeaters and size both
+ * the memory figures and the assembler declarations returned by Code.
  */
 using System;
 using System.Collections;
@@ -211,11 +211,15 @@ namespace SharcPubLib
 		/// </summary>
 		public override void CalculateTF()
 		{
+			// One pass per output m, weighting the inputs with row m of the gains.
+			for (int m = 0; m < MCount; m++)
+			{
 			int s = 0; // Output-Pin index
+			int o = 0; // Output-Pin counter
 			int q = 0; // Pin-Counter
 			data = null;
 			// Input pins without a transfer function are skipped and do not advance q, so q counts
-			// only contributing inputs. A q without an entry in row 0 adds nothing.
+			// only contributing inputs. A q without an entry in row m adds nothing.
 			for (int i = 0; i < PinCount; i++)
 			{
 				if (Pins[i].Direction == BasePin.PinDirection.Input)
@@ -225,21 +229,21 @@ namespace SharcPubLib
                         if (data == null)
                         {
                             // Seeds the sum from the first contributing input's frequency grid,
-                            // WArr. Each input is then added scaled by its row-0 gain.
+                            // WArr. Each input is then added scaled by its row-m gain.
                             data = new ComplexArr(Pins[i].TFarr.WArr);
                         }
                         if (Pins[i].TFarr != null && multipliers != null)
                         {
                             double gain;
-                            if (multipliers.ContainsKey(0) && multipliers[0].TryGetValue(q, out gain))
+                            if (multipliers.ContainsKey(m) && multipliers[m].TryGetValue(q, out gain))
                                 data = data + (gain * Pins[i].TFarr);
                             q++;
                         }
                     }
 				}
-				else
+				else if (o++ == m)
 				{
-					// When there are several non-input pins, the last one receives the result.
+					// The m-th non-input pin in pin order receives the result.
 					s = i;
 				}
 			}
@@ -249,6 +253,7 @@ namespace SharcPubLib
 			{
 				Pins[s].TFarr = data;
 				Pins[s].SendToOpposedPin();
+			}
 			}
 		}
 

@@ -140,6 +140,15 @@ namespace SharcTests.Algorithms3
         }
 
         [Fact]
+        public void Block_timer_counts_each_high_sample_once_as_its_sample_period()
+        {
+            string[] code = CodeOf(Place(typeof(TimerAlgoBlk)).alg);
+            // whole cycles grow only by the carry of the summed sample periods
+            int carry = Array.IndexOf(code, "if (tmp_precision >= 65536)");
+            Assert.Equal(new[] { carry + 2 }, Enumerable.Range(0, code.Length).Where(i => code[i] == "tmp_cycles++;"));
+        }
+
+        [Fact]
         public void Demux_block_passes_on_values_it_has_no_record_for()
         {
             var (demux, ic) = Place(typeof(DeMuxMonoSlewSwitchBlk));     // one record reserved on placing

@@ -233,10 +233,10 @@ namespace SharcPubLib
                 list.Add(@"                                 tmp_cycles = 0;");
                 list.Add(@"                                 tmp_precision  = 0;");
                 list.Add(@"                         }");
-                // Example with sample_period 40000: first high sample gives cycles 1, precision
-                // 40000; the second gives precision 80000, which carries to cycles 3, precision
-                // 14464.
-                list.Add(@"                         tmp_cycles++;");
+                // Each high sample adds sample_period to the count, whole cycles only by the
+                // carry. Example with sample_period 40000: first high sample gives cycles 0,
+                // precision 40000; the second gives precision 80000, which carries to cycles 1,
+                // precision 14464.
                 list.Add(@"                         tmp_precision += " + Notebook.Functionalize(ModuleText) + @"_sample_period;");
                 // Only one carry is taken per sample, so the remainder stays below 65536 only
                 // while sample_period is below 65536.

@@ -250,6 +250,18 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
+        public void Peak_detector_with_parameter_inputs_declares_its_table_as_long_as_it_writes_it()
+        {
+            var (alg, ic) = Place<PeakNoGainExtIPStereo>();
+            var values = new ArrayList();
+            for (int i = 0; i < 48; i++) values.Add((double)i);
+            alg.ReceiveData(values, 0);
+
+            var table = (FloatArrayPackage)ic.Written.Single(p => p.parameterName.EndsWith("_log_tab"));
+            Assert.Contains(".var float64 log_tab[" + table.DoubleValues.Length + "]= " + table.parameterName + ",", AlgorithmHost.CodeOf(alg));
+        }
+
+        [Fact]
         public void Seven_band_detector_writes_its_feedback_negated()
         {
             var (alg, ic) = Place<SevenBandLvlDetect>();

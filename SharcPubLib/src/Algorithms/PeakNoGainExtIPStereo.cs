@@ -240,7 +240,7 @@ namespace SharcPubLib
 						arrayList.Add(".var float64 log_coeff[400];");
 						arrayList.Add(".var float64 p0;");
 						arrayList.Add(".var float64 p0_piped;");
-						arrayList.Add(".var float64 log_tab[" + logcoeffs.Length + "]= " + base.Text + "_log_tab, ");
+						arrayList.Add(".var float64 log_tab[" + TableSize + "]= " + base.Text + "_log_tab, ");
 						arrayList.Add(".init log_coeff: ");
 						arrayList.Add(base.Text + "_logcoeff, ");
 						arrayList.Add(".var float64 p0_gain;");

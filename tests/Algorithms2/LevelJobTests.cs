@@ -295,7 +295,7 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
-        public void Blocks_with_open_statements_or_other_sections_compile_in_one_process_module()
+        public void Blocks_with_open_statements_other_sections_or_a_twin_compile_in_one_process_module()
         {
             SigmaMessageBox.SuppressDialogs = true;
             string folder = Path.Combine(Path.GetTempPath(), "a2-" + Guid.NewGuid().ToString("N"));
@@ -309,9 +309,10 @@ namespace SharcTests.Algorithms2
             doc.Add(ic);
             ic.Paramdata.values = new byte[4096];
             var algs = new ArrayList();
-            foreach (Type t in new[] { typeof(GainSWSlewAlg), typeof(RMSNoGainMono), typeof(MaxAlg) })   // hidden lines; .section; plain
+            // hidden lines; .section; plain; two of a kind
+            foreach (Type t in new[] { typeof(GainSWSlewAlg), typeof(RMSNoGainMono), typeof(MaxAlg), typeof(PeakPostGainExtIPMono), typeof(PeakPostGainExtIPMono) })
             {
-                var cell = new Cell { Text = t.Name };
+                var cell = new Cell { Text = t.Name + algs.Count };
                 doc.Add(cell);
                 algs.Add(cell.AddAlgorithm(t, ic.Name));
             }

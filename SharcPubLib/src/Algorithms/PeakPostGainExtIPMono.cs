@@ -203,23 +203,23 @@ namespace SharcPubLib
 					{
 						code.Add(".EXTERN " + (Pins[i] as BasePin).Name + ";");
 
-						code.Add(".VAR/DM/RAM/NW level2log;");
-						code.Add(".VAR/DM/RAM/NW lin;");
-						code.Add(".VAR/DM/RAM/NW log;");
-						code.Add(".VAR/DM/RAM/NW x;");
-						code.Add(".VAR/DM/RAM/NW y;");
-						code.Add(".VAR/DM/RAM/NW latchctrl;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_level2log;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_lin;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_log;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_x;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_y;");
+						code.Add(".VAR/DM/RAM/NW " + Text + "_latchctrl;");
 						// The declared length follows logcoeffs.Length, so it matches the
 						// coefficient package written at address 0.
-						code.Add(".VAR/PM logcoeffs[" + logcoeffs.Length + "]; // " + Text + ".logcoeffs");
+						code.Add(".VAR/PM " + Text + "_logcoeffs[" + logcoeffs.Length + "]; // " + Text + ".logcoeffs");
 						code.Add(".section/pm seg_pmco;");
 						// The entry label is prefixed with the module's Text, so each instance
 						// gets its own label.
 						code.Add(Text + "_out:");
-						code.Add("	call p_universal_dBlinear;");
-						code.Add("	rn=r4+latchctrl;");
+						code.Add("	call " + Text + "_p_universal_dBlinear;");
+						code.Add("	rn=r4+" + Text + "_latchctrl;");
 						code.Add(".SECTION/PM/RAM seg_main;");
-						code.Add("p_universal_dBlinear:");
+						code.Add(Text + "_p_universal_dBlinear:");
 						code.Add("	ax1=180;");
 						code.Add("	af=fix rn by ax1;");
 						code.Add("	modify(i4, -1);");
@@ -235,18 +235,18 @@ namespace SharcPubLib
 						code.Add("	r4=dm(i0,m3);");
 						code.Add("	b9=r12;");
 						code.Add("	rts;");
-						code.Add("GAIN_IN:");
+						code.Add(Text + "_GAIN_IN:");
 						code.Add("	b3=r3;");
 						code.Add("	m6=1;");
 						// Sized with TableSize so the declaration matches the 34-word table
 						// package.
-						code.Add(".VAR/PM/RAM tabarr[" + TableSize + "];");
+						code.Add(".VAR/PM/RAM " + Text + "_tabarr[" + TableSize + "];");
 						code.Add("	f6=0, f1=pass b3;");
 						code.Add("	af=abs a3;");
 						code.Add("	ar=af, f0=pass a3;");
 						code.Add("	f1=abs f0;");
-						code.Add("	jump finish;");
-						code.Add("finish:");
+						code.Add("	jump " + Text + "_finish;");
+						code.Add(Text + "_finish:");
 						code.Add("	nop;");
 					}
 				}

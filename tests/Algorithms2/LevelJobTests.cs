@@ -125,6 +125,16 @@ namespace SharcTests.Algorithms2
         }
 
         [Fact]
+        public void Limiter_code_scales_the_average_of_its_gain_history()
+        {
+            var (lim, _) = Place<RMSLimiter>();
+            List<string> code = AlgorithmHost.CodeOf(lim).ToList();
+            int average = code.IndexOf("f_dest /= GAINHISTSIZE;"), scale = code.IndexOf("f_dest /= 16777216;");
+            Assert.InRange(average, 0, scale - 1);
+            Assert.DoesNotContain(code.GetRange(average, scale - average), l => l.StartsWith("f_dest ="));
+        }
+
+        [Fact]
         public void Tone_tables_step_across_their_range_and_a_single_step_stays_finite()
         {
             // low pass, 3 steps from 2000 Hz to 500 Hz: the middle row is the 1 kHz section

@@ -164,7 +164,6 @@ namespace SharcPubLib
                     arrayList.Add("    f_dest += h->i_gainhistory[n];\n");
                     arrayList.Add("if (++h->n_count>=GAINHISTSIZE)\nh->n_count=0;\n");
                     arrayList.Add("f_dest /= GAINHISTSIZE;\n");
-                    arrayList.Add("f_dest = 0;\n");
                     arrayList.Add("f_dest /= 16777216;\n");
 
                     // The emitted table entry is the reciprocal of f_atk multiplied by 16777216

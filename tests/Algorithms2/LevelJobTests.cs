@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Analog.BaseLib;
 using Analog.BaseLib.Algorithm;
 using Analog.BaseLib.Cell;
@@ -154,6 +155,8 @@ namespace SharcTests.Algorithms2
         {
             var (rms, _) = Place<RMSFullRangeExtIPStereo>();
             var (shot, _) = Place<OneshotRiseAlg>();
+            var (blk, _) = Place<RMSNoGainBlk>();
+            blk.BlockSize = 64;
             DspSystem.DesignMode = 0;
             try
             {
@@ -161,6 +164,12 @@ namespace SharcTests.Algorithms2
                 Assert.Equal(lines.Count(l => l.StartsWith("#if")), lines.Count(l => l.StartsWith("#endif")));
                 string code = string.Concat(shot.Code.Cast<string>());
                 Assert.Equal(code.Count(c => c == '{'), code.Count(c => c == '}'));
+                // every loop end and jump target the block names is a label it defines
+                string[] blkLines = blk.Code.Cast<string>().ToArray();
+                var targets = blkLines.Select(l => Regex.Match(l, @"\b(?:do|cjmp)\s+(\w+)", RegexOptions.IgnoreCase))
+                    .Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
+                Assert.NotEmpty(targets);
+                Assert.All(targets, t => Assert.Contains(t + ":", blkLines));
             }
             finally
             {

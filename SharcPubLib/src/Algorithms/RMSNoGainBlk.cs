@@ -254,7 +254,7 @@ namespace SharcPubLib
                 code.Add("lcntr=" + this.BlockSize / 2 + ", do " + Text + "InnerLoop UNTIL LCE;");
                 code.Add("dm(i2,m6)=m4;");
                 code.Add("r0=dm(i5,m5);");
-                code.Add("cjmp ColorPeakLoop(EQ); // Zero Detect code taken from LoopContSystem 'ZeroDet'");
+                code.Add("cjmp " + Text + "ColorPeakLoop(EQ); // Zero Detect code taken from LoopContSystem 'ZeroDet'");
                 code.Add("r0=abs r0;");
                 code.Add("r7=exp r0;");
                 code.Add("r1=norm r0;");
@@ -323,6 +323,7 @@ namespace SharcPubLib
                 code.Add(Text + " - SizeStMem32 + " + -SizeParamMem + ";");
                 // With one pin this emits m4 = -2.
                 code.Add("m4 = " + -(PinCount + 1) + ";");
+                code.Add(Text + "ColorPeakLoop:");
                 // Emits the full parameter size, 42 with the current lengths, matching
                 // SizeParamMem above.
                 code.Add("m6=" + SizeParamMem + ";");

@@ -162,6 +162,15 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void StateMachineBlockMakesItsFirstPinVariableAndTheSampleOneStandard()
+        {
+            StateMachineAlgoBlk blk = Place<StateMachineAlgoBlk>(new HostCell());
+            StateMachineAlgo alg = Place<StateMachineAlgo>(new HostCell());
+            Assert.Equal(BasePin.PinData.Variable, ((BasePin)blk.Pins[0]).Data);
+            Assert.Equal(BasePin.PinData.Standard, ((BasePin)alg.Pins[0]).Data);
+        }
+
+        [Fact]
         public void ReadBackAsksTheBoardAndShowsTheReplyInItsCell()
         {
             USBiBoard.Default = new USBiBoard();

@@ -91,11 +91,11 @@ namespace SharcPubLib
             this.InitializePin();
         }
 
-        // Only the first pin created (PinCount still 0) has its data kind forced to Standard;
-        // every later pin keeps the kind requested.
+        // Only the first pin created (PinCount still 0) has its data kind forced to Standard,
+        // unless a subclass has already made it Variable; every later pin keeps the kind requested.
         public override BasePin MakePin(BasePin.PinDirection dir, BasePin.PinSignal signal, BasePin.PinData data)
         {
-            if (this.PinCount == 0)
+            if (this.PinCount == 0 && data != BasePin.PinData.Variable)
             {
                 data = BasePin.PinData.Standard;
             }

@@ -48,7 +48,7 @@ namespace SharcPubLib
   		{
     		get 
     		{
-      			return 0;
+      			return 2;
     		}
   		}
 
@@ -189,7 +189,7 @@ namespace SharcPubLib
         public override bool ReserveResources(int a)
 		{
 			// Always succeeds without reserving anything, since all memory sizes are zero apart
-			// from the two parameter words.
+			// from the two parameter words and the two state words.
 			return true;
 		}
 

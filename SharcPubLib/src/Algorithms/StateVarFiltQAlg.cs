@@ -3,8 +3,9 @@
  * goes through the parameter path. ReceiveData maps a frequency in Hz to the coefficient sqrt(2 -
  * 2cos(2πf/FS)), which equals 2·sin(πf/FS), and writes it to parameter address 0. That single word
  * matches SizeParamMem. MakePin forces one of the pins to 16-bit data. The Code getter then uses
- * that flag to choose the variable name it declares for each input. State and circular memory
- * sizes are zero, and the resource methods reserve nothing.
+ * that flag to choose the variable name it declares for each input. Two 32-bit state words hold
+ * the filter state the code updates, circular memory sizes are zero, and the resource methods
+ * reserve nothing.
  */
 using System;
 using System.Collections;
@@ -36,7 +37,7 @@ namespace SharcPubLib
   		{
     		get 
     		{
-      			return 0;
+      			return 2;
     		}
   		}
 
@@ -132,8 +133,8 @@ namespace SharcPubLib
         /// </summary>
         public override bool ReserveResources(int a)
 		{
-			// Nothing is reserved and success is always reported, consistent with every memory
-			// size being zero.
+			// Nothing is reserved and success is always reported; the memory sizes above cover
+			// what the code uses.
 			return true;
 		}
 

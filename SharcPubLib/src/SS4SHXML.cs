@@ -80,10 +80,11 @@ namespace SharcPubLib
             matchStr = ProtectedStrings.Get(56566) + icName + ProtectedStrings.Get(56660);
             List<string> arguments = getValuesfromXML(matchStr);
             // Only the first loader, path and argument are used, and any further matches are
-            // ignored.
+            // ignored; a path or argument the document lacks stays null, which SS4SHLDRInfo
+            // reads as the bare file name and argument 0.
             if (ldrs.Count != 0)
             {
-                SS4SHLDRInfo oldr = new SS4SHLDRInfo(ldrs[0], paths[0], arguments[0]);
+                SS4SHLDRInfo oldr = new SS4SHLDRInfo(ldrs[0], paths.FirstOrDefault(), arguments.FirstOrDefault());
                 this.oICInfo.ldr = oldr;
             }
             else

@@ -22,5 +22,20 @@ namespace SharcTests.SharcPubLib
             Assert.Empty(reader.oICInfo.symbols);
             File.Delete(path);
         }
+
+        // A loader entry alone: the document names no folder and no argument for it.
+        [Fact]
+        public void ReadXml_takes_a_loader_without_path_or_argument_as_the_bare_file_with_argument_0()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<S56566IC1S56604>boot.ldr</S56566IC1S56604>");
+            var reader = new SS4SHXML(path);
+
+            Assert.True(reader.readXml("IC1"));
+            Assert.Equal(0, reader.oICInfo.status);
+            Assert.Equal("boot.ldr", reader.oICInfo.ldr.LDRFullPath);
+            Assert.Equal(0, reader.oICInfo.ldr.LDRArgument);
+            File.Delete(path);
+        }
     }
 }

@@ -2746,7 +2746,13 @@ namespace SharcPubLib
                     // functions for block B. GetDependandList also writes 0 into
                     // codesectionMappingList for the requested modules' sections, and its last
                     // offset passes leave each function's ob_offset relative to its own block.
+                    // It returns null when a dependency cannot be located; the result then
+                    // carries no code.
                     List<ArrayList> mDependantsList = GetDependandList(aFileHeaderArr, oSymInfo, codesectionMappingList, true, true);
+                    if (mDependantsList == null)
+                    {
+                        return oExtModInfo;
+                    }
                     ArrayList mParentsList = mDependantsList[0];
                     ArrayList aBlockAFunctions = mDependantsList[3];
                     ArrayList aBlockBFunctions = mDependantsList[4];

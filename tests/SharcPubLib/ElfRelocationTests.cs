@@ -36,5 +36,25 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(new[] { 11, 2, 22 }, module.moduleTable);
             File.Delete(dlb);
         }
+
+        [Fact]
+        public void A_module_calling_a_function_no_library_defines_gets_no_code()
+        {
+            // BlockGain calls Missing, which the library does not hold.
+            var obj = new SharcObject();
+            var code = obj.AddSection("seg_pmco", true, 6);
+            code.AddWord(0x060000000000);
+            code.AddRelocation(0, "Missing", 11);
+            obj.AddSymbol("BlockGain", code, 0, 1, true, SymbolKind.Function);
+            string dlb = Path.GetTempFileName();
+            SharcArchive.Save(dlb, new KeyValuePair<string, byte[]>("gain.doj", obj.ToBytes()));
+
+            ExtModuleInfo module = new ELFObjFileManager().FormExternalModuleCode(
+                new List<string> { dlb }, new List<string> { "BlockGain", "[section]Gain" }, new Hashtable());
+
+            Assert.Null(module.moduleCode);
+            Assert.Null(module.moduleTable);
+            File.Delete(dlb);
+        }
     }
 }

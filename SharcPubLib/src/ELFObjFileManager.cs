@@ -2141,12 +2141,12 @@ namespace SharcPubLib
 
                 oELFSymbol = ExtractElement(aELFHeaderList, oELFSymbolInfo, oReader);
 
-                // Relocations are read only from the section that defines the function in the
-                // first object header of the file.
-                int nSectionID = GetSectionID(aELFHeaderList[0], oELFSymbolInfo);
-                ELFRelocationEntry[] oRelocEntry = aELFHeaderList[0].e_secthdr[nSectionID].sh_relhdr;
+                // Relocations are read only from the section that defines the function, in the
+                // object header that holds it; a section without relocations links nothing.
+                int nSectionID = GetSectionID(oELFSymbol.fileHeaderInfo, oELFSymbolInfo);
+                ELFRelocationEntry[] oRelocEntry = oELFSymbol.fileHeaderInfo.e_secthdr[nSectionID].sh_relhdr;
 
-                for (int i = 0; i < oRelocEntry.Length; i++)
+                for (int i = 0; oRelocEntry != null && i < oRelocEntry.Length; i++)
                 { //The modules called by this library have to be linked here
                     // aModuleList and aModuleOffsets are parallel lists: the offset for a module
                     // name sits at the same index as the name.

@@ -46,5 +46,30 @@ namespace SharcTests.SharcPubLib
             File.Delete(dlb);
             File.Delete(doj);
         }
+
+        [Fact]
+        public void A_function_of_a_later_member_is_extracted_with_its_calls_linked()
+        {
+            var gain = new SharcObject();
+            var gainCode = gain.AddSection("seg_pmco", true, 6);
+            gainCode.AddWord(0);
+            gain.AddSymbol("BlockGain", gainCode, 0, 1, true, SymbolKind.Function);
+            // BlockMixer, in the second member, calls Helper from its first word.
+            var mixer = new SharcObject();
+            var mixerCode = mixer.AddSection("seg_pmco", true, 6);
+            mixerCode.AddWord(0x060000000000);
+            mixerCode.AddRelocation(0, "Helper", 11);
+            mixerCode.AddWord(0);
+            mixer.AddSymbol("BlockMixer", mixerCode, 0, 2, true, SymbolKind.Function);
+            string dlb = Path.GetTempFileName();
+            SharcArchive.Save(dlb, Member("gain.doj", gain), Member("mixer.doj", mixer));
+
+            byte[] data = new ELFObjFileManager().ExtractFunction(dlb, "BlockMixer",
+                new ArrayList { "Helper" }, new ArrayList { 8 }, new ArrayList(), 0).data;
+
+            // a relative call to Helper: the function's 2 words, padded to 4, then Helper's offset 8
+            Assert.Equal(new byte[] { 7, 0, 0, 0, 0, 12, 0, 0, 0, 0, 0, 0 }, data);
+            File.Delete(dlb);
+        }
     }
 }

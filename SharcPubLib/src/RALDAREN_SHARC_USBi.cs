@@ -755,11 +755,12 @@ namespace SharcPubLib
                         else if (SPIProtocolUSBiSh.IsBegin(dwWord, true))
                         {
                             // A begin word goes to aInBuf[0], and its bits 8 to 15 set the frame
-                            // length. A value of 9 gives 9/3 + 2 = 5 expected words, so the
-                            // payload sits at indexes 1 to 3 and the checksum at 4. A later begin
+                            // length. The payload word count is rounded up, as in CRCCheck: a
+                            // value of 9 gives 9/3 + 2 = 5 expected words, so the payload sits at
+                            // indexes 1 to 3 and the checksum at 4, and 10 gives 6. A later begin
                             // word restarts the count without clearing aInBuf.
                             aInBuf[0] = dwWord;
-                            nExpectedWords = ((((dwWord >> 08) & 0xFF) / 3) + 2);
+                            nExpectedWords = (((((dwWord >> 08) & 0xFF) + 2) / 3) + 2);
                             bBuildPacket = true;
                         }
                     }

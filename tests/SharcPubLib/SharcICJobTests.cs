@@ -285,6 +285,18 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void A_reply_whose_length_is_no_multiple_of_three_is_decoded_at_its_checksum_word()
+        {
+            var board = USBiBoard.Default = new USBiBoard();
+            var usbi = new RALDAREN_SHARC_USBi();
+            uint[] reply = USBiBoard.Frame(new[] { 1.5f }, USBiBoard.REPLY_VALUES);   // begin, two payload words, end
+            reply[0] = reply[0] & 0xFFFF00FF | 5 << 8;                               // 5 bytes: the second word carries two
+            typeof(USBiBoard).GetField("pending", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(board, reply);
+
+            Assert.True(usbi.ReadDecode(new Package(null, null, 0, 8)));
+        }
+
+        [Fact]
         public void SetAddress_rebases_static_packages_and_relocates_their_address_words()
         {
             var (doc, ic) = Design();

@@ -496,10 +496,10 @@ namespace SharcPubLib
                 {
                     if (((InputCtrl)algcontrols[i]).Checked == true)
                     {
-                        // Every checked input sets its own leg bit and emits the same call line;
-                        // the index appears only in the lines that follow, not in the call text.
+                        // Every checked input sets its own leg bit and calls the transfer with
+                        // its own index, which the lines that follow repeat.
                         retStr.Add("bit set leg " + i.ToString()+ ";");
-                        retStr.Add("call TransferInBuffer(i);");
+                        retStr.Add("call TransferInBuffer(" + i.ToString() + ");");
                         retStr.Add("");
                         retStr.Add("");
                         retStr.Add("");

@@ -374,6 +374,18 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void A_bitstream_input_block_calls_the_transfer_of_its_ticked_input_by_its_index()
+        {
+            var (doc, ic) = Design();
+            var cell = new InputCell { Text = "In1" };
+            doc.Add(cell);
+            BaseAlgorithm alg = cell.AddAlgorithm(typeof(BlkBSInAlg), ic.Name);
+            Assert.True(((WeldeLin.InputCtrl)cell.controlarr[0]).Checked);
+
+            Assert.Contains("call TransferInBuffer(0);", ((BaseSharcAlgorithm)alg).Code.Cast<string>());
+        }
+
+        [Fact]
         public void Signal_input_cell_keeps_its_ticked_inputs_when_another_algorithm_is_stacked()
         {
             var (doc, ic) = Design();

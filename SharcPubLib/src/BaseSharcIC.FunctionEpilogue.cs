@@ -119,7 +119,7 @@ namespace SharcPubLib
                 bufferManagement.Add("dm(0x0000 + modify(((0x0002)) * 4)) = m10;/* Save off circular parameter */");
                 bufferManagement.Add("dm(0x0001 + modify(((0x0000)) * 4)) = m9;");
 
-                bufferManagement.Add("dm(0x0000 + modify(((0x0003)) * 3)) = i8;/* Save I8 circular guards */");
+                bufferManagement.Add("dm(0x0000 + modify(((0x0003)) * 4)) = i8;/* Save I8 circular guards */");
                 bufferManagement.Add("dm(0x0000 + modify(((0x0004)) * 4)) = i12;/* Save I12 circular guards */");
 
                 // Here the value stored is itself a memory read through i7 with modifier m6, not a

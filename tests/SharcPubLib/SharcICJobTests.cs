@@ -135,6 +135,10 @@ namespace SharcTests.SharcPubLib
             string scratch = lines.Single(l => l.StartsWith("_START_FWK_SCRATCH:"));
             Assert.Equal("0x" + (3 + ic.ConstantMacros.Count + ic.ScratchMemSize + ic.SizeOffsetIO).ToString("X") + ";", scratch.Substring(scratch.IndexOf("0x")));
             Assert.True(3 + ic.ConstantMacros.Count + ic.ScratchMemSize + ic.SizeOffsetIO > 9);   // where hex and decimal differ
+            // the in-loop save of i8 and its post-loop restore step through the scratch words alike
+            string[] i8 = lines.Where(l => l.EndsWith("= i8;/* Save I8 circular guards */") || l.StartsWith("i8 = dm(")).ToArray();
+            Assert.Equal(2, i8.Length);
+            Assert.All(i8, l => Assert.Contains(")) * 4))", l));
             // only a built program is to be sent to the board
             Assert.Equal(sharc46x, doc.CompilerOutput.Any(l => l.Contains("\"Program IC\"")));
         }

@@ -214,12 +214,14 @@ namespace SharcTests.Algorithms3
         }
 
         [Theory]
-        [InlineData(typeof(SquareWaveGenBlk))]
-        [InlineData(typeof(TriWavGenBlk))]
-        public void Wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t)
+        [InlineData(typeof(SquareWaveGenBlk), 64)]
+        [InlineData(typeof(TriWavGenBlk), 64)]
+        [InlineData(typeof(SquareWaveGenBlk), 1)]
+        [InlineData(typeof(TriWavGenBlk), 1)]
+        public void Wave_block_code_exports_its_labels_sizes_its_buffers_and_returns(Type t, int blockSize)
         {
             var (alg, _) = Place(t);
-            alg.BlockSize = 64;
+            alg.BlockSize = blockSize;
             string[] code = CodeOf(alg);
             var labels = code.Where(l => l.EndsWith(":")).Select(l => l.TrimEnd(':')).ToList();
             Assert.All(code.Where(l => l.StartsWith(".GLOBAL")), g => Assert.Contains(g.Substring(7).Trim().TrimEnd(';'), labels));

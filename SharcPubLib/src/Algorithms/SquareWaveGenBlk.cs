@@ -72,9 +72,9 @@ namespace SharcPubLib
 				alCode.Add("	align	32;");
 				alCode.Add("STARTUP_CODE_"+Text+":");
 				alCode.Add("	R2 = 0;");
-				// Integer division sets the first clearing count; for example, BlockSize 32 gives
-				// 15.
-				alCode.Add("	R3 = "+(BlockSize/2 - 1) + ";");
+				// Integer division sets the first clearing count to (BlockSize-1)/2 passes of four
+				// words; for example, BlockSize 32 gives 15 and BlockSize 1 gives 0.
+				alCode.Add("	R3 = "+((BlockSize-1)/2) + ";");
 				alCode.Add("	I8 = PM (\"sq_tri_dly_"+Text+"\");");
 				alCode.Add("    UPDATA_FRST:");
 				alCode.Add("	PM (I8,M13) = R2;");

@@ -86,9 +86,9 @@ namespace SharcPubLib
 				alCode.Add("	align	32;");
 				alCode.Add("STARTUP_CODE_"+Text+":");
 				alCode.Add("	R2 = 0;");
-				// Integer division sets the first clearing loop count; for example, BlockSize 64
-				// gives "R3 = 31;" and BlockSize 1 gives "R3 = -1;".
-				alCode.Add("	R3 = "+(BlockSize/2 - 1) + ";");
+				// Integer division sets the first clearing loop to (BlockSize-1)/2 passes of four
+				// words; for example, BlockSize 64 gives "R3 = 31;" and BlockSize 1 gives "R3 = 0;".
+				alCode.Add("	R3 = "+((BlockSize-1)/2) + ";");
 				alCode.Add("	I8 = PM (\"tri_dly_"+Text+"\");");
 	    		alCode.Add("    UPDATA_FRST:");
 				alCode.Add("	PM (I8,M13) = R2;");

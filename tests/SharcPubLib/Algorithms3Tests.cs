@@ -122,6 +122,18 @@ namespace SharcTests.SharcPubLib
         }
 
         [Fact]
+        public void EightChannelMuxCodeNamesItsInputAndEachOfItsEightOutputs()
+        {
+            Mux8ChSwitch mux = Place<Mux8ChSwitch>(new HostCell());
+            var defines = mux.Code.Cast<string>().Select(l => Regex.Match(l, @"^#define ADDRESS_(INPUT|OUTPUT\d)\s+(\S+)")).Where(m => m.Success)
+                .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+            BasePin[] inputs = mux.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Input).ToArray();
+            BasePin[] outputs = mux.Pins.Cast<BasePin>().Where(p => p.Direction == BasePin.PinDirection.Output).ToArray();
+            Assert.Equal(inputs[0].Name, defines["INPUT"]);
+            Assert.Equal(outputs.Select(p => p.Name), Enumerable.Range(0, 8).Select(k => defines.TryGetValue("OUTPUT" + k, out string name) ? name : null));
+        }
+
+        [Fact]
         public void ToneGeneratorWritesCosineAndSineOfItsFrequencyInTwoDotThirty()
         {
             ToneGen tone = Place<ToneGen>(new HostCell());

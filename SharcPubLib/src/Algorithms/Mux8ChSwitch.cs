@@ -145,17 +145,18 @@ namespace SharcPubLib
 					{
 						if(((this.Pins[i] as BasePin).Direction == 0 ))
 						{
-							// The index advances inside the body: the first pin with Direction 0
-							// names ADDRESS_INPUT and the next seven pins name ADDRESS_OUTPUT0 to
-							// 6. The loop's own step then moves past the last named pin.
-							al.Add("#define ADDRESS_INPUT	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT0	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT1	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT2	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT3	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT4	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT5	          " + (this.Pins[i++] as BasePin).Name + "\n");
-							al.Add("#define ADDRESS_OUTPUT6	          " + (this.Pins[i] as BasePin).Name + "\n");
+							// The first pin with Direction 0 names ADDRESS_INPUT and ADDRESS_OUTPUT0
+							// to 7 name the eight output pins after the eight inputs. The index
+							// advances inside the body, so the loop's own step moves past the inputs.
+							al.Add("#define ADDRESS_INPUT	          " + (this.Pins[i] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT0	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT1	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT2	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT3	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT4	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT5	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT6	          " + (this.Pins[8+i++] as BasePin).Name + "\n");
+							al.Add("#define ADDRESS_OUTPUT7	          " + (this.Pins[8+i] as BasePin).Name + "\n");
 							al.Add("#define ADDRESS_PARAM_NEEDED           ");
 							al.Add("#define ADDRESS_PARAMMEM_START		0x0");
 							al.Add("#define ADDRESS_SPORTNUMBER	          0x28");

@@ -109,6 +109,23 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(0.5 + 0.25 + 0.75, output.TFarr.Magnitude[0], 9);
         }
 
+        static string[] DeclaredNames(BaseAlgorithm alg) => alg.Code.Cast<string>()
+            .Select(l => Regex.Match(l, @"^\.VAR(?:/\w+)*\s+(?:\[[^\]]*\]\s*)?(\w+)")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToArray();
+
+        [Fact]
+        public void CrossMixerBlockCodeDeclaresEachBufferUnderANameOfItsOwn()
+        {
+#pragma warning disable 612
+            MxNAlgoMxr mix = Place<MxNAlgoMxr>(new HostCell());
+#pragma warning restore 612
+            string[] oneInput = DeclaredNames(mix);
+            mix.RepCountN = 2;                                            // a second input, as the host's N repeater adds it
+            mix.AddPin(mix.MakePin(BasePin.PinDirection.Input, BasePin.PinSignal.Audio, BasePin.PinData.Float));
+            string[] twoInputs = DeclaredNames(mix);
+            // what the second input declares is named for it alone
+            Assert.Equal(twoInputs.Length - oneInput.Length, twoInputs.Distinct().Count() - oneInput.Distinct().Count());
+        }
+
         [Fact]
         public void MonoSwitchWritesTheLastSelectedInput()
         {

@@ -281,18 +281,18 @@ namespace SharcPubLib
 				int i, j;
 				i=0;j=0;
 				alist.Add(".SECTION/DM seg_dmda;"); // Variables
-				// i and j number the per-input and per-output register declarations separately.
-				// For two inputs and one output this emits _RegisterINF0, _RegisterINF1 and
-				// _REGISTEROUTF0.
+				// i and j number the per-input and per-output declarations separately. For two
+				// inputs and one output this emits _IBuf0 to _RegisterINF0, _IBuf1 to
+				// _RegisterINF1 and _REGISTEROUTF0.
 				alist.Add(".VAR/DM/NW/CIRC _MX[" + PinCount + "];");
 				for (int q = 0; q < PinCount; q++)
 				{
 					if ((Pins[q] as BasePin).Direction == BasePin.PinDirection.Input)
 					{
-						alist.Add(".VAR/CIRC/DM/NW _IBuf[M];");
+						alist.Add(".VAR/CIRC/DM/NW _IBuf" + i + "[M];");
 						alist.Add(".VAR pReg_" + q + ";");
-						alist.Add(".VAR/CIRC/DM/NW _IBPos0[M];");
-						alist.Add(".VAR/CIRC/DM mxr_Reg_IN[BLKSIZE];");
+						alist.Add(".VAR/CIRC/DM/NW _IBPos" + i + "[M];");
+						alist.Add(".VAR/CIRC/DM mxr_Reg_IN" + i + "[BLKSIZE];");
 						alist.Add(".VAR/CIRC/DM _RegisterINF" + i++ + "[NN];");
 					}
 				}

@@ -124,6 +124,8 @@ namespace SharcTests.SharcPubLib
             string[] twoInputs = DeclaredNames(mix);
             // what the second input declares is named for it alone
             Assert.Equal(twoInputs.Length - oneInput.Length, twoInputs.Distinct().Count() - oneInput.Distinct().Count());
+            // and no name is declared twice
+            Assert.Equal(twoInputs.Distinct(), twoInputs);
         }
 
         [Fact]

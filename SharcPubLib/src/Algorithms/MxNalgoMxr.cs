@@ -319,10 +319,10 @@ namespace SharcPubLib
 				alist.Add(this.Text + "_IBuf;");
 				alist.Add(".VAR/DM/CIRC _OBufF[M*2];"); // Buffer System
 				alist.Add(".VAR/DM/NW [" + (NCount - 1) + "] " + this.Text + "_RegisterINF;");
-				alist.Add(".VAR/DM/NW _mx_OF_End;");
-				alist.Add(".VAR/DM/NW _mx_OB_End;");
+				alist.Add(".VAR/DM/NW _mx_OF_End_2;");
+				alist.Add(".VAR/DM/NW _mx_OB_End_2;");
 				alist.Add(".SECTION/PM seg_pmda_nw;");
-				alist.Add(".VAR/DM/PM/NW arrMixer_Reg[" + MCount + "];");
+				alist.Add(".VAR/DM/PM/NW arrMixer_Reg_2[" + MCount + "];");
 				alist.Add(".VAR/DM/NW [" + this.BlockSize/2 + "] " + this.Text + "_mx_OB;");
 				alist.Add(".VAR/DM/CIRC _OBufB[M*2];"); // Buffer System
 				alist.Add(".VAR/DM/CIRC _IBuf[M];"); // Buffer System
@@ -331,8 +331,8 @@ namespace SharcPubLib
 				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (-1*(NCount*MCount)) + "];");
 				alist.Add(".VAR/DM/NW/CIRC _RegisterINF[NN];");
 				alist.Add(this.Text + "_RegisterINF[" + (-1*NCount).ToString() + "];");
-				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (-1*MCount) + "];");
-				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (NCount*MCount) + "];");
+				alist.Add(".VAR/DM/NW/CIRC _IBPos_2[" + (-1*MCount) + "];");
+				alist.Add(".VAR/DM/NW/CIRC _IBPos_3[" + (NCount*MCount) + "];");
 				alist.Add(".VAR/DM/NW _mx_End;");
 				alist.Add(".ENDSEG;");
 				// 46x-family DSPs get one more .ENDSEG line appended.

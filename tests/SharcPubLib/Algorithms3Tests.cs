@@ -126,6 +126,8 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(twoInputs.Length - oneInput.Length, twoInputs.Distinct().Count() - oneInput.Distinct().Count());
             // and no name is declared twice
             Assert.Equal(twoInputs.Distinct(), twoInputs);
+            // of sizes not below zero
+            Assert.DoesNotContain(mix.Code.Cast<string>(), l => l.Contains("[-"));
         }
 
         [Fact]

@@ -328,10 +328,10 @@ namespace SharcPubLib
 				alist.Add(".VAR/DM/CIRC _IBuf[M];"); // Buffer System
 				alist.Add(this.Text + "_IBPos0;");
 				alist.Add(this.Text + "_REGISTEROUTF;");
-				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (-1*(NCount*MCount)) + "];");
+				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (NCount*MCount) + "];");
 				alist.Add(".VAR/DM/NW/CIRC _RegisterINF[NN];");
-				alist.Add(this.Text + "_RegisterINF[" + (-1*NCount).ToString() + "];");
-				alist.Add(".VAR/DM/NW/CIRC _IBPos_2[" + (-1*MCount) + "];");
+				alist.Add(this.Text + "_RegisterINF[" + NCount.ToString() + "];");
+				alist.Add(".VAR/DM/NW/CIRC _IBPos_2[" + MCount + "];");
 				alist.Add(".VAR/DM/NW/CIRC _IBPos_3[" + (NCount*MCount) + "];");
 				alist.Add(".VAR/DM/NW _mx_End;");
 				alist.Add(".ENDSEG;");

@@ -113,7 +113,7 @@ namespace SharcTests.SharcPubLib
             .Select(l => Regex.Match(l, @"^\.VAR(?:/\w+)*\s+(?:\[[^\]]*\]\s*)?(\w+)")).Where(m => m.Success).Select(m => m.Groups[1].Value).ToArray();
 
         [Fact]
-        public void CrossMixerBlockCodeDeclaresEachBufferUnderANameOfItsOwn()
+        public void CrossMixerBlockCodeDeclaresEachBufferByDirectiveOnceUnderItsOwnNameAndNoNegativeSize()
         {
 #pragma warning disable 612
             MxNAlgoMxr mix = Place<MxNAlgoMxr>(new HostCell());
@@ -128,6 +128,8 @@ namespace SharcTests.SharcPubLib
             Assert.Equal(twoInputs.Distinct(), twoInputs);
             // of sizes not below zero
             Assert.DoesNotContain(mix.Code.Cast<string>(), l => l.Contains("[-"));
+            // every line is a directive
+            Assert.All(mix.Code.Cast<string>(), l => Assert.StartsWith(".", l));
         }
 
         [Fact]

@@ -316,7 +316,7 @@ namespace SharcPubLib
 				alist.Add(".VAR/DM/PM/NW arrMixer_Reg[" + MCount + "];");
 				alist.Add(".VAR/DM/NW [" + this.BlockSize/2 + "] " + this.Text + "_mx_OB_Start;");
 				alist.Add(".VAR/DM _MXmatrix;");
-				alist.Add(this.Text + "_IBuf;");
+				alist.Add(".VAR " + this.Text + "_IBuf;");
 				alist.Add(".VAR/DM/CIRC _OBufF[M*2];"); // Buffer System
 				alist.Add(".VAR/DM/NW [" + (NCount - 1) + "] " + this.Text + "_RegisterINF;");
 				alist.Add(".VAR/DM/NW _mx_OF_End_2;");
@@ -326,11 +326,11 @@ namespace SharcPubLib
 				alist.Add(".VAR/DM/NW [" + this.BlockSize/2 + "] " + this.Text + "_mx_OB;");
 				alist.Add(".VAR/DM/CIRC _OBufB[M*2];"); // Buffer System
 				alist.Add(".VAR/DM/CIRC _IBuf[M];"); // Buffer System
-				alist.Add(this.Text + "_IBPos0;");
-				alist.Add(this.Text + "_REGISTEROUTF;");
+				alist.Add(".VAR " + this.Text + "_IBPos0;");
+				alist.Add(".VAR " + this.Text + "_REGISTEROUTF;");
 				alist.Add(".VAR/DM/NW/CIRC _IBPos[" + (NCount*MCount) + "];");
 				alist.Add(".VAR/DM/NW/CIRC _RegisterINF[NN];");
-				alist.Add(this.Text + "_RegisterINF[" + NCount.ToString() + "];");
+				alist.Add(".VAR " + this.Text + "_RegisterINF_2[" + NCount.ToString() + "];");
 				alist.Add(".VAR/DM/NW/CIRC _IBPos_2[" + MCount + "];");
 				alist.Add(".VAR/DM/NW/CIRC _IBPos_3[" + (NCount*MCount) + "];");
 				alist.Add(".VAR/DM/NW _mx_End;");

@@ -446,14 +446,20 @@ namespace SharcDesigner
         private void LoadXML_Button_Click(object sender, System.EventArgs e)
         {
             // The chosen path goes straight into _SelectedXML before it is validated, so a
-            // rejected file still replaces the previous SSG path.
+            // rejected file puts the previous SSG path back, which the modules still listed
+            // from that SSG go on reading.
+            string sPreviousXML = _SelectedXML;
             if (!SelectFile("SSG Files (*.SSG)|*.SSG", ref _SelectedXML))
             {
                 return;
             }
+            if (!LoadFromSelectedXML())
+            {
+                _SelectedXML = sPreviousXML;
+                return;
+            }
             _SelectedXMLPath = Path.GetDirectoryName(_SelectedXML);
             _SelectedXMLFile = Path.GetFileName(_SelectedXML);
-            LoadFromSelectedXML();
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Analog.Logging;
 using global::SharcDesigner;
@@ -106,6 +107,48 @@ namespace SharcTests.SharcDesigner
             {
                 DlbCtrl pane = LoadSsg(file);
                 Assert.Empty(DesignerProject.Field<ListBox>(pane, "lbExtModules").Items);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        /// <summary>
+        /// An SSG picked with Load Library and refused (not XML) leaves the modules still listed
+        /// reading the SSG they came from: picking one reads its pins from there.
+        /// </summary>
+        [Fact]
+        public void Modules_listed_before_a_refused_SSG_still_read_their_own_SSG()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string refused = Path.Combine(dir, "Refused.SSG");
+            File.WriteAllText(refused, "not an SSG");
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                DlbCtrl pane = LoadSsg(Path.Combine(dir, "Gain.SSG"));
+                // The user types the refused file's name into the file dialog and opens it.
+                var pick = new Timer { Interval = 200 };
+                pick.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        dialog.Controls.OfType<ComboBox>().ElementAt(1).Text = refused;   // the file name box
+                        dialog.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                    }
+                };
+                pick.Start();
+                DesignerProject.Call(pane, "LoadXML_Button_Click", null, null);
+                pick.Stop();
+                var list = DesignerProject.Field<ListBox>(pane, "lbExtModules");
+                Assert.Equal(new object[] { "Gain   :  SA " }, new List<object>(list.Items.Cast()).ToArray());
+
+                list.SelectedIndex = 0;
+
+                Assert.Equal("Gain", pane.SelectedModule);
+                Assert.Equal(new[] { 2 }, pane.OPPinType);
             }
             finally
             {

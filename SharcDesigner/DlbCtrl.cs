@@ -1156,16 +1156,10 @@ namespace SharcDesigner
                     }
                 }
             }
-            // A pin array is replaced only when that direction has at least one pin, so a module
-            // with no outputs leaves OPPinType as it was.
-            if (nIPPinCount > 0)
-            {
-                IPPinType = new int[nIPPinCount];
-            }
-            if (nOPPinCount > 0)
-            {
-                OPPinType = new int[nOPPinCount];
-            }
+            // Both pin arrays are replaced, so a module with no outputs gets an empty OPPinType
+            // instead of keeping the previous module's.
+            IPPinType = new int[nIPPinCount];
+            OPPinType = new int[nOPPinCount];
             nIPPinCount = 0; nOPPinCount = 0;
             for (int i = 0; i < sIPPinTypes.Count; i++)
             {

@@ -88,6 +88,8 @@ namespace SharcTests.SharcDesigner
                 Assert.Equal("Dyn", pane.SelectedModule);
                 Assert.True(pane.IsDLM);
                 Assert.Equal("dyn.dlm", pane.ModuleFile);
+                // Dyn has no output pin: none of Gain's output pins stay listed as its own.
+                Assert.Empty(pane.OPPinType);
                 Assert.Equal("level", Assert.IsType<ParamInfo>(Assert.Single(pane.ParameterInfo)).Name);
             }
             finally

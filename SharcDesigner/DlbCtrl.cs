@@ -2149,9 +2149,9 @@ namespace SharcDesigner
             _SelectedXML = "";
 
             textReader.Read();
+            _SelectedModule = textReader.ReadElementString("SelectedModule");
             if (_SelectedModule != string.Empty)
             {
-                _SelectedModule = textReader.ReadElementString("SelectedModule");
                 _SourceObjectFile = textReader.ReadElementString("SourceObjectFile") + ".dlb";
                 _SourceObjectPath = textReader.ReadElementString("SourceObjectPath");
                 timestamp = textReader.ReadElementString("TimeStamp").ToCharArray();

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
 using Analog.Logging;
 using global::SharcDesigner;
 using Xunit;
@@ -40,6 +43,66 @@ namespace SharcTests.SharcDesigner
                 Assert.Contains("name=\"numericUpDown1\"", first);
                 Assert.Contains("<RealTimeName>Gain</RealTimeName>", first);
                 Assert.Contains("Function=\"pow(10, Gain/20)\"", first);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        /// <summary>
+        /// A project of the older layout: its module comes from a library (saved without the
+        /// .dlb extension) in the given folder, with the library's time stamp and no extra libraries.
+        /// </summary>
+        static string OldLayoutProject(string dir)
+        {
+            string project = Path.Combine(dir, "Old.sgui");
+            File.WriteAllText(project,
+@"<?xml version=""1.0""?>
+<ADISGTXml>
+  <IADSPAM>
+    <SelectedModule>Gain</SelectedModule>
+    <SourceObjectFile>gain</SourceObjectFile>
+    <SourceObjectPath>" + dir + @"</SourceObjectPath>
+    <TimeStamp>000000000000</TimeStamp>
+    <ExtraLibraries>
+      <LibraryCount>0</LibraryCount>
+      <CoreCount>0</CoreCount>
+      <BlockProcessing>False</BlockProcessing>
+    </ExtraLibraries>
+  </IADSPAM>
+</ADISGTXml>");
+            return project;
+        }
+
+        /// <summary>The module pane's part of a project file, read as the designer's LoadData hands it over.</summary>
+        static bool LoadModulePart(DlbCtrl pane, string project)
+        {
+            using (var reader = new XmlTextReader(project))
+            {
+                while (reader.Read() && reader.Name != "IADSPAM")
+                {
+                }
+                return pane.LoadData(reader, false);
+            }
+        }
+
+        /// <summary>After the pane is cleared (a new project), an older-layout project still loads and locks its module.</summary>
+        [Fact]
+        public void An_old_layout_project_loads_its_module_after_the_pane_is_cleared()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                var pane = new DlbCtrl();
+                pane.ClearAll();
+
+                Assert.True(LoadModulePart(pane, OldLayoutProject(dir)));
+
+                Assert.Equal("Gain", pane.SelectedModule);
+                Assert.True(DesignerProject.Field<bool>(pane, "bSelectionLocked"));
             }
             finally
             {

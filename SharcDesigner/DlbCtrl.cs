@@ -2286,12 +2286,13 @@ namespace SharcDesigner
                             }
                         }
                     }
+                    // The module lists are rebuilt from the library rather than from an SSG, and a
+                    // file that is not an archive fails the load.
+                    bRes = bRes && ReadModuleList(false);
                     if (bRes)
                     {
-                        // Rebuilds the module lists from the library rather than from an SSG, then
-                        // reselects and locks the saved module the same way as the new layout
+                        // Reselects and locks the saved module the same way as the new layout
                         // does.
-                        ReadModuleList(false);
                         FillModuleList();
                         string extn = (bBlockAlgo) ? "   :  BA " : "   :  SA ";
                         if (lbExtModules.Items.Contains(_SelectedModule + extn))

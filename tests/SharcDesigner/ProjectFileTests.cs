@@ -110,6 +110,28 @@ namespace SharcTests.SharcDesigner
             }
         }
 
+        /// <summary>An older-layout project whose library file is not an archive fails to load, listing no modules.</summary>
+        [Fact]
+        public void An_old_layout_project_whose_library_is_not_an_archive_fails_to_load()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            File.WriteAllText(Path.Combine(dir, "gain.dlb"), "not an archive");
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                var pane = new DlbCtrl();
+
+                Assert.False(LoadModulePart(pane, OldLayoutProject(dir)));
+
+                Assert.Empty(DesignerProject.Field<ListBox>(pane, "lbExtModules").Items);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
         /// <summary>A project opened in a window that held one with larger growth counts keeps its own counts.</summary>
         [Fact]
         public void A_project_opened_after_one_with_larger_growth_counts_keeps_its_own()

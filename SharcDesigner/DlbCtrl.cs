@@ -2074,7 +2074,12 @@ namespace SharcDesigner
             _SelectedXMLFile = textReader.ReadElementString("SelectedFile");
             _SelectedXMLPath = textReader.ReadElementString("Path");
             // A relative saved path is resolved against the process current directory, which was
-            // just stored as SavePath.
+            // just stored as SavePath; "\" (what Save writes for an SSG in the save folder
+            // itself) is that folder.
+            if (_SelectedXMLPath == @"\")
+            {
+                _SelectedXMLPath = SavePath;
+            }
             _SelectedXML = Path.GetFullPath(Path.Combine(_SelectedXMLPath, _SelectedXMLFile));
             if (!File.Exists(_SelectedXML))
             {

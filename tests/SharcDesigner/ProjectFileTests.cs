@@ -51,6 +51,42 @@ namespace SharcTests.SharcDesigner
         }
 
         /// <summary>
+        /// A project saved next to its SSG stores the SSG's folder as a single backslash; it opens
+        /// with its module from the SSG beside it (a file dialog to locate the SSG is cancelled).
+        /// </summary>
+        [Fact]
+        public void A_project_saved_next_to_its_SSG_opens_with_its_module()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            string dir = DesignerProject.Create();
+            string project = Path.Combine(dir, "Gain.sgui");
+            File.WriteAllText(project, File.ReadAllText(project).Replace("<Path>.</Path>", @"<Path>\</Path>"));
+            string cwd = Directory.GetCurrentDirectory();
+            var cancel = new Timer { Interval = 200 };
+            cancel.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    dialog.Close();
+            };
+            try
+            {
+                var main = new SharcDesignerMain();
+                cancel.Start();
+                main.Open(project, false);
+                cancel.Stop();
+
+                var pane = DesignerProject.Field<DlbCtrl>(main, "frmModuleSelection");
+                Assert.Equal("Gain", pane.SelectedModule);
+                Assert.True(DesignerProject.Field<bool>(pane, "bSelectionLocked"));
+            }
+            finally
+            {
+                cancel.Stop();
+                Directory.SetCurrentDirectory(cwd);
+            }
+        }
+
+        /// <summary>
         /// A project of the older layout: its module comes from a library (saved without the
         /// .dlb extension) in the given folder, with the library's time stamp and no extra libraries.
         /// </summary>

@@ -895,8 +895,7 @@ namespace SharcDesigner
                     // now get erroneous line number
                     int lineno = GetItemNumber(errorlinecount, e.Line);
 
-                    // GetItemNumber yields -1 for a line past the counted total, and that never
-                    // equals a row position.
+                    // GetItemNumber gives a line past the counted total to the last row.
                     if (lineno == gridindex)
                     {
                         if ((MyDataGridItem)items[gridindex] is NewParameterGridItem)
@@ -935,8 +934,9 @@ namespace SharcDesigner
                 if (line <= curr)
                     return i;
             }
-            // Returned when the line lies beyond the sum of all counts.
-            return -1;
+            // A line beyond the sum of all counts is the closing brace that follows the last row
+            // (where an unclosed block is reported), so it is the last row's; -1 with no rows.
+            return list.Count - 1;
         }
 
         /// <summary>

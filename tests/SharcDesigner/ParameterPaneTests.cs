@@ -50,6 +50,28 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(new[] { 1, 2, 1 }, status);
         }
 
+        /// <summary>
+        /// An unclosed block in the last row, in code mode, is reported on the closing brace after
+        /// every row's lines: it marks that row.
+        /// </summary>
+        [Fact]
+        public void An_unclosed_block_in_the_last_row_marks_that_row()
+        {
+            SigmaMessageBox.SuppressDialogs = true;
+            var grid = new NewParameterGrid();
+            grid.SetVariables(new ArrayList { "Gain" }, new ArrayList());
+            var first = new NewParameterGridItem(grid, "p0", "Gain", "1.31");
+            var last = new NewParameterGridItem(grid, "p1", "0", "1.31");
+            last.Code = "if (Gain > 0) {\nreturn 1;";
+            last.CodeMode = true;
+            grid.Add(first);
+            grid.Add(last);
+
+            Assert.False(grid.VerifyAll());
+
+            Assert.Equal(new[] { 1, 2 }, new[] { first.Status, last.Status });
+        }
+
         /// <summary>Tables of values added to the pane do not stop the other formulas from compiling.</summary>
         [Fact]
         public void Tables_of_values_verify_with_the_formulas()

@@ -516,7 +516,7 @@ using System.Drawing;
 						}
 						else
 						{
-							string ss = DumbFunctionParser.ReplaceVariables(gi.Code, variables);
+							string ss = DumbFunctionParser.ReplaceVariables(gi.Code, buffers);
 							code = code + @"namespace testnamespace" + 
 								current.ToString() + @"{
 							public class testclass"+ current.ToString() + @" {

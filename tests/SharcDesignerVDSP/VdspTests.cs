@@ -163,6 +163,22 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.True(grid.VerifyAll());
         }
 
+        /// <summary>A table row in code mode names the buffers, as its formula does.</summary>
+        [Fact]
+        public void A_table_row_in_code_mode_is_checked_over_the_buffers()
+        {
+            WeldeLin.DumbFunctionParser.ArrayName = "i";
+            NewParameterGrid grid = new NewParameterGrid();
+            grid.SetVariables(new ArrayList { "vol" }, new ArrayList { "buf" });
+            NewTableParameterGridItem table = new NewTableParameterGridItem(grid, "t", "0", "float", 2);
+            table.Code = "return buf * 2;";
+            table.CodeMode = true;
+            grid.Add(table);
+
+            Assert.True(grid.VerifyAll());
+            Assert.Equal(10.0, grid.Evaluate(new double[] { 5 }, 0));
+        }
+
         /// <summary>An assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
         [Fact]
         public void A_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()

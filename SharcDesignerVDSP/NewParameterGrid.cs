@@ -634,8 +634,8 @@ using System.Drawing;
 		/// <summary>
 		/// Compiles all rows but updates only the row at gridindex: it is set verified with status
 		/// 1 first, then status 2 and unverified if an error maps to it. Code-mode parameter and
-		/// table rows add no source or line counts here. Returns false when the compile has any
-		/// error, even one in another row.
+		/// table rows add their code and line counts as in VerifyAll. Returns false when the
+		/// compile has any error, even one in another row.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)] public bool VerifyGridItem(int gridindex)
 		{
@@ -688,6 +688,17 @@ using System.Drawing;
 							linenum.Add(0);
 						}
 					}
+					else
+					{
+						string ss = DumbFunctionParser.ReplaceVariables(gi.Code, combinedlist);
+						code = code + @"namespace testnamespace" + 
+							current.ToString() + @"{
+						public class testclass"+ current.ToString() + @" {
+				        public double testequation(double[] i)" + @"{" + ss + @"}}}
+				";
+						gi.IsIndirectAddress = true;
+						linenum.Add(2 + ss.Split('\n').Length);
+					}
 				}
 				if (item is NewMemSizeGridItem)
 				{
@@ -733,6 +744,17 @@ using System.Drawing;
 							gi.IsIndirectAddress = true;
 							linenum.Add(0);
 						}
+					}
+					else
+					{
+						string ss = DumbFunctionParser.ReplaceVariables(gi.Code, buffers);
+						code = code + @"namespace testnamespace" + 
+							current.ToString() + @"{
+						public class testclass"+ current.ToString() + @" {
+				        public double testequation(double[] i)" + @"{" + ss + @"}}}
+				";
+						gi.IsIndirectAddress = true;
+						linenum.Add(2 + ss.Split('\n').Length);
 					}
 				}
 				if (item is NewMultiParameterGridItem)

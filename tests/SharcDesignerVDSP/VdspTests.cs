@@ -179,6 +179,32 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(10.0, grid.Evaluate(new double[] { 5 }, 0));
         }
 
+        /// <summary>
+        /// Checking one row after a code-mode row: an error marks the checked row, and once it
+        /// compiles the code-mode row still evaluates from that compile.
+        /// </summary>
+        [Fact]
+        public void A_single_row_check_after_a_code_mode_row_marks_that_row_and_keeps_the_code()
+        {
+            WeldeLin.DumbFunctionParser.ArrayName = "i";
+            NewParameterGrid grid = new NewParameterGrid();
+            grid.SetVariables(new ArrayList { "vol" }, new ArrayList());
+            NewParameterGridItem coded = new NewParameterGridItem(grid, "coded", "0", "float");
+            coded.Code = "double twice = vol * 2;\nreturn twice + vol;";
+            coded.CodeMode = true;
+            NewParameterGridItem gain = new NewParameterGridItem(grid, "gain", "vol*", "float");
+            grid.Add(coded);
+            grid.Add(gain);
+
+            Assert.False(grid.VerifyGridItem(1));
+            Assert.Equal(2, gain.Status);
+            Assert.False(gain.Verified);
+
+            gain.Function = "vol*3";
+            Assert.True(grid.VerifyGridItem(1));
+            Assert.Equal(6.0, grid.Evaluate(new double[] { 2, 1, 1, 1 }, 0));
+        }
+
         /// <summary>An assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
         [Fact]
         public void A_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()

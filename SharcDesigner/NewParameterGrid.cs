@@ -739,10 +739,10 @@ namespace SharcDesigner
         // compile and verify an individual function involved
         public bool VerifyGridItem(int gridindex)
         {
-            // Compiles the expression rows of the whole grid as one source, but only the row at
-            // gridindex has its Status and Verified changed. Unlike VerifyAll, code-mode parameter
-            // and table rows add neither source nor a line count here. The method returns false
-            // when the compile has any error, even one that maps to another row.
+            // Compiles the rows of the whole grid as one source, but only the row at gridindex has
+            // its Status and Verified changed. As in VerifyAll, code-mode parameter and table rows
+            // add their code and its line count. The method returns false when the compile has
+            // any error, even one that maps to another row.
             System.Collections.ArrayList errorlinecount = new ArrayList();
 
             // compile the code to see what's wrong
@@ -800,6 +800,17 @@ namespace SharcDesigner
                             errorlinecount.Add(0);
                         }
                     }
+                    else
+                    {
+                        String arithmetic = WeldeLin.DumbFunctionParser.ReplaceVariables(griditem.Code, this.combinedlist);
+
+                        code += "public class public_class" + i.ToString() + "\n" +
+                            "{\n" +
+                            "public double public_function" + i.ToString() + "(double[] variables)\n" + "{\n" + arithmetic + "\n}\n" +
+                            "}\n\n";
+                        griditem.IsIndirectAddress = true;
+                        errorlinecount.Add(7 + arithmetic.Split('\n').Length);
+                    }
                 }
 
                 // test memsize
@@ -850,6 +861,17 @@ namespace SharcDesigner
                             griditem.IsIndirectAddress = true;
                             errorlinecount.Add(0);
                         }
+                    }
+                    else
+                    {
+                        String arithmetic = WeldeLin.DumbFunctionParser.ReplaceVariables(griditem.Code, this.buffers);
+
+                        code += "public class public_class" + i.ToString() + "\n" +
+                            "{\n" +
+                            "public double public_function" + i.ToString() + "(double[] variables)\n" + "{\n" + arithmetic + "\n}\n" +
+                            "}\n\n";
+                        griditem.IsIndirectAddress = true;
+                        errorlinecount.Add(7 + arithmetic.Split('\n').Length);
                     }
                 }
 

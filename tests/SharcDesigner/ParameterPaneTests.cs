@@ -72,6 +72,28 @@ namespace SharcTests.SharcDesigner
             Assert.Equal(new[] { 1, 2 }, new[] { first.Status, last.Status });
         }
 
+        /// <summary>
+        /// Checking one row after a code-mode row: an error marks the checked row, and once it
+        /// compiles the code-mode row still evaluates from that compile.
+        /// </summary>
+        [Fact]
+        public void A_single_row_check_after_a_code_mode_row_marks_that_row_and_keeps_the_code()
+        {
+            ParamCtl pane = Pane("0", "Gain +");
+            var coded = (NewParameterGridItem)pane.Grid.Items[0];
+            var checkedRow = (NewParameterGridItem)pane.Grid.Items[1];
+            coded.Code = "double twice = Gain * 2;\nreturn twice + Gain;";
+            coded.CodeMode = true;
+
+            Assert.False(pane.Grid.VerifyGridItem(1));
+            Assert.Equal(2, checkedRow.Status);
+            Assert.False(checkedRow.Verified);
+
+            checkedRow.Function = "Gain";
+            Assert.True(pane.Grid.VerifyGridItem(1));
+            Assert.Equal(18.0, pane.Grid.Evaluate(new double[] { 6, 1, 1, 1, 1 }, 0));
+        }
+
         /// <summary>Tables of values added to the pane do not stop the other formulas from compiling.</summary>
         [Fact]
         public void Tables_of_values_verify_with_the_formulas()

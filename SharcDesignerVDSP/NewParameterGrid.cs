@@ -837,7 +837,9 @@ using System.Drawing;
 				}
 			}
 
-			return -1;
+			// A line beyond the sum of all counts is the end of the source after the last row
+			// (where an unterminated comment is reported), so it is the last row's.
+			return list.Count - 1;
 		}
 
 

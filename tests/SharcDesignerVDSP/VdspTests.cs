@@ -205,6 +205,26 @@ namespace SharcTests.SharcDesignerVDSP
             Assert.Equal(6.0, grid.Evaluate(new double[] { 2, 1, 1, 1 }, 0));
         }
 
+        /// <summary>
+        /// An unterminated comment in the last row's formula is reported at the end of the source
+        /// after every row's lines: it marks that row.
+        /// </summary>
+        [Fact]
+        public void An_unterminated_comment_in_the_last_row_marks_that_row()
+        {
+            WeldeLin.DumbFunctionParser.ArrayName = "i";
+            NewParameterGrid grid = new NewParameterGrid();
+            grid.SetVariables(new ArrayList { "vol" }, new ArrayList());
+            NewParameterGridItem gain = new NewParameterGridItem(grid, "gain", "vol", "float");
+            NewParameterGridItem level = new NewParameterGridItem(grid, "level", "0.25 /* level", "float");
+            grid.Add(gain);
+            grid.Add(level);
+
+            Assert.False(grid.VerifyAll());
+
+            Assert.Equal(new[] { 1, 2 }, new[] { gain.Status, level.Status });
+        }
+
         /// <summary>An assigned slider in a panel inside a group box keeps its assignment when the project opens.</summary>
         [Fact]
         public void A_slider_in_a_panel_inside_a_group_box_keeps_its_assignment()

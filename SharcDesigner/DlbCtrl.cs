@@ -445,9 +445,9 @@ namespace SharcDesigner
         #region Button & Control Events
         private void LoadXML_Button_Click(object sender, System.EventArgs e)
         {
-            // The chosen path goes straight into _SelectedXML before it is validated, so a
-            // rejected file puts the previous SSG path back, which the modules still listed
-            // from that SSG go on reading.
+            // The chosen path goes straight into _SelectedXML before it is validated; a rejected
+            // file puts the previous SSG path back, which the modules still listed from that SSG
+            // go on reading.
             string sPreviousXML = _SelectedXML;
             if (!SelectFile("SSG Files (*.SSG)|*.SSG", ref _SelectedXML))
             {
